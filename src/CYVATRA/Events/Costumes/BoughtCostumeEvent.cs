@@ -1,0 +1,9 @@
+namespace CYVATRA.Events.Costumes
+{
+    /// <summary>
+    /// Costume event with no fields beyond Costume.
+    /// </summary>
+    public sealed class BoughtCostumeEvent : AbstractCostumeEvent
+    {
+    }
+}

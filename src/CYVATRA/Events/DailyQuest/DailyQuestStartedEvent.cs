@@ -1,0 +1,12 @@
+namespace CYVATRA.Events.DailyQuest
+{
+    /// <summary>
+    /// Daily quest event with no data of its own.
+    /// </summary>
+    public sealed class DailyQuestStartedEvent : AbstractDailyQuestEvent
+    {
+        public DailyQuestStartedEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CYVATRA.Events
+{
+    /// <summary>
+    /// Power-up event with no fields beyond PowerUp.
+    /// </summary>
+    public sealed class PowerUpActivated : PowerUpEvent
+    {
+    }
+}

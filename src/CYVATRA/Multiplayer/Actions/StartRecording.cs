@@ -1,0 +1,32 @@
+using elbeRo.Pooling;
+using elbeRo.Serialization;
+using elbeRo.Singleton;
+using elbeRo.StateMachine.Parameters;
+using CYVATRA.Multiplayer;
+using CYVATRA.Multiplayer.Level;
+using CYVATRA.Multiplayer.UI;
+using CYVATRA.Multiplayer.Utilities;
+using CYVATRA.Multiplayer.ViewModels;
+using CYVATRA.Reward;
+using CYVATRA.Score;
+using CYVATRA.Show.Actions;
+using CYVATRA.UI;
+using OnevsOne.GameSystem;
+using P31.RestKit;
+using P31.RestKit.MiniJSON;
+using UnityEngine;
+
+namespace CYVATRA.Multiplayer.Actions
+{
+    [AddComponentMenu("CYVATRA/Multiplayer/Start recording")]
+    public class StartRecording : AbstractShowAction
+    {
+        public override void OnStateEnter()
+        {
+            base.OnStateEnter();
+
+            // Samples are taken every Settings.RecordInterval until StopRecording runs.
+            GhostRecorder.Instance.StartRecording(Settings.RecordInterval);
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using elbeRo.Extensions;
+using elbeRo.General;
+using elbeRo.Pooling;
+using CYVATRA.Game;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Game.Dolphin;
+using CYVATRA.Multiplayer.Utilities;
+using CYVATRA.Physics;
+using CYVATRA.Util;
+using UnityEngine;
+
+namespace CYVATRA.Multiplayer
+{
+  /// <summary>
+  /// Shows a ghost dolphin: swaps in the pooled costume model, copies its collider onto this
+  /// object, and sets trail, particles and bend animation.
+  /// </summary>
+  [AddComponentMenu("CYVATRA/Multiplayer/GhostSpawner")]
+  public sealed class GhostSpawner : CachedMonoBehaviour, IPlayerSpawner
+  {
+    [SerializeField]
+    private bool swim = true;
+    [SerializeField]
+    private bool emitBubbleTrail = true;
+    private DolphinBend dolphinBend;
+    private AbstractBuoyancy buoyancy;
+    private CapsuleCollider cachedCollider;
+    private ParticleSystemScaler particleScaler;
+
+    public DolphinCostume CostumeInstance { get; private set; }
+
+    public CostumeItem CurrentCostume { get; private set; }
+
+    protected override void Awake()
+    {
+      base.Awake();
+      this.dolphinBend = this.GetComponent<DolphinBend>();
+      this.buoyancy = this.GetComponent<AbstractBuoyancy>();
+      this.cachedCollider = this.GetComponent<CapsuleCollider>();
+      this.particleScaler = this.GetComponent<ParticleSystemScaler>();
+    }
+
+    private void OnDisable()
+    {
+      if (!((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null) || !((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null))
+        return;
+      this.particleScaler.ResetParticleSystems();
+    }
+
+    /// <summary>
+    /// The costume model is rebuilt only when the costume id changes; particles, trail and
+    /// animation target are reapplied on every call.
+    /// </summary>
+    public void SetCostume(int costumeId, EquipRecord equipRecord)
+    {
+      if ((UnityEngine.Object) this.CurrentCostume == (UnityEngine.Object) null || this.CurrentCostume.CostumeId != costumeId)
+      {
+        // The old model's particles and trail are cleared before it goes back to the pool, so none
+        // stay attached to it.
+        if ((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null)
+        {
+          if ((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+            this.particleScaler.ResetParticleSystems();
+          if ((UnityEngine.Object) this.buoyancy != (UnityEngine.Object) null)
+            this.buoyancy.RemoveTrail();
+          GameObjectPool.ReturnToPool(this.CostumeInstance.cachedGameObject);
+        }
+        this.CurrentCostume = CostumeDatabase.GetCostumeItem(costumeId);
+        GameObject costumeObject = GameObjectPool.Instantiate(this.CurrentCostume.CostumePrefab.gameObject, this.cachedTransform, new Vector3?(this.cachedTransform.position), new Quaternion?(this.cachedTransform.rotation), new Vector3?());
+        this.CostumeInstance = costumeObject.GetComponent<DolphinCostume>();
+        // The prefab's world position is used as the local offset under this object.
+        this.CostumeInstance.cachedTransform.localPosition = this.CurrentCostume.CostumePrefab.transform.position;
+        this.CostumeInstance.cachedTransform.localScale = this.CurrentCostume.CostumePrefab.transform.localScale;
+        CostumeEquip costumeEquip = costumeObject.GetComponent<CostumeEquip>();
+        costumeEquip.CostumeID = costumeId;
+        costumeEquip.InitializeEquip(equipRecord);
+        // The costume's capsule is copied onto this object's collider and then destroyed, leaving
+        // one collider that matches the costume.
+        CapsuleCollider costumeCollider = this.CostumeInstance.GetComponent<Collider>() as CapsuleCollider;
+        if ((UnityEngine.Object) costumeCollider != (UnityEngine.Object) null)
+        {
+          this.cachedCollider.center = costumeCollider.center;
+          this.cachedCollider.height = costumeCollider.height;
+          this.cachedCollider.radius = costumeCollider.radius;
+          this.cachedCollider.direction = costumeCollider.direction;
+          UnityEngine.Object.Destroy((UnityEngine.Object) costumeCollider);
+        }
+        // The costume gets this object's layer, children included, so it is handled like the
+        // ghost.
+        this.CostumeInstance.cachedGameObject.SetLayer(this.cachedGameObject.layer, true);
+        Ghost componentInChildren = this.GetComponentInChildren<Ghost>();
+        if ((UnityEngine.Object) componentInChildren != (UnityEngine.Object) null)
+          componentInChildren.Costume = this.CostumeInstance;
+      }
+      if ((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null && (UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+        this.particleScaler.InitializeParticleSystems(this.CostumeInstance.ExtraParticles);
+      this.ApplyTrail();
+      this.SetAnimationTarget();
+    }
+
+    private void ApplyTrail()
+    {
+      CostumeEquip component = this.CostumeInstance.GetComponent<CostumeEquip>();
+      // Takes the first trail item equipped, if any.
+      EquipableItem defaultTrail = component.GetEquippedItems(EquipCategory.Trail).FindFirstOrDefault<EquipableItem>((Predicate<EquipableItem>) (e => true));
+      // An equipped trail always emits in air; the costume's default trail uses the costume's own
+      // EmitInAir setting.
+      bool emitInAir = (UnityEngine.Object) defaultTrail != (UnityEngine.Object) null;
+      if ((UnityEngine.Object) defaultTrail == (UnityEngine.Object) null)
+      {
+        defaultTrail = this.CurrentCostume.DefaultTrail;
+        emitInAir = this.CurrentCostume.EmitInAir;
+      }
+      if (!((UnityEngine.Object) this.buoyancy != (UnityEngine.Object) null))
+        return;
+      this.buoyancy.ApplyTrail(defaultTrail.Prefab, component.GetContainerForSlotType(defaultTrail.ItemSlot), emitInAir);
+    }
+
+    private void SetAnimationTarget()
+    {
+      // Looked up again in case this runs before Awake has cached the component.
+      if ((UnityEngine.Object) this.dolphinBend == (UnityEngine.Object) null)
+        this.dolphinBend = this.GetComponent<DolphinBend>();
+      if (!((UnityEngine.Object) this.dolphinBend != (UnityEngine.Object) null))
+        return;
+      this.dolphinBend.SetCostume(this.CostumeInstance, this.swim);
+    }
+
+    /// <summary>
+    /// Returns the costume model to the pool along with this object so it is not left behind.
+    /// </summary>
+    private void OnReturnedToPool()
+    {
+      if (!((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null))
+        return;
+      GameObjectPool.ReturnToPool(this.CostumeInstance.cachedGameObject);
+    }
+  }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using CYVATRA.Game.Dolphin;
+using elbeRo.Singleton;
+
+namespace CYVATRA.Show
+{
+  [AddComponentMenu("CYVATRA/Show/LookAtDolphin")]
+  public sealed class LookAtDolphin : elbeRo.General.CachedMonoBehaviour
+  {
+	void LateUpdate ()
+	{
+		Dolphin d = MonoBehaviourSingleton<Dolphin>.Instance;
+		if (d != null)
+		{
+			// This composes onto the current rotation each frame rather than replacing it. The
+			// extra 180 degrees turns around the Y axis.
+			cachedTransform.rotation = cachedTransform.rotation * Quaternion.LookRotation(d.cachedTransform.position - cachedTransform.position) * Quaternion.Euler (0, 180, 0);
+		}
+	}
+}
+}

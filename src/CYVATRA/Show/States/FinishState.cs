@@ -1,0 +1,12 @@
+namespace CYVATRA.Show.States
+{
+	using elbeRo.StateMachine;
+
+	/// <summary>
+	/// This state is being executed when the show finished. 
+	/// Actions inside this state should perform clean up after the show.
+	/// </summary>
+	public sealed class FinishState : AbstractShowState
+	{
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using CYVATRA.Show.LevelElement;
+using elbeRo.Singleton;
+using elbeRo.Attributes;
+using elbeRo.Game.Tricks;
+using elbeRo.General;
+using UnityEngine;
+
+namespace CYVATRA.Show.Tricks
+{
+	public sealed class IceSlideTriggers : CachedMonoBehaviour
+	{
+		[NonSerialized]
+		public int triggerCount;
+
+		[SerializeField]
+		private int triggerCountForSuccess = 2;
+
+		/// <summary>
+		/// Counts every trigger entry from any collider; IceSlide resets it to zero on exit.
+		/// </summary>
+		private void OnTriggerEnter(Collider other)
+		{
+			triggerCount++;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using elbeRo.Client;
+using elbeRo.UI.Window;
+using SocialApi.Platform;
+using System;
+using SocialApi;
+
+namespace CYVATRA.UI.Menu {
+    public sealed class UIPreShowMenu : UIMDSMenu {
+        /// <summary>
+        /// Both the back button and Escape do nothing on this menu, so it is left only by other
+        /// navigation.
+        /// </summary>
+        protected override void NavigateBack(Action onComplete = null) {
+            // we never navigate back from this menu! Just do nothing.
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.Extensions;
+using elbeRo.Localization;
+using elbeRo.UI.Effect;
+using elbeRo.UI.Shake;
+using elbeRo.Utils;
+using CYVATRA.GameLogic;
+using UnityEngine;
+using SelriNex.Unity.Helpers.PlayerData;
+
+namespace CYVATRA.UI.Menu {
+    /// <summary>
+    /// Reward screen. The coins are granted in OnEnable, not when the screen is dismissed.
+    /// </summary>
+    public sealed class UIRewardScreenMenu : UIMDSMenu {
+
+        [SerializeField] private UILabel messageLabel;
+        [SerializeField] private UILabel finishedCoinsLabel;
+        [SerializeField, TextArea(1, 2)] private string thankYouLocaId;
+        [SerializeField, TextArea(1, 2)] private string rewardLocaId;
+
+        protected override void OnEnable() {
+            base.OnEnable();
+            // Each enable adds FacebookButtonCoins again, so showing the screen twice grants the
+            // reward twice.
+            UpdateData();
+        }
+
+        private void UpdateData() {
+            messageLabel.text = Localizer.Get(thankYouLocaId) + "\n" + Localizer.Get(rewardLocaId);
+            // The label and the credited amount come from the same setting, so they always match.
+            finishedCoinsLabel.text = "+ " + GameSettings.FacebookButtonCoins.IntToStringCulture();
+            LocalPlayer.AddCredits(GameSettings.FacebookButtonCoins, MoneyType.Coin,
+                PlayerDataUpdateReasons.RewardAds, "Facebook Reward");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only adds a type to tag slot objects on top of CachedMonoBehaviour.
+/// </summary>
+public class LevelEditorSlotItem : CachedMonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker event with no payload.
+/// </summary>
+public sealed class TrickFinishedEvent : GameEvent
+{
+}

@@ -1,0 +1,10 @@
+namespace elbeRo.Database
+{
+	public interface IIdAsset
+	{
+		/// <summary>
+		/// Id is read-only through this interface.
+		/// </summary>
+		string Id { get; }
+	}
+}

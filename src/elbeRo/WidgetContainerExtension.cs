@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace elbeRo {
+	public static class WidgetContainerExtension {
+		public static void ClearItems<T>(this UIWidgetContainer container, bool includeInactive = false)
+			where T : Component {
+			// Unity also matches T on the container's own object, so that object would be pooled
+			// too.
+			var itemComponents = container.GetComponentsInChildren<T>(includeInactive);
+			for(var i = 0; i < itemComponents.Length; i++) {
+				var itemComponent = itemComponents[i];
+				GameObjectPool.ReturnToPool(itemComponent.gameObject);
+			}
+		}
+	}
+}
