@@ -1,0 +1,96 @@
+// The start: plays the part of the Unity player. It builds each scene the game loads by name,
+// steps the frame loop and reads commands from standard input (see README.md).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Program
+    {
+        private const float FrameTime = 1f / 30f;
+
+        public static int Main(string[] args)
+        {
+            if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "data"));
+            SceneManager.SceneBuilder = Scenes.Build;
+            SceneManager.LoadScene("MainMenu");
+            EngineLoop.Run(30, FrameTime);
+
+            string line;
+            while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                if (line == "quit") break;
+                try { Run(line); }
+                catch (Exception e) { Console.WriteLine("[Host] " + e); }
+            }
+            return 0;
+        }
+
+        private static void Run(string line)
+        {
+            int space = line.IndexOf(' ');
+            string verb = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (verb)
+            {
+                case "click":
+                    GameObject target = FindAny(rest);
+                    if (target == null) { Console.WriteLine("[Host] no active object at " + rest); return; }
+                    EngineInput.Click(target);
+                    EngineLoop.Run(10, FrameTime);
+                    break;
+                case "press":
+                    EngineInput.Press(rest);
+                    EngineLoop.Run(3, FrameTime);
+                    if (EngineInput.PendingPresses.Remove(rest)) Console.WriteLine("[Host] no button labelled " + rest);
+                    EngineLoop.Run(10, FrameTime);
+                    break;
+                case "frames":
+                    int n;
+                    EngineLoop.Run(int.TryParse(rest, out n) ? n : 1, FrameTime);
+                    break;
+                case "screen":
+                    foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                        Print(root, 0);
+                    break;
+                default:
+                    EngineInput.TypeLine(line);
+                    EngineLoop.Run(3, FrameTime);
+                    break;
+            }
+        }
+
+        /// <summary>An object by path ("Root/Child/..."), or by name anywhere when the path finds none.</summary>
+        private static GameObject FindAny(string path)
+        {
+            GameObject found = GameObject.Find(path);
+            if (found != null) return found;
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+                .FirstOrDefault(g => g.activeInHierarchy && g.name == path);
+        }
+
+        private static void Print(Transform t, int depth)
+        {
+            if (!t.gameObject.activeSelf) return;
+            string text = string.Join(" ", t.GetComponents<Component>().Select(LabelText).Where(s => !string.IsNullOrEmpty(s)));
+            Console.WriteLine(new string(' ', depth * 2) + t.name + (text.Length > 0 ? "  \"" + text + "\"" : ""));
+            for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+        }
+
+        /// <summary>The text a label shows: any component's public string property "text".</summary>
+        private static string LabelText(Component c)
+        {
+            PropertyInfo p = c == null ? null : c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance);
+            if (p != null && p.PropertyType == typeof(string)) return p.GetValue(c) as string;
+            FieldInfo f = c == null ? null : c.GetType().GetField("text", BindingFlags.Public | BindingFlags.Instance);
+            return f != null && f.FieldType == typeof(string) ? f.GetValue(c) as string : null;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// The host's scene builders: for each scene the game loads by name, the root objects with the
+// game's own components, as the scene file would hold them. No scene files, no art.
+using UnityEngine;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void Build(string scene)
+        {
+            switch (scene)
+            {
+                case "MainMenu": MainMenu(); break;
+                default: Debug.LogWarning("[Host] no builder for scene " + scene); break;
+            }
+        }
+
+        /// <summary>The boot scene. Filled by the issue "The start: boot to the main menu, and typed commands".</summary>
+        private static void MainMenu()
+        {
+        }
+    }
+}
