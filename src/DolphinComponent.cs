@@ -1,4 +1,6 @@
 using UnityEngine;
+using elbeRo.General;
+using CYVATRA.Game.Dolphin;
 
 [AddComponentMenu ("")]
 public class DolphinComponent : CachedMonoBehaviour

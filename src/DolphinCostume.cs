@@ -1,5 +1,8 @@
 using UnityEngine;
 using UnityEngine.Serialization;
+using elbeRo.Legacy.NGUIExtensions.Base;
+using CYVATRA.Game.Dolphin;
+using elbeRo.Audio;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinCostume")]
 public class DolphinCostume : DolphinComponent
@@ -59,6 +62,9 @@ public class DolphinCostume : DolphinComponent
     Vector3 polaroidOffset = Vector3.zero;
 
     [SerializeField]
+    System.Collections.Generic.List<ParticleSystem> extraParticles = new System.Collections.Generic.List<ParticleSystem>();
+
+    [SerializeField]
     bool unlockViaVideo;
     [SerializeField]
     bool unlockViaIAP;
@@ -97,6 +103,7 @@ public class DolphinCostume : DolphinComponent
     public bool UnlockViaIAP { get { return unlockViaIAP; } set { unlockViaIAP = value; } }
     public string Sku { get { return sku; } set { sku = value; } }
     public Vector3 PolaroidOffset { get { return polaroidOffset; } set { polaroidOffset = value; } }
+    public System.Collections.Generic.List<ParticleSystem> ExtraParticles { get { return extraParticles; } }
 
     AudioObjectComponent idleAudio;
     AudioObjectComponent swimAudio;
@@ -219,6 +226,11 @@ public class DolphinCostume : DolphinComponent
                 break;
             }
         }
+    }
+
+    public void PlayChooseAudio()
+    {
+        PlayAudio(DolphinAudio.Choose);
     }
 
     public void SetIdleVolume(float volume)

@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 [AddComponentMenu("CYVATRA/Level/LevelCYVATRA")]
 public class LevelCYVATRA : CachedMonoBehaviour, IWorldLevel<LevelCYVATRA, WorldCYVATRA>, ILevel {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using System.Linq;
+using CYVATRA.Legacy;
 
 /// <summary>
 /// CYVATRA UI Extension of UIGrid that lists the latest online level editor levels

@@ -1,5 +1,4 @@
 using System;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using CYVATRA.Legacy;
 
 [AddComponentMenu("CYVATRA/UI/Level Editor Grid My Levels")]
 public class LevelEditorGridMyLevels : UIGridExtended

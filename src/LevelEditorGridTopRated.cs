@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Globalization;
 using System.Linq;
 using System;
+using CYVATRA.Legacy;
 
 [AddComponentMenu("CYVATRA/UI/Level Editor Grid TopRated")]
 public class LevelEditorGridTopRated : UIGridExtended

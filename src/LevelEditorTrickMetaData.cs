@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 using DictionaryString = System.Collections.Generic.Dictionary<string, string>;
 using DictionaryStringList = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>;

@@ -6,6 +6,7 @@ using Elvotra.Core.Gameplay;
 using Elvotra.Core.Storage;
 using ElvotraHelpers;
 using System;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 [AddComponentMenu("CYVATRA/UI/Level Editor UI Item Latest")]
 public class LevelEditorUIItemLatest : LevelEditorUIItem

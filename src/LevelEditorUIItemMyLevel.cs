@@ -3,6 +3,7 @@ using CYVATRA;
 using Elvotra.Core.CYVATRA;
 using Elvotra.Core.Storage;
 using ElvotraHelpers;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 [UnityEngine.AddComponentMenu("CYVATRA/UI/Level Editor UI Item MyLevel")]
 public class LevelEditorUIItemMyLevel : LevelEditorUIItem

@@ -1,4 +1,3 @@
-using HutongGames.PlayMaker.Actions;
 using Parse;
 using UnityEngine;
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using CYVATRA.Legacy;
 
 [AddComponentMenu("CYVATRA/UI/Shop Grid")]
 public class ShopGrid : UIGridExtended

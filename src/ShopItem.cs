@@ -1,6 +1,7 @@
 using CYVATRA;
 using CYVATRA.ThirdParty;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 /// <summary>
 /// One costume cell. It shows owned or locked state, price or video button, and the buff

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using CYVATRA.PowerUp;
+using CYVATRA.Legacy;
 
 [AddComponentMenu("CYVATRA/UI/Shop Powers Grid")]
 public class ShopPowersGrid : UIGridExtended 

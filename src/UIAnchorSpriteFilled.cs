@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.UI;
 
 /// <summary> Automatically position a game object to be docked against specified side of the specified UISprite,
 /// following the sprite's fill amount.<br />

@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.UI;
 
 /// <summary> Continuously moves the UI item this script is attached to in the given direction. </summary>
 [AddComponentMenu("ELBERO/UI/UIAutoScroll")]

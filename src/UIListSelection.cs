@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.UI;
 
 /// <summary> Simple item selection script working with just about any kind of array or List. </summary>
 [RequireComponent(typeof(UILabel))]

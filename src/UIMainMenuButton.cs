@@ -1,3 +1,4 @@
+using elbeRo.Legacy.NGUIExtensions.UI;
 public class UIMainMenuButton : UIBase
 {
 	/// <summary>

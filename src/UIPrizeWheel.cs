@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 /// <summary>
 /// Prize wheel menu. The player drags the wheel around its screen-centre pivot; releasing fast

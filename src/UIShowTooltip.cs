@@ -1,3 +1,4 @@
+using elbeRo.Legacy.NGUIExtensions.UI;
 /// <summary> Shows a tooltip while the mouse hovers over the UI item this script is attached to. </summary>
 public class UIShowTooltip : UIBase
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.UI;
 
 
 /// <summary> Converts the label's text to it's upper case form, saves it to the text variable,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 /// <summary>
 /// Dialog for choosing the editor background world and day or night; a locked world can be shown

@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Pooling;
 
 namespace elbeRo {
 	public static class WidgetContainerExtension {

@@ -8,6 +8,9 @@ namespace CYVATRA.Ads
 		None,
 		SpinWheel,
 		SpinWheelAdditional,
-		General
+		General,
+		Menu,
+		ShopInterstitial,
+		EarlyPostTimerUnlockMenu
 	}
 }

@@ -203,6 +203,28 @@ namespace CYVATRA.Ads
             ActivateLocation(AdLocation.None);
         }
 
+        /// <summary>
+        /// Plays a rewarded video and then shows the video menu ("ChartboostVideo") with the
+        /// result, which credits the coins on success; parameters go with the video's tracking.
+        /// </summary>
+        public static void ShowChartboostMenu(Dictionary<string, string> parameters)
+        {
+            var eventParams = new Dictionary<string, object>();
+            foreach (var parameter in parameters)
+            {
+                eventParams[parameter.Key] = parameter.Value;
+            }
+            ShowRewardedVideo(success =>
+            {
+                var menu = MonoBehaviourSingleton<MenuManager>.Instance.GetMenu("ChartboostVideo") as UIChartboostVideoMenu;
+                if (menu)
+                {
+                    menu.UpdateMenu(success);
+                    MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu(menu, null, MenuDeactivationType.Deactivate);
+                }
+            }, AdLocation.General, false, eventParams);
+        }
+
         public static void TryShowCrossPromotion(Action onComplete = null)
         {
             // Shows on every LevelsForCrossPromotion-th started level, for example with 5 on

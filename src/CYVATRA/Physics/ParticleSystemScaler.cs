@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using elbeRo.Extensions;
+using elbeRo.General;
 
 namespace CYVATRA.Physics {
     /// <summary>

@@ -2,6 +2,9 @@ using elbeRo;
 using CYVATRA.Platform.IAP;
 using System.Collections.Generic;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
+using elbeRo.General;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.PowerUp {
     /// <summary>

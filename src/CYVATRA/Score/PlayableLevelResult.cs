@@ -3,7 +3,6 @@ using elbeRo.Platform;
 using elbeRo.Pooling;
 using CYVATRA.Level;
 using SelriNex.Unity.Helpers;
-using SelriNex.Unity.Server;
 
 namespace CYVATRA.Score {
     public abstract class PlayableLevelResult : IPoolObject, ILevelResult<PlayableLevelData> {
@@ -56,7 +55,7 @@ namespace CYVATRA.Score {
             }
 
             // Coins equal to the score are credited on every run, including failed ones.
-            LocalPlayer.AddCredits(Score, MoneyType.Coin, PlayerData.PlayerDataUpdateReasons.LevelComplete, "Level Coins Collected");
+            LocalPlayer.AddCredits(Score, MoneyType.Coin, SelriNex.Unity.Helpers.PlayerData.PlayerDataUpdateReasons.LevelComplete, "Level Coins Collected");
             
             // Stars only ever increase; a worse run does not lower the saved stars.
             if (NewStars > RegularLevel.WonStars) {

@@ -1,6 +1,5 @@
 namespace CYVATRA.Show
 {
-    using DG.Tweening;
     using elbeRo.Audio;
     using elbeRo.EventSystems;
     using elbeRo.EventSystems.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYVATRA.UI;
-using DG.Tweening;
 using elbeRo.Singleton;
 using elbeRo.Audio;
 using elbeRo.EventSystems;

@@ -6,7 +6,6 @@ namespace CYVATRA.Show
 
 	using elbeRo.Singleton;
 
-	using King;
 	using Level;
 
 	/// <summary>

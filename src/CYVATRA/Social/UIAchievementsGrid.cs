@@ -4,6 +4,7 @@ using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Singleton;
 using elbeRo.Platform.Social.Achievements;
 using elbeRo.Extensions;
+using elbeRo;
 
 namespace CYVATRA.Social {
     /// <summary>

@@ -57,7 +57,7 @@ namespace CYVATRA.UI
                 {
                     if (LocalPlayer.HasEnoughCredits(costs, currency))
                     {
-                        LocalPlayer.RemoveCredits(costs, currency, PlayerData.PlayerDataUpdateReasons.BonusFeatures, "Slip Level");
+                        LocalPlayer.RemoveCredits(costs, currency, SelriNex.Unity.Helpers.PlayerData.PlayerDataUpdateReasons.BonusFeatures, "Slip Level");
                         CYVATRA.Level.LevelManager.PendUnlockLevel(nextLevel, true);
 
                         base.OnClick();

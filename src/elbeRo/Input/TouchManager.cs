@@ -96,7 +96,7 @@ namespace elbeRo.Input
                 Ray ray = Camera.main.ScreenPointToRay(screenPosition);
                 // RaycastAll returns hits unsorted, so the closest one has to be picked
                 // explicitly.
-                RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Infinity, LayerMask.value);
+                RaycastHit[] hits = UnityEngine.Physics.RaycastAll(ray, Mathf.Infinity, LayerMask.value);
                 if (hits.Length > 0) {
                     RaycastHit firstHit = hits.ClosestHit();
                     if (firstHit.rigidbody) {

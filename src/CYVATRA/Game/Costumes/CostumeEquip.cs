@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using CYVATRA.Events.Costumes;
 using UnityEngine;
+using elbeRo.General;
+using elbeRo.EventSystems;
+using elbeRo.Pooling;
 
 namespace CYVATRA.Game.Costumes
 {

@@ -15,6 +15,7 @@ using CYVATRA.World;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using elbeRo;
 
 namespace CYVATRA.Level.UI {
     [AddComponentMenu("CYVATRA/UI/LevelSelectionGrid")]
@@ -77,7 +78,7 @@ namespace CYVATRA.Level.UI {
         /// log an error and are skipped.
         /// </summary>
         public override void FillGrid() {
-            Grid.ClearItems(false);
+            Grid.ClearItems<AbstractLevelItem>(false);
 
             if (WorldManager.CurrentWorld == null) {
                 Debug.LogError("UILevelSelectionGrid.FillGrid: LevelManager current world not set!");

@@ -13,8 +13,6 @@ using CYVATRA.Show;
 using CYVATRA.Show.Actions;
 using OnevsOne.GameSystem;
 using OnevsOne.Multiplayer.Rewards;
-using P31.RestKit;
-using P31.RestKit.MiniJSON;
 using Rewards;
 using UnityEngine;
 

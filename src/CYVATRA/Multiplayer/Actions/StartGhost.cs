@@ -14,8 +14,6 @@ using CYVATRA.Show.Actions;
 using CYVATRA.Show.Tricks;
 using OnevsOne.GameSystem;
 using OnevsOne.Multiplayer.Rewards;
-using P31.RestKit;
-using P31.RestKit.MiniJSON;
 using Rewards;
 using UnityEngine;
 

@@ -11,8 +11,6 @@ using CYVATRA.Reward;
 using CYVATRA.Score;
 using CYVATRA.Show.Actions;
 using OnevsOne.GameSystem;
-using P31.RestKit;
-using P31.RestKit.MiniJSON;
 using Rewards;
 using UnityEngine;
 

@@ -12,8 +12,6 @@ using CYVATRA.Score;
 using CYVATRA.Show.Actions;
 using CYVATRA.UI;
 using OnevsOne.GameSystem;
-using P31.RestKit;
-using P31.RestKit.MiniJSON;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

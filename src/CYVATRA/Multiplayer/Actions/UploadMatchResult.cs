@@ -12,8 +12,6 @@ using CYVATRA.Reward;
 using CYVATRA.Score;
 using CYVATRA.Show.Actions;
 using CYVATRA.Shop;
-using P31.RestKit;
-using P31.RestKit.MiniJSON;
 using Rewards;
 using UnityEngine;
 

@@ -9,6 +9,7 @@ using CYVATRA.Multiplayer.ViewModels;
 using CYVATRA.Legacy;
 using System.Collections;
 using UnityEngine;
+using elbeRo;
 
 namespace CYVATRA.Multiplayer.UI
 {

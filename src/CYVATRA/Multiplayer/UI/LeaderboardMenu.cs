@@ -17,7 +17,6 @@ using elbeRo.Localization;
 using elbeRo.Serialization;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;
-using SelriNex.Unity.Server;
 using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.Multiplayer.UI

@@ -3,6 +3,7 @@ using elbeRo;
 using elbeRo.Database;
 using CYVATRA.Platform.IAP.Components;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.Platform.IAP
 {

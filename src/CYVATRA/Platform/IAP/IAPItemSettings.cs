@@ -4,6 +4,8 @@ using elbeRo;
 using elbeRo.Database;
 using CYVATRA.Platform.IAP.Components;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
+using elbeRo.Attributes;
 
 namespace CYVATRA.Platform.IAP
 {

@@ -29,6 +29,10 @@ namespace CYVATRA.Platform.IAP {
             set { CloudSave.SetBool("CoinDoubler", value, (target, cloud) => { return target ? true : cloud; }); }
         }
         #endregion
+
+        public static string UnlockAllEditorItemSKU {
+            get { return IAPItemDatabase.GetArrayOfItemSkusWithComponent<Components.LevelEditorComponent>()[0]; }
+        }
         #endregion
 
         #region Inventory

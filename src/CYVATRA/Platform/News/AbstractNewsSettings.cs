@@ -5,6 +5,8 @@ using elbeRo.Utilities;
 using CYVATRA.Game.Costumes;
 using CYVATRA.Platform.PushNotifications;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
+using elbeRo.Localization;
 
 namespace CYVATRA.Platform.News
 {

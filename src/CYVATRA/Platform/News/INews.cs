@@ -1,3 +1,4 @@
+using elbeRo.Legacy.NGUIExtensions.Base;
 namespace CYVATRA.Platform.News
 {
     /// <summary>

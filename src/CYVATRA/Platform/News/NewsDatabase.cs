@@ -4,6 +4,8 @@ using elbeRo.Attributes;
 using elbeRo.Database;
 using Localization;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
+using elbeRo.Singleton;
 
 namespace CYVATRA.Platform.News
 {

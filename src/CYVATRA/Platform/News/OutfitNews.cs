@@ -5,6 +5,8 @@ using elbeRo.Utilities;
 using CYVATRA.Game.Costumes;
 using CYVATRA.UI.Shop;
 using UnityEngine;
+using elbeRo.Legacy.NGUIExtensions.Base;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.Platform.News
 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using elbeRo;
-using Localization;
+using elbeRo.Localization;
+using elbeRo.Platform;
+using elbeRo.Singleton;
 using UnityEngine;
 
 namespace CYVATRA.Platform.PushNotifications

@@ -4,9 +4,11 @@ using elbeRo;
 using elbeRo.Attributes;
 using elbeRo.Database;
 using elbeRo.Utilities;
-using Localization;
+using elbeRo.Localization;
+using elbeRo.Platform;
 using CYVATRA.Platform.PushNotifications.Components;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.Platform.PushNotifications
 {

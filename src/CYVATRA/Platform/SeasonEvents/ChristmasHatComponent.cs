@@ -1,6 +1,7 @@
 using elbeRo;
 using elbeRo.Attributes;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.Platform.SeasonEvents
 {

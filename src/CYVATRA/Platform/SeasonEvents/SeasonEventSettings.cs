@@ -4,6 +4,7 @@ using elbeRo.Attributes;
 using elbeRo.Database;
 using CYVATRA.Game.Costumes;
 using UnityEngine;
+using elbeRo.AssetVerifier.Attributes;
 
 namespace CYVATRA.Platform.SeasonEvents
 {

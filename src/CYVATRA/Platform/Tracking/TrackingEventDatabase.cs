@@ -5,6 +5,7 @@ namespace CYVATRA.Platform.Tracking
     using elbeRo.Attributes;
     using elbeRo.Database;
     using UnityEngine;
+    using elbeRo.AssetVerifier.Attributes;
 
     public sealed class TrackingEventDatabase : AbstractDatabase<TrackingEventData>
     {

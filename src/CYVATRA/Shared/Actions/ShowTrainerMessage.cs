@@ -3,6 +3,7 @@ using elbeRo.Extensions;
 using elbeRo.General;
 using CYVATRA.UI.Dialogues;
 using UnityEngine;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.Shared.Actions
 {

@@ -5,7 +5,6 @@ using elbeRo.General;
 using elbeRo.Attributes;
 using elbeRo.Platform;
 using CYVATRA.UI;
-using DG.Tweening;
 
 namespace CYVATRA.Show.Tricks {
   public struct AudienceBonusData {

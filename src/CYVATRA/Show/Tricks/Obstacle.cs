@@ -1,5 +1,4 @@
 using System.Collections;
-using DG.Tweening;
 using elbeRo;
 using elbeRo.General;
 using elbeRo.EventSystems;
@@ -10,7 +9,6 @@ using CYVATRA.DataHandling;
 using CYVATRA.DataHandling.Model.Training;
 using CYVATRA.Game;
 using CYVATRA.UI;
-using P31RestKit;
 using UnityEngine;
 
 namespace CYVATRA.Show.Tricks {

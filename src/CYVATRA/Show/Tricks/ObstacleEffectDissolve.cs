@@ -1,4 +1,3 @@
-using DG.Tweening;
 using elbeRo.General;
 using elbeRo.Pooling;
 using System.Collections.Generic;

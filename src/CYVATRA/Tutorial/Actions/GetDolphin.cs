@@ -1,5 +1,4 @@
 using CYVATRA.Game.Dolphin;
-using CYVATRA.Game.Gems;
 using CYVATRA.Show.Actions;
 using UnityEngine;
 

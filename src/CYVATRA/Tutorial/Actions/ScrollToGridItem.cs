@@ -1,11 +1,9 @@
-using elbeRo.ExtendedStateMachine.StorySequence;
 using elbeRo.StateMachine.Parameters;
 using CYVATRA.Legacy;
 using UnityEngine;
 
 namespace CYVATRA.Tutorial.Actions
 {
-    using elbeRo.StateMachine.StorySequence;
     using Shared.Actions;
 
     /// <summary>

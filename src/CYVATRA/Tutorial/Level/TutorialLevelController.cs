@@ -1,4 +1,3 @@
-using CYVATRA.Game.Gems;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;
 using CYVATRA.Platform.IAP;

@@ -6,7 +6,6 @@ using CYVATRA.GameLogic;
 using CYVATRA.Shop;
 using CYVATRA.Shop.Packages.Provider;
 using CYVATRA.Shop.UI;
-using SelriNex.Unity.Annotations;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
 

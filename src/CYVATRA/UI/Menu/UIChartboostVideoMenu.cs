@@ -98,7 +98,7 @@ namespace CYVATRA.UI.Menu {
 
 		private void RewardCoins() {
 			int numCoins = GameSettings.RewardedVideoCoins;
-			LocalPlayer.AddCredits(numCoins, MoneyType.Coin, PlayerData.PlayerDataUpdateReasons.RewardAds, "Video Reward");
+			LocalPlayer.AddCredits(numCoins, MoneyType.Coin, SelriNex.Unity.Helpers.PlayerData.PlayerDataUpdateReasons.RewardAds, "Video Reward");
 
 			// Listeners receive the same coin count that was credited.
 			AbstractSingleton<elbeRo.EventSystems.EventSystem>.Instance.SendEvent<CYVATRA.Events.WatchedVideoEvent>((CYVATRA.Events.WatchedVideoEvent ev) => {

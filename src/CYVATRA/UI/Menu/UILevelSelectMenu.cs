@@ -14,7 +14,6 @@ using CYVATRA.World;
 using CYVATRA.Audio;
 using elbeRo.Audio;
 using SelriNex.Unity.Helpers;
-using SelriNex.Unity.Metrics;
 using CYVATRA.Game.Costumes;
 using CYVATRA.UI.Rate;
 using CYVATRA.UI.Shop.Tutorial;

@@ -11,6 +11,7 @@ using CYVATRA.Events.World;
 using elbeRo.EventSystems;
 using CYVATRA.GameLogic.ValueProviders;
 using Coroutine = elbeRo.General.Coroutine;
+using elbeRo;
 
 namespace CYVATRA.UI.Menu {
 	[AddComponentMenu("CYVATRA/UI/UIWorldSelectionGrid")]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using elbeRo.Legacy.NGUIExtensions.Base;
 
 namespace CYVATRA.UI.PrizeWheel
 {

@@ -118,7 +118,7 @@ namespace elbeRo.UI.Window
 
 		protected virtual void Update()
 		{
-			if(Input.GetKeyDown(KeyCode.Escape) && UseBackButton)
+			if(UnityEngine.Input.GetKeyDown(KeyCode.Escape) && UseBackButton)
 			{
 				PerformDefaultAction();
 			}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using elbeRo.StateMachine.Parameters;
-using Spil.Platform;
-using Spil.Platform.Models;
 using CYVATRA.LevelEditor.UI;
 using CYVATRA.LevelEditor.UI.Dialogues;
 using CYVATRA.Show.Actions;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using elbeRo.Localization;
+using CYVATRA.Platform.IAP;
 using UnityEngine;
 
 namespace CYVATRA.LevelEditor.UI.Dialogues

@@ -1,7 +1,7 @@
 using elbeRo.Attributes;
 using elbeRo.Database;
 using elbeRo.Game;
-using Localization;
+using elbeRo.Localization;
 using UnityEngine;
 
 namespace CYVATRA.Platform.PushNotifications.Components

@@ -1,0 +1,35 @@
+using CYVATRA.Shop.Packages.Unlockables;
+
+namespace CYVATRA.Game.DressUp
+{
+    /// <summary>
+    /// An item of the dress-up menu. It is bought for coins or won; owning it is cloud-saved and
+    /// can only go from false to true.
+    /// </summary>
+    public abstract class DressUpItem : AbstractPrizeItem
+    {
+        public override PrizeRewardType RewardType { get { return PrizeRewardType.DressUpItem; } }
+
+        public override bool IsUnlocked
+        {
+            get { return UnlockType == UnlockType.InitiallyOwned || CloudSave.GetBool("DressUp." + Id + ".Unlocked", (local, cloud) => local || cloud, false); }
+            set { CloudSave.SetBool("DressUp." + Id + ".Unlocked", value, (target, cloud) => target || cloud); }
+        }
+
+        public void Unlock()
+        {
+            IsUnlocked = true;
+        }
+
+        /// <summary>
+        /// Refused (false, nothing spent) when it is owned already or the coins are too few.
+        /// </summary>
+        public bool TryBuy()
+        {
+            if (IsUnlocked || !LocalPlayer.RemoveCredits(CoinPrice, MoneyType.Coin, "ItemBought", "DressUp"))
+                return false;
+            Unlock();
+            return true;
+        }
+    }
+}

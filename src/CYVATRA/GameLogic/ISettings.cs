@@ -1,0 +1,9 @@
+namespace CYVATRA.GameLogic
+{
+    /// <summary>
+    /// Marks a settings asset.
+    /// </summary>
+    public interface ISettings
+    {
+    }
+}

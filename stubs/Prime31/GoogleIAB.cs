@@ -1,0 +1,99 @@
+// Stand-in for Prime31's Google in-app billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase,
+// GoogleSkuInfo). A store that answers unpaid: billing starts, the inventory is empty, every purchase
+// is cancelled and nothing can be consumed. Answers come on a later frame, as the plugin's do. Only a
+// test's own call to GoogleIABManager.SimulatePurchaseForTest makes a purchase succeed.
+using System;
+using System.Collections.Generic;
+
+namespace Prime31
+{
+	public static class GoogleIAB
+	{
+		public static void init(string publicKey)
+		{
+			UnityEngine.Debug.Log("[GoogleIAB] init");
+			StubLoop.Later(() => GoogleIABManager.billingSupportedEvent?.Invoke());
+		}
+
+		public static void setAutoVerifySignatures(bool shouldVerify)
+		{
+		}
+
+		public static void queryInventory(string[] skus)
+		{
+			StubLoop.Later(() => GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(), new List<GoogleSkuInfo>()));
+		}
+
+		public static void purchaseProduct(string sku, string developerPayload = "")
+		{
+			UnityEngine.Debug.Log("[GoogleIAB] purchase " + sku + ": cancelled (no store here)");
+			StubLoop.Later(() => GoogleIABManager.purchaseFailedEvent?.Invoke("User canceled", 1));
+		}
+
+		public static void consumeProduct(string sku)
+		{
+			StubLoop.Later(() => GoogleIABManager.consumePurchaseFailedEvent?.Invoke("Item not owned: " + sku));
+		}
+	}
+
+	public static class GoogleIABManager
+	{
+		public static Action billingSupportedEvent;
+		public static Action<string> billingNotSupportedEvent;
+		public static Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+		public static Action<string> queryInventoryFailedEvent;
+		public static Action<string, string> purchaseCompleteAwaitingVerificationEvent;
+		public static Action<GooglePurchase> purchaseSucceededEvent;
+		public static Action<string, int> purchaseFailedEvent;
+		public static Action<GooglePurchase> consumePurchaseSucceededEvent;
+		public static Action<string> consumePurchaseFailedEvent;
+
+		/// <summary>Stand-in only, for tests: reports the purchase as paid.</summary>
+		public static void SimulatePurchaseForTest(GooglePurchase purchase)
+		{
+			purchaseSucceededEvent?.Invoke(purchase);
+		}
+	}
+
+	public class GooglePurchase
+	{
+		public enum GooglePurchaseState
+		{
+			Purchased,
+			Canceled,
+			Refunded
+		}
+
+		public string orderId;
+		public string productId;
+		public long purchaseTime;
+		public GooglePurchaseState purchaseState;
+		public string purchaseToken;
+
+		public override string ToString()
+		{
+			return string.Format("<GooglePurchase> productId: {0}, orderId: {1}, state: {2}, time: {3}", productId, orderId, purchaseState, purchaseTime);
+		}
+	}
+
+	public class GoogleSkuInfo
+	{
+		public string productId;
+		public string title;
+		public string description;
+		public string price;
+
+		public override string ToString()
+		{
+			return string.Format("<GoogleSkuInfo> productId: {0}, title: {1}, price: {2}", productId, title, price);
+		}
+	}
+
+	public static class Utils
+	{
+		public static void logObject(object obj)
+		{
+			UnityEngine.Debug.Log(Newtonsoft.Json.JsonConvert.SerializeObject(obj));
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using System.Reflection;
+using CYVATRA.Multiplayer;
+using CYVATRA.Multiplayer.UI;
+using CYVATRA.Show;
+using CYVATRA.UI;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.Platform;
+using elbeRo.Pooling;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The studio framework (elbeRo) through the game classes that use it.
+    public class FrameworkTests
+    {
+        // Sets a serialized field, as the scene would.
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static UIAudienceCountUp CountUp(string name, Transform target)
+        {
+            var go = new GameObject(name);
+            var countUp = go.AddComponent<UIAudienceCountUp>();
+            SetField(countUp, "label", new GameObject("Label").AddComponent<UILabel>());
+            countUp.target = target;
+            return countUp;
+        }
+
+        [Fact]
+        public void PauseEventReachesListeningCountUpButNotOneThatStoppedListening()
+        {
+            EngineLoop.Reset();
+            var dolphin = new GameObject("Dolphin").transform;
+            var listening = CountUp("Listening", dolphin);
+            var stopped = CountUp("Stopped", dolphin);
+            stopped.enabled = false;
+            listening.Show("+10", Color.white);
+            stopped.Show("+10", Color.white);
+
+            EventSystem.Instance.SendEvent<GamePauseEvent>(e => e.Paused = true);
+            EngineLoop.Run(180);
+
+            // The paused popup still holds (and follows its target); the other one has gone.
+            Assert.Same(dolphin, listening.target);
+            Assert.Null(stopped.target);
+        }
+
+        [Fact]
+        public void WeakSingletonIsFoundThenClearedWhenItsSceneGoes()
+        {
+            EngineLoop.Reset();
+            var show = new GameObject("TrickEditorShow").AddComponent<TrickEditorShow>();
+            Assert.Same(show, TrickEditorShow.Instance);
+
+            SceneManager.LoadScene("LevelEditor");
+            EngineLoop.Run(2);
+
+            Assert.Null(TrickEditorShow.Instance);
+        }
+
+        [Fact]
+        public void CollectMessageReturnsToPoolAndIsReused()
+        {
+            EngineLoop.Reset();
+            var prefab = new GameObject("CollectMessage");
+            prefab.SetActive(false);
+            var image = new GameObject("Image").AddComponent<UISprite>();
+            image.transform.SetParent(prefab.transform, false);
+            SetField(prefab.AddComponent<CollectMessage>(), "image", image);
+
+            GameObject first = GameObjectPool.Instantiate(prefab);
+            first.SetActive(true);
+            first.GetComponent<CollectMessage>().DropOut(Vector3.zero, new Vector3(2f, 1f, 0f));
+            EngineLoop.Run(90);
+
+            Assert.False(first.activeSelf);
+            Assert.Same(first, GameObjectPool.Instantiate(prefab));
+        }
+
+        [Fact]
+        public void RecordedPathSurvivesPlayerPrefsRoundTrip()
+        {
+            EngineLoop.Reset();
+            var path = new[] { new TimePoint(new Vector3(1f, 2f, 3f), 0.5f), new TimePoint(new Vector3(-4f, 5f, 0f), 1f) };
+
+            PlayerPrefsManager.SetObject("FrameworkTests.Path", path);
+            PlayerPrefsManager.Save();
+            TimePoint[] loaded = PlayerPrefsManager.GetObject<TimePoint[]>("FrameworkTests.Path");
+
+            Assert.Equal(2, loaded.Length);
+            Assert.Equal(-4f, loaded[1].position.x);
+            Assert.Equal(5f, loaded[1].position.y);
+            Assert.Equal(1f, loaded[1].time);
+        }
+
+        [Fact]
+        public void AudienceMessageShowsLocalizedText()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("AudienceMessage");
+            var label = go.AddComponent<UILabel>();
+            go.AddComponent<AudienceMessage>();
+
+            Assert.Equal("Nobody is watching yet", label.text);
+        }
+    }
+}
