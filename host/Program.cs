@@ -18,6 +18,7 @@ namespace Host
             if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "data"));
             SceneManager.SceneBuilder = Scenes.Build;
+            MainMenuScene.InitializeGame();
             SceneManager.LoadScene("MainMenu");
             EngineLoop.Run(30, FrameTime);
 

@@ -18,6 +18,7 @@ namespace Host
         /// <summary>The boot scene. Filled by the issue "The start: boot to the main menu, and typed commands".</summary>
         private static void MainMenu()
         {
+            MainMenuScene.Build();
         }
     }
 }

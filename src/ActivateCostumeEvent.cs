@@ -1,3 +1,5 @@
+using CYVATRA.Events;
+
 /// <summary>
 /// Pooled event; the reset clears Id and Activate so a reused instance carries no stale costume.
 /// </summary>

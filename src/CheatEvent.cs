@@ -1,3 +1,5 @@
+using CYVATRA.Events;
+
 /// <summary>
 /// Pooled event; on reset Type falls back to ResetCostume.
 /// </summary>

@@ -1,4 +1,10 @@
 using UnityEngine;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using CYVATRA;
+using CYVATRA.Game.Dolphin;
+using CYVATRA.Physics;
+using Coroutine = elbeRo.General.Coroutine;
 using System.Collections;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinBend")]

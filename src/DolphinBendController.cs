@@ -1,4 +1,5 @@
 using UnityEngine;
+using CYVATRA.Physics;
 
 [RequireComponent(typeof(DolphinBend))]
 public class DolphinBendController : DolphinComponent

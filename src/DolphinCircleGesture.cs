@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Input;
 using System.Collections.Generic;
 using System.Linq;
 

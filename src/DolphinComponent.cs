@@ -1,5 +1,6 @@
 using UnityEngine;
 using elbeRo.General;
+using elbeRo.Extensions;
 using CYVATRA.Game.Dolphin;
 
 [AddComponentMenu ("")]

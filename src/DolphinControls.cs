@@ -1,4 +1,10 @@
 using UnityEngine;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.Singleton;
+using CYVATRA.Events;
+using CYVATRA.Game.Dolphin;
+using CYVATRA.Physics;
 using CYVATRA.PowerUp;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinControls")]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
+using CYVATRA;
 using elbeRo.Legacy.NGUIExtensions.Base;
 using CYVATRA.Game.Dolphin;
 using elbeRo.Audio;
@@ -187,7 +188,7 @@ public class DolphinCostume : DolphinComponent
 
     public void PlayAudio(DolphinAudio type)
     {
-        if (AutoCreatedMonoBehaviourSingleton<AudioManager>.Instance)
+        // AudioManager is a static class here, so it is always there.
         {
             switch (type)
             {

@@ -1,4 +1,6 @@
 using UnityEngine;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
 using System.Linq;
 
 /// <summary>

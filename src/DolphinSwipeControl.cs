@@ -1,4 +1,7 @@
 using UnityEngine;
+using elbeRo.Input;
+using CYVATRA.Game.Dolphin;
+using CYVATRA.Tutorial;
 using System.Collections;
 using System.Collections.Generic;
 using System;

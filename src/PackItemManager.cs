@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using CYVATRA.UI.Dialogues;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
 using UnityEngine;
 
 /// <summary>
@@ -52,7 +54,7 @@ public class PackItemManager : MonoBehaviourSingleton<PackItemManager>
                     var menu = MonoBehaviourSingleton<MenuManager>.Instance.GetMenu(nextMenu);
                     if (menu)
                     {
-                        var offerPackItem = menu.GetComponent<OfferShopPackItem>(true);
+                        var offerPackItem = menu.GetComponentInChildren<OfferShopPackItem>(true);
                         offerPackItem.SetCostumes(packItem.Costumes, packItem.FlipHorizontally);
                         offerPackItem.UpdateLabels(packItem);
                     }

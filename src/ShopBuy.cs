@@ -1,4 +1,14 @@
 using UnityEngine;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Platform.IAP;
+using CYVATRA.Shop;
+using CYVATRA.Social;
+using CYVATRA.UI;
+using CYVATRA.UI.Dialogues;
+using elbeRo.Localization;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
 
 /// <summary>
 /// Controls the button / label / etc. for buy / choose costume menu based on current selection in shop window.
@@ -19,7 +29,7 @@ public class ShopBuy : MonoBehaviour
     [SerializeField]
     private UILabel buttonLabel;
 
-    private DolphinCostume selected;
+    private CostumeItem selected;
 
     private void OnEnable()
     {
@@ -34,9 +44,9 @@ public class ShopBuy : MonoBehaviour
     {
         if (selected.UnlockViaIAP)
         {
-            MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(false, null, null, () =>
+            MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(null, false, null, null, () =>
             {
-                Singleton<IAPManager>.Instance.PurchaseItem(selected.Sku);
+                Singleton<IAPManager>.Instance.PurchaseItem(selected.IapItem.Sku);
             }, null);
         }
         else
@@ -58,7 +68,7 @@ public class ShopBuy : MonoBehaviour
             else
             {
                 // The actual purchase happens once the Shop menu is active, through ShopGrid.Buy.
-                MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("Shop", OnShopMenuActivated, MenuDeactivationType.Deactivate);
+                MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("Shop", () => OnShopMenuActivated(MonoBehaviourSingleton<MenuManager>.Instance.GetMenu("Shop")), MenuDeactivationType.Deactivate);
             }
         }
     }
@@ -93,14 +103,14 @@ public class ShopBuy : MonoBehaviour
         // The costume to show is passed in through PlayerPrefs. A value of -1 means none is
         // selected, and then the panel keeps its old contents.
         int buyItemId = PlayerPrefs.GetInt("CurrentBuyItem", -1);
-        if (buyItemId != -1 && MonoBehaviourSingleton<CostumeManager>.Instance)
+        if (buyItemId != -1 && CostumeDatabase.GetCostumeItem(buyItemId))
         {
-            selected = MonoBehaviourSingleton<CostumeManager>.Instance.GetCostume(buyItemId);
+            selected = CostumeDatabase.GetCostumeItem(buyItemId);
 
             string price = string.Empty;
             if (selected.UnlockViaIAP && Singleton<IAPManager>.Instance.IsConnected)
             {
-                Singleton<IAPManager>.Instance.GetPrice(selected.Sku, out price);
+                Singleton<IAPManager>.Instance.GetPrice(selected.IapItem.Sku, out price);
                 if (buttonLabel != null) buttonLabel.text = price;
             }
             else
@@ -111,13 +121,13 @@ public class ShopBuy : MonoBehaviour
             if (airTime)
             {
                 // Stats are stored as fractions. Example: airTime 1.25 is shown as "125%".
-                int integer = Mathf.RoundToInt((selected.airTime * 100));
+                int integer = Mathf.RoundToInt((selected.AirTime * 100));
                 airTime.text = integer.ToString() + "%";
                 // Green marks an improvement over the worn costume. Costumes sold through the
                 // store are always shown in yellow.
                 airTime.color =
-                    MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume.airTime < selected.airTime ?
-                        Color.green : MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume.airTime > selected.airTime ?
+                    CostumeManager.CurrentCostume.AirTime < selected.AirTime ?
+                        Color.green : CostumeManager.CurrentCostume.AirTime > selected.AirTime ?
                         Color.white : Color.white;
                 if (selected.UnlockViaIAP)
                 {
@@ -127,11 +137,11 @@ public class ShopBuy : MonoBehaviour
 
             if (speed)
             {
-                int integer = Mathf.RoundToInt((selected.speed * 100));
+                int integer = Mathf.RoundToInt((selected.Speed * 100));
                 speed.text = integer.ToString() + "%";
                 speed.color =
-                    MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume.speed < selected.speed ?
-                        Color.green : MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume.speed > selected.speed ?
+                    CostumeManager.CurrentCostume.Speed < selected.Speed ?
+                        Color.green : CostumeManager.CurrentCostume.Speed > selected.Speed ?
                         Color.white : Color.white;
                 if (selected.UnlockViaIAP)
                 {

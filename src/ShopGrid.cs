@@ -1,7 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using CYVATRA;
+using CYVATRA.Game.Costumes;
 using CYVATRA.Legacy;
+using CYVATRA.Shop;
+using CYVATRA.UI.Shop;
+using elbeRo.EventSystems;
+using elbeRo.Platform;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
 
 [AddComponentMenu("CYVATRA/UI/Shop Grid")]
 public class ShopGrid : UIGridExtended
@@ -44,10 +53,10 @@ public class ShopGrid : UIGridExtended
 	
 	public override void FillGrid()
 	{
-		if (!MonoBehaviourSingleton<CostumeManager>.Instance)
+		if (!CostumeManager.CurrentCostume)
 			return;
 		
-		int selectedId = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+		int selectedId = CostumeManager.SelectedCostumeID;
 		
 		// return all active items
 		ShopItem[] items = GetComponentsInChildren<ShopItem>();
@@ -80,11 +89,11 @@ public class ShopGrid : UIGridExtended
 		}
 
 		// add costumes
-		DolphinCostume[] costumes = MonoBehaviourSingleton<CostumeManager>.Instance.costumes;
-		DolphinCostume newCostume = CostumeManager.GetNewCostume();
-		for (int i = 0; i < costumes.Length; i++)
+		List<CostumeItem> costumes = CostumeDatabase.GetAllItems();
+		CostumeItem newCostume = CostumeManager.GetNewCostume();
+		for (int i = 0; i < costumes.Count; i++)
 		{
-			DolphinCostume costume = costumes[i];
+			CostumeItem costume = costumes[i];
 			if (costume.IsVisible)
 			{
 				GameObject item = GameObjectPool.Instantiate (gridItemPrefab, cachedTransform);
@@ -103,7 +112,7 @@ public class ShopGrid : UIGridExtended
 				
 				// If no visible costume matches the selected id, selected keeps whatever value it
 				// had before this refill.
-				if ( selectedId == costume.Id )
+				if ( selectedId == costume.CostumeId )
 				{
 					selected = shopItem;
 				}
@@ -177,19 +186,19 @@ public class ShopGrid : UIGridExtended
 		// useScrollTo comes back on in OnDisable, so turning it off with DisableScrollTo lasts
 		// only while the grid stays enabled.
 		if (useScrollTo) {
-			if (!MonoBehaviourSingleton<CostumeManager>.Instance || Items == null)
+			if (!CostumeManager.CurrentCostume || Items == null)
 				return;
 			
-			int idToScrollTo = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+			int idToScrollTo = CostumeManager.SelectedCostumeID;
 			
-			DolphinCostume nC = CostumeManager.GetNewCostume();
+			CostumeItem nC = CostumeManager.GetNewCostume();
 			if (nC) {
 				// The new-costume key is cleared the first time it is read, so the grid jumps to a
 				// new costume just once per id.
-				bool shouldShow = PlayerPrefsManager.GetBool ("ShouldShowNewCostume" + nC.Id, true);
+				bool shouldShow = PlayerPrefsManager.GetBool ("ShouldShowNewCostume" + nC.CostumeId, true);
 				if (shouldShow) {
-					PlayerPrefsManager.SetBool ("ShouldShowNewCostume" + nC.Id, false);
-					idToScrollTo = nC.Id;	
+					PlayerPrefsManager.SetBool ("ShouldShowNewCostume" + nC.CostumeId, false);
+					idToScrollTo = nC.CostumeId;	
 				}
 			}
 			
@@ -212,7 +221,7 @@ public class ShopGrid : UIGridExtended
 					if (expOffer.Costume == offer.DolphinCostume)
 						itemToShow = elem;
 				}
-				else if (item && item.Costume.Id == idToScrollTo)
+				else if (item && item.Costume.CostumeId == idToScrollTo)
 				{
 					itemToShow = elem;
 					break;
@@ -254,7 +263,7 @@ public class ShopGrid : UIGridExtended
 		}
 
 		if (selected != null) {
-			UIShopMenu shopMenu = MonoBehaviourSingleton<MenuManager>.Instance.currentMenu as UIShopMenu;
+			AbstractShopMenu shopMenu = MonoBehaviourSingleton<MenuManager>.Instance.CurrentMenu as AbstractShopMenu;
 			if (shopMenu != null) {
 				shopMenu.UpdatePolaroid (selected.Costume.PreviewImage, selected.Costume.PolaroidOffset);
 			}
@@ -279,7 +288,7 @@ public class ShopGrid : UIGridExtended
 		ShopItem item = param as ShopItem;
 		if ( item )
 		{
-			MonoBehaviourSingleton<CostumeManager>.Instance.SelectCostume(item.Costume.Id);
+			CostumeManager.SetCostume(item.Costume);
 			
 			// update all items
 			foreach (UIGridItem i in Items)
@@ -292,7 +301,7 @@ public class ShopGrid : UIGridExtended
 		}
 	}
 
-	internal void Buy(DolphinCostume costume)
+	internal void Buy(CostumeItem costume)
 	{
 		// Video and IAP unlocks go through even when the player cannot afford the price; coins are
 		// taken only for plain purchases.
@@ -308,9 +317,9 @@ public class ShopGrid : UIGridExtended
 
 			// The buy is recorded before the grid item is looked up and refreshed, so OnBought and
 			// SelectItem see the costume as owned.
-			MonoBehaviourSingleton<CostumeManager>.Instance.BuyCostume(costume.Id);
+			CostumeManager.BuyCostume(costume);
 
-			ShopItem item = GetItem(costume.Id);
+			ShopItem item = GetItem(costume.CostumeId);
 			ScrollTo(item.Index, true);
 			BroadcastMessage("OnBought", costume, SendMessageOptions.DontRequireReceiver);
 
@@ -319,7 +328,7 @@ public class ShopGrid : UIGridExtended
 		}
 	}
 
-	private List<DolphinCostume> lastPackCostumes;
+	private List<CostumeItem> lastPackCostumes;
 	/// <summary>
 	/// The pack costumes are kept in a field because the scroll callback takes no argument for
 	/// them.
@@ -341,14 +350,14 @@ public class ShopGrid : UIGridExtended
 			for(int i = 0; i<lastPackCostumes.Count;i++)
 			{
 				BroadcastMessage("OnBought", lastPackCostumes[i], SendMessageOptions.DontRequireReceiver);
-				ShopItem item = GetItem (lastPackCostumes [i].Id);
+				ShopItem item = GetItem (lastPackCostumes [i].CostumeId);
 				item.ShowConfetti ();
 			}
 
 			// The sound comes from the second-to-last pack costume, so a pack needs at least two
 			// costumes here.
-			ShopItem item2 = GetItem (lastPackCostumes [lastPackCostumes.Count - 2].Id);
-			item2.Costume.PlayAudio(DolphinAudio.Choose);
+			ShopItem item2 = GetItem (lastPackCostumes [lastPackCostumes.Count - 2].CostumeId);
+			item2.Costume.CostumePrefab.PlayChooseAudio();
 		}
 
 		
@@ -363,12 +372,17 @@ public class ShopGrid : UIGridExtended
 		for (int i = 0, imax = items.Length; i < imax; i++)
 		{
 			ShopItem item = items[i];
-			if ( item.Costume && item.Costume.Id == id )
+			if ( item.Costume && item.Costume.CostumeId == id )
 			{
 				return item;
 			}
 		}
 		
 		return null;
+	}
+
+	public ShopItem GetItem(CostumeItem costume)
+	{
+		return costume ? GetItem(costume.CostumeId) : null;
 	}
 }

@@ -1,5 +1,19 @@
 using CYVATRA;
+using CYVATRA.Ads;
+using CYVATRA.Events.Costumes;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Shop;
+using CYVATRA.Shop.Packages.Unlockables;
+using CYVATRA.Social;
 using CYVATRA.ThirdParty;
+using CYVATRA.UI;
+using CYVATRA.UI.Dialogues;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.Localization;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
 using UnityEngine;
 using elbeRo.Legacy.NGUIExtensions.Base;
 
@@ -12,8 +26,8 @@ public class ShopItem : UIGridItem
 {
 	[SerializeField]
 	[HideInInspector]
-	private DolphinCostume m_costume;
-	public DolphinCostume Costume { 
+	private CostumeItem m_costume;
+	public CostumeItem Costume { 
 		get { 
 			return m_costume; 
 		} 
@@ -84,14 +98,14 @@ public class ShopItem : UIGridItem
 		// a full refresh.
 		if (ev.Key.Equals("SelectedCostume"))
 		{
-			int selectedId = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+			int selectedId = CostumeManager.SelectedCostumeID;
 			if (selectionFrame)
 			{
-				NGUITools.SetActive(selectionFrame, selectedId == Costume.Id);
+				NGUITools.SetActive(selectionFrame, selectedId == Costume.CostumeId);
 			}
 		}
-		else if (ev.Key == "HasCostume"+Costume.Id ||
-				 ev.Key == "CostumeUnlocked"+Costume.Id)
+		else if (ev.Key == "HasCostume"+Costume.CostumeId ||
+				 ev.Key == "CostumeUnlocked"+Costume.CostumeId)
 		{
 			UpdateData();
 		}
@@ -139,9 +153,9 @@ public class ShopItem : UIGridItem
 		this.bought = Costume.IsBought;
 		// A costume that is owned from the start but not yet recorded is bought here at no cost,
 		// the first time it is shown.
-		if (Costume.initialyOwned && !bought)
+		if (Costume.UnlockType == UnlockType.InitiallyOwned && !bought)
 		{
-			MonoBehaviourSingleton<CostumeManager>.Instance.BuyCostume(Costume.Id);
+			CostumeManager.BuyCostume(Costume);
 			bought = true;
 		}
 		
@@ -153,13 +167,13 @@ public class ShopItem : UIGridItem
 			Sprite.ApplySerializedSprite(Costume.PreviewImage);
 		}
 		
-		int selectedId = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+		int selectedId = CostumeManager.SelectedCostumeID;
 		if ( selectionFrame )
 		{
-			NGUITools.SetActive(selectionFrame, selectedId == Costume.Id);
+			NGUITools.SetActive(selectionFrame, selectedId == Costume.CostumeId);
 		}
 		
-		UpdateBuffsDisplay( MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume);
+		UpdateBuffsDisplay( CostumeManager.CurrentCostume);
 		
 		if ( LabelNew )
 		{
@@ -168,7 +182,7 @@ public class ShopItem : UIGridItem
 		
 		if ( sparkles )
 		{
-			sparkles.enableEmission = Costume.showSparkles;
+			sparkles.enableEmission = Costume.ShowSparkles;
 		}
 
 
@@ -228,10 +242,10 @@ public class ShopItem : UIGridItem
 
 	protected void OnLocalize(Localizer loca)
 	{
-		UpdateBuffsDisplay( MonoBehaviourSingleton<CostumeManager>.Instance.CurrentCostume);
+		UpdateBuffsDisplay( CostumeManager.CurrentCostume);
 	}
 	
-	public void UpdateBuffsDisplay(DolphinCostume c)
+	public void UpdateBuffsDisplay(CostumeItem c)
 	{
 		if ( airtime )
 		{
@@ -241,10 +255,10 @@ public class ShopItem : UIGridItem
 
 		if (airtimeAmount != null)
 		{
-			airtimeAmount.text = Mathf.RoundToInt(Costume.airTime*100).ToString()+"%";
+			airtimeAmount.text = Mathf.RoundToInt(Costume.AirTime*100).ToString()+"%";
 			// Green means better than the compared costume c. IAP costumes always show yellow.
 			// Example: airTime 1.25 shows "125%".
-			airtimeAmount.color = c.airTime < Costume.airTime ? Color.green : Color.white;
+			airtimeAmount.color = c.AirTime < Costume.AirTime ? Color.green : Color.white;
 			if (Costume.UnlockViaIAP)
 			{
 				airtimeAmount.color = Color.yellow;
@@ -259,8 +273,8 @@ public class ShopItem : UIGridItem
 		
 		if (speedAmount != null)
 		{
-			speedAmount.text = Mathf.RoundToInt(Costume.speed*100).ToString()+"%";
-			speedAmount.color = c.speed < Costume.speed ? Color.green : Color.white;
+			speedAmount.text = Mathf.RoundToInt(Costume.Speed*100).ToString()+"%";
+			speedAmount.color = c.Speed < Costume.Speed ? Color.green : Color.white;
 			if (Costume.UnlockViaIAP)
 			{
 				speedAmount.color = Color.yellow;
@@ -282,10 +296,10 @@ public class ShopItem : UIGridItem
 			{
 				// The video unlock runs behind the parental gate. The grid is found again when the
 				// video finishes, because the menu may have changed while the ad played.
-				MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(false, null, null, () => {
+				MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(null, false, null, null, () => {
 					AdsManager.ShowRewardedVideo (
-						() => { //done
-							Menu menu = MonoBehaviourSingleton<MenuManager>.Instance.currentMenu;
+						(bool success) => { if (!success) return; //done
+							Menu menu = MonoBehaviourSingleton<MenuManager>.Instance.CurrentMenu;
 							if (menu != null)
 							{
 								ShopGrid[] grids = menu.GetComponentsInChildren<ShopGrid>(true);
@@ -299,20 +313,18 @@ public class ShopItem : UIGridItem
 							}
 						}
 						,
-						null,
-						()=>{ //skip
-						},
-						true, new System.Collections.Generic.Dictionary<string, string>(){{"location", "Unlock Costume" }}
+						AdLocation.General,
+						true, new System.Collections.Generic.Dictionary<string, object>(){{"location", "Unlock Costume" }}
 					);
 					MonoBehaviourSingleton<SpilCYVATRA>.Instance.TrackEvent("rewardButtonClicked", new System.Collections.Generic.Dictionary<string, string>(){{"type", "free_outfit" }});});
 			}
 			else
 			{
 				// The buy screen reads the costume to buy from this prefs key.
-				PlayerPrefs.SetInt("CurrentBuyItem", Costume.Id);
+				PlayerPrefs.SetInt("CurrentBuyItem", Costume.CostumeId);
 
 				Menu menu = GetComponentInParent<Menu>();
-				var tweenOut = menu.tweenOut;
+				var tweenOut = menu.Transitions;
 				CameraFade.FadeOut(() => {
 					MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("ShopBuy");
 					CameraFade.FadeIn();
@@ -329,13 +341,13 @@ public class ShopItem : UIGridItem
 		}
 	}
 	
-	public void SetCostume(DolphinCostume c, bool isNewCostume = false)
+	public void SetCostume(CostumeItem c, bool isNewCostume = false)
 	{
 		Costume = c;
 		Initialize(isNewCostume);
 	}
 	
-	private void OnBought(DolphinCostume c)
+	private void OnBought(CostumeItem c)
 	{
 		if (c == Costume)
 		{

@@ -1,4 +1,10 @@
 using UnityEngine;
+using CYVATRA.Shop;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.General;
+using elbeRo.Pooling;
+using elbeRo.UI.Window;
 
 [AddComponentMenu("CYVATRA/Shop/Shop Preview")]
 public class ShopPreview : CachedMonoBehaviour 
@@ -42,7 +48,7 @@ public class ShopPreview : CachedMonoBehaviour
 	{
 		if (ev.Key.Equals("SelectedCostume"))
 		{
-			int costumeId = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+			int costumeId = CostumeManager.SelectedCostumeID;
 			var dolphinCostume = GetComponent<DolphinCostumes>();
 			dolphinCostume.SetCostume(costumeId, false);
 		}
@@ -80,7 +86,7 @@ public class ShopPreview : CachedMonoBehaviour
 			{
 				item.Costume.PlayAudio(DolphinAudio.Choose);
 				// change dolphin
-				GetComponent<DolphinCostumes>().SetCostume(item.Costume.Id, false);
+				GetComponent<DolphinCostumes>().SetCostume(item.Costume.CostumeId, false);
 				
 				// instantiate effect
 				if (Effect) 

@@ -1,5 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
+using CYVATRA.Ads;
+using CYVATRA.UI;
+using CYVATRA.UI.Menu;
+using CYVATRA.Game.Costumes;
+using elbeRo.Platform;
+using elbeRo.UI.Window;
 
 /// <summary>
 /// Shop Buy Menu.
@@ -25,7 +31,15 @@ public class UIShopBuyMenu : UIMDSMenu
 
 	[SerializeField]
 	private GameObject costsPanel;
+
+	[SerializeField]
+	private GameObject buyButton;
 	#endregion
+
+	/// <summary>
+	/// The button that buys the previewed costume.
+	/// </summary>
+	public GameObject CurrentBuyButton { get { return buyButton; } }
 
 	#region Mono Overrides
 	protected override void Awake ()
@@ -48,7 +62,7 @@ public class UIShopBuyMenu : UIMDSMenu
 	#region Event Handlers
 	private void HandleBackButtonClickEvent (GameObject go)
 	{
-		MenuManager.Instance.NavigateBack(null);
+		NavigateBack(null);
 	}
 
 	private void HandleAddCoinsClickEvent (GameObject go)
@@ -103,7 +117,7 @@ public class UIShopBuyMenu : UIMDSMenu
 			}
 		}
 
-		var costume = CostumeManager.Instance.GetCostume(PlayerPrefs.GetInt("CurrentBuyItem"));
+		var costume = CostumeDatabase.GetCostumeItem(PlayerPrefs.GetInt("CurrentBuyItem"));
 		var unlocksWithIAP = costume != null && costume.UnlockViaIAP;
 		NGUITools.SetActive(costsPanel, !unlocksWithIAP);
 	}

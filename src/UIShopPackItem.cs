@@ -1,6 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 using elbeRo;
+using elbeRo.AssetVerifier.Attributes;
+using elbeRo.Legacy.NGUIExtensions.Extension;
+using elbeRo.Localization;
+using elbeRo.UI.Window;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Platform.IAP;
+using CYVATRA.Social;
+using CYVATRA.UI.Dialogues;
 using CYVATRA.UI.Shop;
 
 [AddComponentMenu("CYVATRA/UI/Shop Pack Item")]
@@ -44,7 +52,7 @@ public class UIShopPackItem : UIGridItem
 	[SerializeField]
 	private GameObject 		strikeThrough;
 	
-	private List<DolphinCostume> dolphinCostumes;
+	private List<CostumeItem> dolphinCostumes;
 	
 	private ShopPackItem packItem;
 	
@@ -116,7 +124,7 @@ public class UIShopPackItem : UIGridItem
 	}
 	#endregion
 	
-	public void SetCostumes(List<DolphinCostume> costumes, List<bool> flip) 
+	public void SetCostumes(List<CostumeItem> costumes, List<bool> flip) 
 	{
 		dolphinCostumes = costumes;
 		
@@ -207,7 +215,7 @@ public class UIShopPackItem : UIGridItem
 
 	private void HandleBuyButtonClickEvent(GameObject go)
 	{		
-		UIParentalGate.Instance.ShowIOS (false, null, null, 
+		UIParentalGate.Instance.ShowIOS (null, false, null, null, 
 					() => {
 							// Purchases are keyed by the pack's DiscountPrice value, the same
 							// value used to look up the shown discount price.
@@ -217,7 +225,7 @@ public class UIShopPackItem : UIGridItem
 	
 	private void OnActivateShopComplete(Menu menu)
 	{
-		UIParentalGate.Instance.ShowIOS (false, null, null, 
+		UIParentalGate.Instance.ShowIOS (null, false, null, null, 
 					() => {
 							Singleton<IAPManager>.Instance.PurchaseItem(packItem.DiscountPrice);
 					}, null);

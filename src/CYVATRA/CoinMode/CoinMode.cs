@@ -164,7 +164,7 @@ namespace CYVATRA.CoinMode
                                 callback(success);
                             }
                         };
-                        AdsManager.ShowRewardedVideo(actionCallback, AdLocation.ShopInterstitial, videoAvailableCheck:true, new Dictionary<string, object>() { { "location", "Coin Mode" } },true);
+                        AdsManager.ShowRewardedVideo(actionCallback, AdLocation.ShopInterstitial, true, new Dictionary<string, object>() { { "location", "Coin Mode" } },true);
                     }, onFailure:() =>
                     {
                         if (callback != null)

@@ -1,6 +1,5 @@
 using System;
 using CYVATRA.DebugConsole.RuntimeGameSettings;
-using CYVATRA.Dev;
 using CYVATRA.Game.Costumes;
 using CYVATRA.Game.DressUp;
 using CYVATRA.Game.DressUp.UI;

@@ -7,11 +7,9 @@ using elbeRo.Singleton;
 using elbeRo.Localization;
 using elbeRo.General;
 using UnityEngine;
-using CYVATRA.Localization;
-using CYVATRA.Utilities.Json;
 
 
-namespace CYVATRA.DebugConsole
+namespace CYVATRA.DebugConsole.RuntimeGameSettings
 {
     /// <summary>
     /// Handlers for text console commands; every handler returns the reply text shown to the user.
@@ -20,6 +18,12 @@ namespace CYVATRA.DebugConsole
     {
         static RuntimeGameSettings()
         {
+            DeveloperConsole.RegisterCommand("help", PrintHelp);
+            DeveloperConsole.RegisterCommand("rosebud", AddCredits);
+            DeveloperConsole.RegisterCommand("playerprefs", HandlePlayerPrefsCommands);
+            DeveloperConsole.RegisterCommand("screenshot", HandleScreenshotCommands);
+            DeveloperConsole.RegisterCommand("achievements", HandleAchievementsCommands);
+            DeveloperConsole.RegisterCommand("stats", HandleStatsCommands);
         }
 
         public static void Initialize()

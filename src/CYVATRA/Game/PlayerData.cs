@@ -3,7 +3,6 @@ using elbeRo.Legacy.NGUIExtensions.Base;
 using elbeRo.Shop.Items.Costumes;
 using CYVATRA.Score;
 using UnityEngine;
-using CYVATRA.Game.DailyQuests.Records;
 using CYVATRA.Game.Costumes;
 
 namespace CYVATRA.Game

@@ -12,7 +12,6 @@ using elbeRo;
 using elbeRo.EventSystems;
 using elbeRo.General;
 using elbeRo.Singleton;
-using UnityEngine.Assertions.Must;
 
 namespace CYVATRA.Level
 {

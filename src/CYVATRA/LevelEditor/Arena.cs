@@ -27,9 +27,9 @@ namespace CYVATRA.LevelEditor
 			}
 		}
 		
-		LevelType selectedLevelType;
+		CYVATRA.Level.LevelType selectedLevelType;
 		
-		public LevelType SelectedLevelType {
+		public CYVATRA.Level.LevelType SelectedLevelType {
 			get {
 				return selectedLevelType;
 			}
@@ -40,7 +40,7 @@ namespace CYVATRA.LevelEditor
 		/// </summary>
 		/// <param name="world">World number.</param>
 		/// <param name="levelType">Level type.</param>
-		public void SetActiveArena(int world, LevelType levelType)
+		public void SetActiveArena(int world, CYVATRA.Level.LevelType levelType)
 		{ 
 			// Skipped when nothing changed, so repeated calls do not toggle objects. A world
 			// number with no matching entry leaves the current arena and selection untouched.
@@ -54,7 +54,7 @@ namespace CYVATRA.LevelEditor
 						}
 						// The night prefab is used only for EventShow; every other level type uses
 						// the day prefab.
-						activeArena = levelType != LevelType.EventShow ? arenaPrefabs[i].dayPrefab : arenaPrefabs[i].nightPrefab;
+						activeArena = levelType != CYVATRA.Level.LevelType.EventShow ? arenaPrefabs[i].dayPrefab : arenaPrefabs[i].nightPrefab;
 						activeArena.SetActive(true);
 						selectedWorld = world;
 						selectedLevelType = levelType;

@@ -12,6 +12,7 @@ using CYVATRA.Game.DailyQuest;
 using CYVATRA.Game.DailyQuest.Goals;
 using CYVATRA.Level;
 using CYVATRA.Social;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.Score
 {

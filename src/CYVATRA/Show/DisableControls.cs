@@ -1,7 +1,6 @@
 using UnityEngine;
 using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
-using CYVATRA.Game.Target.FSM;
 using System.Collections.Generic;
 using CYVATRA.Game;
 

@@ -2,6 +2,7 @@ using elbeRo.Localization;
 using elbeRo.Physics;
 using CYVATRA.Game;
 using CYVATRA.Game.Dolphin;
+using CYVATRA.Show.Tricks;
 using UnityEngine;
 
 namespace CYVATRA.Show

@@ -1,5 +1,6 @@
 using elbeRo.Singleton;
 using CYVATRA.Game.Dolphin;
+using CYVATRA.Show.Tricks;
 using UnityEngine;
 
 namespace CYVATRA.Show

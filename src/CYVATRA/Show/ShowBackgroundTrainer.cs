@@ -5,7 +5,6 @@ using elbeRo.Audio;
 using elbeRo.EventSystems;
 using CYVATRA.Events;
 using CYVATRA.Show.Tricks;
-using CYVATRA.Level.Scripting;
 using CYVATRA.Game;
 using CYVATRA.Level;
 using elbeRo.General;

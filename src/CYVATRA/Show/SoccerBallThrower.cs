@@ -2,6 +2,7 @@ using elbeRo.Localization;
 using elbeRo.Physics;
 using elbeRo.Singleton;
 using CYVATRA.Game.Dolphin;
+using CYVATRA.Show.Tricks;
 using CYVATRA.UI;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using elbeRo.Input;
 using elbeRo.Pooling;
 using elbeRo.Audio;
 using elbeRo.Rendering;
-using CYVATRA.General;
 using System.Collections.Generic;
 using CYVATRA.Show;
 using UnityEngine;

@@ -49,7 +49,7 @@ namespace CYVATRA.Tutorial
             {
                 if (this.OnFinished != null) this.OnFinished(this);
             }
-            else if (state is CancelState)
+            else if (state is States.CancelState)
             {
                 if (this.OnCanceled != null) this.OnCanceled(this);
             }

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using CYVATRA.GameLogic;
-using CYVATRA.Scenes;
 using CYVATRA.Show;
 using elbeRo;
 using elbeRo.Audio;
@@ -16,6 +15,7 @@ using elbeRo.EventSystems;
 using CYVATRA.Events;
 using CYVATRA.Platform.IAP;
 using elbeRo.UI.Transition;
+using CYVATRA.UI.Menu;
 
 namespace CYVATRA.UI
 {

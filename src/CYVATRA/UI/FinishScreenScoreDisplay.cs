@@ -3,6 +3,7 @@ using elbeRo.Legacy.NGUIExtensions.UI;
 using UnityEngine;
 using System.Collections;
 using elbeRo;
+using elbeRo.Extensions;
 
 namespace CYVATRA.UI
 {

@@ -11,6 +11,8 @@ using elbeRo.Singleton;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using elbeRo.EventSystems;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.UI
 {

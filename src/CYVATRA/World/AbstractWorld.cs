@@ -2,7 +2,6 @@ using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Localization;
 using elbeRo.Platform;
 using elbeRo.Singleton;
-using CYVATRA.AppTracking;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;
 using CYVATRA.Shop.Packages.Unlockables;

@@ -4,14 +4,11 @@ using elbeRo.General;
 using elbeRo.Platform;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;
-using CYVATRA.AppTracking;
 using CYVATRA.Ads;
-using CYVATRA.AppTracking.Facebook;
 using CYVATRA.Events.World;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;
 using CYVATRA.Shop.Packages.Unlockables;
-using CYVATRA.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -160,7 +157,7 @@ namespace CYVATRA.World
     {
       switch(type)
       {
-        case ShowType.Day:
+        case ShowType.RegularShow:
         {
           return dayArena;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using CYVATRA.Statistics;
 using CYVATRA.ThirdParty;
 using CYVATRA.UI.Dialogues;
 using elbeRo.Singleton;

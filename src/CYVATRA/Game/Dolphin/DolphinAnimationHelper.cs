@@ -1,6 +1,9 @@
 using CYVATRA.Game.Costumes;
 using System;
 using UnityEngine;
+using elbeRo.Extensions;
+using elbeRo.Pooling;
+using CYVATRA.Show.Tricks;
 
 namespace CYVATRA.Game.Dolphin
 {

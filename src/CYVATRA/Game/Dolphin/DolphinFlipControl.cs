@@ -1,4 +1,8 @@
 using UnityEngine;
+using elbeRo.General;
+using elbeRo.EventSystems;
+using CYVATRA.Events;
+using CYVATRA.UI;
 
 namespace CYVATRA.Game.Dolphin
 {

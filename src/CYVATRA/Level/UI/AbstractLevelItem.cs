@@ -1,8 +1,8 @@
 using elbeRo.Audio;
 using elbeRo.EventSystems;
+using elbeRo.Extensions;
 using elbeRo.General;
 using elbeRo.Localization;
-using CYVATRA.Audio;
 using CYVATRA.Events.Level;
 using CYVATRA.Shop;
 using CYVATRA.UI;

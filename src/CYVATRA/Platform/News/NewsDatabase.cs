@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using elbeRo;
 using elbeRo.Attributes;
 using elbeRo.Database;
-using Localization;
 using UnityEngine;
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Singleton;

@@ -77,8 +77,8 @@ namespace CYVATRA.Show.Actions
 			handleAudienceChangedFinishedCoroutine = null;
 			if(MonoBehaviourSingleton<ShowBackgroundTrainer>.Instance)
 				MonoBehaviourSingleton<ShowBackgroundTrainer>.Instance.TrainerInstance.PlayAnimation(audienceBonus.bonus <= 0
-					? TrainerAnimation.Negative
-					: TrainerAnimation.Positive);
+					? TrainerAnimation.Fail
+					: TrainerAnimation.Success);
 
 			if(handlePostAudienceChangeCoroutine != null)
 				handlePostAudienceChangeCoroutine.KillCoroutine();

@@ -6,6 +6,7 @@ using CYVATRA.UI.Score;
 using elbeRo.Extensions;
 using elbeRo.Utilities;
 using elbeRo.Pooling;
+using elbeRo.General;
 using elbeRo.Timers;
 using CYVATRA.Score;
 using CYVATRA.Game;

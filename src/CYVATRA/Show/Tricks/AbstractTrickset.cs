@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using elbeRo.Attributes;
 using elbeRo.Database;
-using CYVATRA.Show.Scenes.FreeShow;
 using UnityEngine;
 
 namespace CYVATRA.Show.Tricks

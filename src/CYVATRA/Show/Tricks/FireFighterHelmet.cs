@@ -128,7 +128,7 @@ namespace CYVATRA.Show.Tricks
             }
 
             waterStream.gameObject.SetActive(true);
-            Transform hatAttachPoint = dolphinEquipper.GetContainerForSlotType(EquipSlotType.Hat);
+            Transform hatAttachPoint = dolphinEquipper.GetContainerForSlotType(EquipSlotType.Head);
             Transform waterStreamAttachPoint = player.transform.FindDeepChild("Attach_WaterStream");
 
             GetComponent<Rigidbody>().isKinematic = true;
@@ -158,8 +158,8 @@ namespace CYVATRA.Show.Tricks
             if (dolphinEquipper)
             {
                 // make sure dolphin doesn't have any props attached
-                dolphinEquipper.RemoveItem(EquipSlotType.Hat);
-                dolphinEquipper.RemoveItem(EquipSlotType.Horn);
+                dolphinEquipper.RemoveItem(EquipSlotType.Head);
+                dolphinEquipper.RemoveItem(EquipSlotType.Other);
             }
         }
     }

@@ -1,7 +1,5 @@
 using System;
 using CYVATRA.Game.Dolphin;
-using CYVATRA.Game.Dolphin.Empty;
-using CYVATRA.Game.LevelElement;
 using CYVATRA.UI;
 using elbeRo.Attributes;
 using elbeRo.Audio;

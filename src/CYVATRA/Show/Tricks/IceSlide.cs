@@ -1,6 +1,4 @@
 using CYVATRA.Game.Dolphin;
-using CYVATRA.Game.LevelElement;
-using CYVATRA.Game.Tricks;
 using elbeRo.Attributes;
 using elbeRo.Game.Tricks;
 using elbeRo.General;

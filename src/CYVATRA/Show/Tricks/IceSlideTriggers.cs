@@ -1,5 +1,4 @@
 using System;
-using CYVATRA.Show.LevelElement;
 using elbeRo.Singleton;
 using elbeRo.Attributes;
 using elbeRo.Game.Tricks;

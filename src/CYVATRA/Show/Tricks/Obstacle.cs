@@ -5,8 +5,6 @@ using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Platform;
 using elbeRo.Singleton;
-using CYVATRA.DataHandling;
-using CYVATRA.DataHandling.Model.Training;
 using CYVATRA.Game;
 using CYVATRA.UI;
 using UnityEngine;

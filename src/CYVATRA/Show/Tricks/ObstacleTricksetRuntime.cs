@@ -155,7 +155,7 @@ namespace CYVATRA.Show.Tricks
                             {
                                 Obstacle obstacle = obstacles[j];
                                 delay = Mathf.Max(delay, obstacle.FadeDelay);
-                                obstacle.FadeAndDestroy();
+                                obstacle.FadeAndDestroy(false);
                             }
                         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYVATRA.Cutscenes;
 
 namespace CYVATRA.Show.Tricks
 {

@@ -13,7 +13,6 @@ using elbeRo.Physics.Vehicles;
 using elbeRo.Physics.Vehicles.Steering;
 using elbeRo.Physics.Vehicles.Tracks;
 
-using CYVATRA.Game.Adaptors;
 using CYVATRA.Game.Dolphin;
 using System.Xml.Serialization;
 using elbeRo.Attributes;

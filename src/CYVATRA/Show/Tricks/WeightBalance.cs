@@ -3,7 +3,6 @@ using elbeRo.General;
 using elbeRo.Physics;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Level;
-using CYVATRA.Manager;
 using CYVATRA.UI;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Singleton;
 using CYVATRA.Level;
 using CYVATRA.Level.UI;
-using CYVATRA.Shop.Item;
 using CYVATRA.Show;
 using CYVATRA.Tutorial.Level;
 using CYVATRA.UI;

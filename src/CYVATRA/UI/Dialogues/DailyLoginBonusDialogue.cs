@@ -9,6 +9,7 @@ using elbeRo.Localization;
 using elbeRo.UI.Window.Backdrops;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.UI.Dialogues
 {

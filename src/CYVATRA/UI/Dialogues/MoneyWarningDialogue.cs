@@ -4,8 +4,6 @@ using elbeRo.Extensions;
 using CYVATRA.Ads;
 using CYVATRA.GameLogic;
 using CYVATRA.Shop;
-using CYVATRA.Shop.Packages.Provider;
-using CYVATRA.Shop.UI;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
 

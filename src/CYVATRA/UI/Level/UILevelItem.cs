@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CYVATRA.GameLogic;
 using CYVATRA.Ads;
-using CYVATRA.Game.Missions.UI;
 using CYVATRA.Legacy;
 using CYVATRA.Level;
 using CYVATRA.ThirdParty;

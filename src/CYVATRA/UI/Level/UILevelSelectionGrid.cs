@@ -3,7 +3,6 @@ using elbeRo;
 using elbeRo.Extensions;
 using CYVATRA.Legacy;
 using elbeRo.UI.Menu;
-using NGUIExtensions;
 using UnityEngine;
 
 namespace CYVATRA.UI.Level

@@ -105,7 +105,7 @@ namespace CYVATRA.UI.Menu
 		bool useDressItem = UnityEngine.Random.value >= GameSettings.SurpriseChestCostumePropability;
         for(int i = 0; i < chests.Count; i++)
         {
-          AbstractPrizeItem reward = possibleRewards.FindFirstOrDefault((AbstractPrizeItem r) => r.RewardType == (!useDressItem ? RewardType.Coins : RewardType.DressItem));
+          AbstractPrizeItem reward = possibleRewards.FindFirstOrDefault((AbstractPrizeItem r) => r.RewardType == (!useDressItem ? PrizeRewardType.Coins : PrizeRewardType.DressUpItem));
           if(reward)
           {
             rewards.Add(reward);

@@ -1,33 +1,20 @@
 using UnityEngine;
-using CYVATRA.Audio;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;
-using CYVATRA.Common;
 using elbeRo.Singleton;
 using elbeRo.Utilities;
 using elbeRo.UI.Window;
 using CYVATRA.Show;
 using CYVATRA.UI.Dialogues;
 using CYVATRA.Game.DailyQuest;
-using CYVATRA.UI.Overlay;
-using CYVATRA.Events.ItemBox;
 using elbeRo.ItemBox.UI;
 using elbeRo.ItemBox.Events.UI;
-using CYVATRA.Events.UI;
-using CYVATRA.UI.DailyQuest;
 using elbeRo.Localization;
 using elbeRo.EventSystems.Events;
 using elbeRo;
 using CYVATRA.Game.Dolphin;
-using CYVATRA.UI.DressUp;
-using CYVATRA.Game.Effects;
-using CYVATRA.Game.Combos;
-using CYVATRA.Game.Trainer;
-using CYVATRA.Game.AutoPlay;
 using elbeRo.General;
-using CYVATRA.Game.Level;
 using elbeRo.Attributes;
-using CYVATRA.InAppMessages;
 
 namespace CYVATRA.UI.Menu {
 	public sealed class UIHUDMenu : AbstractHUDMenu {

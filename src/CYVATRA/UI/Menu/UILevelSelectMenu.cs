@@ -5,22 +5,16 @@ using elbeRo.Webservices;
 using elbeRo.Serialization;
 using elbeRo.UI.Window;
 using elbeRo.Utilities;
-using CYVATRA.Common;
 using elbeRo.Singleton;
 using CYVATRA.Show;
 using CYVATRA.UI.Shop;
 using CYVATRA.UI.World;
 using CYVATRA.World;
-using CYVATRA.Audio;
 using elbeRo.Audio;
 using SelriNex.Unity.Helpers;
 using CYVATRA.Game.Costumes;
-using CYVATRA.UI.Rate;
-using CYVATRA.UI.Shop.Tutorial;
 using CYVATRA.Ads;
 using elbeRo.EventSystems;
-using CYVATRA.Events.Shop;
-using CYVATRA.Game.Achievements;
 using elbeRo.Attributes;
 
 namespace CYVATRA.UI.Menu {

@@ -24,7 +24,6 @@ using CYVATRA.Shop.Packages.Unlockables;
 using CYVATRA.ThirdParty;
 using CYVATRA.UI.Dialogues;
 using CYVATRA.UI.Shop;
-using CYVATRA.UI.Shop.Components;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,8 +10,6 @@ using CYVATRA.GameLogic;
 using CYVATRA.Level;
 using CYVATRA.PowerUp;
 using CYVATRA.UI.Score;
-using CYVATRA.Audio;
-using SocialApi;
 using UnityEngine;
 
 namespace CYVATRA.UI.Menu {

@@ -1,8 +1,6 @@
 using elbeRo.Client;
 using elbeRo.UI.Window;
-using SocialApi.Platform;
 using System;
-using SocialApi;
 
 namespace CYVATRA.UI.Menu {
     public sealed class UIPreShowMenu : UIMDSMenu {

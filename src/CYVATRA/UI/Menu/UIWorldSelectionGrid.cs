@@ -9,7 +9,6 @@ using CYVATRA.UI.World;
 using CYVATRA.Legacy;
 using CYVATRA.Events.World;
 using elbeRo.EventSystems;
-using CYVATRA.GameLogic.ValueProviders;
 using Coroutine = elbeRo.General.Coroutine;
 using elbeRo;
 

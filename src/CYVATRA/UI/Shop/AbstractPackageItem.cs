@@ -1,4 +1,3 @@
-using elbeRo.General;
 using elbeRo.Localization;
 using CYVATRA.Platform.IAP;
 using CYVATRA.Shop.Packages;
@@ -10,7 +9,7 @@ namespace CYVATRA.UI.Shop
     /// A package's entry in the shop: its image and name; a click on the buy button buys its
     /// store item (behind the parental gate).
     /// </summary>
-    public abstract class AbstractPackageItem : CachedMonoBehaviour
+    public abstract class AbstractPackageItem : UIGridItem
     {
         [SerializeField]
         protected UITexture image;

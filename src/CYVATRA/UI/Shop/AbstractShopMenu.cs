@@ -1,6 +1,9 @@
 using System;
+using elbeRo.Legacy.NGUIExtensions.Base;
+using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.UI.Window;
 using CYVATRA.UI.Menu;
+using UnityEngine;
 
 namespace CYVATRA.UI.Shop
 {
@@ -9,6 +12,9 @@ namespace CYVATRA.UI.Shop
     /// </summary>
     public abstract class AbstractShopMenu : UIMDSMenu
     {
+        [SerializeField]
+        private UISprite polaroid;
+
         public static ShopCategoryType CurrentCategory { get; private set; }
 
         /// <summary>
@@ -30,6 +36,18 @@ namespace CYVATRA.UI.Shop
         public virtual void ShowCategory(ShopCategoryType category)
         {
             CurrentCategory = category;
+        }
+
+        /// <summary>
+        /// Shows the chosen costume's picture in the polaroid frame, moved by its offset.
+        /// </summary>
+        public void UpdatePolaroid(SerializedSprite image, Vector3 offset)
+        {
+            if (polaroid && image != null)
+            {
+                polaroid.ApplySerializedSprite(image);
+                polaroid.transform.localPosition = offset;
+            }
         }
     }
 }

@@ -1,9 +1,6 @@
 using elbeRo.Singleton;
 using UnityEngine;
-using CYVATRA.AppTracking;
-using CYVATRA.Events.GameMode;
 using CYVATRA.GameLogic;
-using CYVATRA.Statistics;
 using CYVATRA.Level;
 using CYVATRA.UI.Menu;
 using CYVATRA.World;

@@ -5,22 +5,12 @@ using elbeRo.Extensions;
 using elbeRo.Game;
 using elbeRo.General;
 using elbeRo.Legacy.NGUIExtensions.Extension;
-using CYVATRA.Achievement;
-using CYVATRA.Audio;
-using CYVATRA.Audio.Info;
-using CYVATRA.Extensions;
 using CYVATRA.Level;
-using CYVATRA.MapUI;
-using CYVATRA.MapUI.LevelConnection;
-using CYVATRA.MiniGames;
 using CYVATRA.Shop;
-using CYVATRA.Store;
-using CYVATRA.Store.External.Daltavik;
-using CYVATRA.Store.External.Daltavik.Objects;
-using CYVATRA.UI.Level;
 using CYVATRA.World;
 using System.Collections;
 using UnityEngine;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.UI.World
 {

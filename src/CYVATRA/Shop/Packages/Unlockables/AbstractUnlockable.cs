@@ -25,7 +25,15 @@ namespace CYVATRA.Shop.Packages.Unlockables
 
 		public virtual bool IsVisible { get { return isVisible; } set { isVisible = value; } }
 
-		public abstract bool IsUnlocked { get; set; }
+		/// <summary>
+		/// Initially owned is always unlocked; otherwise a cloud-saved flag under the asset's name,
+		/// merged by OR so an unlock on either side wins.
+		/// </summary>
+		public virtual bool IsUnlocked
+		{
+			get { return unlockType == UnlockType.InitiallyOwned || CloudSave.GetBool("Unlockable." + name, (local, cloud) => local || cloud, false); }
+			set { CloudSave.SetBool("Unlockable." + name, value, (target, cloud) => target || cloud); }
+		}
 
 		public UnlockType UnlockType { get { return unlockType; } }
 

@@ -6,7 +6,6 @@ using elbeRo.Extensions;
 using elbeRo.Physics;
 using elbeRo.Utilities;
 using CYVATRA.Game.Dolphin;
-using CYVATRA.Manager;
 using CYVATRA.Physics;
 using elbeRo.Audio;
 using elbeRo.Pooling;

@@ -14,6 +14,7 @@ using elbeRo.Pooling;
 using elbeRo.AssetVerifier.Attributes;
 using CYVATRA.Shop.Packages.Unlockables;
 using elbeRo.Platform;
+using Coroutine = elbeRo.General.Coroutine;
 
 namespace CYVATRA.UI.Dialogues.PrizeWheel
 {

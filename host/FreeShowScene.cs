@@ -1,0 +1,210 @@
+// The FreeShow scene, where single-player, tutorial and coin-mode shows are played: the show camera,
+// the show's scene objects (ShowData with the spawn points, the audiences, the background trainer,
+// the bonus fish spawner), the arena root, the player's dolphin, and a UI root whose MenuManager holds
+// the show's menus (HUD, pause, level complete ...) and dialogs. The game's classes are looked up by
+// name, so the scene holds what is in the build: a menu whose class is not in it yet gets a blank
+// menu of the same name, anything else is left out (the start says which).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using CYVATRA.UI.Menu;
+using elbeRo.UI.Window;
+using UnityEngine;
+
+namespace Host
+{
+    public static class FreeShowScene
+    {
+        /// <summary>Menu names as the show code opens them, with the class of each.</summary>
+        private static readonly string[,] Menus =
+        {
+            { "HUD", "CYVATRA.UI.Menu.UIHUDMenu" },
+            { "PreShow", "CYVATRA.UI.Menu.UIPreShowMenu" },
+            { "PauseMenu", "CYVATRA.UI.Menu.UIPauseMenu" },
+            { "OptionsMenu", "CYVATRA.UI.Menu.UIMDSMenu" },
+            { "LevelComplete", "CYVATRA.UI.Menu.UILevelCompleteMenu" },
+            { "SkipLevel", "CYVATRA.UI.Menu.UIMDSMenu" },
+            { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
+            { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
+        };
+
+        /// <summary>The modal dialogs the show opens.</summary>
+        private static readonly string[] Dialogs =
+        {
+            "CYVATRA.UI.CameraFade", "CYVATRA.UI.UIFingerOverlay", "CYVATRA.UI.Dialogues.UITrainerOverlay",
+            "CYVATRA.UI.Dialogues.PowerUpDialogue", "CYVATRA.UI.Dialogues.UIParentalGate",
+            "CYVATRA.UI.Dialogues.UIDailyQuestsDialog", "CYVATRA.UI.Dialogues.RecommendedCostumeDialog",
+            "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog",
+        };
+
+        /// <summary>The show's scene singletons, on the "Show" object.</summary>
+        private static readonly string[] ShowObjects =
+        {
+            "CYVATRA.Show.ShowData", "CYVATRA.Show.Audience", "CYVATRA.Show.WetAudience",
+            "CYVATRA.Show.ShowBackgroundTrainer", "CYVATRA.Show.Tricks.BonusFishSpawn", "CYVATRA.Tutorial.SwipeManager", "FreeShow",
+        };
+
+        /// <summary>The player's dolphin: the body, the agent and its parts.</summary>
+        private static readonly string[] DolphinParts =
+        {
+            "CYVATRA.Physics.Buoyancy", "DolphinBend", "DolphinBendController", "CYVATRA.Game.Dolphin.DolphinSpawner",
+            "CYVATRA.Game.Dolphin.DolphinInputControls", "CYVATRA.Game.Dolphin.Dolphin", "CYVATRA.PowerUps.DolphinPowerUpController",
+        };
+
+        private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
+        private static readonly List<string> notInBuild = new List<string>();
+
+        public static void Build()
+        {
+            notInBuild.Clear();
+
+            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            camera.tag = "MainCamera";
+            Add(camera, "CYVATRA.FollowPanCYVATRA");
+            Add(camera, "CYVATRA.Show.ShowCamera");
+
+            GameObject show = new GameObject("Show");
+            // The spawn points ShowData hands to SpawnDolphin (left and right side).
+            Type spawnType = GameAssembly.GetType("CYVATRA.Show.SpawnPosition");
+            IList spawnpoints = null;
+            if (spawnType != null)
+            {
+                spawnpoints = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(spawnType));
+                string[] sides = { "Left", "Right" };
+                for (int i = 0; i < sides.Length; i++)
+                {
+                    GameObject point = Child(show.transform, "Spawn" + sides[i]);
+                    point.transform.position = new Vector3(i == 0 ? -10f : 10f, 0f, 0f);
+                    Component spawn = point.AddComponent(spawnType);
+                    Set(spawn, "side", Enum.Parse(spawnType.Assembly.GetType("CYVATRA.Show.Side"), sides[i]));
+                    spawnpoints.Add(spawn);
+                }
+            }
+            foreach (string typeName in ShowObjects)
+            {
+                Component c = Add(Child(show.transform, Name(typeName)), typeName);
+                if (c != null && typeName == "CYVATRA.Show.ShowData" && spawnpoints != null) Set(c, "spawnpoints", spawnpoints);
+                // The trainer the background trainer plays its reactions on.
+                if (c != null && typeName == "CYVATRA.Show.ShowBackgroundTrainer") Set(c, "trainerInstance", Add(Child(c.transform, "Trainer"), "CYVATRA.Show.Trainer"));
+            }
+
+            new GameObject("Arena");
+
+            GameObject dolphin = new GameObject("Dolphin", typeof(Rigidbody), typeof(CapsuleCollider));
+            foreach (string typeName in DolphinParts) Add(dolphin, typeName);
+
+            GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            List<GameObject> dialogs = new List<GameObject>();
+            foreach (string typeName in Dialogs)
+            {
+                GameObject dialog = Child(uiRoot.transform, Name(typeName));
+                dialog.SetActive(false);
+                if (Add(dialog, typeName) != null) dialogs.Add(dialog);
+                else UnityEngine.Object.Destroy(dialog);
+            }
+            GameObject movieBars = Child(uiRoot.transform, "MovieBars");
+            Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
+            Fill(Child(movieBars.transform, "MovieBarBottom").AddComponent<CYVATRA.UI.MovieBar>());
+
+            GameObject manager = Child(uiRoot.transform, "MenuManager");
+            for (int i = 0; i < Menus.GetLength(0); i++)
+            {
+                Type type = GameAssembly.GetType(Menus[i, 1]);
+                if (type == null)
+                {
+                    notInBuild.Add(Menus[i, 1] + " (a blank menu stands for " + Menus[i, 0] + ")");
+                    type = typeof(UIMDSMenu);
+                }
+                GameObject menu = Child(manager.transform, Menus[i, 0]);
+                menu.SetActive(false);
+                Fill(menu.AddComponent(type));
+            }
+            // No start menu: the show's actions open the menus.
+            MenuManager menuManager = manager.AddComponent<MenuManager>();
+            Set(menuManager, "startMenu", string.Empty);
+            Set(menuManager, "modalDialogs", dialogs.ToArray());
+
+            if (notInBuild.Count > 0) Console.WriteLine("[Host] FreeShow: not in the build yet: " + string.Join(", ", notInBuild));
+        }
+
+        /// <summary>Adds the named class to the object with blank serialized widgets, or notes it when it is not in the build.</summary>
+        private static Component Add(GameObject go, string typeName)
+        {
+            Type type = GameAssembly.GetType(typeName);
+            if (type == null)
+            {
+                notInBuild.Add(typeName);
+                return null;
+            }
+            Component existing = go.GetComponent(type);
+            return existing != null ? existing : Fill(go.AddComponent(type));
+        }
+
+        private static string Name(string typeName)
+        {
+            return typeName.Substring(typeName.LastIndexOf('.') + 1);
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
+        /// arrays and lists, new plain serializable objects, and blank child objects named after the field for
+        /// GameObject, Transform and widget (engine and NGUI component) references.</summary>
+        private static Component Fill(Component component)
+        {
+            FillFields(component, component.transform, 0);
+            return component;
+        }
+
+        private static void FillFields(object target, Transform owner, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
+                    if (field.GetValue(target) != null) continue;
+                    object value = Blank(field.FieldType, field.Name, owner, depth);
+                    if (value != null) field.SetValue(target, value);
+                }
+            }
+        }
+
+        private static object Blank(Type type, string name, Transform owner, int depth)
+        {
+            if (type == typeof(string)) return string.Empty;
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject)) return Child(owner, name);
+            if (type == typeof(Transform)) return Child(owner, name).transform;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || type.Assembly == GameAssembly) return null;
+                return Child(owner, name).AddComponent(type);
+            }
+            if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
+                && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
+            {
+                object plain = Activator.CreateInstance(type);
+                FillFields(plain, owner, depth + 1);
+                return plain;
+            }
+            return null;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using elbeRo.Singleton;
+using UnityEngine;
+
+namespace CYVATRA.DebugConsole
+{
+    /// <summary>
+    /// Base of the IMGUI developer console: a hidden window with a toolbar of tabs that subclasses
+    /// fill with AddToolbarEntry, and the styles the tabs draw with. It lives across scene loads.
+    /// </summary>
+    public abstract class AbstractDeveloperConsole<T> : MonoBehaviourSingleton<T> where T : MonoBehaviour
+    {
+        /// <summary>
+        /// Styles are sized for a 480 pixel high screen and scaled by sizeFactor for the real one.
+        /// </summary>
+        private const float ReferenceHeight = 480f;
+
+        protected float sizeFactor = 1.0f;
+
+        protected GUIStyle largeButton;
+        protected GUIStyle largeLabel;
+        protected GUIStyle largeTextField;
+        protected GUIStyle largeToggle;
+        protected GUIStyle smallLabel;
+        protected GUIStyle listStyle;
+
+        private readonly List<string> toolbarNames = new List<string>();
+        private readonly List<Action> toolbarEntries = new List<Action>();
+        private int selectedEntry;
+
+        protected bool IsVisible { get; private set; }
+
+        /// <summary>
+        /// A typed line (EngineInput) is put into the command field of the first tab and sent with
+        /// Return on the next frame; the key is released and the console hidden again after that.
+        /// </summary>
+        private int typedLineStep;
+        private bool wasVisible;
+
+        protected override void OnAwake()
+        {
+            base.OnAwake();
+
+            if (instance == this)
+            {
+                DontDestroyOnLoad(cachedGameObject);
+            }
+            else
+            {
+                Destroy(cachedGameObject);
+            }
+        }
+
+        protected void AddToolbarEntry(string name, Action drawEntry)
+        {
+            toolbarNames.Add(name);
+            toolbarEntries.Add(drawEntry);
+        }
+
+        protected virtual void Show(bool enable)
+        {
+            IsVisible = enable;
+        }
+
+        protected virtual void Update()
+        {
+            string line;
+            switch (typedLineStep)
+            {
+                case 0:
+                    if (EngineInput.TryTakeLine(out line))
+                    {
+                        wasVisible = IsVisible;
+                        if (!IsVisible)
+                        {
+                            Show(true);
+                        }
+                        selectedEntry = 0;
+                        EngineInput.TypedText = line;
+                        Input.SetKeyDown(KeyCode.Return);
+                        typedLineStep = 1;
+                    }
+                    break;
+                case 1:
+                    EngineInput.TypedText = null;
+                    typedLineStep = 2;
+                    break;
+                case 2:
+                    Input.SetKeyUp(KeyCode.Return);
+                    if (!wasVisible)
+                    {
+                        Show(false);
+                    }
+                    typedLineStep = 0;
+                    break;
+            }
+        }
+
+        protected virtual void OnGUI()
+        {
+            if (!IsVisible || toolbarEntries.Count == 0)
+            {
+                return;
+            }
+
+            InitStyles();
+
+            GUILayout.BeginArea(new Rect(0f, 0f, Screen.width, Screen.height), string.Empty, GUI.skin.box);
+            using (new GUILayout.HorizontalScope())
+            {
+                selectedEntry = GUILayout.Toolbar(selectedEntry, toolbarNames.ToArray(), largeButton);
+
+                if (GUILayout.Button("Close", largeButton, GUILayout.ExpandWidth(false)))
+                {
+                    Show(false);
+                }
+            }
+            toolbarEntries[Mathf.Clamp(selectedEntry, 0, toolbarEntries.Count - 1)]();
+            GUILayout.EndArea();
+        }
+
+        protected virtual void InitStyles()
+        {
+            if (largeButton != null)
+            {
+                return;
+            }
+
+            sizeFactor = Mathf.Max(1.0f, Screen.height / ReferenceHeight);
+
+            largeButton = Scaled(GUI.skin.button);
+            largeLabel = Scaled(GUI.skin.label);
+            largeTextField = Scaled(GUI.skin.textField);
+            largeToggle = Scaled(GUI.skin.toggle);
+            smallLabel = new GUIStyle(GUI.skin.label);
+            listStyle = Scaled(GUI.skin.button);
+        }
+
+        private GUIStyle Scaled(GUIStyle style)
+        {
+            GUIStyle scaled = new GUIStyle(style);
+            scaled.fontSize = Mathf.RoundToInt(style.fontSize * sizeFactor);
+            return scaled;
+        }
+    }
+}

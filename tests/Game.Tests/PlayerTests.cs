@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using CYVATRA;
+using CYVATRA.GameLogic;
+using CYVATRA.UI;
+using elbeRo.Platform;
+using SelriNex.Unity.Helpers.PlayerData;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The player's wallet and progress, and the game settings.
+    public class PlayerTests
+    {
+        // Runs the test on an empty data folder (player prefs and cloud copy), then returns to the
+        // previous one.
+        private static void WithNewDataFolder(Action test)
+        {
+            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
+            PlayerPrefs.Reload();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
+                PlayerPrefs.Reload();
+            }
+        }
+
+        [Fact]
+        public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()
+        {
+            EngineLoop.Reset();
+            WithNewDataFolder(() =>
+            {
+                var display = new GameObject("Credits").AddComponent<CreditsDisplay>();
+                var label = display.GetComponent<UILabel>();
+
+                LocalPlayer.AddCredits(300, MoneyType.Coin, PlayerDataUpdateReasons.LevelComplete, "Level Coins Collected");
+                Assert.True(LocalPlayer.RemoveCredits(100, MoneyType.Coin, PlayerDataUpdateReasons.ItemBought, "Unlock_World"));
+                Assert.False(LocalPlayer.RemoveCredits(201, MoneyType.Coin, PlayerDataUpdateReasons.ItemBought, "Unlock_World"));
+                LocalPlayer.AddCredits(2, MoneyType.Stars);
+
+                Assert.Equal("200", label.text);
+                PlayerPrefs.Reload();
+                Assert.Equal(200, LocalPlayer.GetCredits(MoneyType.Coin));
+                Assert.True(LocalPlayer.HasEnoughCredits(2, MoneyType.Stars));
+            });
+        }
+
+        [Fact]
+        public void LevelStarsKeepTheBestResultAlsoAfterTheDeviceWasWiped()
+        {
+            EngineLoop.Reset();
+            WithNewDataFolder(() =>
+            {
+                CloudSave.SetInt("LevelStars7", 3, Mathf.Max);
+                CloudSave.SetInt("LevelStars7", 1, Mathf.Max);
+                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
+
+                PlayerPrefsManager.DeleteAll();
+                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
+            });
+        }
+
+        [Fact]
+        public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
+        {
+            EngineLoop.Reset();
+            GameSettings.Initialize();
+
+            Assert.Equal(0, GameSettings.GetStarsBySatisfaction(49f));
+            Assert.Equal(1, GameSettings.GetStarsBySatisfaction(50f));
+            Assert.Equal(2, GameSettings.GetStarsBySatisfaction(80f));
+            Assert.Equal(3, GameSettings.GetStarsBySatisfaction(130f));
+        }
+    }
+}
