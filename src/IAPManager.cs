@@ -12,7 +12,6 @@ using Prime31;
 using SelriNex.Unity;
 using UnityEngine;
 using elbeRo.IAP;
-using Localization;
 
 public class IAPManager : AbstractIAPManager<IAPManager>
 {

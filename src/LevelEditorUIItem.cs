@@ -1,9 +1,5 @@
 using UnityEngine;
 using CYVATRA;
-using Elvotra.Core.CYVATRA;
-using Elvotra.Core.Gameplay;
-using Elvotra.Core.Storage;
-using ElvotraHelpers;
 
 [AddComponentMenu("CYVATRA/UI/Level Editor UI Item")]
 public class LevelEditorUIItem : UIGridItem

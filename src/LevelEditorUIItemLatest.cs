@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CYVATRA;
-using Elvotra.Core.CYVATRA;
-using Elvotra.Core.Gameplay;
-using Elvotra.Core.Storage;
-using ElvotraHelpers;
 using System;
 using elbeRo.Legacy.NGUIExtensions.Base;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using CYVATRA;
-using Elvotra.Core.CYVATRA;
-using Elvotra.Core.Storage;
-using ElvotraHelpers;
 using elbeRo.Legacy.NGUIExtensions.Base;
 
 [UnityEngine.AddComponentMenu("CYVATRA/UI/Level Editor UI Item MyLevel")]

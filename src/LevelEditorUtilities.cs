@@ -1,12 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Elvotra.Core;
-using Elvotra.Core.Gameplay;
-using Elvotra.Core.Games;
-using Elvotra.Core.CYVATRA;
-using Elvotra.Core.Pooling;
-using Elvotra.Core.Storage;
-using ElvotraHelpers;
 using CYVATRA;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CYVATRA;
-using Elvotra.Core.Storage;
 
 [UnityEngine.AddComponentMenu("CYVATRA/UI/UICustomLevelCompleteMenu")]
 public class UICustomLevelComplete : UIMDSMenu

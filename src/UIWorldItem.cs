@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using elbeRo.Extensions;
 using elbeRo.UI.Menu;
-using CYVATRA.Analytics;
 using CYVATRA.LevelEditor.UI.Dialogues;
 using CYVATRA.Level;
 using CYVATRA.Shop;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
-using elbeRo.Core.Cheats;
-using elbeRo.IO;
 using elbeRo.Serialization;
 using elbeRo.Social.Achievements;
 using elbeRo.UI;

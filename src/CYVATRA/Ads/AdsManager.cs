@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using elbeRo;
-using elbeRo.Cache;
-using elbeRo.Fonts;
 using elbeRo.Localization;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;

@@ -1,6 +1,5 @@
 using CYVATRA.Platform.IAP;
 using elbeRo.Utilities;
-using elbeRo.World;
 using CYVATRA.Level;
 using CYVATRA.Score;
 using CYVATRA.UI.World;

@@ -4,7 +4,6 @@ using elbeRo.Audio;
 using elbeRo.Extensions;
 using elbeRo.Legacy.NGUIExtensions.Base;
 using elbeRo.Utilities;
-using elbeRo.World;
 using CYVATRA.CoinMode.UI;
 using CYVATRA.Level;
 using CYVATRA.Show.Tricks;

@@ -2,16 +2,13 @@ using UnityEngine;
 using elbeRo.Debugging.Console;
 using elbeRo.UI.Window;
 using elbeRo.Singleton;
-using CYVATRA.Platform.BackEnd;
 using CYVATRA.Game.Costumes;
 using CYVATRA.Shop;
 using CYVATRA.GameLogic;
-using CYVATRA.Game.Costumes.Records;
 using elbeRo.EventSystems;
 using CYVATRA.Events.DailyQuest;
 using CYVATRA.Game.DailyQuest.Records;
 using CYVATRA.Platform.PushNotifications;
-using elbeRo.Plugins.Localization;
 using CYVATRA.Ads;
 using elbeRo.Platform.Social.Achievements;
 

@@ -2,12 +2,10 @@ using UnityEngine;
 using elbeRo.Debugging.Console;
 using elbeRo.UI.Window;
 using elbeRo.Singleton;
-using CYVATRA.Platform.BackEnd;
 using System.Collections.Generic;
 using CYVATRA.Game.Costumes;
 using CYVATRA.Shop;
 using CYVATRA.GameLogic;
-using CYVATRA.Game.Costumes.Records;
 
 namespace CYVATRA.DebugConsole
 {

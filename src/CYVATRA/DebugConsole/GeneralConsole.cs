@@ -6,7 +6,6 @@ using CYVATRA.Ads;
 using elbeRo.UI.Window;
 using CYVATRA.GameLogic;
 using CYVATRA.Platform.PushNotifications;
-using elbeRo.Plugins.UltimateFractalsProFree;
 using CYVATRA.Game.DressUp;
 using CYVATRA.Game.DressUp.UI;
 using CYVATRA.Events.Level;

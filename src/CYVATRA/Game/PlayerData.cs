@@ -1,6 +1,5 @@
 using elbeRo.Serialization;
 using elbeRo.Legacy.NGUIExtensions.Base;
-using elbeRo.Shop.Items.Costumes;
 using CYVATRA.Score;
 using UnityEngine;
 using CYVATRA.Game.Costumes;

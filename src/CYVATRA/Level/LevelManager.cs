@@ -4,7 +4,6 @@ using UnityEngine;
 using elbeRo;
 using elbeRo.Database;
 using elbeRo.Extensions;
-using elbeRo.Misc;
 using elbeRo.StateMachine;
 
 using CYVATRA.Events.Level;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CYVATRA.Shop;
 using elbeRo.Extensions;
-using elbeRo.Multiplayer;
 using elbeRo.Pooling;
 using CYVATRA.Game;
 using CYVATRA.Game.Costumes;

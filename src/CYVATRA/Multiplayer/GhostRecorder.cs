@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using elbeRo.General;
-using elbeRo.Show;
 using elbeRo.Singleton;
 using CYVATRA.Level;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using elbeRo.Energy;
 using elbeRo.Platform;
 using elbeRo.Pooling;
 using CYVATRA.Level;

@@ -11,7 +11,6 @@ using elbeRo.General;
 using CYVATRA.Game.Dolphin;
 using elbeRo.EventSystems.Events;
 using CYVATRA.UI.Menu;
-using elbeRo.Utility;
 
 namespace CYVATRA.Show
 {

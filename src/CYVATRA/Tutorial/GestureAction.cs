@@ -1,7 +1,6 @@
 using elbeRo.Input;
 using elbeRo.Pooling;
 using elbeRo.Audio;
-using elbeRo.Rendering;
 using System.Collections.Generic;
 using CYVATRA.Show;
 using UnityEngine;

@@ -7,7 +7,6 @@ using CYVATRA.UI.Dialogues;
 using CYVATRA.UI.Menu;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;
-using elbeRo.UI.Nguiers.Indicators.TimedIndicators;
 using CYVATRA.ThirdParty;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 

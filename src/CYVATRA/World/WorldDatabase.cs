@@ -1,5 +1,4 @@
 using elbeRo.Database;
-using elbeRo.Database.Unity;
 using System.Collections.Generic;
 
 namespace CYVATRA.World

@@ -1,6 +1,5 @@
 using elbeRo.EventSystems;
 using elbeRo.Extensions;
-using elbeRo.Game;
 using CYVATRA.Events.World;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;

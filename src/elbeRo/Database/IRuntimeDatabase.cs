@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using elbeRo.Common;
 using elbeRo.Serialization;
 
 namespace elbeRo.Database

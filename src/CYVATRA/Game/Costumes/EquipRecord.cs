@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using elbeRo.Shop.Items.Costumes;
 using Newtonsoft.Json;
 using UnityEngine;
 using CYVATRA.Game.Costumes;

@@ -5,7 +5,6 @@ using UnityEngine;
 using elbeRo;
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Attributes;
-using elbeRo.Base;
 using elbeRo.Database;
 
 namespace CYVATRA.Game.DailyQuest

@@ -5,7 +5,6 @@ using UnityEngine;
 using elbeRo;
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Database;
-using elbeRo.Editor.UIElements;
 using elbeRo.Localization;
 
 namespace CYVATRA.Game.DailyQuest

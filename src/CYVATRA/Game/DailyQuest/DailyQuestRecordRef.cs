@@ -3,10 +3,8 @@ using System.Runtime.Serialization;
 
 using elbeRo.EventSystems;
 using elbeRo.Pooling;
-using elbeRo.TypeExtensions;
 using elbeRo.Serialization;
 using CYVATRA.Database;
-using CYVATRA.Events.Item;
 using CYVATRA.Game.DailyQuest.Records;
 
 namespace CYVATRA.Game.DailyQuest

@@ -9,7 +9,6 @@ using elbeRo;
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Attributes;
 using elbeRo.Database;
-using elbeRo.Editor.UIElements;
 using elbeRo.Legacy.NGUIExtensions.Base;
 using elbeRo.Localization;
 

@@ -1,9 +1,7 @@
-using elbeRo.Data.Free;
 using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Extensions;
 using elbeRo.General;
-using elbeRo.Helpers;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Pooling;
 using CYVATRA.Events.Level;

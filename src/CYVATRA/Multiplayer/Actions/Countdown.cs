@@ -1,7 +1,6 @@
 using CYVATRA.Multiplayer.Level;
 using elbeRo.StateMachine.Parameters;
 using CYVATRA.Show.Actions;
-using CYVATRA.StateMachine;
 using elbeRo.General;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using elbeRo.Pooling;
 using CYVATRA.Game.Costumes;
-using CYVATRA.Game.Equip;
 using CYVATRA.Multiplayer;
 using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.Utilities;

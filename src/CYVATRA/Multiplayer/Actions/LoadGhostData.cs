@@ -7,13 +7,9 @@ using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.UI;
 using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.Multiplayer.ViewModels;
-using CYVATRA.Reward;
 using CYVATRA.Score;
 using CYVATRA.Show;
 using CYVATRA.Show.Actions;
-using OnevsOne.GameSystem;
-using OnevsOne.Multiplayer.Rewards;
-using Rewards;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

@@ -2,7 +2,6 @@ using elbeRo.Singleton;
 using elbeRo.StateMachine.Parameters;
 using CYVATRA.Multiplayer;
 using CYVATRA.Show.Actions;
-using CYVATRA.StateMachine;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

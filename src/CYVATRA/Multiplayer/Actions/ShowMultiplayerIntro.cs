@@ -1,7 +1,6 @@
 using elbeRo.Singleton;
 using CYVATRA.Multiplayer.UI;
 using CYVATRA.Show.Actions;
-using CYVATRA.StateMachine;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

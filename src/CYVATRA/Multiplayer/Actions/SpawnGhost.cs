@@ -3,7 +3,6 @@ using CYVATRA.Game;
 using CYVATRA.Multiplayer;
 using CYVATRA.Show;
 using CYVATRA.Show.Actions;
-using CYVATRA.StateMachine;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

@@ -7,11 +7,9 @@ using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.UI;
 using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.Multiplayer.ViewModels;
-using CYVATRA.Reward;
 using CYVATRA.Score;
 using CYVATRA.Show.Actions;
 using CYVATRA.UI;
-using OnevsOne.GameSystem;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

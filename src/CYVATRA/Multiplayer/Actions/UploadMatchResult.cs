@@ -8,11 +8,9 @@ using CYVATRA.Multiplayer.Score;
 using CYVATRA.Multiplayer.UI;
 using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.Multiplayer.ViewModels;
-using CYVATRA.Reward;
 using CYVATRA.Score;
 using CYVATRA.Show.Actions;
 using CYVATRA.Shop;
-using Rewards;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer.Actions

@@ -5,7 +5,6 @@ using elbeRo.Extensions;
 using elbeRo.General;
 using CYVATRA.Multiplayer.ViewModels;
 using elbeRo.Singleton;
-using elbeRo.Utils;
 using CYVATRA.Game;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Level;

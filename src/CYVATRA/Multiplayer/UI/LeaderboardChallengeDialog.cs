@@ -6,7 +6,6 @@ using elbeRo.Localization;
 using elbeRo.Serialization;
 
 using CYVATRA.Game.Costumes;
-using CYVATRA.ObjectPooling;
 using CYVATRA.UI.Dialogues;
 using CYVATRA.Multiplayer.Requests;
 using CYVATRA.Multiplayer.ViewModels;

@@ -2,7 +2,6 @@ using elbeRo.General;
 using elbeRo.Pooling;
 using elbeRo.Singleton;
 using CYVATRA.Game.Costumes;
-using CYVATRA.Localization;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using CYVATRA.Multiplayer.Requests.Responses;
 using CYVATRA.Multiplayer.ViewModels;

@@ -12,7 +12,6 @@ using elbeRo.AssetVerifier.Attributes;
 using elbeRo.EventSystems;
 using elbeRo.Extensions;
 using elbeRo.Legacy.NGUIExtensions.Extension;
-using elbeRo.Lifecycle;
 using elbeRo.Localization;
 using elbeRo.Serialization;
 using elbeRo.Singleton;

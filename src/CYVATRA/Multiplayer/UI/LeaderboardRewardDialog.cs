@@ -7,7 +7,6 @@ using CYVATRA.Game.Costumes;
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Attributes;
-using elbeRo.Defines;
 using elbeRo.Extensions;
 using elbeRo.Localization;
 using CYVATRA.Multiplayer.Requests;

@@ -12,7 +12,6 @@ using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.ViewModels;
 using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.UI.Menu;
-using CYVATRA.UI.Sound;
 using CYVATRA.UI.Effects;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 

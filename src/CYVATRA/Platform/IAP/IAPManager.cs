@@ -1,8 +1,6 @@
-using elbeRo.Data.Free;
 using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Extensions;
-using elbeRo.Helpers;
 using elbeRo.Platform;
 using elbeRo.Platform.IAP;
 using CYVATRA.Ads;

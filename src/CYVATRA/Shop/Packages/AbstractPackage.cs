@@ -10,7 +10,6 @@ using elbeRo.Platform;
 using elbeRo.Localization;
 
 using CYVATRA.Game.Costumes;
-using CYVATRA.Game.Furniture;
 
 using CYVATRA.Shop.Packages.Unlockables;
 

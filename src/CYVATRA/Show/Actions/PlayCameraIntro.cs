@@ -4,7 +4,6 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using CYVATRA.UI;
 using elbeRo.Pooling;
-using elbeRo.Navigation;
 using elbeRo.Attributes;
 using elbeRo.Localization;
 using elbeRo.General;

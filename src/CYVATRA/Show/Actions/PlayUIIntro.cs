@@ -1,5 +1,4 @@
 using elbeRo.Localization;
-using elbeRo.Navigation;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;
 using System.Collections;

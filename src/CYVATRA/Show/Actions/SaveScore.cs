@@ -1,4 +1,3 @@
-using elbeRo.Navigation;
 using UnityEngine;
 
 namespace CYVATRA.Show.Actions

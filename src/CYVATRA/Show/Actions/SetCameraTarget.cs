@@ -1,5 +1,4 @@
 using elbeRo.Attributes;
-using elbeRo.Navigation;
 using elbeRo.Singleton;
 using elbeRo.StateMachine.Parameters;
 using CYVATRA.Game.Dolphin;

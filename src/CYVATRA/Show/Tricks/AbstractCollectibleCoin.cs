@@ -7,7 +7,6 @@ using elbeRo.Extensions;
 using elbeRo.Utilities;
 using elbeRo.Pooling;
 using elbeRo.General;
-using elbeRo.Timers;
 using CYVATRA.Score;
 using CYVATRA.Game;
 

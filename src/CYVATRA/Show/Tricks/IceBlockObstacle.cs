@@ -1,8 +1,6 @@
 using CYVATRA.Game;
 using CYVATRA.Game.Dolphin;
 using UnityEngine;
-using elbeRo.Tween;
-using elbeRo.Particles;
 using elbeRo.Audio;
 
 namespace CYVATRA.Show.Tricks

@@ -1,7 +1,6 @@
 using CYVATRA.Game;
 using CYVATRA.Game.Dolphin;
 using UnityEngine;
-using elbeRo.Tween;
 using System.Collections.Generic;
 
 

@@ -4,9 +4,7 @@ using CYVATRA.UI;
 using elbeRo.Attributes;
 using elbeRo.Audio;
 using elbeRo.General;
-using elbeRo.Particles;
 using elbeRo.Singleton;
-using elbeRo.Tween;
 using UnityEngine;
 
 namespace CYVATRA.Show.Tricks

@@ -1,6 +1,5 @@
 using CYVATRA.Game.Dolphin;
 using elbeRo.Attributes;
-using elbeRo.Game.Tricks;
 using elbeRo.General;
 using elbeRo.Singleton;
 using UnityEngine;

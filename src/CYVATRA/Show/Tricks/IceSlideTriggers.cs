@@ -1,7 +1,6 @@
 using System;
 using elbeRo.Singleton;
 using elbeRo.Attributes;
-using elbeRo.Game.Tricks;
 using elbeRo.General;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using elbeRo.General;
-using elbeRo.Raindrops.Option;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Physics;
 using CYVATRA.UI;

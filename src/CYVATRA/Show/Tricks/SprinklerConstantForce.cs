@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using elbeRo.General;
 using elbeRo.Attributes;
 using elbeRo.Physics;
-using elbeRo.Diagnostics;
 using CYVATRA.Game.Dolphin;
 
 namespace CYVATRA.Show.Tricks

@@ -1,7 +1,6 @@
 using UnityEngine;
 using elbeRo.General;
 using elbeRo.Attributes;
-using elbeRo.Diagnostics;
 using CYVATRA.Show;
 using CYVATRA.Game.Dolphin;
 using elbeRo.Singleton;

@@ -5,7 +5,6 @@ using System.Collections;
 using elbeRo;
 using elbeRo.Pooling;
 using elbeRo.Audio;
-using elbeRo.Editor;
 using elbeRo.General;
 using elbeRo.Input;
 using elbeRo.Physics;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using elbeRo.Attributes;
-using elbeRo.Editor;
 using elbeRo.General;
 
 using elbeRo;

@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using System.Collections;
 
 using elbeRo;
-using elbeRo.Editor;
 using elbeRo.General;
 using elbeRo.Input;
 using elbeRo.Physics;
-using elbeRo.Physics.Vehicles;
-using elbeRo.Physics.Vehicles.Steering;
-using elbeRo.Physics.Vehicles.Tracks;
 
 namespace CYVATRA.Show.Tricks
 {

@@ -1,13 +1,9 @@
 using UnityEngine;
 
 using elbeRo;
-using elbeRo.Editor;
 using elbeRo.General;
 using elbeRo.Input;
 using elbeRo.Physics;
-using elbeRo.Physics.Vehicles;
-using elbeRo.Physics.Vehicles.Steering;
-using elbeRo.Physics.Vehicles.Tracks;
 
 namespace CYVATRA.Show.Tricks
 {

@@ -4,14 +4,10 @@ using System.Collections.Generic;
 
 using elbeRo;
 using elbeRo.Audio;
-using elbeRo.Editor;
 using elbeRo.Extensions;
 using elbeRo.General;
 using elbeRo.Input;
 using elbeRo.Physics;
-using elbeRo.Physics.Vehicles;
-using elbeRo.Physics.Vehicles.Steering;
-using elbeRo.Physics.Vehicles.Tracks;
 
 using CYVATRA.Game.Dolphin;
 using System.Xml.Serialization;

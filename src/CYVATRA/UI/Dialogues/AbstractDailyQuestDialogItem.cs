@@ -1,6 +1,5 @@
 using elbeRo.AssetVerifier.Attributes;
 using elbeRo.General;
-using CYVATRA.Constants;
 using CYVATRA.Game.DailyQuest.Records;
 using CYVATRA.Game.DailyQuest.Goals;
 using UnityEngine;

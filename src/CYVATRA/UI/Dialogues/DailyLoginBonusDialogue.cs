@@ -6,7 +6,6 @@ using elbeRo.Audio;
 using elbeRo.Extensions;
 using elbeRo.General;
 using elbeRo.Localization;
-using elbeRo.UI.Window.Backdrops;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
 using Coroutine = elbeRo.General.Coroutine;

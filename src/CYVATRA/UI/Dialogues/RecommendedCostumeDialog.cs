@@ -8,7 +8,6 @@ using elbeRo.UI.Menu;
 using elbeRo.UI.Window;
 using CYVATRA.Ads;
 using CYVATRA.Audio;
-using CYVATRA.Constants;
 using CYVATRA.Game.Costumes;
 using CYVATRA.GameLogic;
 using CYVATRA.Shop;

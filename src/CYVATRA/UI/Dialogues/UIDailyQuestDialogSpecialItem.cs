@@ -4,7 +4,6 @@ using elbeRo.AssetVerifier.Attributes;
 using CYVATRA.Shop.Packages.Unlockables;
 using elbeRo.Serialization;
 using CYVATRA.Game.DailyQuest.Records;
-using CYVATRA.Game.DailyQuest.Settings;
 using elbeRo.Pooling;
 using UnityEngine;
 

@@ -7,8 +7,6 @@ using elbeRo.UI.Window;
 using CYVATRA.Show;
 using CYVATRA.UI.Dialogues;
 using CYVATRA.Game.DailyQuest;
-using elbeRo.ItemBox.UI;
-using elbeRo.ItemBox.Events.UI;
 using elbeRo.Localization;
 using elbeRo.EventSystems.Events;
 using elbeRo;

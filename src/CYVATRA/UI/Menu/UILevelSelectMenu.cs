@@ -1,7 +1,6 @@
 using CYVATRA.Level;
 using UnityEngine;
 using CYVATRA.GameLogic;
-using elbeRo.Webservices;
 using elbeRo.Serialization;
 using elbeRo.UI.Window;
 using elbeRo.Utilities;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using elbeRo.Audio;
-using elbeRo.SpriteToAtlas;
 using elbeRo.UI.Window;
 using System;
 

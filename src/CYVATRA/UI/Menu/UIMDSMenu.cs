@@ -1,6 +1,5 @@
 using elbeRo.UI.Window;
 using elbeRo.UI.Transition;
-using elbeRo.Utils;
 using CYVATRA.GameLogic;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.UI.Transition;
 using elbeRo.UI.Window;
-using elbeRo.Utils;
 using CYVATRA.Ads;
 using CYVATRA.Events.IAP;
 using CYVATRA.GameLogic;

@@ -2,7 +2,6 @@ using elbeRo.General;
 using elbeRo.Localization;
 using elbeRo.Pooling;
 using elbeRo.Singleton;
-using elbeRo.Tracking;
 using elbeRo.UI.Window;
 using CYVATRA.Ads;
 using CYVATRA.Events;

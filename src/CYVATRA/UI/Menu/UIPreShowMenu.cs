@@ -1,4 +1,3 @@
-using elbeRo.Client;
 using elbeRo.UI.Window;
 using System;
 

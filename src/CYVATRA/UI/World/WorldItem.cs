@@ -1,8 +1,6 @@
-using elbeRo.Database.Unity;
 using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Extensions;
-using elbeRo.Game;
 using elbeRo.General;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using CYVATRA.Level;

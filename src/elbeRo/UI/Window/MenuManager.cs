@@ -4,7 +4,6 @@ using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Extensions;
 using elbeRo.General;
-using elbeRo.Legacy.NGUIExtensions.Components;
 using elbeRo.Singleton;
 using System;
 using System.Collections;

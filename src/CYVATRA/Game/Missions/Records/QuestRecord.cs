@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYVATRA.Game.Missions.Events;
 using System.Collections.Generic;
 using SystemExt = System;
 using System.Runtime.Serialization;

@@ -1,6 +1,5 @@
 using elbeRo.Attributes;
 using elbeRo.Database;
-using elbeRo.Game;
 using elbeRo.Localization;
 using UnityEngine;
 

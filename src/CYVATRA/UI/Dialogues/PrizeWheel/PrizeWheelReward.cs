@@ -8,7 +8,6 @@ using System;
 using UnityEngine;
 using SelriNex.Unity.Helpers.PlayerData;
 using elbeRo.Platform;
-using elbeRo.Assets.Prizes;
 using CYVATRA.Ads;
 using CYVATRA.ThirdParty;
 using elbeRo.AssetVerifier.Attributes;

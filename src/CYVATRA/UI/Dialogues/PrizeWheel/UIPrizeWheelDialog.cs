@@ -1,5 +1,4 @@
 using elbeRo.Attributes;
-using elbeRo.UI.Nguiers.Indicators.TimedIndicators;
 using UnityEngine;
 using elbeRo.General;
 using System.Collections.Generic;

@@ -1,14 +1,9 @@
 using UnityEngine;
 using CYVATRA.Shop.Packages;
-using CYVATRA.InApp;
 using elbeRo.Extensions;
-using elbeRo.Native;
 using elbeRo.AssetVerifier.Attributes;
 using System;
-using CYVATRA.UI.Shop.Costumes;
-using elbeRo.UI.Nguiers;
 using elbeRo.Legacy.NGUIExtensions.Extension;
-using CYVATRA.UI.Shop.Items;
 
 namespace CYVATRA.UI.Shop.Packages
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using elbeRo.UI.Window;
-using elbeRo.General.Debug;
 using Logger = elbeRo.Logging.Logger;
 
 namespace elbeRo.Legacy.NGUIExtensions.Extension

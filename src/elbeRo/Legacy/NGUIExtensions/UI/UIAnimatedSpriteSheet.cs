@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
-using elbeRo.Pool;
 
 namespace elbeRo.Legacy.NGUIExtensions.UI
 {
