@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using elbeRo.Extensions;
-using elbeRo.UI.Menu;
 using CYVATRA.LevelEditor.UI.Dialogues;
 using CYVATRA.Level;
 using CYVATRA.Shop;

@@ -1,6 +1,5 @@
 using elbeRo.Attributes;
 using elbeRo.Database;
-using elbeRo.UI.Menu;
 using elbeRo.Utilities;
 using CYVATRA.Game.Costumes;
 using CYVATRA.UI.Shop;

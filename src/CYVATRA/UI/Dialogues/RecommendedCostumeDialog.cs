@@ -4,7 +4,6 @@ using elbeRo.AssetVerifier.Attributes;
 using elbeRo.Extensions;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Singleton;
-using elbeRo.UI.Menu;
 using elbeRo.UI.Window;
 using CYVATRA.Ads;
 using CYVATRA.Audio;

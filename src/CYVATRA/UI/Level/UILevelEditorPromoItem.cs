@@ -1,6 +1,5 @@
 using CYVATRA.Level;
 using UnityEngine;
-using elbeRo.UI.Menu;
 using CYVATRA.LevelEditor.UI.Dialogues;
 
 namespace CYVATRA.UI.Level

@@ -4,7 +4,6 @@ using CYVATRA.Ads;
 using CYVATRA.Legacy;
 using CYVATRA.Level;
 using CYVATRA.ThirdParty;
-using elbeRo.UI.Menu;
 using UnityEngine;
 
 namespace CYVATRA.UI.Level
