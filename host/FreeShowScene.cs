@@ -35,7 +35,7 @@ namespace Host
             "CYVATRA.UI.CameraFade", "CYVATRA.UI.UIFingerOverlay", "CYVATRA.UI.Dialogues.UITrainerOverlay",
             "CYVATRA.UI.Dialogues.PowerUpDialogue", "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.Dialogues.UIDailyQuestsDialog", "CYVATRA.UI.Dialogues.RecommendedCostumeDialog",
-            "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog",
+            "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog", "CYVATRA.Tutorial.UI.UITutorialFinger",
         };
 
         /// <summary>The show's scene singletons, on the "Show" object.</summary>
@@ -43,6 +43,7 @@ namespace Host
         {
             "CYVATRA.Show.ShowData", "CYVATRA.Show.Audience", "CYVATRA.Show.WetAudience",
             "CYVATRA.Show.ShowBackgroundTrainer", "CYVATRA.Show.Tricks.BonusFishSpawn", "CYVATRA.Tutorial.SwipeManager", "FreeShow",
+            "CYVATRA.PowerUp.PowerUpManager",
         };
 
         /// <summary>The player's dolphin: the body, the agent and its parts.</summary>
@@ -59,7 +60,7 @@ namespace Host
         {
             notInBuild.Clear();
 
-            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource));
             camera.tag = "MainCamera";
             Add(camera, "CYVATRA.FollowPanCYVATRA");
             Add(camera, "CYVATRA.Show.ShowCamera");
@@ -76,8 +77,10 @@ namespace Host
                 {
                     GameObject point = Child(show.transform, "Spawn" + sides[i]);
                     point.transform.position = new Vector3(i == 0 ? -10f : 10f, 0f, 0f);
-                    Component spawn = point.AddComponent(spawnType);
-                    Set(spawn, "side", Enum.Parse(spawnType.Assembly.GetType("CYVATRA.Show.Side"), sides[i]));
+                    // A spawn position is a plain value: the side and the point's transform.
+                    object spawn = Activator.CreateInstance(spawnType);
+                    spawnType.GetField("side").SetValue(spawn, Enum.Parse(spawnType.Assembly.GetType("CYVATRA.Show.Side"), sides[i]));
+                    spawnType.GetField("transform").SetValue(spawn, point.transform);
                     spawnpoints.Add(spawn);
                 }
             }
@@ -86,6 +89,23 @@ namespace Host
                 Component c = Add(Child(show.transform, Name(typeName)), typeName);
                 if (c != null && typeName == "CYVATRA.Show.ShowData" && spawnpoints != null) Set(c, "spawnpoints", spawnpoints);
                 // The trainer the background trainer plays its reactions on.
+                // The audience's viewers, one sprite per satisfaction point.
+                if (c != null && typeName == "CYVATRA.Show.Audience")
+                {
+                    GameObject viewers = Child(c.transform, "Viewers");
+                    for (int v = 0; v < 100; v++) Add(Child(viewers.transform, "Viewer" + v), "CYVATRA.Show.ELBEROSprite");
+                    Set(c, "mainAudienceParents", new[] { viewers });
+                }
+                // The audience's join and leave effects are particle systems.
+                if (c != null && typeName == "CYVATRA.Show.Audience")
+                    foreach (string effect in new[] { "addAudienceEffect", "removeAudienceEffect" }) c.transform.Find(effect).gameObject.AddComponent<ParticleSystem>();
+                // The bonus fish, and a throw force and spin for each of the three fish of a group.
+                if (c != null && typeName == "CYVATRA.Show.Tricks.BonusFishSpawn")
+                {
+                    Set(c, "BonusFishPrefab", Resources.Load<GameObject>("Show/BonusFish"));
+                    Set(c, "force", new[] { new elbeRo.General.MinMaxFloat(-8f, -4f), new elbeRo.General.MinMaxFloat(-2f, 2f), new elbeRo.General.MinMaxFloat(4f, 8f) });
+                    Set(c, "torque", new[] { new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f) });
+                }
                 if (c != null && typeName == "CYVATRA.Show.ShowBackgroundTrainer") Set(c, "trainerInstance", Add(Child(c.transform, "Trainer"), "CYVATRA.Show.Trainer"));
             }
 
@@ -93,6 +113,11 @@ namespace Host
 
             GameObject dolphin = new GameObject("Dolphin", typeof(Rigidbody), typeof(CapsuleCollider));
             foreach (string typeName in DolphinParts) Add(dolphin, typeName);
+            // The dolphin model's animation, with blank clips under the names the bend finds them by.
+            Transform model = dolphin.transform.Find("animationTarget");
+            if (model != null && model.GetComponent<Animation>() != null)
+                foreach (string clip in new[] { "swim", "bend_in", "bend_out", "blink", "yawn", "turn_in", "turn_out", "nod", "fail" })
+                    model.GetComponent<Animation>().AddClip(new AnimationClip(), clip);
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
             List<GameObject> dialogs = new List<GameObject>();
@@ -102,6 +127,9 @@ namespace Host
                 dialog.SetActive(false);
                 if (Add(dialog, typeName) != null) dialogs.Add(dialog);
                 else UnityEngine.Object.Destroy(dialog);
+                // The tutorial finger plays its tap and swipe on the finger's animator.
+                Transform finger = dialog.transform.Find("finger");
+                if (finger != null && finger.GetComponent<Animator>() == null) finger.gameObject.AddComponent<Animator>();
             }
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
             Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
@@ -119,9 +147,22 @@ namespace Host
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
                 Fill(menu.AddComponent(type));
+                // The start popup the show's UI intro finds under the menu manager.
+                if (Menus[i, 0] == "PreShow") Add(Child(menu.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
+                // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
+                // score display, the level-complete screen's bar (stars, score, coins) and its proceed and retry buttons.
+                if (Menus[i, 0] == "HUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));
+                if (Menus[i, 0] == "LevelComplete")
+                {
+                    Set(menu.GetComponent(type), "finishBar", Part(menu, "UI/FinishScreenBar"));
+                    Set(menu.GetComponent(type), "proceedButtons", new[] { Child(menu.transform, "proceedButton") });
+                    Set(menu.GetComponent(type), "retryButtons", new[] { Child(menu.transform, "retryButton") });
+                }
             }
             // No start menu: the show's actions open the menus.
             MenuManager menuManager = manager.AddComponent<MenuManager>();
+            // The values a show's StartTutorial action gives to the tutorial's parameters.
+            Add(manager, "CYVATRA.Tutorial.TutorialParameterMapping");
             Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
 
@@ -139,6 +180,16 @@ namespace Host
             }
             Component existing = go.GetComponent(type);
             return existing != null ? existing : Fill(go.AddComponent(type));
+        }
+
+        /// <summary>A copy of the prefab under the parent; its first script, or null when the prefab is not there.</summary>
+        private static Component Part(GameObject parent, string prefabPath)
+        {
+            GameObject prefab = Resources.Load<GameObject>(prefabPath);
+            if (prefab == null) return null;
+            GameObject part = UnityEngine.Object.Instantiate(prefab, parent.transform);
+            part.name = prefab.name;
+            return part.GetComponent<MonoBehaviour>();
         }
 
         private static string Name(string typeName)

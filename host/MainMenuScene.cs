@@ -28,6 +28,7 @@ namespace Host
             { "ShopBuy", "UIShopBuyMenu" },
             { "DressUpMenu", "CYVATRA.Game.DressUp.UI.DressUpMenu" },
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
+            { "MoreCoinsOffer", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
             { "Leaderboard", "CYVATRA.Multiplayer.UI.LeaderboardMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
         };
@@ -53,7 +54,7 @@ namespace Host
         private static readonly string[] Singletons =
         {
             "CYVATRA.DebugConsole.DeveloperConsole", "CYVATRA.Social.AchievementChecker",
-            "CYVATRA.Platform.PushNotifications.PushNotificationManager",
+            "CYVATRA.Platform.PushNotifications.PushNotificationManager", "CYVATRA.RewardManager",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
@@ -104,6 +105,12 @@ namespace Host
             }
             Set(menus["SplashScreen"], "duration", 0.5f);
             Set(menus["SplashScreen"], "nextMenu", menus["MainMenu"]);
+            // The world and level grids the selection menus fill, from their prefabs in Resources.
+            foreach (string[] grid in new[] { new[] { "WorldSelection", "UI/WorldSelectionGrid" }, new[] { "LevelSelect", "UI/LevelSelectionGrid" } })
+            {
+                GameObject prefab = Resources.Load<GameObject>(grid[1]);
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab, menus[grid[0]].transform).name = "Grid";
+            }
             MenuManager menuManager = manager.AddComponent<MenuManager>();
             Set(menuManager, "startMenu", Menus[0, 0]);
             Set(menuManager, "modalDialogs", dialogs.ToArray());

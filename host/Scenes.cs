@@ -11,6 +11,8 @@ namespace Host
             switch (scene)
             {
                 case "MainMenu": MainMenu(); break;
+                case "FreeShow": FreeShowScene.Build(); break;
+                case "LevelEditor": LevelEditorScene.Build(); break;
                 default: Debug.LogWarning("[Host] no builder for scene " + scene); break;
             }
         }

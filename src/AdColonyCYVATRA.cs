@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Singleton;
 using System;
 
 public class AdColonyCYVATRA : MonoBehaviourSingleton<AdColonyCYVATRA>

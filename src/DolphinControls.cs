@@ -6,6 +6,7 @@ using CYVATRA.Events;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Physics;
 using CYVATRA.PowerUp;
+using CYVATRA.Social;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinControls")]
 [RequireComponent(typeof(Buoyancy), typeof(Rigidbody), typeof(DolphinBend))]
@@ -77,7 +78,7 @@ public class DolphinControls : DolphinComponent
     {
 		base.Awake();
 
-        m_controls = new [] {swipeControl,
+        m_controls = new ControlsScheme[] {swipeControl,
                              jointControl,
                              followTouchControl,
                              stickControls };

@@ -1,5 +1,12 @@
 using UnityEngine;
 using System.Linq;
+using elbeRo.General;
+using elbeRo.EventSystems.Events;
+using elbeRo.EventSystems;
+using elbeRo.Extensions;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Physics;
+using CYVATRA.Shop;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinCostumes")]
 public class DolphinCostumes : CachedMonoBehaviour
@@ -37,7 +44,7 @@ public class DolphinCostumes : CachedMonoBehaviour
         // saved selection.
         if (!GetComponent<BuyPreview>())
         {
-            int selectedCostume = MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume;
+            int selectedCostume = CostumeManager.SelectedCostumeID;
 
             SetCostume (selectedCostume, emitBubbleTrail);
         }
@@ -57,7 +64,7 @@ public class DolphinCostumes : CachedMonoBehaviour
         if (ev.Key.Equals("SelectedCostume"))
         {
             // A change of selection from prefs never starts the bubble emitter.
-            SetCostume(MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume, false);
+            SetCostume(CostumeManager.SelectedCostumeID, false);
         }
     }
 
@@ -66,12 +73,12 @@ public class DolphinCostumes : CachedMonoBehaviour
         if(gameObject.IsActive()) {
             switch(e.Type) { 
             case CheatType.ResetCostume: {
-                    SetCostume(MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume, emitBubbleTrail);
+                    SetCostume(CostumeManager.SelectedCostumeID, emitBubbleTrail);
                     break;
                 }
 
             case CheatType.ResetPlayerPrefs: {
-                    SetCostume(MonoBehaviourSingleton<CostumeManager>.Instance.SelectedCostume, emitBubbleTrail);
+                    SetCostume(CostumeManager.SelectedCostumeID, emitBubbleTrail);
                     break;
                 }
             }
@@ -80,7 +87,7 @@ public class DolphinCostumes : CachedMonoBehaviour
 
     public void SetCostume(int id, bool startEmitter)
     {
-        if (!MonoBehaviourSingleton<CostumeManager>.Instance)
+        if (CostumeDatabase.GetAllItems().Count == 0)
         {
             return;
         }
@@ -105,12 +112,12 @@ public class DolphinCostumes : CachedMonoBehaviour
             Destroy(CurrentCostume.gameObject);
         }
 
-        DolphinCostume cost = MonoBehaviourSingleton<CostumeManager>.Instance.GetCostume(id);
+        DolphinCostume cost = CostumeDatabase.GetCostumeItem(id) ? CostumeDatabase.GetCostumeItem(id).CostumePrefab : null;
         if (!cost)
         {
             // An unknown id falls back to the first registered costume; an empty list leaves cost
             // null and the catch below handles it.
-            cost = MonoBehaviourSingleton<CostumeManager>.Instance.costumes.FirstOrDefault ();
+            cost = CostumeDatabase.GetAllItems().Select(c => c.CostumePrefab).FirstOrDefault ();
         }
 
         try
@@ -156,7 +163,7 @@ public class DolphinCostumes : CachedMonoBehaviour
         Buoyancy buoyancy = GetComponent<Buoyancy> ();
         if (buoyancy)
         {
-            buoyancy.ApplyBubbleTrail (CurrentCostume.transform, CurrentCostume.bubbleTrail, CurrentCostume.emitInAir);
+            buoyancy.ApplyTrail (CurrentCostume.bubbleTrail, CurrentCostume.transform, CurrentCostume.emitInAir);
         }
         else
         {

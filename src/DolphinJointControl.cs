@@ -1,5 +1,7 @@
 using UnityEngine;
 using System;
+using CYVATRA.Events;
+using CYVATRA.Game.Dolphin;
 
 /// <summary>
 /// Swipe control that switches to a spring joint while submerged: a kinematic helper object follows

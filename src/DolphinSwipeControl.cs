@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using CYVATRA.PowerUp;
+using elbeRo.Pooling;
+using elbeRo.Audio;
 
 /// <summary>
 /// Swipe scheme: each finger's swipe gets a pooled trail and a world velocity. The velocities are

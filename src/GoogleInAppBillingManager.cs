@@ -2,6 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Prime31;
+using elbeRo.Platform.IAP;
+using Coroutine = elbeRo.General.Coroutine;
 
 public struct IAPData
 {
@@ -22,7 +25,7 @@ public struct IAPData
 }
 
 
-public class GoogleInAppBillingManager : Singleton<GoogleInAppBillingManager>, IInAppPurchaseManager
+public class GoogleInAppBillingManager : elbeRo.Singleton.AbstractSingleton<GoogleInAppBillingManager>, IInAppPurchaseManager
 {
 	/// <summary>
 	/// Goes from Unknow to Pending on Initialize, then to Yes or No when the plugin reports back.

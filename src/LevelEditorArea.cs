@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.General;
 
 public class LevelEditorArea : CachedMonoBehaviour {
 

@@ -1,4 +1,6 @@
 using UnityEngine;
+using CYVATRA.Show.Tricks;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
 using System.Collections.Generic;
 
 public class LevelEditorDonutPileTrickMetaData : LevelEditorTrickMetaData

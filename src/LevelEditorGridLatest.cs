@@ -1,3 +1,15 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using elbeRo.General;
+using elbeRo.Platform;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using UIMenuTweenTransitionMoveIn = elbeRo.Legacy.NGUIExtensions.UI.Transition.PositionTransition;
 using System;
 using System.Collections;
 using System.Globalization;
@@ -103,7 +115,7 @@ public class LevelEditorGridLatest : UIGridExtended
                 NGUITools.SetActive(newObject, true);
 
                 var item = newObject.GetComponent<LevelEditorUIItem>();
-                item.UpdateValues(latestLevels[i]);
+                item.UpdateValues(latestLevels[i], i);
                 item.Grid = this;
 
                 UIDragScrollView scrollView = newObject.GetComponent<UIDragScrollView>();
@@ -127,7 +139,7 @@ public class LevelEditorGridLatest : UIGridExtended
         {
             if (loadingBarFinished)
             {
-                MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Try again later", "OK", () =>
+                ErrorMessageDialogue.Instance.Show("Try again later", "OK", () =>
                 {
                     lastLoadingSuccessful = false;
                     loadingBarFinished = false;
@@ -148,7 +160,7 @@ public class LevelEditorGridLatest : UIGridExtended
         if (item != null)
         {
             item.StartSparkles(true);
-            Coroutine.Create(WaitAndStopSparkles(item));
+            elbeRo.General.Coroutine.Create(WaitAndStopSparkles(item));
         }
     }
 

@@ -1,3 +1,15 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using elbeRo.General;
+using elbeRo.Platform;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using UIMenuTweenTransitionMoveIn = elbeRo.Legacy.NGUIExtensions.UI.Transition.PositionTransition;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
@@ -15,7 +27,7 @@ public class LevelEditorGridLoad : CachedMonoBehaviour
     private GameObject submitButton;
 
     [SerializeField]
-    private LevelCYVATRA customLevel;
+    private CustomLevelData customLevel;
 
     [SerializeField]
     private int maximumCachedLevels = 10;
@@ -72,17 +84,17 @@ public class LevelEditorGridLoad : CachedMonoBehaviour
             callbackLoadingFinished = false;
             // The version string is turned into a number by removing its dots, so "1.2.3" gives
             // 123. A non-numeric version or level version throws here.
-            int bundleVersion = Int32.Parse(GenericPlayerSettings.Get("bundleVersion", String.Empty).Replace(".", String.Empty));
+            int bundleVersion = LevelEditorSettings.Instance.Version;
             // Levels made with a newer build are refused before loading. The cache entry was
             // already written above.
             if (bundleVersion < Int32.Parse(loadedLevel.Version))
             {
-                MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Please update the game to the latest version to play this level", "ok", ()=> { });
+                ErrorMessageDialogue.Instance.Show("Please update the game to the latest version to play this level", "ok", ()=> { });
                 return;
             }
-                LevelEditorUtilities.LoadLevel(customLevel, loadedLevel);
-                customLevel.IsTestMode = false;
-                MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.StartLevel(customLevel);
+                Utilities.LoadLevel(customLevel, loadedLevel);
+                Utilities.IsTestMode = false;
+                LevelManager.StartLevel(customLevel);
         }
         // A load still unfinished when the dialog closes is treated as a missing level, and its id
         // is stored in the fail cache.
@@ -96,7 +108,7 @@ public class LevelEditorGridLoad : CachedMonoBehaviour
 
                 callbackLoadingFailed = false;
                 loadingInProgress = false;
-                MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Could not find level", "OK", () =>
+                ErrorMessageDialogue.Instance.Show("Could not find level", "OK", () =>
                                                                                                          {
                                                                                                          });
                 Debug.Log("Level with id \"" + requestedLevelId + "\" does not exist.");
@@ -125,7 +137,7 @@ public class LevelEditorGridLoad : CachedMonoBehaviour
             bool containsKey = failKeys.Contains(requestedLevelId);
             if (containsKey)
             {
-                MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Could not find level", "OK", () =>
+                ErrorMessageDialogue.Instance.Show("Could not find level", "OK", () =>
                 {
                 });
                 Debug.Log("Additional request for non-existent level; Aborting...");

@@ -1,3 +1,15 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using elbeRo.General;
+using elbeRo.Platform;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using UIMenuTweenTransitionMoveIn = elbeRo.Legacy.NGUIExtensions.UI.Transition.PositionTransition;
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;

@@ -8,9 +8,12 @@ using DictionaryStringList = System.Collections.Generic.List<System.Collections.
 using TricksetsList = System.Collections.Generic.List<System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>>;
 
 using System.Collections.Generic;
+using CYVATRA.Multiplayer;
+#pragma warning disable SYSLIB0011 // BinaryFormatter: the level files are written as the game wrote them
 
+namespace CYVATRA.LevelEditor {
 [System.Serializable]
-public class LevelEditorSaveData
+public class SaveData
 {
     private static string path = Application.persistentDataPath + "/";
 
@@ -44,6 +47,15 @@ public class LevelEditorSaveData
     {
         get { return this.id; }
         set { this.id = value; }
+    }
+
+    private string alternativeId = string.Empty;
+
+    /// <summary>The cloud copy's object id, stored once the level is submitted.</summary>
+    public string AlternativeId
+    {
+        get { return this.alternativeId; }
+        set { this.alternativeId = value; }
     }
 
     private long created = -1;
@@ -132,6 +144,12 @@ public class LevelEditorSaveData
         }
     }
 
+    /// <summary>The file Save writes for this name (Save keeps an already set FileName).</summary>
+    public string GetSavePath(string fileN)
+    {
+        return path + (fileName == string.Empty ? fileN : fileName) + ".cyvatra";
+    }
+
     public string Save(string fileN)
     {
         if (fileName == string.Empty)
@@ -148,7 +166,7 @@ public class LevelEditorSaveData
         return path + fileName + ".cyvatra";
     }
 
-    public static LevelEditorSaveData Load(string fileName)
+    public static SaveData Load(string fileName)
     {
         string filePath = path + fileName;
 
@@ -157,7 +175,7 @@ public class LevelEditorSaveData
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new CustomSerializationBinder();
             FileStream file = File.Open(filePath, FileMode.Open);
-            LevelEditorSaveData result = (LevelEditorSaveData)bf.Deserialize(file);
+            SaveData result = (SaveData)bf.Deserialize(file);
             file.Close();
 
             return result;
@@ -169,4 +187,5 @@ public class LevelEditorSaveData
             return null;
         }
     }
+}
 }

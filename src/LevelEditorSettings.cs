@@ -2,25 +2,28 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using elbeRo.Legacy.NGUIExtensions.Base;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.LevelEditor.Tricks;
 
-public class LevelEditorSettings : ScriptableObject
+namespace CYVATRA.LevelEditor {
+public class Settings : ScriptableObject
 {
-    private static LevelEditorSettings instance;
+    private static Settings instance;
 
-    public static LevelEditorSettings Instance
+    public static Settings Instance
     {
         get
         {
-            if (!instance) instance = Resources.Load<LevelEditorSettings>("LevelEditorSettings");
+            if (!instance) instance = Resources.Load<Settings>("LevelEditorSettings");
             return instance;
         }
     }
 
-    [elbeRo.VerifyNotNull]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotNull]
     [SerializeField]
-    private List<LevelEditorTrickMetaData> tricks;
+    private List<TrickData> tricks;
 
-    public List<LevelEditorTrickMetaData> Tricks
+    public List<TrickData> Tricks
     {
         get { return this.tricks; }
         set { this.tricks = value; }
@@ -50,6 +53,33 @@ public class LevelEditorSettings : ScriptableObject
     public int maximumObjectAmount = 20;
 
     public int MaximumObjectAmount { get { return maximumObjectAmount; } }
+
+    /// <summary>The level format version written into new levels; levels of a newer version are not listed.</summary>
+    [SerializeField]
+    private int version = 1;
+
+    public int Version { get { return version; } }
+
+    /// <summary>The show graph a level runs in test mode (ending in the test-mode dialogue).</summary>
+    [SerializeField]
+    private CYVATRA.Show.ShowSettings editModeShow;
+
+    public static CYVATRA.Show.ShowSettings EditModeShow { get { return Instance.editModeShow; } }
+
+    /// <summary>Ids this player created levels under before (other devices, reinstalls).</summary>
+    [SerializeField]
+    private List<string> deviceIds = new List<string>();
+
+    /// <summary>Every id that counts as this player's: the known ones and this device's.</summary>
+    public List<string> DeviceIds
+    {
+        get
+        {
+            List<string> ids = new List<string>(deviceIds);
+            if (!ids.Contains(SystemInfo.deviceUniqueIdentifier)) ids.Add(SystemInfo.deviceUniqueIdentifier);
+            return ids;
+        }
+    }
 
     [SerializeField]
     private GameObject coinCollectObjective;
@@ -85,7 +115,7 @@ public class LevelEditorSettings : ScriptableObject
         public SerializedSprite worldIcon;
     }
 
-    public LevelEditorTrickMetaData GetTrickItemByID(int id)
+    public TrickData GetTrickItemByID(int id)
     {
         for (int i = 0; i < tricks.Count; i++)
         {
@@ -114,4 +144,5 @@ public class LevelEditorSettings : ScriptableObject
 
         return null;
     }
+}
 }

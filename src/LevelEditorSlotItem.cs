@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.General;
 
 /// <summary>
 /// Only adds a type to tag slot objects on top of CachedMonoBehaviour.

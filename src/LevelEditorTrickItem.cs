@@ -1,4 +1,8 @@
 using UnityEngine;
+using elbeRo.General;
+using UILevelEditorDragDropItem = CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
 using System.Collections.Generic;
 
 using DictionaryString = System.Collections.Generic.Dictionary<string, string>;

@@ -5,11 +5,15 @@ using elbeRo.Legacy.NGUIExtensions.Base;
 
 using DictionaryString = System.Collections.Generic.Dictionary<string, string>;
 using DictionaryStringList = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>;
+using CYVATRA.Level;
+using CYVATRA.Show.Tricks;
+using CYVATRA.LevelEditor.UI.DragDrop;
 
+namespace CYVATRA.LevelEditor.Tricks {
 [Serializable]
-public class LevelEditorTrickMetaData : ScriptableObject
+public class TrickData : ScriptableObject
 {
-    [elbeRo.VerifyNotEmpty]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotEmpty]
     [SerializeField]
     private int id;
 
@@ -27,7 +31,7 @@ public class LevelEditorTrickMetaData : ScriptableObject
         {
             if (levelToUnlock)
             {
-                return levelToUnlock.IsFinished || IsBought;
+                return levelToUnlock.WonStars > 0 || IsBought;
             }
             else
             {
@@ -37,23 +41,23 @@ public class LevelEditorTrickMetaData : ScriptableObject
     }
 
     [SerializeField]
-    private LevelCYVATRA levelToUnlock;
+    private RegularLevelData levelToUnlock;
 
-    public LevelCYVATRA LevelToUnlock
+    public RegularLevelData LevelToUnlock
     {
         get { return levelToUnlock; }
     }
 
     [SerializeField]
-    [elbeRo.VerifyNotNull]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotNull]
     protected GameObject trickPrefab;
 
     [SerializeField]
-    [elbeRo.VerifyNotNull]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotNull]
     private GameObject editorTrickPrefab;
 
     [SerializeField]
-    [elbeRo.VerifyNotNull]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotNull]
     private SerializedSprite image;
 
     [SerializeField]
@@ -63,10 +67,10 @@ public class LevelEditorTrickMetaData : ScriptableObject
     protected Vector3 trickRotation;
 
     [SerializeField]
-    [elbeRo.VerifyNotEmpty]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotEmpty]
     private Vector2 editorCollisionBounds;
 
-    private UILevelEditorDragDropItem original;
+    private TrickUIItem original;
 
     public GameObject EditorTrickPrefab
     {
@@ -84,7 +88,7 @@ public class LevelEditorTrickMetaData : ScriptableObject
     }
 
     [SerializeField]
-    [elbeRo.VerifyNotEmpty]
+    [elbeRo.AssetVerifier.Attributes.VerifyNotEmpty]
     private int maximumAmount;
 
     public int MaximumAmount
@@ -102,7 +106,7 @@ public class LevelEditorTrickMetaData : ScriptableObject
         set { this.allowedPlacementAreas = value; }
     }
 
-    public UILevelEditorDragDropItem Original
+    public TrickUIItem Original
     {
         get { return this.original; }
         set { this.original = value; }
@@ -131,4 +135,5 @@ public class LevelEditorTrickMetaData : ScriptableObject
 
         return newElements;
     }
+}
 }

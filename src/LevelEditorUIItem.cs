@@ -1,3 +1,17 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using CYVATRA.Legacy;
+using CYVATRA.UI;
+using elbeRo.Audio;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
 using UnityEngine;
 using CYVATRA;
 
@@ -36,7 +50,7 @@ public class LevelEditorUIItem : UIGridItem
     protected GameObject likesImage;
     
     [SerializeField]
-    protected LevelCYVATRA customLevel;
+    protected CustomLevelData customLevel;
 
     protected int index;
 

@@ -1,3 +1,17 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using CYVATRA.Legacy;
+using CYVATRA.UI;
+using elbeRo.Audio;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
 using System.Collections.Generic;
 using UnityEngine;
 using CYVATRA;
@@ -140,19 +154,19 @@ public class LevelEditorUIItemLatest : LevelEditorUIItem
 
         // The version is compared as an integer with dots removed, for example "1.2.3" becomes
         // 123; formats with differing digit counts compare differently.
-        int currentBundleVersion = int.Parse(GenericPlayerSettings.Get("bundleVersion", string.Empty).Replace(".", string.Empty));
+        int currentBundleVersion = LevelEditorSettings.Instance.Version;
         
         if (currentBundleVersion < int.Parse(level.Version))	// Load latest version
         {
-            MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Please update the game to the latest version to play this level", "ok", () => { }, false);
+            ErrorMessageDialogue.Instance.Show("Please update the game to the latest version to play this level", "ok", () => { });
         }
         else	// Load current version
         {
-            LevelEditorUtilities.LoadLevel(customLevel, level);
+            Utilities.LoadLevel(customLevel, level);
 
             // Clears test mode so the run counts as normal play rather than an editor test.
-            customLevel.IsTestMode = false;
-            MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.StartLevel (customLevel, true);
+            Utilities.IsTestMode = false;
+            LevelManager.StartLevel(customLevel);
         }
     }
 

@@ -1,3 +1,19 @@
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.Level;
+using CYVATRA.Legacy;
+using CYVATRA.UI;
+using elbeRo.Audio;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
+using elbeRo.Localization;
+using elbeRo.Extensions;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
 using System.Collections.Generic;
 using CYVATRA;
 using elbeRo.Legacy.NGUIExtensions.Base;
@@ -116,13 +132,13 @@ public class LevelEditorUIItemMyLevel : LevelEditorUIItem
         // Unsubmitted levels open in the editor; submitted ones are played like downloaded levels.
         if (!level.Submitted)	// If it isnt submitted, goto editor
         {
-            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", m =>
+            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", () =>
             {
                 // Music is muted before the scene switch; OnLoadComplete then stores the level and
                 // opens the editor menu.
                 AudioManager.Mute(AudioManager.musicCategoryId, true);
 
-                SceneManager.LoadScene("LevelEditor", sceneName =>
+                SceneUtility.LoadScene("LevelEditor", sceneName =>
                 {
                     OnLoadComplete();
                 });
@@ -130,18 +146,18 @@ public class LevelEditorUIItemMyLevel : LevelEditorUIItem
         }
         else	// Else load it
         {
-            int currentBundleVersion = int.Parse(GenericPlayerSettings.Get("bundleVersion", string.Empty).Replace(".", string.Empty));
+            int currentBundleVersion = LevelEditorSettings.Instance.Version;
 
             if (currentBundleVersion < int.Parse(level.Version))	// Load latest version
             {
-                MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show("Please update the game to the latest version to play this level", "ok", () => { }, false);
+                ErrorMessageDialogue.Instance.Show("Please update the game to the latest version to play this level", "ok", () => { });
             }
             else	// Load current version
             {
-                LevelEditorUtilities.LoadLevel(customLevel, level);
+                Utilities.LoadLevel(customLevel, level);
 
-                customLevel.IsTestMode = false;
-                MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.StartLevel (customLevel, true);
+                Utilities.IsTestMode = false;
+                LevelManager.StartLevel(customLevel);
             }
         }
     }

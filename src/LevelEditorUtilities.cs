@@ -3,12 +3,22 @@ using System.Collections.Generic;
 using CYVATRA;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using CYVATRA.Level;
+using CYVATRA.LevelEditor.Level;
+using CYVATRA.Show.Tricks;
+using CYVATRA.World;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
 
+namespace CYVATRA.LevelEditor {
 /// <summary>
 /// Static helpers shared by the editor and the level lists; all state lives in CloudSave and
 /// PlayerPrefsManager except tutorialStep.
 /// </summary>
-public class LevelEditorUtilities
+public static partial class Utilities
 {
 	public enum LevelEditorTutorialStep
 	{
@@ -48,7 +58,7 @@ public class LevelEditorUtilities
 			// Ignore the image found at index 0, as this is the default background image. Items are counted from 1
 			for (int i = 1; i <= backgrounds.Count; ++i)
 			{
-				WorldCYVATRA world = MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.GetWorld(i);
+				AbstractWorld world = WorldDatabase.GetWorld(i);
 
 				// A background counts as owned if bought or if its world is unlocked through
 				// normal play.
@@ -130,7 +140,7 @@ public class LevelEditorUtilities
 	/// <summary> Loads a pre made level in to the level editor, transforming a series of ints and floats, to actual instantiate the items in it</summary>
 	/// <param name="customLevel"> The pre made format cusotmLevel that will be used to take idea such as Level name, etc.</param>
 	/// <param name="level"> The levelEditorSaveData that will be transfered to the editor area as intn placeable items</param>
-	public static void LoadLevel(LevelCYVATRA customLevel, LevelEditorSaveData level)
+	public static void LoadLevel(CustomLevelData customLevel, LevelEditorSaveData level)
 	{
 		List<List<Dictionary<string, string>>> tricksets = level.Tricksets;
 		Dictionary<string, object> data = level.Data;
@@ -141,7 +151,7 @@ public class LevelEditorUtilities
 		{
 			string log = "[PARSING] Custom Level...";
 
-			List<Trickset> parsedTricksets = new List<Trickset>();
+			List<AbstractTrickset> parsedTricksets = new List<AbstractTrickset>();
 
 			if (data != null)
 			{
@@ -153,7 +163,7 @@ public class LevelEditorUtilities
 				List<Dictionary<string, string>> trickset = tricksets[t];
 				// Relies on customLevel already having at least as many orderedTricksets as the
 				// save data, in the same order.
-				ObstacleTrickset storedTrickset = customLevel.orderedTricksets[t] as ObstacleTrickset;
+				ObstacleTrickset storedTrickset = ScriptableObject.CreateInstance<ObstacleTrickset>();
 
 				List<TricksetElement> trickElements = new List<TricksetElement>();
 
@@ -203,16 +213,16 @@ public class LevelEditorUtilities
 					}
 				}
 
-				storedTrickset.trickPrefabs = trickElements;
+				storedTrickset.TrickPrefabs = trickElements;
 				// The bonus counts every element, including the objective and extra pieces such as
 				// a sprinkler's ball; for example 11 elements give 15 seconds.
-				storedTrickset.timeBonus = GetExtraCooldownTime(trickElements.Count);
+				storedTrickset.TimeBonus = GetExtraCooldownTime(trickElements.Count);
 
 				parsedTricksets.Add(storedTrickset);
 			}
 
 			// Update the level tricksets
-			customLevel.orderedTricksets = parsedTricksets.ToArray();
+			customLevel.Tricksets = parsedTricksets;
 
 			// Defaults apply when data is missing or a value fails to parse, giving world 1 and a
 			// normal show.
@@ -228,17 +238,17 @@ public class LevelEditorUtilities
 			string regularOrEvent = regular == 1 ? "Eventshow" : "NormalShow";
 
 			// Update the custom level world and regular
-			customLevel.Scene = string.Format("{0}_w{1}", regularOrEvent, world);
+			customLevel.FillData(regular == 1 ? ShowType.EventShow : ShowType.RegularShow, null, parsedTricksets, null);
 
 			customLevel.IsOwnedByPlayer = level.Creator == SystemInfo.deviceUniqueIdentifier;
 			// If this is my level, do use the correct stuff
 
-			WorldCYVATRA wm = MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.GetWorld (world);
+			LevelWorld wm = WorldDatabase.GetWorld(world) as LevelWorld;
 			if (wm != null) {
 				// Event levels take music from level slot 2 of the world, normal ones from slot 0.
 				int worldLevel = regular == 1 ? 2 : 0;
-				LevelCYVATRA world_level = wm.Level [worldLevel];
-				customLevel.BackgroundMusic = world_level.BackgroundMusic;
+				ArenaSettings world_level = wm.GetArenaByType(customLevel.ShowType);
+				customLevel.FillData(customLevel.ShowType, world_level.arenaPrefab, parsedTricksets, world_level.music);
 			}
 			// Cached so the rating menu can find which level was just played.
 			PlayerPrefsManager.SetObject("LevelEditor.Cache.LastLevelLoaded", level);
@@ -300,4 +310,5 @@ public class LevelEditorUtilities
 			tricks[i].IsBought = true;
 		}
 	}
+}
 }

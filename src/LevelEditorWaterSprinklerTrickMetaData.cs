@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
+using CYVATRA.Show.Tricks;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
 
 public class LevelEditorWaterSprinklerTrickMetaData : LevelEditorTrickMetaData
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.Singleton;
 
 public class LevelEditorWorldCamera : WeakMonoBehaviourSingleton<LevelEditorWorldCamera>
 {

@@ -1,5 +1,6 @@
 using Parse;
 using UnityEngine;
+using elbeRo.General;
 
 /// <summary>
 /// Holds the Parse setup object, which has to outlive scene changes.

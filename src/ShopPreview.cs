@@ -1,6 +1,8 @@
 using UnityEngine;
 using CYVATRA.Shop;
 using elbeRo.EventSystems;
+using elbeRo.Extensions;
+using CYVATRA.Game.Dolphin;
 using elbeRo.EventSystems.Events;
 using elbeRo.General;
 using elbeRo.Pooling;
@@ -84,7 +86,7 @@ public class ShopPreview : CachedMonoBehaviour
 		{
 			if (item)
 			{
-				item.Costume.PlayAudio(DolphinAudio.Choose);
+				if (item.Costume.CostumePrefab) item.Costume.CostumePrefab.PlayAudio(DolphinAudio.Choose);
 				// change dolphin
 				GetComponent<DolphinCostumes>().SetCostume(item.Costume.CostumeId, false);
 				

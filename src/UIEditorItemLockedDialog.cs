@@ -1,6 +1,11 @@
 using System;
 using UnityEngine;
+using CYVATRA.UI.Dialogues;
+using elbeRo.Singleton;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
 using elbeRo.Localization;
+using elbeRo.Extensions;
 
 /// <summary>
 /// Tells the player which level unlocks a locked editor trick and offers an accept action.
@@ -72,7 +77,7 @@ public   class UIEditorItemLockedDialog : AbstractDialog<UIEditorItemLockedDialo
         this.currentTrickItem = trickData;
         this.currentAccept = accept;
         this.currentCancel = onCancel;
-        base.Show(onHide, onCompleted);
+        ShowInternal(onHide, onCompleted);
     }
 
     public override void UpdateData()
@@ -94,7 +99,7 @@ public   class UIEditorItemLockedDialog : AbstractDialog<UIEditorItemLockedDialo
         {
             bottomTextLabel.text = bottomTextString.Substitute(new System.Collections.Generic.Dictionary<string, string>(){
                 { "{TRICKS}", (LevelEditorSettings.Instance.Tricks.Count).ToString()},
-                { "{BACKGROUNDS}", (MonoBehaviourSingleton<LevelEditorBackground>.Instance.ArenaCount).ToString()}
+                { "{BACKGROUNDS}", (MonoBehaviourSingleton<CYVATRA.LevelEditor.Arena>.Instance.ArenaCount).ToString()}
             });
         }
 

@@ -1,5 +1,13 @@
 using System;
 using UnityEngine;
+using CYVATRA.Ads;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using elbeRo.Audio;
+using elbeRo.General;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
 
 /// <summary>
 /// Entry button for a new level: checks the hourly limit, plays a rewarded video, then opens the
@@ -52,23 +60,23 @@ public   class UILevelEditorCreate : CachedMonoBehaviour
         // counted; the serialized timeInHours and levelsPerTime are not read here.
         if ((timeDifference.TotalHours <= 1d) && amountLevels >= 5)
         {
-            MonoBehaviourSingleton<UIErrorMessageDialog>.Instance.Show(
+            ErrorMessageDialogue.Instance.Show(
                 "MAX 5 shared levels per hour\nPlease try again in 1 hour", "ok",
                 delegate ()
                 {
-                }, false, null, null);
+                });
 
             return;
         }
 
         // The editor loads only from the video callback, so the level opens only once that
         // callback runs.
-        AdsManager.ShowVideoWithCallback("rewardedVideoZone", () => {
+        AdsManager.ShowRewardedVideo(watched => { if (!watched) return;
             // mute sound
-            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", m =>
+            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", () =>
             {
                 AudioManager.Mute(AudioManager.musicCategoryId, true);
-                SceneManager.LoadScene("LevelEditor", n =>
+                SceneUtility.LoadScene("LevelEditor", n =>
                 {
                     OnLoadComplete();
                 }, 1, false);

@@ -1,4 +1,7 @@
 using UnityEngine;
+using elbeRo.Audio;
+using elbeRo.Pooling;
+using UILevelEditorDragDropItem = CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem;
 
 public   class UILevelEditorDeleteButton : MonoBehaviour
 {

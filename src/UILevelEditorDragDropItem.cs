@@ -1,12 +1,20 @@
 using UnityEngine;
+using elbeRo.Audio;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
+using CYVATRA.LevelEditor.UI.Dialogues;
 using System;
 using System.Collections.Generic;
+using UILevelEditorDragDropItem = CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem;
+using LevelEditorTrickMetaData = CYVATRA.LevelEditor.Tricks.TrickData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
 
+namespace CYVATRA.LevelEditor.UI.DragDrop {
 /// <summary>
 /// UILevelEditorDragDropItem.cs
 /// The UI version of a trick object represents the draggable Trick Image shown in the UILevelEditorDraw.
 /// </summary>
-public class UILevelEditorDragDropItem : UIDragDropItem
+public class TrickUIItem : UIDragDropItem
 {
     /// <summary>
     /// Result of Snap. NO_SNAP_SUPPORTED means the trick has surface snapping off;
@@ -322,7 +330,7 @@ public class UILevelEditorDragDropItem : UIDragDropItem
 
                 // The object is parented to the world container of the current trickset, so it
                 // belongs to that set.
-                GameObject worldObject = GameObjectPool.Instantiate(t.EditorTrickPrefab, LevelEditorBackground.Instance.Tricksets[levelEditorMenu.CurrentTrickset]);
+                GameObject worldObject = GameObjectPool.Instantiate(t.EditorTrickPrefab, Arena.Instance.Tricksets[levelEditorMenu.CurrentTrickset]);
                 worldObject.transform.localScale = t.EditorTrickPrefab.transform.localScale;
                 worldObject.transform.position = insertionPosition;
 
@@ -825,7 +833,7 @@ public class UILevelEditorDragDropItem : UIDragDropItem
 
         UIEditorItemLockedDialog.Instance.Show(TrickItem, delegate ()
         {
-            UIUnlockAllEditorItemsDialog.Instance.Show(null, null, delegate ()
+            UnlockAllEditorItemsDialogue.Instance.Show(null, null, delegate ()
             {
                 MonoBehaviourSingleton<LevelEditorWorldCamera>.Instance.ObjectCameraQueue = 2;
             }
@@ -1081,4 +1089,5 @@ public class UILevelEditorDragDropItem : UIDragDropItem
 
         this.copyingDisabled = (boolToggle == true) ? true : false;
     }
+}
 }

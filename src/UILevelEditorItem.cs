@@ -1,4 +1,8 @@
 using UnityEngine;
+using CYVATRA.UI;
+using elbeRo.General;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
 
 public class UILevelEditorItem : CachedMonoBehaviour 
 {

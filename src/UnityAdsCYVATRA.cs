@@ -1,6 +1,7 @@
 using CYVATRA.Ads;
 using CYVATRA.Events;
 using UnityEngine;
+using elbeRo.Singleton;
 
 /// <summary>
 /// Singleton shell with no members.

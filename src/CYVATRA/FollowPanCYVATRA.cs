@@ -18,6 +18,11 @@ namespace CYVATRA
 
 		public Vector3 offset = new Vector3(0f, 5f, -30f);
 
+		/// <summary>
+		/// While set, the camera keeps its place (it may still look at the target).
+		/// </summary>
+		public bool freezePosition;
+
 		private Camera cachedCamera;
 
 		public Transform Target { get; protected set; }
@@ -52,7 +57,7 @@ namespace CYVATRA
 		{
 			if (Target)
 			{
-				cachedTransform.position = Target.position + offset * forcedZoom;
+				if (!freezePosition) cachedTransform.position = Target.position + offset * forcedZoom;
 				if (useLookAt)
 				{
 					cachedTransform.LookAt(Target);

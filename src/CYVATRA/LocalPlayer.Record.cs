@@ -27,6 +27,18 @@ namespace CYVATRA
         /// </summary>
         private sealed class RecordContractResolver : DefaultContractResolver
         {
+            /// <summary>
+            /// A data contract is written as its data members, even when it is also a collection.
+            /// </summary>
+            protected override JsonContract CreateContract(Type objectType)
+            {
+                if (Attribute.IsDefined(objectType, typeof(DataContractAttribute)) && !objectType.IsAbstract && !objectType.IsPrimitive && objectType != typeof(string))
+                {
+                    return CreateObjectContract(objectType);
+                }
+                return base.CreateContract(objectType);
+            }
+
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 JsonObjectContract contract = base.CreateObjectContract(objectType);
@@ -39,7 +51,7 @@ namespace CYVATRA
             }
         }
 
-        private static readonly JsonSerializerSettings recordSettings = new JsonSerializerSettings
+        internal static readonly JsonSerializerSettings recordSettings = new JsonSerializerSettings
         {
             ContractResolver = new RecordContractResolver(),
             TypeNameHandling = TypeNameHandling.Auto

@@ -331,7 +331,7 @@ public class GoTweenConfig
 	internal int iterations = 1;
 	internal GoLoopType loopType;
 	internal float delay;
-	internal GoEaseType easeType;
+	public GoEaseType easeType;
 	internal GoUpdateType updateType;
 	internal bool isFrom;
 	internal Action<AbstractGoTween> onIterationStartHandler, onIterationEndHandler, onUpdateHandler, onCompleteHandler;

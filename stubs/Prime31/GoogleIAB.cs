@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Google in-app billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo). A store that answers unpaid: billing starts, the inventory is empty, every purchase
-// is cancelled and nothing can be consumed. Answers come on a later frame, as the plugin's do. Only a
-// test's own call to GoogleIABManager.SimulatePurchaseForTest makes a purchase succeed.
+// is cancelled and nothing can be consumed. The store knows every sku it is asked about (title = sku,
+// a placeholder price). Answers come on a later frame, as the plugin's do. Only a test's own call to
+// GoogleIABManager.SimulatePurchaseForTest makes a purchase succeed; that purchase is owned until consumed.
 using System;
 using System.Collections.Generic;
 
@@ -21,7 +22,11 @@ namespace Prime31
 
 		public static void queryInventory(string[] skus)
 		{
-			StubLoop.Later(() => GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(), new List<GoogleSkuInfo>()));
+			var known = new List<GoogleSkuInfo>();
+			foreach (var sku in skus ?? new string[0])
+				known.Add(new GoogleSkuInfo { productId = sku, title = sku, description = sku, price = "0.99" });
+			var owned = new List<GooglePurchase>(GoogleIABManager.owned);
+			StubLoop.Later(() => GoogleIABManager.queryInventorySucceededEvent?.Invoke(owned, known));
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload = "")
@@ -32,7 +37,14 @@ namespace Prime31
 
 		public static void consumeProduct(string sku)
 		{
-			StubLoop.Later(() => GoogleIABManager.consumePurchaseFailedEvent?.Invoke("Item not owned: " + sku));
+			var purchase = GoogleIABManager.owned.Find(p => p.productId == sku);
+			if (purchase == null)
+				StubLoop.Later(() => GoogleIABManager.consumePurchaseFailedEvent?.Invoke("Item not owned: " + sku));
+			else
+			{
+				GoogleIABManager.owned.Remove(purchase);
+				StubLoop.Later(() => GoogleIABManager.consumePurchaseSucceededEvent?.Invoke(purchase));
+			}
 		}
 	}
 
@@ -48,9 +60,13 @@ namespace Prime31
 		public static Action<GooglePurchase> consumePurchaseSucceededEvent;
 		public static Action<string> consumePurchaseFailedEvent;
 
+		// Purchases a test made succeed, until consumed.
+		internal static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+
 		/// <summary>Stand-in only, for tests: reports the purchase as paid.</summary>
 		public static void SimulatePurchaseForTest(GooglePurchase purchase)
 		{
+			owned.Add(purchase);
 			purchaseSucceededEvent?.Invoke(purchase);
 		}
 	}

@@ -11,6 +11,9 @@ namespace CYVATRA.Ads
 		General,
 		Menu,
 		ShopInterstitial,
-		EarlyPostTimerUnlockMenu
+		EarlyPostTimerUnlockMenu,
+		Crossroad,
+		UnlockLevel,
+		Edit_Button
 	}
 }

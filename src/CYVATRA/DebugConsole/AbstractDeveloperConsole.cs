@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using elbeRo.Debugging.Console;
 using elbeRo.Singleton;
 using UnityEngine;
 
@@ -15,6 +17,8 @@ namespace CYVATRA.DebugConsole
         /// Styles are sized for a 480 pixel high screen and scaled by sizeFactor for the real one.
         /// </summary>
         private const float ReferenceHeight = 480f;
+
+        public const string OpenButtonLabel = "Console";
 
         protected float sizeFactor = 1.0f;
 
@@ -49,6 +53,28 @@ namespace CYVATRA.DebugConsole
             else
             {
                 Destroy(cachedGameObject);
+            }
+        }
+
+        /// <summary>
+        /// The modular panels (elbeRo.Debugging.Console) of the game add the tabs that the console
+        /// has not added itself, after its own.
+        /// </summary>
+        protected override void OnStart()
+        {
+            base.OnStart();
+
+            foreach (Type type in GetType().Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(IConsole).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null).OrderBy(t => t.FullName))
+            {
+                IConsole panel = (IConsole)Activator.CreateInstance(type);
+                if (toolbarNames.Contains(panel.Name))
+                {
+                    panel.Dispose();
+                }
+                else
+                {
+                    AddToolbarEntry(panel.Name, panel.OnGUI);
+                }
             }
         }
 
@@ -99,8 +125,18 @@ namespace CYVATRA.DebugConsole
 
         protected virtual void OnGUI()
         {
-            if (!IsVisible || toolbarEntries.Count == 0)
+            if (toolbarEntries.Count == 0)
             {
+                return;
+            }
+
+            // Hidden, the console leaves only a small button in the screen's corner that opens it.
+            if (!IsVisible)
+            {
+                if (GUI.Button(new Rect(0f, 0f, 80f, 40f), OpenButtonLabel))
+                {
+                    Show(true);
+                }
                 return;
             }
 

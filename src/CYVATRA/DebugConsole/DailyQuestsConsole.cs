@@ -2,6 +2,7 @@ using elbeRo.Debugging.Console;
 using UnityEngine;
 using CYVATRA.GameLogic;
 using elbeRo.EventSystems;
+using elbeRo.Singleton;
 using CYVATRA.Events.DailyQuest;
 using CYVATRA.Game.DailyQuest.Records;
 

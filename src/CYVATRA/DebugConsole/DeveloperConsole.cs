@@ -191,6 +191,7 @@ namespace CYVATRA.DebugConsole
 
         protected override void OnEnable()
         {
+            LogCallback.OnLogCallback += HandleLogCallback;
         }
 
         protected override void OnDisable()
@@ -611,7 +612,7 @@ namespace CYVATRA.DebugConsole
 
             if (GUILayout.Button("Show Video Ad", largeButton))
             {
-                AdsManager.ShowRewardedVideo();
+                AdsManager.ShowRewardedVideo(null);
             }
 
             if (GUILayout.Button("Print Unique Device Id", largeButton))
@@ -981,9 +982,9 @@ namespace CYVATRA.DebugConsole
                             ShowRuntimeManager.CurrentShowRuntime.FinishShow();
                         }
 
-                        if (GUILayout.Button("Finish Current Trickset", largeButton) && LevelManager.CurrentLevelController.CurrentObjectives != null)
+                        if (GUILayout.Button("Finish Current Trickset", largeButton) && LevelManager.CurrentLevelController.CurrentTricksetRuntime.ObjectiveCollection != null)
                         {
-                            LevelManager.CurrentLevelController.CurrentObjectives.IsCompleted = true;
+                            LevelManager.CurrentLevelController.CurrentTricksetRuntime.ObjectiveCollection.IsCompleted = true;
                         }
                     }
                 }

@@ -250,7 +250,7 @@ namespace CYVATRA.Level
 		/// <summary>
 		/// Unlocks a specific level.
 		/// </summary>
-		public static void UnlockLevel(AbstractLevelData level, bool notify)
+		public static void UnlockLevel(AbstractLevelData level, bool notify = true)
 		{
 			// The pending flag is cleared even when the level is not unlocked here, so a pending
 			// level never stays pending after this call.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using elbeRo.General;
 using elbeRo.Singleton;
 using CYVATRA.Level;
+using CYVATRA.Show;
 using UnityEngine;
 using Coroutine = elbeRo.General.Coroutine;
 

@@ -7,7 +7,6 @@ using CYVATRA.Game.Costumes;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.Physics;
-using CYVATRA.Util;
 using UnityEngine;
 
 namespace CYVATRA.Multiplayer
@@ -24,7 +23,7 @@ namespace CYVATRA.Multiplayer
     [SerializeField]
     private bool emitBubbleTrail = true;
     private DolphinBend dolphinBend;
-    private AbstractBuoyancy buoyancy;
+    private Buoyancy buoyancy;
     private CapsuleCollider cachedCollider;
     private ParticleSystemScaler particleScaler;
 
@@ -36,7 +35,7 @@ namespace CYVATRA.Multiplayer
     {
       base.Awake();
       this.dolphinBend = this.GetComponent<DolphinBend>();
-      this.buoyancy = this.GetComponent<AbstractBuoyancy>();
+      this.buoyancy = this.GetComponent<Buoyancy>();
       this.cachedCollider = this.GetComponent<CapsuleCollider>();
       this.particleScaler = this.GetComponent<ParticleSystemScaler>();
     }

@@ -87,7 +87,7 @@ namespace CYVATRA.Multiplayer
       get
       {
         var value = DateTime.MinValue;
-        if (Cache.TryGetObject<DateTime>(LeagueEndKey, out value) != elbeRo.Utility.CacheResult.Success)
+        if (Cache.TryGetObject<DateTime>(LeagueEndKey, out value) != CacheState.Valid)
         {
           Debug.LogError("League end time was not cached yet!");
         }
@@ -100,7 +100,7 @@ namespace CYVATRA.Multiplayer
       get
       {
         var value = DateTime.MinValue;
-        if (Cache.TryGetObject<DateTime>(LastRewardCheckKey, out value) != elbeRo.Utility.CacheResult.Success)
+        if (Cache.TryGetObject<DateTime>(LastRewardCheckKey, out value) != CacheState.Valid)
         {
           value = DateTime.MinValue;
         }
@@ -122,7 +122,7 @@ namespace CYVATRA.Multiplayer
       get
       {
         GetLevelRequestResponse response = null;
-        if (Cache.TryGetObject<GetLevelRequestResponse>(GetLeaderboardDailyLevelKey, out response) != elbeRo.Utility.CacheResult.Success)
+        if (Cache.TryGetObject<GetLevelRequestResponse>(GetLeaderboardDailyLevelKey, out response) != CacheState.Valid)
         {
           GetDailyLevel();
         }
@@ -451,7 +451,7 @@ namespace CYVATRA.Multiplayer
 
     public static void PlacementMatchFinished()
     {
-      MultiplayerLevelResult result = Level.LevelManager.CurrentLevelResult as MultiplayerLevelResult;
+      MultiplayerLevelResult result = CYVATRA.Level.LevelManager.CurrentLevelResult as MultiplayerLevelResult;
       PlacementMatchResult = result.UserResult.Score;
     }
 

@@ -33,6 +33,17 @@ namespace CYVATRA.Show
         Swim,
         Hanging,
         MainMenu,
-        Crouch
+        Crouch,
+        // The surfing and far-throw states the surfing and fang tricks play.
+        SurfingIdle,
+        SurfingIdleRtoL,
+        SurfingRide,
+        SurfingRideRtoL,
+        JumpLeftToRight,
+        JumpRightToLeft,
+        ExitLeftToRight,
+        ExitRightToLeft,
+        Far3,
+        Far4
     }
 }

@@ -119,7 +119,7 @@ namespace CYVATRA.UI
 
                     // The ad is always requested with the General location, regardless of the
                     // configured adLocation.
-                    AdsManager.ShowRewardedVideo(callback, data: data, locationOverride: AdLocation.General);
+                    AdsManager.ShowRewardedVideo(callback, eventParams: data, adLoc: AdLocation.General);
                    if (!string.IsNullOrEmpty(trackEvent))
                    {
                        MonoBehaviourSingleton<DaltavikCYVATRA>.Instance.TrackRewardButtonClick(trackEvent);

@@ -38,7 +38,8 @@ namespace CYVATRA.World
         {
             get
             {
-                if (cachedWorlds == null)
+                // Loaded again when the cached world assets were unloaded (a destroyed asset reads as null).
+                if (cachedWorlds == null || cachedWorlds.Exists(w => !w))
                 {
                     cachedWorlds = new List<AbstractWorld>();
 
@@ -81,7 +82,7 @@ namespace CYVATRA.World
             return OrderedWorlds.FindLastOrDefault(w => w.IsUnlocked);
         }
 
-        public static void UnlockWorld(AbstractWorld world, bool notify)
+        public static void UnlockWorld(AbstractWorld world, bool notify = true)
         {
             world.IsUnlocked = true;
 

@@ -36,6 +36,16 @@ namespace elbeRo.Database
 			}
 		}
 
+		public int Count
+		{
+			get { return records.Count; }
+		}
+
+		public void ForEach(Action<RecordType> action)
+		{
+			records.ForEach(action);
+		}
+
 		public RecordType[] ToArray()
 		{
 			return records.ToArray();

@@ -9,6 +9,15 @@ namespace elbeRo.Debugging
 	public static class GUIUtility
 	{
 		/// <summary>
+		/// The system clipboard; the developer console's Copy sets it by reflection.
+		/// </summary>
+		private static string systemCopyBuffer
+		{
+			get { return UnityEngine.GUIUtility.systemCopyBuffer; }
+			set { UnityEngine.GUIUtility.systemCopyBuffer = value; }
+		}
+
+		/// <summary>
 		/// A labelled text field for an int; text that is no number leaves the value as it was.
 		/// </summary>
 		public static int IntField(string label, int value, GUIStyle labelStyle = null, GUIStyle textFieldStyle = null)

@@ -92,6 +92,29 @@ namespace elbeRo.Extensions
 		}
 
 		/// <summary>
+		/// Removes the direct children carrying a T: pooled ones go back to their pool, the others
+		/// are destroyed.
+		/// </summary>
+		public static void ClearChildren<T>(this GameObject go) where T : Component
+		{
+			List<GameObject> children = new List<GameObject>();
+			foreach(Transform child in go.transform)
+			{
+				if(child.GetComponent<T>())
+				{
+					children.Add(child.gameObject);
+				}
+			}
+			foreach(GameObject child in children)
+			{
+				if(!elbeRo.Pooling.GameObjectPool.ReturnToPool(child))
+				{
+					Object.Destroy(child);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Fills the list with the active children of the transform.
 		/// </summary>
 		public static void GetActivateChilds(this RectTransform parent, IList<RectTransform> activeChilds)

@@ -98,6 +98,14 @@ namespace elbeRo.General
 		}
 
 		/// <summary>
+		/// A job reference tests true when it is set.
+		/// </summary>
+		public static implicit operator bool(Coroutine coroutine)
+		{
+			return coroutine != null;
+		}
+
+		/// <summary>
 		/// Stops the job where it is; OnJobComplete gets wasKilled = true, then onKilled is called.
 		/// </summary>
 		public void KillCoroutine(ArgCallback onKilled = null)

@@ -33,6 +33,11 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
+        // Unity 4's shortcut properties: the component of that type on the object, or null.
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public Component GetComponent(string type) { return gameObject.GetComponent(type); }

@@ -115,6 +115,11 @@ namespace UnityEngine
             }
         }
 
+        // Unity 4's shortcut properties: the component of that type on the object, or null.
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
         public Component GetComponent(Type type)

@@ -317,6 +317,12 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
+        /// <summary>Old Unity API: turns about the local axis by an angle in radians.</summary>
+        public void RotateAroundLocal(Vector3 axis, float angle)
+        {
+            Rotate(axis, angle * Mathf.Rad2Deg, Space.Self);
+        }
+
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

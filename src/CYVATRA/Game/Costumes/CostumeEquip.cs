@@ -21,6 +21,11 @@ namespace CYVATRA.Game.Costumes
         public int CostumeID { get; set; }
 
         /// <summary>
+        /// Set for a costume that wears a given record (a ghost) instead of the saved equip.
+        /// </summary>
+        private EquipRecord equipRecord;
+
+        /// <summary>
         /// Listener is paired with removal in OnDisable, so disabled instances ignore equip
         /// changes.
         /// </summary>
@@ -110,6 +115,54 @@ namespace CYVATRA.Game.Costumes
                 Singleton<EventSystem>.Instance.SendEvent(ObjectPoolManager.CreateObject<EquipChangedEvent>(e => e.Category = category));
             }
             else Debug.LogWarning("item category does not match the given item!");
+        }
+
+        /// <summary>
+        /// Wears the record's items instead of the saved ones, one per category node.
+        /// </summary>
+        public void InitializeEquip(EquipRecord record)
+        {
+            equipRecord = record;
+            ExecuteForAllEquipNodes(n => n.SpawnItemInstance(GetEquippedItems(n.Category).Find(i => true)));
+        }
+
+        /// <summary>
+        /// The items worn in the category: from the record when one was given, else the saved item.
+        /// </summary>
+        public List<EquipableItem> GetEquippedItems(EquipCategory category)
+        {
+            List<EquipableItem> items = new List<EquipableItem>();
+            if (equipRecord != null)
+            {
+                foreach (EquipSlotType slot in Enum.GetValues(typeof(EquipSlotType)))
+                {
+                    EquipableItem item = equipRecord.GetEquippedItem(slot);
+                    if (item && item.Category == category) items.Add(item);
+                }
+            }
+            else
+            {
+                EquipableItem item = GetEquippedItem(CostumeID, category);
+                if (item) items.Add(item);
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// A record with a random item for each slot, another item than the given record's, so the
+        /// ghost looks different from the player.
+        /// </summary>
+        public static EquipRecord GenerateRandomEquip(EquipRecord from)
+        {
+            EquipRecord record = new EquipRecord();
+            List<EquipableItem> all = EquipableItemDatabase.GetAllItems();
+            foreach (EquipSlotType slot in Enum.GetValues(typeof(EquipSlotType)))
+            {
+                EquipableItem current = from != null ? from.GetEquippedItem(slot) : null;
+                List<EquipableItem> others = all.FindAll(i => i && i.ItemSlot == slot && i != current);
+                if (others.Count > 0) record.EquipItem(others[UnityEngine.Random.Range(0, others.Count)]);
+            }
+            return record;
         }
 
         private void HandleEquipChangedEvent(EquipChangedEvent e)

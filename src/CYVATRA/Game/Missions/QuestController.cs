@@ -1,5 +1,6 @@
 using System;
 using elbeRo.General;
+using elbeRo.EventSystems;
 using elbeRo.Serialization;
 using CYVATRA.Game.Missions.Records;
 using CYVATRA.Shop.Packages.Unlockables;

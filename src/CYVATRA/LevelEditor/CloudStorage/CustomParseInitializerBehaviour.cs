@@ -10,7 +10,7 @@ namespace CYVATRA.LevelEditor.CloudStorage
         {
             // Must run before base.Awake so Parse initializes with the runtime-configured server;
             // the serialized value is the fallback.
-            server = elbeRo.RuntimePlayerSettings.Get("parseServer", server);
+            server = elbeRo.Platform.RuntimePlayerSettings.Get("parseServer", server);
 
             base.Awake();
         }

@@ -2,7 +2,6 @@ using elbeRo.Pooling;
 using elbeRo.Serialization;
 using elbeRo.Singleton;
 using elbeRo.StateMachine.Parameters;
-using CYVATRA.Audio;
 using CYVATRA.Multiplayer;
 using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.UI;

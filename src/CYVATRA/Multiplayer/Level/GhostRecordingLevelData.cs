@@ -3,7 +3,6 @@ using elbeRo.Legacy.NGUIExtensions.Base;
 using CYVATRA.Level;
 using CYVATRA.Score;
 using CYVATRA.Show.Tricks;
-using CYVATRA.Util;
 using CYVATRA.World;
 using UnityEngine;
 

@@ -13,7 +13,6 @@ using CYVATRA.Multiplayer.Utilities;
 using CYVATRA.Score;
 using CYVATRA.Show;
 using CYVATRA.Show.Tricks;
-using CYVATRA.Util;
 using UnityEngine;
 using Coroutine = elbeRo.General.Coroutine;
 
@@ -97,8 +96,8 @@ namespace CYVATRA.Multiplayer.Level
       int num1 = leftPlayer.ScoreData.CurrentScore - rightPlayer.ScoreData.CurrentScore;
       // Results are from the left player's view with diff = left - right; for example 120 - 100 =
       // 20 makes left Win and right Lose, and 0 is a Draw for both.
-      MatchResult matchResult1 = num1 <= 0 ? (num1 >= 0 ? MatchResult.Draw : MatchResult.Lose) : MatchResult.Win;
-      MatchResult matchResult2 = num1 >= 0 ? (num1 <= 0 ? MatchResult.Draw : MatchResult.Lose) : MatchResult.Win;
+      MatchResult matchResult1 = num1 <= 0 ? (num1 >= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
+      MatchResult matchResult2 = num1 >= 0 ? (num1 <= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
       LeaderboardEntryViewModel opponentEntry = MultiplayerManager.OpponentEntry;
       int bonusAmount = MultiplayerUtilities.GetBonusAmount(MultiplayerManager.PlayerLeague, opponentEntry == null ? 0 : opponentEntry.Rank);
       // Only the local user gets the league bonus; with no opponent entry rank 0 is used.
@@ -123,7 +122,7 @@ namespace CYVATRA.Multiplayer.Level
 
     public void CancelCountdownTimer()
     {
-      if (!(bool) this.countDownTimer)
+      if (this.countDownTimer == null)
         return;
       this.countDownTimer.KillCoroutine((Coroutine.ArgCallback) null);
       this.countDownTimer = (Coroutine) null;
@@ -146,7 +145,7 @@ namespace CYVATRA.Multiplayer.Level
 
     public void CancelTricksetTimer()
     {
-      if (!(bool) this.tricksetTimer)
+      if (this.tricksetTimer == null)
         return;
       this.tricksetTimer.KillCoroutine((Coroutine.ArgCallback) null);
       this.tricksetTimer = (Coroutine) null;

@@ -194,7 +194,7 @@ namespace CYVATRA.Multiplayer.Level
 		{
 			base.Activate(audienceTimeBonus);
 
-            var taps = TricksetRoot.GetComponentsInChildren<UI.AddTargetIndicator>();
+            var taps = TricksetRoot.GetComponentsInChildren<CYVATRA.UI.AddTargetIndicator>();
             for (int i = 0; i < taps.Length; i++)
                 taps[i].Activate();
 

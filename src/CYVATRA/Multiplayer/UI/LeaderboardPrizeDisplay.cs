@@ -8,7 +8,6 @@ using elbeRo.Extensions;
 using elbeRo.General;
 using elbeRo.Legacy.NGUIExtensions.Extension;
 using CYVATRA.Game.Costumes;
-using CYVATRA.Game.Extensions;
 using CYVATRA.Multiplayer.Requests.Responses;
 using CYVATRA.Multiplayer.ViewModels;
 

@@ -72,11 +72,9 @@ namespace CYVATRA.Multiplayer.UI
 
         protected override void PerformDefaultAction()
         {
-            var localUser = this.LocalPlayer;
-
             // Coins and costume are granted only when the dialog's default action runs, not when
             // it is shown.
-            localUser.AddCredits(this.response.Reward.CoinReward, MoneyType.Coin, SelriNex.Unity.Helpers.PlayerData.PlayerDataUpdateReasons.BonusFeatures, "Mission Reward");
+            LocalPlayer.AddCredits(this.response.Reward.CoinReward, MoneyType.Coin, SelriNex.Unity.Helpers.PlayerData.PlayerDataUpdateReasons.BonusFeatures, "Mission Reward");
 
             if (this.costume != null)
             {

@@ -151,8 +151,8 @@ using elbeRo.Extensions;
 
             // A win is reported only when the side that is the user succeeded. The play counters
             // below are reported on every activation.
-            if (MultiplayerUtilities.LeftPlayer.IsUser && result.LeftPlayerResult.Result == MatchResult.Success ||
-                MultiplayerUtilities.RightPlayer.IsUser && result.RightPlayerResult.Result == MatchResult.Success)
+            if (MultiplayerUtilities.LeftPlayer.IsUser && result.LeftPlayerResult.Result == MatchResult.Win ||
+                MultiplayerUtilities.RightPlayer.IsUser && result.RightPlayerResult.Result == MatchResult.Win)
             {
                 DailyQuestManager.ReportQuestProgress(DailyQuestProgress.Create<LevelGoal>(1)
                     .AddParameter("trigger", LevelGoal.TriggerType.WinMultiplayerLevel));
@@ -188,7 +188,7 @@ using elbeRo.Extensions;
             // toward the right player, who won.
             switch (result.LeftPlayerResult.Result)
             {
-                case MatchResult.Success:
+                case MatchResult.Win:
                     resultMessageLabel.text = Localizer.Get(winMessage);
                     AnimateResultLabel(leftPlayer, countUpTime);
                     break;

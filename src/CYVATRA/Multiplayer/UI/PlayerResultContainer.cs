@@ -11,6 +11,7 @@ using CYVATRA.Game;
 using CYVATRA.Multiplayer.Level;
 using CYVATRA.Multiplayer.ViewModels;
 using CYVATRA.Multiplayer.Utilities;
+using CYVATRA.UI;
 using CYVATRA.UI.Menu;
 using CYVATRA.UI.Effects;
 using elbeRo.Legacy.NGUIExtensions.Extension;

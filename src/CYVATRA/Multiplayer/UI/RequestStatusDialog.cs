@@ -129,7 +129,7 @@ namespace CYVATRA.Multiplayer.UI
 		/// Hides the loading indicator.
 		/// </summary>
 		/// <param name="show">Show the ok button</param>
-		public void ShowOkButton(bool show) 
+		public void ShowOkButton(bool show = true) 
 		{
 			loadingIndicator.SetActive(false);
 			closeButton.SetActive(show);

@@ -58,6 +58,28 @@ namespace CYVATRA.Multiplayer.Utilities
             }
         }
 
+        /// <summary>
+        /// The index of today's level in the multiplayer world; moves on by one on each new day.
+        /// </summary>
+        public static int CurrentMultiplayerLevelIndex
+        {
+            get
+            {
+                int value = PlayerPrefsManager.GetInt("CurrentMultiplayerLevel", -1);
+
+                if (IsNewDay())
+                {
+                    value += 1;
+
+                    if (value >= MultiplayerWorld.LevelDataList.Count)
+                        value = 0;
+
+                    PlayerPrefsManager.SetInt("CurrentMultiplayerLevel", value);
+                }
+                return value;
+            }
+        }
+
         public static bool GhostEnabled
         {
             get { return ghostEnabled; }
@@ -150,7 +172,7 @@ namespace CYVATRA.Multiplayer.Utilities
         {
             // The ghost always rides the side opposite the player, so its recordings come from
             // that side's files.
-            Side ghostSide = (CurrentPlayerSide == Side.Backside) ? Side.Regular : Side.Backside;
+            Side ghostSide = (CurrentPlayerSide == Side.Left) ? Side.Right : Side.Left;
             GhostMetaData metaData = GetRandomGhostMetaData();
 
             if(metaData != null)
@@ -198,9 +220,9 @@ namespace CYVATRA.Multiplayer.Utilities
             MultiplayerLevelData level = Settings.DailyLevelDataTemplate;
             level.Tricksets.Clear();
             level.Tricksets = TricksetDatabase.GetTricksetsWithIds<AbstractTrickset>(tricksetIds);
-            LevelWorld world = WorldDatabase.GetWorld(worldIndex).As<LevelWorld>();
+            LevelWorld world = WorldDatabase.GetWorld(worldIndex) as LevelWorld;
             // A daily arena uses the world's Daily arena settings; otherwise the Arena ones.
-            ArenaSettings arenaSettings = world.GetArenaByType(isDailyArena ? ShowType.Daily : ShowType.Arena);
+            ArenaSettings arenaSettings = world.GetArenaByType(isDailyArena ? ShowType.RegularShow : ShowType.EventShow);
             level.UpdateArenaSettings(arenaSettings);
 
             return level;
@@ -364,6 +386,16 @@ namespace CYVATRA.Multiplayer.Utilities
             return false;
         }
 
+        public static void ClearSavedGhostData()
+        {
+            string directory = GetGhostSavePath();
+
+            if (Directory.Exists(directory))
+            {
+                new DirectoryInfo(directory).Delete(true);
+            }
+        }
+
         public static string GetGhostSavePath()
         {
             string root = Path.Combine(Application.persistentDataPath, "Ghosts");
@@ -492,7 +524,7 @@ namespace CYVATRA.Multiplayer.Utilities
 
             CollectMessage collectMessage = go.GetComponent<CollectMessage>();
 
-            if (customSprite)
+            if (customSprite != null)
             {
                 collectMessage.Image.ApplySerializedSprite(customSprite);
             }

@@ -76,7 +76,7 @@ namespace CYVATRA.Show.Tricks
 					Vector3 targetDir = Vector3.zero;
 					foreach (BalisticBallTarget target in BalisticBallTarget.TargetInstances)
 					{
-						if (targetType != TargetType.Any) {
+						if (targetType != TargetType.All) {
 							if (target.TargetType != targetType) {
 								continue;
 							}
@@ -179,7 +179,7 @@ namespace CYVATRA.Show.Tricks
 			dir.y = horizontalDist * tan;
 			float dist = horizontalDist + (targetY * heightDifferenceWeight / tan);
 			
-			float speed = Mathf.Sqrt(dist * Physics.gravity.magnitude / Mathf.Sin(2 * angleRad));
+			float speed = Mathf.Sqrt(dist * UnityEngine.Physics.gravity.magnitude / Mathf.Sin(2 * angleRad));
 
 			return speed * dir.normalized;
 		}

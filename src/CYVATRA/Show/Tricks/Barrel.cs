@@ -26,7 +26,7 @@ namespace CYVATRA.Show.Tricks
 		{
 			// Registers with the first BarrelIsland found straight below. Without one, Update
 			// keeps raycasting every frame.
-			RaycastHit[] hits = Physics.RaycastAll(new Ray(cachedTransform.position, Vector3.down));
+			RaycastHit[] hits = UnityEngine.Physics.RaycastAll(new Ray(cachedTransform.position, Vector3.down));
 			if (hits.Length > 0)
 			{
 				foreach (RaycastHit hit in hits)

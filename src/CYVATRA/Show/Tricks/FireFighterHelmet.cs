@@ -158,8 +158,8 @@ namespace CYVATRA.Show.Tricks
             if (dolphinEquipper)
             {
                 // make sure dolphin doesn't have any props attached
-                dolphinEquipper.RemoveItem(EquipSlotType.Head);
-                dolphinEquipper.RemoveItem(EquipSlotType.Other);
+                dolphinEquipper.RemoveItem(EquipCategory.Hat);
+                dolphinEquipper.RemoveItem(EquipCategory.Fun);
             }
         }
     }

@@ -13,6 +13,19 @@ namespace CYVATRA.Show.Tricks
 
 		public float strength = 10f;
 
+		/// <summary>
+		/// The object being pulled each physics step (e.g. the ball in the hole), or none.
+		/// </summary>
+		public GameObject Target { get; set; }
+
+		private void FixedUpdate()
+		{
+			if (Target)
+			{
+				Attract(Target.GetComponent<Rigidbody>());
+			}
+		}
+
 		public void Attract(Rigidbody body)
 		{
 			if (body)

@@ -231,7 +231,7 @@ namespace CYVATRA.Show.Tricks
 				// Needs a SphereCollider on this object; if the spawn sphere overlaps anything,
 				// the ball is lifted to the highest top edge among those colliders, for example
 				// colliders topping at 2 and 3.5 give y = 3.5.
-				Collider[] array = Physics.OverlapSphere(vector, GetComponent<SphereCollider>().radius);
+				Collider[] array = UnityEngine.Physics.OverlapSphere(vector, GetComponent<SphereCollider>().radius);
 				int num = array.Length;
 				if (num > 0)
 				{

@@ -6,7 +6,6 @@ using elbeRo.Legacy.NGUIExtensions.Extension;
 using elbeRo.Singleton;
 using elbeRo.UI.Window;
 using CYVATRA.Ads;
-using CYVATRA.Audio;
 using CYVATRA.Game.Costumes;
 using CYVATRA.GameLogic;
 using CYVATRA.Shop;

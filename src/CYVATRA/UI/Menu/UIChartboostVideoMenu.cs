@@ -4,7 +4,6 @@ using System;
 using CYVATRA.GameLogic;
 using SelriNex.Unity.Helpers;
 using CYVATRA.Ads;
-using CYVATRA.Common;
 using CYVATRA.Level;
 using elbeRo.Audio;
 using elbeRo.Localization;

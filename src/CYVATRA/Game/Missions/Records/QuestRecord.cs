@@ -5,6 +5,10 @@ using System.Runtime.Serialization;
 using elbeRo.Database;
 using System.Diagnostics;
 using elbeRo.Serialization;
+using elbeRo.EventSystems;
+using elbeRo.Localization;
+using elbeRo.Extensions;
+using CYVATRA.Events;
 
 namespace CYVATRA.Game.Missions.Records {
 	

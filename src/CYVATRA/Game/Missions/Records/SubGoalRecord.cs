@@ -14,20 +14,20 @@ namespace CYVATRA.Game.Missions.Records {
 		/// <summary>
 		/// Valor objetivo del Sub Goal.
 		/// </summary>
-		[SerializeField] private int targetValue;
+		[SerializeField, DataMember] private int targetValue;
 		/// <summary>
 		/// Recompensa del sub goal.
 		/// </summary>
-		[SerializeField] private AssetRef<AbstractPrizeItem> prize;
+		[SerializeField, DataMember] private AssetRef<AbstractPrizeItem> prize;
 		/// <summary>
 		/// Cantidad de recompensa del sub goal,
 		/// </summary>
-		[SerializeField] private int prizeAmount;
+		[SerializeField, DataMember] private int prizeAmount;
 
 		/// <summary>
 		/// Records recompensa obtenida.
 		/// </summary>
-		[SerializeField] private bool prizeCollected;
+		[SerializeField, DataMember] private bool prizeCollected;
 
 		/// <summary>
 		/// Inicializar nuevo record de Sub Goal con datos del scriptable object correspondiente.

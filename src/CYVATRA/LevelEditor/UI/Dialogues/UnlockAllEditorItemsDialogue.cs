@@ -2,6 +2,12 @@ using System;
 using System.Collections.Generic;
 using elbeRo.Localization;
 using CYVATRA.Platform.IAP;
+using CYVATRA.Events;
+using CYVATRA.UI.Dialogues;
+using elbeRo.EventSystems;
+using elbeRo.Extensions;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
 using UnityEngine;
 
 namespace CYVATRA.LevelEditor.UI.Dialogues
@@ -80,7 +86,7 @@ namespace CYVATRA.LevelEditor.UI.Dialogues
         {
             // Kept only for PerformDefaultAction, because the base Show takes no cancel callback.
             currentCancel = onCancel;
-            base.Show(onHide, onCompleted);
+            ShowInternal(onHide, onCompleted);
         }
 
         public override void UpdateData()
@@ -195,7 +201,7 @@ namespace CYVATRA.LevelEditor.UI.Dialogues
         private void HandleBuyButtonClickEvent(GameObject go)
         {
             // The purchase starts only from the parental gate's success callback.
-            MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(false, null, null, () =>
+            MonoBehaviourSingleton<UIParentalGate>.Instance.ShowIOS(null, false, null, null, () =>
             {
                 Singleton<IAPManager>.Instance.PurchaseItem(IAPManager.UnlockAllEditorItemSKU);
             }, null);
@@ -205,7 +211,7 @@ namespace CYVATRA.LevelEditor.UI.Dialogues
         {
             Hide(() =>
             {
-                MonoBehaviourSingleton<WorldCamera>.Instance.ObjectCameraQueue = 2f;
+                MonoBehaviourSingleton<LevelEditorWorldCamera>.Instance.ObjectCameraQueue = 2f;
             });
         }
     }

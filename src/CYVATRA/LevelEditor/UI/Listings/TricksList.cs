@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using CYVATRA.LevelEditor.Tricks;
 using CYVATRA.LevelEditor.UI.DragDrop;
 using UnityEngine;
+using elbeRo.General;
+using elbeRo.Pooling;
 
 #endregion
 
@@ -35,7 +37,7 @@ namespace CYVATRA.LevelEditor.UI.Listings {
             // Equal ids compare as 1 and a missing TrickUIItem on either side compares as -1, so
             // this never reports two entries as equal.
             if (xItem && yItem)
-                return (xItem.TrickWorldItem.Id >= yItem.TrickWorldItem.Id) ? 1 : -1;
+                return (xItem.TrickItem.Id >= yItem.TrickItem.Id) ? 1 : -1;
             else
                 return -1;
         }
@@ -117,7 +119,7 @@ namespace CYVATRA.LevelEditor.UI.Listings {
             // by default, so pooled or hidden entries never match.
             TrickUIItem[] results = GetComponentsInChildren<TrickUIItem>();
             for (int i = 0; i < results.Length; i++) {
-                if (results[i].TrickWorldItem == trick) {
+                if (results[i].TrickItem == trick) {
                     return results[i].gameObject;
                 }
             }

@@ -1,0 +1,152 @@
+// The LevelEditor scene, where custom levels are built: the arena (four trickset roots and a
+// placement area), the editor cameras, and a UI root whose MenuManager holds the editor menu (the
+// trick palette, one drop zone and one button per trickset, save and test) and the editor's dialogs.
+// The game's classes are looked up by name: what is not in the build yet is left out (and noted).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using CYVATRA.UI.Menu;
+using elbeRo.UI.Window;
+using UnityEngine;
+
+namespace Host
+{
+    public static class LevelEditorScene
+    {
+        private static readonly string[] Dialogs =
+        {
+            "CYVATRA.LevelEditor.UI.Dialogues.ErrorMessageDialogue",
+            "CYVATRA.LevelEditor.UI.Dialogues.UnlockAllEditorItemsDialogue",
+            "UIEditorItemLockedDialog",
+            "CYVATRA.UI.Dialogues.UIParentalGate",
+        };
+
+        private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
+        private static readonly List<string> notInBuild = new List<string>();
+
+        public static void Build()
+        {
+            notInBuild.Clear();
+            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            camera.tag = "MainCamera";
+
+            // The arena: the editor world camera, four trickset roots and a placement area (all areas).
+            GameObject worldCamera = new GameObject("LevelEditorWorldCamera", typeof(Camera));
+            Component cameras = Add(worldCamera, "LevelEditorWorldCamera");
+            if (cameras != null)
+            {
+                Set(cameras, "arenaCamera", worldCamera.GetComponent<Camera>());
+                Set(cameras, "objectCamera", Child(worldCamera.transform, "ObjectCamera").AddComponent<Camera>());
+            }
+            GameObject arenaObject = new GameObject("Arena");
+            Transform[] tricksets = new Transform[4];
+            for (int i = 0; i < tricksets.Length; i++) tricksets[i] = Child(arenaObject.transform, "Trickset" + (i + 1)).transform;
+            Component arena = Add(arenaObject, "CYVATRA.LevelEditor.Arena");
+            if (arena != null) Set(arena, "tricksets", tricksets);
+            GameObject area = Child(arenaObject.transform, "PlacementArea");
+            area.AddComponent<BoxCollider>();
+            Add(area, "LevelEditorArea");
+
+            GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            List<GameObject> dialogs = new List<GameObject>();
+            foreach (string typeName in Dialogs)
+            {
+                Type type = GameAssembly.GetType(typeName);
+                if (type == null) { notInBuild.Add(typeName); continue; }
+                GameObject dialog = Child(uiRoot.transform, type.Name);
+                dialog.SetActive(false);
+                Fill(dialog.AddComponent(type));
+                dialogs.Add(dialog);
+            }
+
+            GameObject manager = Child(uiRoot.transform, "MenuManager");
+            GameObject editor = Child(manager.transform, "LevelEditor");
+            editor.SetActive(false);
+            Type editorType = GameAssembly.GetType("UILevelEditorMenu");
+            if (editorType != null)
+            {
+                // The palette: a TricksList with its (hidden) item template holding the drag-drop item.
+                GameObject gridObject = Child(editor.transform, "Grid");
+                GameObject itemTemplate = Child(gridObject.transform, "TrickItem");
+                itemTemplate.AddComponent<BoxCollider>();
+                itemTemplate.AddComponent<UIDragScrollView>();
+                Component item = Add(itemTemplate, "CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem");
+                if (item != null)
+                {
+                    Fill(item);
+                    // The lock icon keeps full colour while the item is greyed: it carries a saturation of its own.
+                    Transform lockImage = itemTemplate.transform.Find("lockImage");
+                    if (lockImage != null) lockImage.gameObject.AddComponent<UISaturation>();
+                }
+                Component grid = Add(gridObject, "CYVATRA.LevelEditor.UI.Listings.TricksList");
+                if (grid != null) Set(grid, "trickItemPrefab", itemTemplate);
+                gridObject.AddComponent<UIGrid>();
+
+                GameObject[] zones = new GameObject[tricksets.Length];
+                GameObject[] buttons = new GameObject[tricksets.Length];
+                for (int i = 0; i < tricksets.Length; i++)
+                {
+                    zones[i] = Child(editor.transform, "DropZone" + (i + 1));
+                    buttons[i] = Child(editor.transform, "TricksetButton" + (i + 1));
+                    buttons[i].AddComponent<BoxCollider>();
+                }
+                Component menu = editor.AddComponent(editorType);
+                Set(menu, "grid", grid);
+                Set(menu, "uiDropZones", zones);
+                Set(menu, "tricksetButtons", buttons);
+                Fill(menu);
+                if (item != null) Set(item, "levelEditorMenu", menu);
+            }
+            else
+            {
+                notInBuild.Add("UILevelEditorMenu (a blank menu stands for LevelEditor)");
+                editor.AddComponent<UIMDSMenu>();
+            }
+            GameObject loading = Child(manager.transform, "LoadingScreen");
+            loading.SetActive(false);
+            Type loadingType = GameAssembly.GetType("CYVATRA.UI.Menu.UILoadingScreenMenu") ?? typeof(UIMDSMenu);
+            Fill(loading.AddComponent(loadingType));
+
+            MenuManager menuManager = manager.AddComponent<MenuManager>();
+            Set(menuManager, "startMenu", "LevelEditor");
+            Set(menuManager, "modalDialogs", dialogs.ToArray());
+
+            if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
+        }
+
+        /// <summary>The game component of that class on the object, or null (noted) when the class is not in the build.</summary>
+        private static Component Add(GameObject go, string typeName)
+        {
+            Type type = GameAssembly.GetType(typeName);
+            if (type == null)
+            {
+                notInBuild.Add(typeName);
+                return null;
+            }
+            return go.AddComponent(type);
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>Blank widgets for the component's empty serialized references, as the main menu's builder gives them.</summary>
+        private static void Fill(Component component)
+        {
+            MethodInfo fill = typeof(MainMenuScene).GetMethod("Fill", BindingFlags.NonPublic | BindingFlags.Static);
+            if (fill != null) fill.Invoke(null, new object[] { component });
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+        }
+    }
+}
