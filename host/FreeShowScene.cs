@@ -132,8 +132,19 @@ namespace Host
                 if (finger != null && finger.GetComponent<Animator>() == null) finger.gameObject.AddComponent<Animator>();
             }
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
-            Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
-            Fill(Child(movieBars.transform, "MovieBarBottom").AddComponent<CYVATRA.UI.MovieBar>());
+            // The bars slide in from the top and bottom edges (target: their shown height).
+            // Each bar is an NGUI panel of its own, enabled while the bar shows.
+            GameObject topBar = Child(movieBars.transform, "MovieBarTop");
+            GameObject bottomBar = Child(movieBars.transform, "MovieBarBottom");
+            topBar.AddComponent<UIPanel>();
+            bottomBar.AddComponent<UIPanel>();
+            CYVATRA.UI.MovieBar top = topBar.AddComponent<CYVATRA.UI.MovieBar>();
+            CYVATRA.UI.MovieBar bottom = bottomBar.AddComponent<CYVATRA.UI.MovieBar>();
+            Fill(top);
+            Fill(bottom);
+            top.target = 80f;
+            bottom.target = -80f;
+            top.speed = bottom.speed = 400f;
 
             GameObject manager = Child(uiRoot.transform, "MenuManager");
             for (int i = 0; i < Menus.GetLength(0); i++)

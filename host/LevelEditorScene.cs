@@ -108,7 +108,8 @@ namespace Host
             Fill(loading.AddComponent(loadingType));
 
             MenuManager menuManager = manager.AddComponent<MenuManager>();
-            Set(menuManager, "startMenu", "LevelEditor");
+            // The callers open the editor menu themselves once the scene is loaded (after choosing what it shows).
+            Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
 
             if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));

@@ -24,7 +24,7 @@ namespace Host
             { "WorldSelection", "CYVATRA.UI.Menu.UIWorldSelectionMenu" },
             { "LevelSelect", "CYVATRA.UI.Menu.UILevelSelectMenu" },
             { "OptionsMenu", "CYVATRA.UI.Menu.UIMDSMenu" },
-            { "Shop", "UIShopMenu" },
+            { "Shop", "CYVATRA.UI.Shop.ShopMenu" },
             { "ShopBuy", "UIShopBuyMenu" },
             { "DressUpMenu", "CYVATRA.Game.DressUp.UI.DressUpMenu" },
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
@@ -47,7 +47,7 @@ namespace Host
             "CYVATRA.LevelEditor.UI.Dialogues.UnlockAllEditorItemsDialogue", "CYVATRA.Multiplayer.UI.MultiplayerIntroDialog",
             "CYVATRA.Multiplayer.UI.LeaderboardInfoDialog", "CYVATRA.Multiplayer.UI.LeaderboardChallengeDialog",
             "CYVATRA.Multiplayer.UI.LeaderboardRewardDialog", "CYVATRA.Multiplayer.UI.LeagueAssignmentDialog",
-            "CYVATRA.Multiplayer.UI.RequestStatusDialog",
+            "CYVATRA.Multiplayer.UI.RequestStatusDialog", "CYVATRA.Game.Missions.UI.QuestDialog",
         };
 
         /// <summary>Scene-placed singletons outside the menus.</summary>
@@ -84,6 +84,11 @@ namespace Host
                 GameObject dialog = Create(typeName, uiRoot.transform, false);
                 if (dialog != null) dialogs.Add(dialog);
             }
+
+            // The prize wheel's reward item, a prefab.
+            Type wheelType = GameAssembly.GetType("CYVATRA.UI.Dialogues.PrizeWheel.UISpinningWheel");
+            Component wheel = wheelType == null ? null : uiRoot.GetComponentInChildren(wheelType, true);
+            if (wheel != null) Set(wheel, "itemPrefab", Resources.Load<GameObject>("UI/SpinningWheelItem"));
 
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
             Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
@@ -122,6 +127,13 @@ namespace Host
                 if (type == null || !UnityEngine.Object.FindObjectOfType(type)) Create(typeName, null, true);
             }
 
+            // Scene objects saved as prefabs in Resources (their data is set up there).
+            foreach (string prefabPath in new[] { "Social/AchievementsManager" })
+            {
+                GameObject prefab = Resources.Load<GameObject>(prefabPath);
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+            }
+
             if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
         }
 
@@ -149,7 +161,8 @@ namespace Host
 
         /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
         /// arrays and lists, new plain serializable objects, and blank child objects named after the field for
-        /// GameObject, Transform and widget (NGUI, UGUI and other engine component) references.</summary>
+        /// GameObject (a button with its collider), Transform, Texture (1x1) and widget (NGUI, UGUI and other engine component)
+        /// references, and the game's own components where [VerifyNotNull] requires them.</summary>
         private static Component Fill(Component component)
         {
             FillFields(component, component.transform, 0);
@@ -164,24 +177,39 @@ namespace Host
                 {
                     if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
                     if (field.GetValue(target) != null) continue;
-                    object value = Blank(field.FieldType, field.Name, owner, depth);
+                    object value = Blank(field.FieldType, field.Name, owner, depth, field.IsDefined(typeof(elbeRo.AssetVerifier.Attributes.VerifyNotNullAttribute), true));
                     if (value != null) field.SetValue(target, value);
                 }
             }
         }
 
-        private static object Blank(Type type, string name, Transform owner, int depth)
+        private static object Blank(Type type, string name, Transform owner, int depth, bool verifiedNotNull)
         {
             if (type == typeof(string)) return string.Empty;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject)) return Child(owner, name);
+            if (type == typeof(GameObject))
+            {
+                // A button (an NGUI widget the code clicks and switches) has its collider.
+                GameObject go = Child(owner, name);
+                if (name.EndsWith("Button", StringComparison.OrdinalIgnoreCase)) go.AddComponent<BoxCollider>();
+                return go;
+            }
             if (type == typeof(Transform)) return Child(owner, name).transform;
+            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
             if (typeof(Component).IsAssignableFrom(type))
             {
-                // Widgets only: the stand-ins' own (engine, NGUI) concrete components, not the game's classes.
-                if (type.IsAbstract || type.Assembly == GameAssembly) return null;
-                return Child(owner, name).AddComponent(type);
+                // Widgets: the stand-ins' own (engine, NGUI) concrete components; the game's classes only where the
+                // asset verifier requires them set ([VerifyNotNull]), filled the same way before they wake.
+                if (type.IsAbstract) return null;
+                if (type.Assembly != GameAssembly) return Child(owner, name).AddComponent(type);
+                if (!verifiedNotNull || depth > 0) return null;
+                GameObject part = Child(owner, name);
+                part.SetActive(false);
+                Component component = part.AddComponent(type);
+                FillFields(component, part.transform, depth + 1);
+                part.SetActive(true);
+                return component;
             }
             if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
                 && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))

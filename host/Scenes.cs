@@ -13,6 +13,7 @@ namespace Host
                 case "MainMenu": MainMenu(); break;
                 case "FreeShow": FreeShowScene.Build(); break;
                 case "LevelEditor": LevelEditorScene.Build(); break;
+                case "MultiplayerShow": MultiplayerScene.BuildShow(); break;
                 default: Debug.LogWarning("[Host] no builder for scene " + scene); break;
             }
         }
@@ -21,6 +22,7 @@ namespace Host
         private static void MainMenu()
         {
             MainMenuScene.Build();
+            MultiplayerScene.CompleteLeaderboard();
         }
     }
 }

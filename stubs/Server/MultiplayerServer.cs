@@ -51,8 +51,8 @@ namespace Server
         /// <summary>The client version the server asks for; null accepts every version.</summary>
         public string RequiredVersion { get; set; }
 
-        /// <summary>Trickset ids of the daily level, and the world it is played in.</summary>
-        public List<string> DailyTricksets { get; set; } = new List<string>();
+        /// <summary>Trickset ids of the daily level (the multiplayer trickset in the game's Resources), and the world it is played in.</summary>
+        public List<string> DailyTricksets { get; set; } = new List<string> { "MultiplayerTrickset1" };
         public int DailyWorldId { get; set; } = 1;
 
         /// <summary>How many requests reached each path (e.g. "/api/Leaderboard/GetLeaderboard").</summary>

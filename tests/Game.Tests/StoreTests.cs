@@ -6,14 +6,19 @@ using CYVATRA;
 using CYVATRA.Ads;
 using CYVATRA.Events.IAP;
 using CYVATRA.Platform.IAP;
+using CYVATRA.Platform.News;
 using CYVATRA.Platform.PushNotifications;
+using CYVATRA.Shop;
 using CYVATRA.ThirdParty;
 using CYVATRA.UI;
 using CYVATRA.UI.Dialogues;
 using CYVATRA.UI.Menu;
+using CYVATRA.UI.Shop;
+using elbeRo.UI.Window;
 using elbeRo.EventSystems;
 using Prime31;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -157,6 +162,30 @@ namespace Game.Tests
 
                 PushNotificationManager.CancelNotification(notification);
                 Assert.Empty(LocalNotifications.Scheduled);
+            });
+        }
+
+        [Fact]
+        public void TheNewsButtonOpensTheShopAtItsOutfitUntilTheOutfitIsBought()
+        {
+            WithNewDataFolder(() =>
+            {
+                // The program as the host starts it, up to the main menu.
+                PlayerPrefs.Reload();
+                SceneManager.SceneBuilder = Host.Scenes.Build;
+                Host.MainMenuScene.InitializeGame();
+                SceneManager.LoadScene("MainMenu");
+                EngineLoop.Run(30, 1f / 30f);
+                GameObject newsButton = GameObject.Find("UI Root/MenuManager/MainMenu/newsButton");
+                Assert.True(newsButton.activeSelf);
+
+                EngineInput.Click(newsButton);
+                EngineLoop.Run(10, 1f / 30f);
+
+                Assert.Equal("Shop", MenuManager.Instance.CurrentMenu.name);
+                Assert.Equal(ShopCategoryType.Outfits, AbstractShopMenu.CurrentCategory);
+                CostumeManager.BuyCostume(((OutfitNews)NewsDatabase.GetLatestNews()).Costume);
+                Assert.Null(NewsDatabase.GetLatestNews());
             });
         }
     }

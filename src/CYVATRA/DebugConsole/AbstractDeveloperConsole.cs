@@ -57,8 +57,8 @@ namespace CYVATRA.DebugConsole
         }
 
         /// <summary>
-        /// The modular panels (elbeRo.Debugging.Console) of the game add the tabs that the console
-        /// has not added itself, after its own.
+        /// The modular panels (elbeRo.Debugging.Console) of the game add their tabs after the
+        /// console's own; a panel named like one of those draws below it in that tab.
         /// </summary>
         protected override void OnStart()
         {
@@ -67,13 +67,19 @@ namespace CYVATRA.DebugConsole
             foreach (Type type in GetType().Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(IConsole).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null).OrderBy(t => t.FullName))
             {
                 IConsole panel = (IConsole)Activator.CreateInstance(type);
-                if (toolbarNames.Contains(panel.Name))
+                int index = toolbarNames.IndexOf(panel.Name);
+                if (index < 0)
                 {
-                    panel.Dispose();
+                    AddToolbarEntry(panel.Name, panel.OnGUI);
                 }
                 else
                 {
-                    AddToolbarEntry(panel.Name, panel.OnGUI);
+                    Action drawOwn = toolbarEntries[index];
+                    toolbarEntries[index] = () =>
+                    {
+                        drawOwn();
+                        panel.OnGUI();
+                    };
                 }
             }
         }

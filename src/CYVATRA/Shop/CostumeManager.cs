@@ -3,6 +3,8 @@ using elbeRo.EventSystems;
 using elbeRo.Platform;
 using CYVATRA.Events.Costumes;
 using CYVATRA.Game.Costumes;
+using CYVATRA.Game.DailyQuest;
+using CYVATRA.Game.DailyQuest.Goals;
 
 namespace CYVATRA.Shop
 {
@@ -57,6 +59,7 @@ namespace CYVATRA.Shop
                 return;
             costume.IsUnlocked = true;
             EventSystem.Instance.SendEvent<BoughtCostumeEvent>(e => e.Costume = costume);
+            DailyQuestManager.ReportQuestProgress(DailyQuestProgress.Create<CostumeGoal>(1).AddParameter("trigger", CostumeGoal.TriggerType.GetOutfit));
         }
 
         /// <summary>

@@ -107,13 +107,24 @@ namespace UnityEngine
         /// <summary>Adds the components that [RequireComponent] on this type asks for and that are missing.</summary>
         internal void EnsureRequired(Type componentType)
         {
-            foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            // Types whose own adding is under way are skipped, so two classes requiring each other are added once each.
+            requiring.Add(componentType);
+            try
             {
-                RequireComponent rc = (RequireComponent)attr;
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && req != componentType && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                {
+                    RequireComponent rc = (RequireComponent)attr;
+                    foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                        if (req != null && req != componentType && !requiring.Contains(req) && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                }
+            }
+            finally
+            {
+                requiring.Remove(componentType);
             }
         }
+
+        private readonly List<Type> requiring = new List<Type>();
 
         // Unity 4's shortcut properties: the component of that type on the object, or null.
         public Collider collider { get { return GetComponent<Collider>(); } }

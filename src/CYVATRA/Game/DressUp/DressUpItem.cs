@@ -1,3 +1,5 @@
+using CYVATRA.Game.DailyQuest;
+using CYVATRA.Game.DailyQuest.Goals;
 using CYVATRA.Shop.Packages.Unlockables;
 
 namespace CYVATRA.Game.DressUp
@@ -18,7 +20,23 @@ namespace CYVATRA.Game.DressUp
 
         public void Unlock()
         {
+            if (IsUnlocked)
+                return;
             IsUnlocked = true;
+            DailyQuestManager.ReportQuestProgress(DailyQuestProgress.Create<CostumeGoal>(1).AddParameter("trigger", CostumeGoal.TriggerType.GetDressup));
+        }
+
+        /// <summary>
+        /// Won or unlocked by a package, it is owned at once like a bought one.
+        /// </summary>
+        public override void UnlockPrizeItem(int amount)
+        {
+            Unlock();
+        }
+
+        public override void UnlockByPackage(bool restored)
+        {
+            Unlock();
         }
 
         /// <summary>

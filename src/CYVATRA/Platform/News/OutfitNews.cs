@@ -1,6 +1,7 @@
 using elbeRo.Attributes;
 using elbeRo.Database;
 using elbeRo.Utilities;
+using elbeRo.UI.Window;
 using CYVATRA.Game.Costumes;
 using CYVATRA.UI.Shop;
 using UnityEngine;

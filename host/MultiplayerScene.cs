@@ -1,0 +1,187 @@
+// The multiplayer parts of the scenes. In the main menu: the Leaderboard menu's listing and prize
+// display (the prefab Resources/UI/LeaderboardParts, set into the menu's fields as the scene file
+// would). The MultiplayerShow scene, where a 1v1 match against a ghost is played: the FreeShow scene
+// (camera, show objects, arena, the player's dolphin, menus and dialogs) plus the opponent's ghost
+// dolphin, the recorder of the player's own ghost, the intro dialog, and the multiplayer HUD and
+// result menus. Classes are looked up by name, so nothing is added while they are not in the build.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using elbeRo.UI.Window;
+using UnityEngine;
+
+namespace Host
+{
+    public static class MultiplayerScene
+    {
+        private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
+
+        /// <summary>The ghost dolphin: a body like the player's, played back by its controls.</summary>
+        private static readonly string[] GhostParts =
+        {
+            "CYVATRA.Physics.Buoyancy", "DolphinBend", "DolphinBendController", "CYVATRA.Multiplayer.GhostControls",
+            "CYVATRA.Multiplayer.GhostSpawner", "CYVATRA.Multiplayer.Ghost",
+        };
+
+        /// <summary>Menu names as the multiplayer show graph opens them, with the class of each.</summary>
+        private static readonly string[,] Menus =
+        {
+            { "MultiplayerHUD", "CYVATRA.Multiplayer.UI.MultiplayerHUD" },
+            { "MultiplayerComplete", "CYVATRA.Multiplayer.UI.MultiplayerCompleteMenu" },
+        };
+
+        public static void CompleteLeaderboard()
+        {
+            GameObject manager = GameObject.Find("MenuManager");
+            Transform menu = manager != null ? manager.transform.Find("Leaderboard") : null;
+            Type type = GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardMenu");
+            GameObject prefab = Resources.Load<GameObject>("UI/LeaderboardParts");
+            if (menu == null || type == null || prefab == null || menu.GetComponent(type) == null) return;
+
+            GameObject parts = UnityEngine.Object.Instantiate(prefab, menu);
+            parts.name = "Parts";
+            Component leaderboard = menu.GetComponent(type);
+            Set(leaderboard, "grid", parts.transform.Find("ScrollView/Grid").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardListing")));
+            Set(leaderboard, "prizeDisplay", parts.transform.Find("PrizeDisplay").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardPrizeDisplay")));
+        }
+
+        public static void BuildShow()
+        {
+            FreeShowScene.Build();
+            if (GameAssembly.GetType("CYVATRA.Multiplayer.Ghost") == null) return;
+
+            GameObject ghost = new GameObject("Ghost", typeof(Rigidbody), typeof(CapsuleCollider));
+            foreach (string typeName in GhostParts) Add(ghost, typeName);
+            Transform model = ghost.transform.Find("animationTarget");
+            if (model != null && model.GetComponent<Animation>() != null)
+                foreach (string clip in new[] { "swim", "bend_in", "bend_out", "blink", "yawn", "turn_in", "turn_out", "nod", "fail" })
+                    model.GetComponent<Animation>().AddClip(new AnimationClip(), clip);
+            Add(new GameObject("GhostRecorder"), "CYVATRA.Multiplayer.GhostRecorder");
+
+            // The intro dialog and the menus go beside the FreeShow ones; the menu manager then sets
+            // itself up again, as it would with them in the scene from the start.
+            MenuManager menuManager = MenuManager.Instance;
+            Transform managerTransform = menuManager.transform;
+            GameObject intro = Child(managerTransform.parent, "MultiplayerIntroDialog");
+            intro.SetActive(false);
+            Add(intro, "CYVATRA.Multiplayer.UI.MultiplayerIntroDialog");
+            Transform introAnimator = intro.transform.Find("animator");
+            if (introAnimator != null) introAnimator.gameObject.AddComponent<IntroAnimation>();
+            for (int i = 0; i < Menus.GetLength(0); i++)
+            {
+                GameObject menu = Child(managerTransform, Menus[i, 0]);
+                menu.SetActive(false);
+                Component component = Add(menu, Menus[i, 1]);
+                // The result screen's proceed and retry buttons.
+                if (component != null && Menus[i, 0] == "MultiplayerComplete")
+                {
+                    Set(component, "proceedButtons", new[] { Child(menu.transform, "proceedButton") });
+                    Set(component, "retryButtons", new[] { Child(menu.transform, "retryButton") });
+                }
+            }
+            FieldInfo dialogsField = typeof(MenuManager).GetField("modalDialogs", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            List<GameObject> dialogs = new List<GameObject>((GameObject[])dialogsField.GetValue(menuManager) ?? new GameObject[0]) { intro };
+            dialogsField.SetValue(menuManager, dialogs.ToArray());
+            typeof(MenuManager).GetMethod("OnAwake", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(menuManager, null);
+        }
+
+        /// <summary>
+        /// Plays the part of the intro dialog's animator controller: each time the dialog is shown, the
+        /// players slide in and after the intro's length the animator is in its "Done" state.
+        /// </summary>
+        private class IntroAnimation : MonoBehaviour
+        {
+            private const float Length = 2f;
+            private float shownAt;
+
+            private void OnEnable()
+            {
+                GetComponent<Animator>().Play("Start");
+                shownAt = Time.time;
+            }
+
+            private void Update()
+            {
+                Animator animator = GetComponent<Animator>();
+                if (Time.time - shownAt >= Length && !animator.GetCurrentAnimatorStateInfo(0).IsName("Done")) animator.Play("Done");
+            }
+        }
+
+        private static Component Add(GameObject go, string typeName)
+        {
+            Type type = GameAssembly.GetType(typeName);
+            if (type == null)
+            {
+                Console.WriteLine("[Host] MultiplayerShow: not in the build yet: " + typeName);
+                return null;
+            }
+            Component existing = go.GetComponent(type);
+            if (existing != null) return existing;
+            Component component = go.AddComponent(type);
+            FillFields(component, component.transform, 0);
+            return component;
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
+        /// arrays and lists, new plain serializable objects, and child objects named after the field holding
+        /// the referenced widget or part (the game's own parts too, filled the same way, a few levels deep).</summary>
+        private static void FillFields(object target, Transform owner, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
+                    if (field.GetValue(target) != null) continue;
+                    object value = Blank(field.FieldType, field.Name, owner, depth);
+                    if (value != null) field.SetValue(target, value);
+                }
+            }
+        }
+
+        private static object Blank(Type type, string name, Transform owner, int depth)
+        {
+            if (type == typeof(string)) return string.Empty;
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject)) return Child(owner, name);
+            if (type == typeof(Transform)) return Child(owner, name).transform;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || (type.Assembly == GameAssembly && depth >= 3)) return null;
+                Component part = Child(owner, name).AddComponent(type);
+                if (type.Assembly == GameAssembly) FillFields(part, part.transform, depth + 1);
+                return part;
+            }
+            if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
+                && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
+            {
+                object plain = Activator.CreateInstance(type);
+                FillFields(plain, owner, depth + 1);
+                return plain;
+            }
+            return null;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using elbeRo.Platform;
+using elbeRo.UI.Window;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The level editor: building and saving a level in the LevelEditor scene, publishing it to the
+    // Parse replacement, the cloud's listings and ratings, and the limit on creating levels.
+    public class LevelEditorTests
+    {
+        // Runs the test on an empty data folder (player prefs, level files, cloud store).
+        private static void WithNewDataFolder(Action test)
+        {
+            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "editor-" + Guid.NewGuid().ToString("N")));
+            PlayerPrefs.Reload();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
+                PlayerPrefs.Reload();
+            }
+        }
+
+        // Opens the editor as UILevelEditorCreate does: the LevelEditor scene, then its editor menu.
+        private static UILevelEditorMenu OpenEditor()
+        {
+            EngineLoop.Reset();
+            SceneManager.SceneBuilder = Host.Scenes.Build;
+            SceneManager.LoadScene("LevelEditor");
+            EngineLoop.Run(3);
+            MenuManager.Instance.ActivateMenu("LevelEditor");
+            EngineLoop.Run(3);
+            return (UILevelEditorMenu)MenuManager.Instance.CurrentMenu;
+        }
+
+        // The cloud answers from its own thread, as Parse does.
+        private static T Wait<T>(Action<Action<T>, Action> call)
+        {
+            T result = default(T);
+            bool failed = false;
+            using (var done = new ManualResetEventSlim())
+            {
+                call(r => { result = r; done.Set(); }, () => { failed = true; done.Set(); });
+                Assert.True(done.Wait(5000), "no answer from the cloud");
+            }
+            Assert.False(failed, "the cloud call failed");
+            return result;
+        }
+
+        private static SaveData Level(params int[] trickIds)
+        {
+            SaveData level = UILevelEditorMenu.NewLevel();
+            for (int i = 0; i < trickIds.Length; i++)
+            {
+                level.AddTrick(new Dictionary<string, string> { { "Id", trickIds[i].ToString() }, { "PositionX", (i * 2.5f).ToString(System.Globalization.CultureInfo.InvariantCulture) }, { "PositionY", "1" }, { "PositionZ", "0" } }, i % 4);
+            }
+            level.Save(level.FileName);
+            return level;
+        }
+
+        private static List<string> Places(SaveData level)
+        {
+            return level.Tricksets.SelectMany((t, i) => t.Select(e => i + ":" + e["Id"] + "@" + e["PositionX"] + "," + e["PositionY"])).ToList();
+        }
+
+        [Fact]
+        public void ALevelBuiltInTheEditorIsSavedAndOpensAgainWithItsTricksInPlace()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, new Vector3(3f, 2f, 0f));
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(0), 0, new Vector3(-4f, 1f, 0f));
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(2), 1, new Vector3(0f, 5f, 0f));
+                SaveData saved = editor.Save();
+
+                editor = OpenEditor();
+
+                Assert.Equal(new[] { 2, 1, 0, 0 }, editor.CurrentObjectAmount);
+                var placed = Arena.Instance.Tricksets.SelectMany((t, i) => t.GetComponentsInChildren<LevelEditorTrickItem>(true)
+                    .Select(item => i + ":" + item.TrickMetaData.Id + "@" + item.transform.position.x + "," + item.transform.position.y)).ToList();
+                Assert.Equal(new[] { "0:1@3,2", "0:0@-4,1", "1:2@0,5" }, placed);
+                Assert.Equal(Places(saved), Places(SaveData.Load(saved.FileName + ".cyvatra")));
+            });
+        }
+
+        [Fact]
+        public void APublishedLevelIsListedAmongTheLatestAndLoadsById()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                var cloud = Settings.Instance.GetCloudServiceImplementation();
+                SaveData older = Level(1);
+                SaveData level = Level(1, 2, 0);
+                // A level made by a newer game version is not offered to this one.
+                SaveData newer = Level(2);
+                newer.Version = (Settings.Instance.Version + 1).ToString();
+                Wait<string>((ok, fail) => cloud.SubmitToCloud(newer, ok, fail));
+
+                Wait<string>((ok, fail) => cloud.SubmitToCloud(older, ok, fail));
+                Thread.Sleep(20);
+                string objectId = Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
+
+                SaveData[] latest = Wait<SaveData[]>((ok, fail) => cloud.LoadLatestLevels(ok, fail));
+                Assert.Equal(new[] { level.Id, older.Id }, latest.Select(l => l.Id));
+                SaveData loaded = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
+                Assert.Equal(Places(level), Places(loaded));
+                Assert.Equal(objectId, loaded.AlternativeId);
+                Assert.True(loaded.Submitted);
+                // The local file now knows its online copy.
+                Assert.Equal(objectId, SaveData.Load(level.FileName + ".cyvatra").AlternativeId);
+            });
+        }
+
+        [Fact]
+        public void LikesAndDislikesChangeAPublishedLevelsCount()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                var cloud = Settings.Instance.GetCloudServiceImplementation();
+                SaveData level = Level(1);
+                Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
+                level = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
+
+                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
+                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
+                Wait<bool>((ok, fail) => Utilities.RateLevel(level, false, () => ok(true), fail));
+
+                Assert.Equal(1, Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes);
+            });
+        }
+
+        [Fact]
+        public void TopRatedListsThisWeeksLevelsMostLikedFirstAndMyLevelsOnlyMine()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                var cloud = Settings.Instance.GetCloudServiceImplementation();
+                SaveData liked = Level(1), other = Level(2), foreign = Level(0);
+                liked.Likes = 3;
+                foreign.Creator = "another-device";
+                foreach (SaveData level in new[] { liked, other, foreign })
+                    Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
+
+                SaveData[] top = Wait<SaveData[]>((ok, fail) => cloud.LoadTopRatedLevels(ok, fail));
+                Assert.Equal(liked.Id, top[0].Id);
+                Assert.Equal(3, top.Length);
+                SaveData[] mine = Wait<SaveData[]>((ok, fail) => cloud.LoadUserLevels(ok, fail));
+                Assert.Equal(new[] { other.Id, liked.Id }.OrderBy(x => x), mine.Select(l => l.Id).OrderBy(x => x));
+            });
+        }
+
+        [Fact]
+        public void AnUnknownLevelIdFailsToLoad()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                var cloud = Settings.Instance.GetCloudServiceImplementation();
+                bool failed = false;
+                using (var done = new ManualResetEventSlim())
+                {
+                    cloud.LoadLevelById("no-such-level", l => done.Set(), () => { failed = true; done.Set(); });
+                    Assert.True(done.Wait(5000));
+                }
+                Assert.True(failed);
+            });
+        }
+
+        [Fact]
+        public void CreatingALevelPlaysTheVideoThenOpensTheEditorOnAnEmptyLevel()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, Vector3.zero);
+                editor.Save();
+                // The ad wrapper asks for a video when it starts; the answer comes a frame later.
+                Assert.NotNull(CYVATRA.ThirdParty.SpilCYVATRA.Instance);
+                EngineLoop.Run(2);
+
+                new GameObject("Create").AddComponent<UILevelEditorCreate>().OnClick();
+                EngineLoop.Run(600, 1f / 30f);
+
+                editor = (UILevelEditorMenu)MenuManager.Instance.CurrentMenu;
+                Assert.Equal(new[] { 0, 0, 0, 0 }, editor.CurrentObjectAmount);
+                Assert.Empty(Arena.Instance.Tricksets[0].GetComponentsInChildren<LevelEditorTrickItem>(true));
+                Assert.Equal(2, PlayerPrefsManager.GetInt("LevelEditor.Create.AmountWithinTime"));
+            });
+        }
+
+        [Fact]
+        public void CreatingALevelIsRefusedPastFiveLevelsWithinAnHour()
+        {
+            WithNewDataFolder(() =>
+            {
+                // Each new level is an editor opened without a work in progress.
+                for (int i = 0; i < 5; i++)
+                {
+                    PlayerPrefsManager.DeleteKey(UILevelEditorMenu.WorkInProgressKey);
+                    OpenEditor();
+                }
+                Assert.Equal(5, PlayerPrefsManager.GetInt("LevelEditor.Create.AmountWithinTime"));
+
+                var create = new GameObject("Create").AddComponent<UILevelEditorCreate>();
+                create.OnClick();
+                EngineLoop.Run(3);
+
+                Assert.True(ErrorMessageDialogue.Instance.gameObject.activeSelf);
+                Assert.Equal("LevelEditor", SceneManager.GetActiveScene().name);
+            });
+        }
+    }
+}
