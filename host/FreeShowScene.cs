@@ -163,6 +163,14 @@ namespace Host
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
                 // score display, the level-complete screen's bar (stars, score, coins) and its proceed and retry buttons.
                 if (Menus[i, 0] == "HUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));
+                // Skipping a level for coins: the HUD's button opens the SkipLevel menu, whose accept button pays,
+                // pends the next level's unlock and goes back to the level selection.
+                if (Menus[i, 0] == "HUD") Add(Child(menu.transform, "skipLevelButton"), "CYVATRA.UI.UISkipLevelButton");
+                if (Menus[i, 0] == "SkipLevel")
+                {
+                    Component accept = Add(Child(menu.transform, "acceptButton"), "CYVATRA.UI.UIAcceptSkipLevelButton");
+                    if (accept != null) { Set(accept, "levelName", "MainMenu"); Set(accept, "menu", "LevelSelect"); }
+                }
                 if (Menus[i, 0] == "LevelComplete")
                 {
                     Set(menu.GetComponent(type), "finishBar", Part(menu, "UI/FinishScreenBar"));

@@ -66,7 +66,14 @@ namespace Host
         {
             GameSettings.Initialize();
             Type dailyQuests = GameAssembly.GetType("CYVATRA.Game.DailyQuest.DailyQuestManager");
-            if (dailyQuests != null) dailyQuests.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+            if (dailyQuests != null)
+            {
+                // A program started again in the same process (as the tests do) drops the quests of the one before
+                // and reads its saved player, as a new process does on first use.
+                dailyQuests.GetMethod("Shutdown", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+                CYVATRA.LocalPlayer.Instance.Load();
+                dailyQuests.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+            }
             else Console.WriteLine("[Host] not in the build yet: CYVATRA.Game.DailyQuest.DailyQuestManager");
         }
 

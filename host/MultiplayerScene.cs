@@ -20,7 +20,7 @@ namespace Host
         /// <summary>The ghost dolphin: a body like the player's, played back by its controls.</summary>
         private static readonly string[] GhostParts =
         {
-            "CYVATRA.Physics.Buoyancy", "DolphinBend", "DolphinBendController", "CYVATRA.Multiplayer.GhostControls",
+            "CYVATRA.Physics.Buoyancy", "DolphinCostume", "DolphinBend", "DolphinBendController", "CYVATRA.Multiplayer.GhostControls",
             "CYVATRA.Multiplayer.GhostSpawner", "CYVATRA.Multiplayer.Ghost",
         };
 
@@ -51,8 +51,11 @@ namespace Host
             FreeShowScene.Build();
             if (GameAssembly.GetType("CYVATRA.Multiplayer.Ghost") == null) return;
 
+            // Put together inactive, so the parts wake up with their fields filled.
             GameObject ghost = new GameObject("Ghost", typeof(Rigidbody), typeof(CapsuleCollider));
+            ghost.SetActive(false);
             foreach (string typeName in GhostParts) Add(ghost, typeName);
+            ghost.SetActive(true);
             Transform model = ghost.transform.Find("animationTarget");
             if (model != null && model.GetComponent<Animation>() != null)
                 foreach (string clip in new[] { "swim", "bend_in", "bend_out", "blink", "yawn", "turn_in", "turn_out", "nod", "fail" })
@@ -157,7 +160,10 @@ namespace Host
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract || (type.Assembly == GameAssembly && depth >= 3)) return null;
-                Component part = Child(owner, name).AddComponent(type);
+                GameObject child = Child(owner, name);
+                // A prefab the code copies is no object of the scene: it stays inactive.
+                if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
+                Component part = child.AddComponent(type);
                 if (type.Assembly == GameAssembly) FillFields(part, part.transform, depth + 1);
                 return part;
             }

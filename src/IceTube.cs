@@ -1,5 +1,6 @@
 using UnityEngine;
 using CYVATRA.Game.Dolphin;
+using CYVATRA.Show.Tricks;
 
 /// <summary>
 /// Moves the dolphin along this object's iTweenPath in either direction, pausing its controls until
@@ -47,7 +48,7 @@ public sealed class IceTube : MonoBehaviour
 		{
 			// Nodes are read from child positions, so they wait until the scale tween ends and the
 			// children are in their final place.
-			tweenEffect.onTweenComplete += createPathNodes;
+			tweenEffect.OnTweenComplete += createPathNodes;
 		}
 		else
 		{
@@ -70,7 +71,7 @@ public sealed class IceTube : MonoBehaviour
 			timePassed += Time.deltaTime;
 			if (timePassed >= animTargetTime)
 			{
-				Dolphin.Instance.Controls.paused = false;
+				Dolphin.Instance.Controls.InputEnabled = true;
 				Dolphin.Instance.transform.position = currentPath[currentPath.Length - 1];
 				// currentVelocity is a per-frame offset, so dividing by deltaTime turns it back
 				// into units per second for the exit speed.
@@ -108,7 +109,7 @@ public sealed class IceTube : MonoBehaviour
 	{
 		// Unhooks itself so a later tween completion does not rebuild the nodes again.
 		if (tweenEffect)
-			tweenEffect.onTweenComplete -= createPathNodes;
+			tweenEffect.OnTweenComplete -= createPathNodes;
 		path.nodes.Clear();
 		foreach (Transform item in base.transform)
 		{
@@ -140,7 +141,7 @@ public sealed class IceTube : MonoBehaviour
 				}
 				currentPath = array2;
 			}
-			Dolphin.Instance.Controls.paused = true;
+			Dolphin.Instance.Controls.InputEnabled = false;
 			firstRotation = Dolphin.Instance.transform.rotation;
 			isAnimating = true;
 			ignoreNext = true;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CYVATRA.Show.Tricks;
 
 public sealed class IceTubeTrigger : MonoBehaviour 
 {

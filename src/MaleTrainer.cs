@@ -2,6 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using CYVATRA.Game.Dolphin;
+using CYVATRA;
+using CYVATRA.Show.Tricks;
+using CYVATRA.UI;
+using elbeRo.Audio;
+using elbeRo.Extensions;
+using elbeRo.General;
+using Coroutine = elbeRo.General.Coroutine;
 
 [AddComponentMenu("CYVATRA/Show/MaleTrainer")]
 public sealed class MaleTrainer : CachedMonoBehaviour 
@@ -121,7 +128,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 
 				if((bool)(UnityEngine.Object)objective)
 				{
-					objective.SetCompleted();
+					objective.SetCompleted(Dolphin.Instance);
 				}
 
 				StartFollow();
@@ -174,7 +181,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 				component.SetTarget(trapezeBar.transform, true);
 				component.forcedZoom = 1.25f;
 			}
-			Dolphin.Instance.Controls.paused = true;
+			Dolphin.Instance.Controls.InputEnabled = false;
 
 			if(stopFollowCoroutine != null)
             {
@@ -205,7 +212,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 			{
 				followPan.SetTarget(Dolphin.Instance.cachedTransform, false);
 				followPan.forcedZoom = 1f;
-				Dolphin.Instance.Controls.paused = false;
+				Dolphin.Instance.Controls.InputEnabled = true;
 			}
 		}
 		if (!FreeShow.Instance || !FreeShow.Instance.HasFinished)

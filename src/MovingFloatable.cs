@@ -1,5 +1,5 @@
 using UnityEngine;
-using CYVATRA.Tricks;
+using CYVATRA.Show.Tricks;
 
 [AddComponentMenu("CYVATRA/Show/MovingFloatable")]
 public sealed class MovingFloatable : AbstractPhysicsObstacle 

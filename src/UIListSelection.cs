@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using elbeRo.Legacy.NGUIExtensions.UI;
+using elbeRo.Localization;
 
 /// <summary> Simple item selection script working with just about any kind of array or List. </summary>
 [RequireComponent(typeof(UILabel))]

@@ -1,4 +1,11 @@
 using UnityEngine;
+using CYVATRA;
+using CYVATRA.UI;
+using CYVATRA.UI.Menu;
+using elbeRo.Audio;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
+using elbeRo.UI.Window;
 
 /// <summary>
 /// Menu to redeem a promotional code.
@@ -65,7 +72,7 @@ public class UIPromoCodeMenu : UIMDSMenu
 
 	private void HandleBackButtonClickEvent (GameObject go)
 	{
-		MenuManager.Instance.NavigateBack(null);
+		MenuHistory.Instance.NavigateBack(null);
 	}
 
 	private void HandleSubmitButtonClickEvent (GameObject go)
@@ -79,10 +86,9 @@ public class UIPromoCodeMenu : UIMDSMenu
 
 		if (code == "114499"){
 			codeInput.enabled = false;
-			var localPlayer = CYVATRA.LocalPlayer;
 
 			//give the user currency
-            localPlayer.AddCredits(300000, MoneyType.Coin, "-1", "2");
+            LocalPlayer.AddCredits(300000, MoneyType.Coin, "-1", "2");
 
 			//mark this code as already used
 			CYVATRA.CloudSave.SetBool("RedeemedCode.114499", true, (target, cloud) => target || cloud);

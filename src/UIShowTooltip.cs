@@ -1,4 +1,5 @@
 using elbeRo.Legacy.NGUIExtensions.UI;
+using elbeRo.Localization;
 /// <summary> Shows a tooltip while the mouse hovers over the UI item this script is attached to. </summary>
 public class UIShowTooltip : UIBase
 {

@@ -1,7 +1,7 @@
 // Stand-in for Unity's legacy Animation, AnimationState and AnimationClip: nothing is posed. Each
 // added clip gets a state whose time runs with Time.time while it is enabled (at its speed); a state
 // that does not loop or clamp ends once its time passes the clip's length. Play stops the other states of the
-// same blend mode (there are no layers).
+// same blend mode (there are no layers); a queued cross-fade waits for the playing states to end.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -84,7 +84,17 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 
-        public bool isPlaying { get { return states.Exists(s => s.enabled); } }
+        private readonly List<string> queued = new List<string>();
+
+        /// <summary>Also starts the next queued state once none plays.</summary>
+        public bool isPlaying
+        {
+            get
+            {
+                while (queued.Count > 0 && !states.Exists(s => s.enabled)) { string next = queued[0]; queued.RemoveAt(0); Play(next); }
+                return states.Exists(s => s.enabled);
+            }
+        }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -112,8 +122,19 @@ namespace UnityEngine
             Play(animation, mode);
         }
 
+        /// <summary>Without blending, the state plays at once when none plays, else once the playing ones have
+        /// ended (seen the next time isPlaying is read).</summary>
+        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f)
+        {
+            AnimationState state = this[animation];
+            if (state == null) return null;
+            if (isPlaying) queued.Add(animation); else Play(animation);
+            return state;
+        }
+
         public void Stop()
         {
+            queued.Clear();
             foreach (AnimationState state in states)
             {
                 state.enabled = false;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset (Unity engine API): assets are files under "Resources/" beside the program; <path>.json holds a ScriptableObject or a prefab, other files are TextAssets.
+// Stand-in for UnityEngine.Resources and TextAsset (Unity engine API): assets are files under "Resources/" beside the program; <path>.json holds a ScriptableObject, a prefab or a plain engine asset (an AudioClip), other files are TextAssets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,6 +197,16 @@ namespace UnityEngine
             if (root["components"] == null && root["children"] == null && root["type"] != null && root["type"].Type == JTokenType.String)
             {
                 Type type = TypeFinder.Find((string)root["type"]);
+                // A plain engine asset (an AudioClip, say): the object with its fields, no script behind it.
+                if (type != null && type.Namespace == "UnityEngine" && typeof(Object).IsAssignableFrom(type) && !typeof(ScriptableObject).IsAssignableFrom(type)
+                    && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    Object plain = (Object)Activator.CreateInstance(type);
+                    plain.name = assetName;
+                    assets[key] = plain;
+                    if (root["fields"] is JObject plainFields) Fill(plain, plainFields, null, 0);
+                    return plain;
+                }
                 if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
                 {
                     if (root["fields"] != null) Debug.LogError("Resources: " + key + ": unknown ScriptableObject type " + root["type"]);

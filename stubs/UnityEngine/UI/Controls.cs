@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's controls and layout (Selectable, Button, Toggle, ScrollRect, LayoutGroup,
+// Stand-in for UnityEngine.UI's controls and layout (Selectable, Button, Toggle, InputField, ScrollRect, LayoutGroup,
 // LayoutElement, LayoutRebuilder): they hold their values and react to the pointer events they are sent;
 // a layout is recalculated at once when it is marked for rebuild.
 using System;
@@ -66,6 +66,21 @@ namespace UnityEngine.UI
         {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
             isOn = !isOn;
+        }
+    }
+
+    /// <summary>Holds the typed text and shows it in its text component.</summary>
+    public class InputField : Selectable
+    {
+        [SerializeField] private Text m_TextComponent;
+        [SerializeField] private string m_Text = string.Empty;
+
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? string.Empty; if (m_TextComponent != null) m_TextComponent.text = m_Text; }
         }
     }
 

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CYVATRA;
+using CYVATRA.Game.Costumes;
+using CYVATRA.Game.DailyQuest.Records;
+using CYVATRA.Game.DressUp;
+using CYVATRA.Game.Missions;
+using CYVATRA.GameLogic;
+using CYVATRA.Level;
+using elbeRo.Platform;
+using CYVATRA.DebugConsole;
+using elbeRo.UI.Window;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The start as the host plays it: the boot scene up to the main menu, and commands typed into
+    // the developer console.
+    public class StartTests
+    {
+        private const float FrameTime = 1f / 30f;
+
+        // Runs the test on an empty data folder, then returns to the previous one.
+        private static void WithNewDataFolder(Action test)
+        {
+            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
+            PlayerPrefs.Reload();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
+                PlayerPrefs.Reload();
+            }
+        }
+
+        // Starts the program as the host does (saved data read again) and runs its first second.
+        private static void StartProgram()
+        {
+            EngineLoop.Reset();
+            PlayerPrefs.Reload();
+            SceneManager.SceneBuilder = Host.Scenes.Build;
+            Host.MainMenuScene.InitializeGame();
+            SceneManager.LoadScene("MainMenu");
+            EngineLoop.Run(30, FrameTime);
+        }
+
+        private static void TypeLine(string line)
+        {
+            EngineInput.TypeLine(line);
+            EngineLoop.Run(3, FrameTime);
+        }
+
+        // Presses IMGUI buttons one after the other, as the host's "press <label>" does.
+        private static void Press(params string[] labels)
+        {
+            foreach (string label in labels)
+            {
+                EngineInput.Press(label);
+                EngineLoop.Run(3, FrameTime);
+                Assert.DoesNotContain(label, EngineInput.PendingPresses);
+            }
+        }
+
+        [Fact]
+        public void TheSplashScreenHandsOnToTheMainMenu()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                Menu current = MenuManager.Instance.CurrentMenu;
+                Assert.Equal("MainMenu", current.name);
+                Assert.True(current.IsActive);
+                // Cleared when UIMainMenu.Activate has completed.
+                Assert.False(PlayerPrefsManager.GetBool("FirstAppStart", true));
+            });
+        }
+
+        [Fact]
+        public void RosebudAddsCoinsThatAreStillThereAfterARestart()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                int coins = LocalPlayer.GetCredits(MoneyType.Coin);
+
+                TypeLine("rosebud");
+                StartProgram();
+
+                Assert.Equal(coins + 1000, LocalPlayer.GetCredits(MoneyType.Coin));
+            });
+        }
+
+        [Fact]
+        public void AnUnknownCommandChangesNothing()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                string prefsFile = Path.Combine(Application.persistentDataPath, "playerprefs.json");
+                string saved = File.Exists(prefsFile) ? File.ReadAllText(prefsFile) : null;
+                int coins = LocalPlayer.GetCredits(MoneyType.Coin);
+
+                TypeLine("rosebuds 1000");
+
+                Assert.Equal(saved, File.Exists(prefsFile) ? File.ReadAllText(prefsFile) : null);
+                Assert.Equal(coins, LocalPlayer.GetCredits(MoneyType.Coin));
+                Assert.Equal("MainMenu", MenuManager.Instance.CurrentMenu.name);
+            });
+        }
+
+        [Fact]
+        public void TheMainMenusStartButtonOpensTheWorldSelection()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                EngineInput.Click(GameObject.Find("UI Root/MenuManager/MainMenu/startButton"));
+                EngineLoop.Run(10, FrameTime);
+
+                Assert.Equal("WorldSelection", MenuManager.Instance.CurrentMenu.name);
+            });
+        }
+
+        [Fact]
+        public void PlayerprefsDeleteRemovesOnlyTheNamedKey()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                PlayerPrefsManager.SetInt("KeepMe", 1);
+                PlayerPrefsManager.SetInt("DeleteMe", 2);
+
+                TypeLine("playerprefs --delete DeleteMe");
+                TypeLine("playerprefs --delete");
+
+                Assert.False(PlayerPrefs.HasKey("DeleteMe"));
+                Assert.Equal(1, PlayerPrefsManager.GetInt("KeepMe"));
+            });
+        }
+
+        [Fact]
+        public void ScreenshotWritesAPngOfTheScreen()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                TypeLine("screenshot --size 2");
+                EngineLoop.Run(5, FrameTime);
+
+                string file = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.png"));
+                byte[] png = File.ReadAllBytes(file);
+                Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.AsSpan(0, 4).ToArray());
+                // IHDR: width and height, big-endian, twice the screen's.
+                Assert.Equal(Screen.width * 2, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+            });
+        }
+
+        [Fact]
+        public void TheLogTabCopiesTheSelectedLineWithItsStackTrace()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                TypeLine("help");
+
+                Press(DeveloperConsole.OpenButtonLabel, "Log", "Command: help", "Copy");
+
+                Assert.StartsWith("Command: help\n\n", UnityEngine.GUIUtility.systemCopyBuffer);
+            });
+        }
+
+        [Fact]
+        public void ThePlayerTabAddsAMillionCredits()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                int coins = LocalPlayer.GetCredits(MoneyType.Coin);
+
+                Press(DeveloperConsole.OpenButtonLabel, "Player", "Add 1000000 Credits");
+
+                Assert.Equal(coins + 1000000, LocalPlayer.GetCredits(MoneyType.Coin));
+            });
+        }
+        [Fact]
+        public void TheAchievementsTabUnlocksAnAchievement()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                string first = CYVATRAAchievementsManager.Instance.Achievements[0].AchievementsId;
+
+                Press(DeveloperConsole.OpenButtonLabel, "Achievements", "Unlock");
+
+                Assert.True(CYVATRAAchievementsManager.Instance.HasUnlockedAchievement(first));
+            });
+        }
+
+        [Fact]
+        public void TheCostumesTabBuysAllCostumes()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                List<CostumeItem> costumes;
+                GameSettings.TryGetList("CostumeShop", out costumes);
+                Assert.Contains(costumes, c => !c.IsUnlocked);
+
+                Press(DeveloperConsole.OpenButtonLabel, "Costumes", "Buy All");
+
+                Assert.All(costumes, c => Assert.True(c.IsUnlocked));
+            });
+        }
+
+        [Fact]
+        public void TheLevelTabUnlocksALockedLevel()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                AbstractLevelData level = LevelManager.GetLevel(3);
+                Assert.False(level.IsUnlocked);
+
+                Press(DeveloperConsole.OpenButtonLabel, "Level", "World1", level.name, "Unlock Level");
+
+                Assert.True(level.IsUnlocked);
+            });
+        }
+
+        [Fact]
+        public void TheGeneralTabUnlocksAllDressUpItems()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                Press(DeveloperConsole.OpenButtonLabel, "General", "Unlock all Dress Up Items");
+
+                Assert.All(DressUp.GetAllItems(), i => Assert.True(i.IsUnlocked));
+            });
+        }
+
+        [Fact]
+        public void TheQuestsTabTriggersADailyQuestStep()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                DailyQuestRecord quest = LocalPlayer.Instance.Record.ActiveQuests.First();
+                DailyQuestGoalRecord goal;
+                quest.TryGetGoalRecord(quest.DailyQuestSettings.Goal, out goal);
+                int progress = goal.Progress;
+
+                Press(DeveloperConsole.OpenButtonLabel, "Quests", "Trigger");
+
+                Assert.Equal(progress + 1, goal.Progress);
+            });
+        }
+        [Fact]
+        public void TheMissionTabStartsAMissionAndReportsItsProgress()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                Press(DeveloperConsole.OpenButtonLabel, "Mission", "Start new Mission", "Increase Progress (+5)");
+
+                Assert.Equal(5, QuestManager.CurrentQuest.Progress);
+            });
+        }
+    }
+}
