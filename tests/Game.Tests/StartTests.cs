@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CYVATRA;
+using CYVATRA.DebugConsole;
 using CYVATRA.Game.Costumes;
 using CYVATRA.Game.DailyQuest.Records;
 using CYVATRA.Game.DressUp;
 using CYVATRA.Game.Missions;
 using CYVATRA.GameLogic;
 using CYVATRA.Level;
+using CYVATRA.Multiplayer.Utilities;
+using CYVATRA.Show;
 using elbeRo.Platform;
-using CYVATRA.DebugConsole;
 using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -277,6 +279,27 @@ namespace Game.Tests
                 Press(DeveloperConsole.OpenButtonLabel, "Mission", "Start new Mission", "Increase Progress (+5)");
 
                 Assert.Equal(5, QuestManager.CurrentQuest.Progress);
+            });
+        }
+
+        [Fact]
+        public void TheMultiplayerTabSwitchesThePlayersSide()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                Side side = MultiplayerUtilities.CurrentPlayerSide;
+                Side other = side == Side.Left ? Side.Right : Side.Left;
+                try
+                {
+                    Press(DeveloperConsole.OpenButtonLabel, "Multiplayer", other.ToString());
+
+                    Assert.Equal(other, MultiplayerUtilities.CurrentPlayerSide);
+                }
+                finally
+                {
+                    MultiplayerUtilities.CurrentPlayerSide = side;
+                }
             });
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest with its upload/download handlers: the
 // request is made for real with one shared HttpClient on a background task; isDone turns true when
-// that task ends, and the response (code, headers, body, error) is read as in Unity.
+// that task ends (as in Unity, not before the frame after the send), and the response (code, headers, body, error) is read as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -19,6 +19,7 @@ namespace UnityEngine.Networking
         private CancellationTokenSource cancel;
         private Task task;
         private bool aborted;
+        private int sentFrame;
 
         public string url { get; set; }
         public string method { get; set; }
@@ -31,7 +32,7 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get { return responseCode >= 400; } }
-        public bool isDone { get { return task != null && task.IsCompleted; } }
+        public bool isDone { get { return task != null && task.IsCompleted && Time.frameCount > sentFrame; } }
 
         public UnityWebRequest(string url, string method)
         {
@@ -82,6 +83,7 @@ namespace UnityEngine.Networking
             if (task == null)
             {
                 cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+                sentFrame = Time.frameCount;
                 task = Task.Run(Transfer);
             }
             return new UnityWebRequestAsyncOperation(this);
