@@ -27,6 +27,7 @@ namespace Host
             { "SkipLevel", "CYVATRA.UI.Menu.UIMDSMenu" },
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
+            { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
         };
 
         /// <summary>The modal dialogs the show opens.</summary>
@@ -36,6 +37,7 @@ namespace Host
             "CYVATRA.UI.Dialogues.PowerUpDialogue", "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.Dialogues.UIDailyQuestsDialog", "CYVATRA.UI.Dialogues.RecommendedCostumeDialog",
             "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog", "CYVATRA.Tutorial.UI.UITutorialFinger",
+            "CYVATRA.LevelEditor.UI.Dialogues.TestModeFinishedDialogue",
         };
 
         /// <summary>The show's scene singletons, on the "Show" object.</summary>
@@ -131,6 +133,7 @@ namespace Host
                 Transform finger = dialog.transform.Find("finger");
                 if (finger != null && finger.GetComponent<Animator>() == null) finger.gameObject.AddComponent<Animator>();
             }
+            MainMenuScene.AddDailyQuestItems(uiRoot);
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
             // The bars slide in from the top and bottom edges (target: their shown height).
             // Each bar is an NGUI panel of its own, enabled while the bar shows.
@@ -162,7 +165,7 @@ namespace Host
                 if (Menus[i, 0] == "PreShow") Add(Child(menu.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
                 // score display, the level-complete screen's bar (stars, score, coins) and its proceed and retry buttons.
-                if (Menus[i, 0] == "HUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));
+                if (Menus[i, 0] == "HUD" || Menus[i, 0] == "CustomLevelHUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));
                 // Skipping a level for coins: the HUD's button opens the SkipLevel menu, whose accept button pays,
                 // pends the next level's unlock and goes back to the level selection.
                 if (Menus[i, 0] == "HUD") Add(Child(menu.transform, "skipLevelButton"), "CYVATRA.UI.UISkipLevelButton");
@@ -184,6 +187,7 @@ namespace Host
             Add(manager, "CYVATRA.Tutorial.TutorialParameterMapping");
             Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
+            manager.AddComponent<MenuHistory>(); // the menus' back buttons (pause menu's continue) go back through it
 
             if (notInBuild.Count > 0) Console.WriteLine("[Host] FreeShow: not in the build yet: " + string.Join(", ", notInBuild));
         }

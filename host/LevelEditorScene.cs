@@ -19,6 +19,7 @@ namespace Host
             "CYVATRA.LevelEditor.UI.Dialogues.UnlockAllEditorItemsDialogue",
             "UIEditorItemLockedDialog",
             "CYVATRA.UI.Dialogues.UIParentalGate",
+            "CYVATRA.UI.CameraFade",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
@@ -113,6 +114,72 @@ namespace Host
             Set(menuManager, "modalDialogs", dialogs.ToArray());
 
             if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
+        }
+
+        /// <summary>
+        /// The main menu's editor menus: LevelEditorCreate (my levels with the create button, and a button to the
+        /// online listings), LevelEditorNew (the latest levels, and a button to the top-rated ones) and
+        /// LevelEditorTopRated. Each grid has its item
+        /// template beside it (hidden by the grid); a level item plays or edits the custom level of the editor world.
+        /// </summary>
+        public static void CompleteMainMenu()
+        {
+            notInBuild.Clear();
+            GameObject manager = GameObject.Find("MenuManager");
+            Transform create = manager != null ? manager.transform.Find("LevelEditorCreate") : null;
+            Transform browse = manager != null ? manager.transform.Find("LevelEditorNew") : null;
+            Transform topRated = manager != null ? manager.transform.Find("LevelEditorTopRated") : null;
+            if (create == null || browse == null || topRated == null) return;
+            UnityEngine.Object customLevel = Resources.Load("LevelEditor/CustomLevel");
+
+            Component myLevels = ListGrid(create, "MyLevels", "LevelEditorGridMyLevels", "myLevelPrefab", "LevelEditorUIItemMyLevel", customLevel);
+            GameObject slot = Child(create, "SlotItem");
+            slot.AddComponent<UIDragScrollView>();
+            Add(slot, "LevelEditorSlotItem");
+            GameObject button = Child(create, "createButton");
+            button.AddComponent<BoxCollider>();
+            Component createButton = Add(button, "UILevelEditorCreate");
+            if (createButton != null) Fill(createButton);
+            if (myLevels != null)
+            {
+                Set(myLevels, "slotPrefab", slot);
+                Set(myLevels, "createButton", createButton);
+            }
+            MenuButton(create, "browseButton", "LevelEditorNew");
+
+            ListGrid(browse, "Latest", "LevelEditorGridLatest", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
+            MenuButton(browse, "topRatedButton", "LevelEditorTopRated");
+            ListGrid(topRated, "TopRated", "LevelEditorGridTopRated", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
+            if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
+        }
+
+        private static void MenuButton(Transform menu, string name, string nextMenu)
+        {
+            GameObject button = Child(menu, name);
+            button.AddComponent<BoxCollider>();
+            Set(button.AddComponent<SwitchMenuButton>(), "Menu", nextMenu);
+        }
+
+        /// <summary>A scroll view holding a grid of that class, with its item template (an item of that class) beside the grid.</summary>
+        private static Component ListGrid(Transform menu, string name, string gridType, string prefabField, string itemType, UnityEngine.Object customLevel)
+        {
+            GameObject view = Child(menu, name);
+            view.AddComponent<UIPanel>();
+            view.AddComponent<UIScrollView>();
+            GameObject template = Child(view.transform, name + "Item");
+            template.AddComponent<BoxCollider>();
+            template.AddComponent<UIDragScrollView>();
+            Component item = Add(template, itemType);
+            if (item != null)
+            {
+                Fill(item);
+                Set(item, "customLevel", customLevel);
+            }
+            GameObject gridObject = Child(view.transform, "Grid");
+            gridObject.AddComponent<UIGrid>();
+            Component grid = Add(gridObject, gridType);
+            if (grid != null) Set(grid, prefabField, template);
+            return grid;
         }
 
         /// <summary>The game component of that class on the object, or null (noted) when the class is not in the build.</summary>

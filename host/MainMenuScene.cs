@@ -31,6 +31,11 @@ namespace Host
             { "MoreCoinsOffer", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
             { "Leaderboard", "CYVATRA.Multiplayer.UI.LeaderboardMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
+            { "LevelEditorCreate", "CYVATRA.LevelEditor.UI.ListingsMenu" },
+            { "LevelEditorNew", "CYVATRA.LevelEditor.UI.ListingsMenu" },
+            { "LevelEditorTopRated", "CYVATRA.LevelEditor.UI.ListingsMenu" },
+            { "CrossPromotionMenu", "CYVATRA.UI.Menu.CrossPromotionMenu" },
+            { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
         };
 
         /// <summary>The modal dialogs of MenuManager.modalDialogs.</summary>
@@ -48,6 +53,7 @@ namespace Host
             "CYVATRA.Multiplayer.UI.LeaderboardInfoDialog", "CYVATRA.Multiplayer.UI.LeaderboardChallengeDialog",
             "CYVATRA.Multiplayer.UI.LeaderboardRewardDialog", "CYVATRA.Multiplayer.UI.LeagueAssignmentDialog",
             "CYVATRA.Multiplayer.UI.RequestStatusDialog", "CYVATRA.Game.Missions.UI.QuestDialog",
+            "CYVATRA.LevelEditor.UI.Dialogues.ErrorMessageDialogue", "UILoadingDialog",
         };
 
         /// <summary>Scene-placed singletons outside the menus.</summary>
@@ -55,6 +61,7 @@ namespace Host
         {
             "CYVATRA.DebugConsole.DeveloperConsole", "CYVATRA.Social.AchievementChecker",
             "CYVATRA.Platform.PushNotifications.PushNotificationManager", "CYVATRA.RewardManager",
+            "PackItemManager", "LimitedItemManager",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
@@ -97,6 +104,8 @@ namespace Host
             Component wheel = wheelType == null ? null : uiRoot.GetComponentInChildren(wheelType, true);
             if (wheel != null) Set(wheel, "itemPrefab", Resources.Load<GameObject>("UI/SpinningWheelItem"));
 
+            AddDailyQuestItems(uiRoot);
+
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
             Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
             Fill(Child(movieBars.transform, "MovieBarBottom").AddComponent<CYVATRA.UI.MovieBar>());
@@ -117,15 +126,62 @@ namespace Host
             }
             Set(menus["SplashScreen"], "duration", 0.5f);
             Set(menus["SplashScreen"], "nextMenu", menus["MainMenu"]);
+            // The cross promotion's promoted app (set in the scene), and the options' more-games button.
+            Type promotion = GameAssembly.GetType("CYVATRA.UI.Menu.CrossPromotionMenu+CrossPromotionData");
+            if (promotion != null)
+            {
+                object app = Activator.CreateInstance(promotion);
+                promotion.GetField("promoURL").SetValue(app, "https://play.google.com/store/apps/details?id=com.example.sequel");
+                promotion.GetField("locaKey").SetValue(app, "CrossPromotion.Sequel");
+                Array apps = Array.CreateInstance(promotion, 1);
+                apps.SetValue(app, 0);
+                Set(menus["CrossPromotionMenu"], "crossPromotions", apps);
+            }
+            Type moreGames = GameAssembly.GetType("CYVATRA.UI.Menu.MoreGamesButton");
+            if (moreGames != null) Child(menus["OptionsMenu"].transform, "moreGamesButton").AddComponent<BoxCollider>().gameObject.AddComponent(moreGames);
             // The world and level grids the selection menus fill, from their prefabs in Resources.
             foreach (string[] grid in new[] { new[] { "WorldSelection", "UI/WorldSelectionGrid" }, new[] { "LevelSelect", "UI/LevelSelectionGrid" } })
             {
                 GameObject prefab = Resources.Load<GameObject>(grid[1]);
                 if (prefab != null) UnityEngine.Object.Instantiate(prefab, menus[grid[0]].transform).name = "Grid";
             }
+            // The shop's outfit grid (its buy menu buys through it), from its prefab, and the buy menu's button.
+            GameObject shopGrid = Resources.Load<GameObject>("UI/ShopGrid");
+            Transform outfits = menus["Shop"].transform.Find("outfitsGrid");
+            if (shopGrid != null && outfits != null) UnityEngine.Object.Instantiate(shopGrid, outfits).name = "Grid";
+            // The shop's dolphin preview: a chosen costume flies to it (a trail) and is then worn.
+            Type preview = GameAssembly.GetType("ShopPreview");
+            if (preview != null)
+            {
+                GameObject dolphin = Child(menus["Shop"].transform, "ShopPreview");
+                dolphin.AddComponent<CapsuleCollider>();
+                dolphin.AddComponent(GameAssembly.GetType("DolphinCostumes"));
+                Set(dolphin.AddComponent(preview), "Trail", Child(dolphin.transform, "Trail"));
+            }
+            Type shopBuy = GameAssembly.GetType("ShopBuy");
+            Transform buyButton = menus["ShopBuy"].transform.Find("buyButton");
+            if (shopBuy != null && buyButton != null)
+            {
+                Component buy = buyButton.gameObject.AddComponent(shopBuy);
+                Set(buy, "buyButton", buyButton.gameObject);
+                Fill(buy);
+            }
+            // The coin menus' purchase buttons, one per coin pack of the store, named after its SKU.
+            foreach (string coinsMenu in new[] { "MoreCoins", "MoreCoinsOffer" })
+                foreach (string sku in new[] { "coins_small", "coins_large" })
+                {
+                    Component button = Child(menus[coinsMenu].transform, sku).AddComponent<UIPurchaseCreditsButton>();
+                    Set(button, "sku", sku);
+                    Fill(button);
+                }
+            // The options menu's restore-purchases button (a button: its collider).
+            GameObject restore = Child(menus["OptionsMenu"].transform, "restoreButton");
+            restore.AddComponent<BoxCollider>();
+            Fill(restore.AddComponent<CYVATRA.UI.UIRestoreTransactionsButton>());
             MenuManager menuManager = manager.AddComponent<MenuManager>();
             Set(menuManager, "startMenu", Menus[0, 0]);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
+            manager.AddComponent<MenuHistory>(); // the menus' back buttons go back through it
 
             foreach (string typeName in Singletons)
             {
@@ -142,6 +198,18 @@ namespace Host
             }
 
             if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
+        }
+
+        /// <summary>The daily quests dialog's items (the show's scene has the dialog too), one per quest chain of the data
+        /// (three), in chain order.</summary>
+        internal static void AddDailyQuestItems(GameObject uiRoot)
+        {
+            Type questItem = GameAssembly.GetType("CYVATRA.UI.Dialogues.UIDailyQuestsDialogItem");
+            Component quests = uiRoot.GetComponentInChildren(GameAssembly.GetType("CYVATRA.UI.Dialogues.UIDailyQuestsDialog") ?? typeof(Transform), true);
+            if (questItem == null || quests == null) return;
+            Array items = Array.CreateInstance(questItem.BaseType, 3);
+            for (int i = 0; i < items.Length; i++) items.SetValue(Fill(Child(quests.transform, "Quest" + (i + 1)).AddComponent(questItem)), i);
+            Set(quests, "items", items);
         }
 
         /// <summary>An object named after the class, holding it, or null (noted) when the class is not in the build.</summary>

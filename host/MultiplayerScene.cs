@@ -44,6 +44,12 @@ namespace Host
             Component leaderboard = menu.GetComponent(type);
             Set(leaderboard, "grid", parts.transform.Find("ScrollView/Grid").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardListing")));
             Set(leaderboard, "prizeDisplay", parts.transform.Find("PrizeDisplay").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardPrizeDisplay")));
+            // The info dialog's own prize display (the league's prizes and previous winners).
+            Type infoType = GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardInfoDialog");
+            Transform info = infoType == null ? null : manager.transform.parent.Find(infoType.Name);
+            if (info != null)
+                Set(info.GetComponent(infoType), "prizeDisplay", UnityEngine.Object.Instantiate(prefab.transform.Find("PrizeDisplay").gameObject, info)
+                    .GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardPrizeDisplay")));
         }
 
         public static void BuildShow()

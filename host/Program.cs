@@ -58,7 +58,8 @@ namespace Host
                     break;
                 case "frames":
                     int n;
-                    EngineLoop.Run(int.TryParse(rest, out n) ? n : 1, FrameTime);
+                    // Frames take real time (2 ms at least), so the game's web requests can arrive meanwhile.
+                    for (int i = int.TryParse(rest, out n) ? n : 1; i > 0; i--) { EngineLoop.Step(FrameTime); System.Threading.Thread.Sleep(2); }
                     break;
                 case "screen":
                     foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))

@@ -23,6 +23,7 @@ namespace Host
         {
             MainMenuScene.Build();
             MultiplayerScene.CompleteLeaderboard();
+            LevelEditorScene.CompleteMainMenu();
         }
     }
 }

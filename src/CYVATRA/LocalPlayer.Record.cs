@@ -79,6 +79,9 @@ namespace CYVATRA
         /// </summary>
         public void Load()
         {
+            // Daily quests followed in the record read before (the main menu reads it again each time
+            // it wakes) are followed in the new one.
+            bool questsFollowed = record != null && record.ActiveQuests.FindFirst(q => q.Controller != null) != null;
             string json = PlayerPrefsManager.GetString(RecordKey, null);
             PlayerRecord loaded = null;
             // Whatever asks for the record while it is read gets an empty one.
@@ -95,6 +98,11 @@ namespace CYVATRA
                 }
             }
             record = loaded ?? record;
+            if (questsFollowed)
+            {
+                DailyQuestManager.Shutdown();
+                DailyQuestManager.Initialize();
+            }
         }
 
         public void Save()

@@ -154,7 +154,7 @@ namespace Server
             {
                 case "/api/Player/CreatePlayer":
                 {
-                    var player = new Player { Id = nextId++, Name = (string)body["Name"] ?? "Guest", Rating = 1000 };
+                    var player = new Player { Id = nextId++, Name = (string)body["Name"] ?? "Guest", Rating = 1000, CostumeId = 1 }; // the outfit every player starts in, until a match uploads the worn one
                     players[player.Id] = player;
                     return new { Id = player.Id, Name = player.Name };
                 }

@@ -306,6 +306,58 @@ namespace Game.Tests
                 Assert.Equal(100.0, Social.Reported["achievement_combomaster"]);
             });
         }
+
+        [Fact]
+        public void InTheAchievementsListAnUnlockedAchievementIsInFullColourAndAnOpenOneGreyedOut()
+        {
+            WithNewDataFolder(() =>
+            {
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Social/AchievementsManager"));
+                EngineLoop.Run(2);
+                CYVATRAAchievementsManager.Instance.ReportAchievement("ComboMaster", 100f);
+                CYVATRAAchievementsManager.Instance.ReportAchievement("ComboKing", 50f);
+                Assert.Equal(100.0, Social.Reported["achievement_combomaster"]);
+                Assert.Equal(50.0, Social.Reported["achievement_comboking"]);
+
+                var icons = new Dictionary<string, UISprite>();
+                foreach (string id in new[] { "ComboMaster", "ComboKing" })
+                {
+                    var item = new GameObject(id);
+                    icons[id] = new GameObject("Icon").AddComponent<UISprite>();
+                    icons[id].transform.SetParent(item.transform);
+                    item.AddComponent<UIAchievementsItem>().SetAchievement((elbeRo.Platform.Social.Achievements.SerializedAchievement)
+                        CYVATRAAchievementsManager.Instance.GetAchievement(a => a.AchievementsId == id));
+                }
+                Assert.Equal(1f, icons["ComboMaster"].GetComponent<UISaturation>().Saturation);
+                Assert.Equal(0f, icons["ComboKing"].GetComponent<UISaturation>().Saturation);
+            });
+        }
+
+        [Fact]
+        public void TheOpenDailyQuestsDialogShowsTheCooldownOnceAQuestRewardIsCollected()
+        {
+            WithNewDataFolder(() =>
+            {
+                UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
+                Host.MainMenuScene.InitializeGame();
+                UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+                // Past the splash screen the main menu reads the saved player again; the quests follow its record.
+                EngineLoop.Run(30, 1f / 30f);
+                for (int i = 0; i < 3; i++)
+                    ReportPlayedLevel();
+
+                // The dialog tweens in its items while they tween in themselves; each item still hears its own tween end.
+                UIDailyQuestsDialog.Instance.Show();
+                EngineLoop.Run(30);
+                Transform quest = UIDailyQuestsDialog.Instance.transform.Find("Quest1");
+                EngineInput.Click(quest.Find("finishQuestButton").gameObject);
+                EngineLoop.Run(30);
+                Assert.Equal(100, LocalPlayer.GetCredits(MoneyType.Coin));
+                Assert.True(quest.Find("questCountdownObjectContainer").gameObject.activeSelf);
+                Assert.False(quest.Find("activeQuestObjectContainer").gameObject.activeSelf);
+                DailyQuestManager.Shutdown();
+            });
+        }
             [Fact]
         public void PowerUpTryOutVideoEnablesBothPowerUpsForOneShowOnly()
         {

@@ -20,7 +20,8 @@ namespace CYVATRA.Shop
         public static CostumeItem CurrentTryOutCostume { get; set; }
 
         /// <summary>
-        /// A costume worth trying: visible, not owned and with more speed plus air time than the
+        /// A costume worth trying: visible, not owned, sold (not unlocked by a video: the buy menu
+        /// that offers it after the level has no video) and with more speed plus air time than the
         /// worn one; the cheapest wins. Costumes already recommended once are left out unless
         /// includeShown.
         /// </summary>
@@ -31,7 +32,7 @@ namespace CYVATRA.Shop
             CostumeItem best = null;
             foreach (CostumeItem costume in CostumeDatabase.GetAllItems())
             {
-                if (!costume.IsVisible || costume.IsBought || (!includeShown && costume.WasShownAsRecommendedCostume))
+                if (!costume.IsVisible || costume.IsBought || costume.UnlockViaVideo || (!includeShown && costume.WasShownAsRecommendedCostume))
                     continue;
                 if (onlyBetter && costume.Speed + costume.AirTime <= currentStats)
                     continue;

@@ -74,8 +74,10 @@ namespace elbeRo.UI.Transition
 
 		private void Play(State state, Action onCompleted)
 		{
+			// Played again the same way before it finished (a dialog tweening in its items while they tween
+			// in themselves), the earlier caller still gets its callback.
+			this.onCompleted = state == CurrentState ? this.onCompleted + onCompleted : onCompleted;
 			CurrentState = state;
-			this.onCompleted = onCompleted;
 			if(state == State.TweenIn)
 			{
 				Tween.playForward();

@@ -53,7 +53,7 @@ namespace elbeRo.Platform.Social.Achievements
 		public bool HasUnlockedAchievement(string achievementId)
 		{
 			IAchievement achievement = GetAchievement((a) => a.AchievementsId == achievementId);
-			return achievement != null && achievement.Progress >= 1f;
+			return achievement != null && achievement.Progress >= 100f;
 		}
 
 		public IAchievement GetAchievement(Predicate<IAchievement> predicate)
@@ -72,13 +72,13 @@ namespace elbeRo.Platform.Social.Achievements
 				Debug.LogWarning("No achievement " + id);
 				return;
 			}
-			achievement.Progress = Mathf.Max(achievement.Progress, percentCompleted / 100f);
+			achievement.Progress = Mathf.Max(achievement.Progress, percentCompleted);
 			achievement.IsReportPending = true;
 			if (SocialManager == null || !SocialManager.IsUserAuthenticated)
 			{
 				return;
 			}
-			SocialManager.ReportAchievementProgress(achievement.AchievementsReportId, achievement.Progress * 100f, displayNotification, (success, reportId, percent, notify) =>
+			SocialManager.ReportAchievementProgress(achievement.AchievementsReportId, achievement.Progress, displayNotification, (success, reportId, percent, notify) =>
 			{
 				achievement.IsReportPending = !success;
 				if (success)

@@ -5,7 +5,7 @@ namespace elbeRo.Platform.Social.Achievements
 {
 	/// <summary>
 	/// An achievement as set up in the data: its ids (own and the platform's), texts, progress
-	/// (0..1) and whether a report to the platform is still pending.
+	/// (0..100, as the checker reports it and the list reads it) and whether a report to the platform is still pending.
 	/// </summary>
 	[Serializable]
 	public class SerializedAchievement : IAchievement
@@ -47,7 +47,7 @@ namespace elbeRo.Platform.Social.Achievements
 		public float Progress
 		{
 			get { return progress; }
-			set { progress = Mathf.Clamp01(value); }
+			set { progress = Mathf.Clamp(value, 0f, 100f); }
 		}
 
 		public string Title
