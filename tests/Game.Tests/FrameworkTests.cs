@@ -10,17 +10,13 @@ using elbeRo.Pooling;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
     // The studio framework (elbeRo) through the game classes that use it.
     public class FrameworkTests
     {
-        // Sets a serialized field, as the scene would.
-        private static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         private static UIAudienceCountUp CountUp(string name, Transform target)
         {

@@ -11,6 +11,7 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -18,22 +19,6 @@ namespace Game.Tests
     // Parse replacement, the cloud's listings and ratings, and the limit on creating levels.
     public class LevelEditorTests
     {
-        // Runs the test on an empty data folder (player prefs, level files, cloud store).
-        private static void WithNewDataFolder(Action test)
-        {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "editor-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
-        }
 
         // Opens the editor as UILevelEditorCreate does: the LevelEditor scene, then its editor menu.
         private static UILevelEditorMenu OpenEditor()

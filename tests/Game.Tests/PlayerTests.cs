@@ -7,29 +7,13 @@ using elbeRo.Platform;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
     // The player's wallet and progress, and the game settings.
     public class PlayerTests
     {
-        // Runs the test on an empty data folder (player prefs and cloud copy), then returns to the
-        // previous one.
-        private static void WithNewDataFolder(Action test)
-        {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
-        }
 
         [Fact]
         public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()

@@ -9,16 +9,13 @@ using elbeRo.EventSystems.Events;
 using elbeRo.UI.Window;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
     // The files brought in last: the promo-code menu.
     public class RestTests
     {
-        private static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         [Fact]
         public void APromoCodeGivesItsCoinsOnceAndAWrongCodeShowsTheError()

@@ -33,6 +33,7 @@ using elbeRo.UI.Window;
 using SelriNex.Unity.Helpers.PlayerData;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -40,30 +41,16 @@ namespace Game.Tests
     // missions and achievements.
     public class ShopTests
     {
-        // Runs the test on an empty data folder (player prefs and cloud copy).
         private static void WithNewDataFolder(Action test)
         {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
+            TestData.WithNewDataFolder(() =>
             {
                 EngineLoop.Reset();
                 GameSettings.Initialize();
                 test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+            });
         }
 
-        // Sets a serialized field, as the scene would.
-        private static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         private static void ReportPlayedLevel()
         {

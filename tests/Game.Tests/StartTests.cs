@@ -17,6 +17,7 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -26,22 +27,6 @@ namespace Game.Tests
     {
         private const float FrameTime = 1f / 30f;
 
-        // Runs the test on an empty data folder, then returns to the previous one.
-        private static void WithNewDataFolder(Action test)
-        {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
-        }
 
         // Starts the program as the host does (saved data read again) and runs its first second.
         private static void StartProgram()

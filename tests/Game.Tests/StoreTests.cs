@@ -20,34 +20,19 @@ using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
     // The store (over the unpaid billing stand-in), reward videos and local notifications.
     public class StoreTests
     {
-        // Runs the test on an empty data folder (player prefs and cloud copy).
         private static void WithNewDataFolder(Action test)
         {
             EngineLoop.Reset();
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+            TestData.WithNewDataFolder(test);
         }
 
-        private static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         // Connects as the main menu does and waits for the store's answers.
         private static IAPManager Connect()
