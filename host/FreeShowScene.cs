@@ -11,6 +11,7 @@ using System.Reflection;
 using CYVATRA.UI.Menu;
 using elbeRo.UI.Window;
 using UnityEngine;
+using static Host.Blanks;
 
 namespace Host
 {
@@ -205,6 +206,11 @@ namespace Host
             return existing != null ? existing : Fill(go.AddComponent(type));
         }
 
+        private static Component Fill(Component component)
+        {
+            return Blanks.Fill(component, GameParts.None);
+        }
+
         /// <summary>A copy of the prefab under the parent; its first script, or null when the prefab is not there.</summary>
         private static Component Part(GameObject parent, string prefabPath)
         {
@@ -220,65 +226,5 @@ namespace Host
             return typeName.Substring(typeName.LastIndexOf('.') + 1);
         }
 
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
-        /// arrays and lists, new plain serializable objects, and blank child objects named after the field for
-        /// GameObject, Transform and widget (engine and NGUI component) references.</summary>
-        private static Component Fill(Component component)
-        {
-            FillFields(component, component.transform, 0);
-            return component;
-        }
-
-        private static void FillFields(object target, Transform owner, int depth)
-        {
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
-                    if (field.GetValue(target) != null) continue;
-                    object value = Blank(field.FieldType, field.Name, owner, depth);
-                    if (value != null) field.SetValue(target, value);
-                }
-            }
-        }
-
-        private static object Blank(Type type, string name, Transform owner, int depth)
-        {
-            if (type == typeof(string)) return string.Empty;
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject)) return Child(owner, name);
-            if (type == typeof(Transform)) return Child(owner, name).transform;
-            if (typeof(Component).IsAssignableFrom(type))
-            {
-                if (type.IsAbstract || type.Assembly == GameAssembly) return null;
-                return Child(owner, name).AddComponent(type);
-            }
-            if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
-                && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
-            {
-                object plain = Activator.CreateInstance(type);
-                FillFields(plain, owner, depth + 1);
-                return plain;
-            }
-            return null;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-        }
     }
 }

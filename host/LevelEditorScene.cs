@@ -8,6 +8,7 @@ using System.Reflection;
 using CYVATRA.UI.Menu;
 using elbeRo.UI.Window;
 using UnityEngine;
+using static Host.Blanks;
 
 namespace Host
 {
@@ -194,27 +195,10 @@ namespace Host
             return go.AddComponent(type);
         }
 
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
         /// <summary>Blank widgets for the component's empty serialized references, as the main menu's builder gives them.</summary>
         private static void Fill(Component component)
         {
-            MethodInfo fill = typeof(MainMenuScene).GetMethod("Fill", BindingFlags.NonPublic | BindingFlags.Static);
-            if (fill != null) fill.Invoke(null, new object[] { component });
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
+            Blanks.Fill(component, GameParts.Verified);
         }
     }
 }

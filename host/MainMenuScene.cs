@@ -11,6 +11,7 @@ using CYVATRA.GameLogic;
 using CYVATRA.UI.Menu;
 using elbeRo.UI.Window;
 using UnityEngine;
+using static Host.Blanks;
 
 namespace Host
 {
@@ -212,6 +213,11 @@ namespace Host
             Set(quests, "items", items);
         }
 
+        private static Component Fill(Component component)
+        {
+            return Blanks.Fill(component, GameParts.Verified);
+        }
+
         /// <summary>An object named after the class, holding it, or null (noted) when the class is not in the build.</summary>
         private static GameObject Create(string typeName, Transform parent, bool active)
         {
@@ -227,82 +233,5 @@ namespace Host
             return go;
         }
 
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
-        /// arrays and lists, new plain serializable objects, and blank child objects named after the field for
-        /// GameObject (a button with its collider), Transform, Texture (1x1) and widget (NGUI, UGUI and other engine component)
-        /// references, and the game's own components where [VerifyNotNull] requires them.</summary>
-        private static Component Fill(Component component)
-        {
-            FillFields(component, component.transform, 0);
-            return component;
-        }
-
-        private static void FillFields(object target, Transform owner, int depth)
-        {
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
-                    if (field.GetValue(target) != null) continue;
-                    object value = Blank(field.FieldType, field.Name, owner, depth, field.IsDefined(typeof(elbeRo.AssetVerifier.Attributes.VerifyNotNullAttribute), true));
-                    if (value != null) field.SetValue(target, value);
-                }
-            }
-        }
-
-        private static object Blank(Type type, string name, Transform owner, int depth, bool verifiedNotNull)
-        {
-            if (type == typeof(string)) return string.Empty;
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject))
-            {
-                // A button (an NGUI widget the code clicks and switches) has its collider.
-                GameObject go = Child(owner, name);
-                if (name.EndsWith("Button", StringComparison.OrdinalIgnoreCase)) go.AddComponent<BoxCollider>();
-                return go;
-            }
-            if (type == typeof(Transform)) return Child(owner, name).transform;
-            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
-            if (typeof(Component).IsAssignableFrom(type))
-            {
-                // Widgets: the stand-ins' own (engine, NGUI) concrete components; the game's classes only where the
-                // asset verifier requires them set ([VerifyNotNull]), filled the same way before they wake.
-                if (type.IsAbstract) return null;
-                if (type.Assembly != GameAssembly) return Child(owner, name).AddComponent(type);
-                if (!verifiedNotNull || depth > 0) return null;
-                GameObject part = Child(owner, name);
-                part.SetActive(false);
-                Component component = part.AddComponent(type);
-                FillFields(component, part.transform, depth + 1);
-                part.SetActive(true);
-                return component;
-            }
-            if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
-                && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
-            {
-                object plain = Activator.CreateInstance(type);
-                FillFields(plain, owner, depth + 1);
-                return plain;
-            }
-            return null;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-        }
     }
 }

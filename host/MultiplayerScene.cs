@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using elbeRo.UI.Window;
 using UnityEngine;
+using static Host.Blanks;
 
 namespace Host
 {
@@ -128,72 +129,9 @@ namespace Host
             Component existing = go.GetComponent(type);
             if (existing != null) return existing;
             Component component = go.AddComponent(type);
-            FillFields(component, component.transform, 0);
+            Blanks.Fill(component, GameParts.All);
             return component;
         }
 
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
-        /// arrays and lists, new plain serializable objects, and child objects named after the field holding
-        /// the referenced widget or part (the game's own parts too, filled the same way, a few levels deep).</summary>
-        private static void FillFields(object target, Transform owner, int depth)
-        {
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
-                    if (field.GetValue(target) != null) continue;
-                    object value = Blank(field.FieldType, field.Name, owner, depth);
-                    if (value != null) field.SetValue(target, value);
-                }
-            }
-        }
-
-        private static object Blank(Type type, string name, Transform owner, int depth)
-        {
-            if (type == typeof(string)) return string.Empty;
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject)) return Child(owner, name);
-            if (type == typeof(Transform)) return Child(owner, name).transform;
-            if (typeof(Component).IsAssignableFrom(type))
-            {
-                if (type.IsAbstract || (type.Assembly == GameAssembly && depth >= 3)) return null;
-                GameObject child = Child(owner, name);
-                // A prefab the code copies is no object of the scene: it stays inactive.
-                if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
-                Component part = child.AddComponent(type);
-                if (type.Assembly == GameAssembly) FillFields(part, part.transform, depth + 1);
-                return part;
-            }
-            if (depth < 3 && type.IsClass && type != typeof(object) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
-                && type.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
-            {
-                object plain = Activator.CreateInstance(type);
-                FillFields(plain, owner, depth + 1);
-                return plain;
-            }
-            return null;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-        }
     }
 }
