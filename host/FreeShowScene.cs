@@ -180,6 +180,7 @@ namespace Host
                     Set(menu.GetComponent(type), "finishBar", Part(menu, "UI/FinishScreenBar"));
                     Set(menu.GetComponent(type), "proceedButtons", new[] { Child(menu.transform, "proceedButton") });
                     Set(menu.GetComponent(type), "retryButtons", new[] { Child(menu.transform, "retryButton") });
+                    Set(menu.GetComponent(type), "removeAdsSKU", "remove_ads"); // the remove-ads button's store item, as the scene file sets it
                 }
             }
             // No start menu: the show's actions open the menus.

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using CYVATRA;
+using CYVATRA.Ads;
 using CYVATRA.CoinMode;
 using CYVATRA.Level;
 using CYVATRA.Level.UI;
+using CYVATRA.Platform.IAP;
 using CYVATRA.Score;
 using CYVATRA.Show;
 using CYVATRA.UI.World;
@@ -287,6 +289,36 @@ namespace Game.Tests
                 EngineLoop.Run(5, FrameTime);
                 Assert.False(started);
                 Assert.Equal(0, CoinMode.LastPlayedCoinLevel);
+            });
+        }
+
+        [Fact]
+        public void RemoveAdsOnTheLevelCompleteScreenAsksTheUnpaidStoreAndAdsStayOn()
+        {
+            InMainMenu(() =>
+            {
+                OpenLevelSelect();
+                StartFromGrid(Level("Level2"));
+                FinishWith(80);
+                GameObject removeAds = MenuManager.Instance.CurrentMenu.transform.Find("removeAdsButton").gameObject;
+                Assert.False(removeAds.activeSelf);
+
+                // Any purchase answer (here the unpaid store's cancel) shows the button while ads are on.
+                IAPManager.Instance.PurchaseItem("coins_small");
+                EngineLoop.Run(3, FrameTime);
+                Assert.True(removeAds.activeSelf);
+
+                string asked = null;
+                bool paid = true;
+                Action<bool, string, bool> finished = (success, sku, restored) => { asked = sku; paid = success; };
+                IAPManager.Instance.OnPurchaseFinished += finished;
+                Click(removeAds.transform);
+                IAPManager.Instance.OnPurchaseFinished -= finished;
+
+                Assert.Equal("remove_ads", asked);
+                Assert.False(paid);
+                Assert.False(AdsManager.AllAdsDisabled);
+                Assert.True(removeAds.activeSelf);
             });
         }
     }

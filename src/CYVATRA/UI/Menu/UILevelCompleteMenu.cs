@@ -49,6 +49,7 @@ namespace CYVATRA.UI.Menu {
 
 			// The remove-ads button stays hidden until a purchase result arrives.
 			NGUITools.SetActive(removeAdsButton, false);
+			UIEventListener.Get(removeAdsButton).onClick = HandleRemoveAdsButtonClicked;
 
 			IAPManager.Instance.OnPurchaseFinished -= HandlePurchaseFinished;
 			IAPManager.Instance.OnPurchaseFinished += HandlePurchaseFinished;
