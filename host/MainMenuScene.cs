@@ -62,7 +62,7 @@ namespace Host
         {
             "CYVATRA.DebugConsole.DeveloperConsole", "CYVATRA.Social.AchievementChecker",
             "CYVATRA.Platform.PushNotifications.PushNotificationManager", "CYVATRA.RewardManager",
-            "PackItemManager", "LimitedItemManager",
+            "PackItemManager", "LimitedItemManager", "QualityDetectionCYVATRA",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;

@@ -1,3 +1,6 @@
+using CYVATRA.Events;
+using CYVATRA.Game.Dolphin;
+using elbeRo.EventSystems;
 using UnityEngine;
 
 /// <summary>

@@ -52,6 +52,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
+        {
+            EngineLoop.Reset();
+            WithNewDataFolder(() =>
+            {
+                UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
+                UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+                EngineLoop.Run(3, 1f / 30f);
+
+                CYVATRA.Game.Dolphin.ConfigGlobals.SetInt(CYVATRA.Events.ControlGlobals.Quality, 0);
+                Assert.Equal(0, QualitySettings.GetQualityLevel());
+                Assert.Equal(100, Shader.globalMaximumLOD);
+
+                // Level 2 is not one the game handles: the detector's unlimited LOD stays.
+                CYVATRA.Game.Dolphin.ConfigGlobals.SetInt(CYVATRA.Events.ControlGlobals.Quality, 2);
+                Assert.Equal(2, QualitySettings.GetQualityLevel());
+                Assert.Equal(int.MaxValue, Shader.globalMaximumLOD);
+            });
+        }
+
+        [Fact]
         public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
         {
             EngineLoop.Reset();

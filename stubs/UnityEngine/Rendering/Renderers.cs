@@ -135,6 +135,7 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
+        public float mipMapBias { get; set; }
     }
 
     public class Texture2D : Texture
