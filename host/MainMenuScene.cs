@@ -180,7 +180,9 @@ namespace Host
             restore.AddComponent<BoxCollider>();
             Fill(restore.AddComponent<CYVATRA.UI.UIRestoreTransactionsButton>());
             MenuManager menuManager = manager.AddComponent<MenuManager>();
-            Set(menuManager, "startMenu", Menus[0, 0]);
+            // The splash (destroyed once left) starts only the app's first scene; loaded again (after a level) the scene
+            // starts at the main menu, which MenuHistory keeps as the back target of the menu the loader opens.
+            Set(menuManager, "startMenu", Time.frameCount == 0 ? Menus[0, 0] : "MainMenu");
             Set(menuManager, "modalDialogs", dialogs.ToArray());
             manager.AddComponent<MenuHistory>(); // the menus' back buttons go back through it
 

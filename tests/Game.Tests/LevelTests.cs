@@ -141,6 +141,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShopOpenedAfterALevelGoesBackToTheMainMenu()
+        {
+            InMainMenu(() =>
+            {
+                OpenLevelSelect();
+                StartFromGrid(Level("Level2"));
+                FinishWith(80);
+
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("backButton"));
+                RunUntil(() => InMenu("MainMenu") && MenuManager.Instance.CurrentMenu.IsActive, "the main menu");
+            });
+        }
+
+        [Fact]
         public void ALevelFinishedUnderHalfSatisfactionUnlocksNothing()
         {
             InMainMenu(() =>
