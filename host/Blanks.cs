@@ -25,6 +25,12 @@ namespace Host
     {
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
 
+        /// <summary>The game's class of that name (every class the scenes name is in the build).</summary>
+        internal static Type GameType(string name)
+        {
+            return GameAssembly.GetType(name, true);
+        }
+
         internal static GameObject Child(Transform parent, string name)
         {
             GameObject go = new GameObject(name);

@@ -57,12 +57,9 @@ namespace Host
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
-        private static readonly List<string> notInBuild = new List<string>();
 
         public static void Build()
         {
-            notInBuild.Clear();
-
             GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource));
             camera.tag = "MainCamera";
             Add(camera, "CYVATRA.FollowPanCYVATRA");
@@ -153,12 +150,7 @@ namespace Host
             GameObject manager = Child(uiRoot.transform, "MenuManager");
             for (int i = 0; i < Menus.GetLength(0); i++)
             {
-                Type type = GameAssembly.GetType(Menus[i, 1]);
-                if (type == null)
-                {
-                    notInBuild.Add(Menus[i, 1] + " (a blank menu stands for " + Menus[i, 0] + ")");
-                    type = typeof(UIMDSMenu);
-                }
+                Type type = GameType(Menus[i, 1]);
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
                 Fill(menu.AddComponent(type));
@@ -191,18 +183,12 @@ namespace Host
             Set(menuManager, "modalDialogs", dialogs.ToArray());
             manager.AddComponent<MenuHistory>(); // the menus' back buttons (pause menu's continue) go back through it
 
-            if (notInBuild.Count > 0) Console.WriteLine("[Host] FreeShow: not in the build yet: " + string.Join(", ", notInBuild));
         }
 
-        /// <summary>Adds the named class to the object with blank serialized widgets, or notes it when it is not in the build.</summary>
+        /// <summary>Adds the named class to the object with blank serialized widgets.</summary>
         private static Component Add(GameObject go, string typeName)
         {
-            Type type = GameAssembly.GetType(typeName);
-            if (type == null)
-            {
-                notInBuild.Add(typeName);
-                return null;
-            }
+            Type type = GameType(typeName);
             Component existing = go.GetComponent(type);
             return existing != null ? existing : Fill(go.AddComponent(type));
         }

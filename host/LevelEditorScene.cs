@@ -1,7 +1,6 @@
 // The LevelEditor scene, where custom levels are built: the arena (four trickset roots and a
 // placement area), the editor cameras, and a UI root whose MenuManager holds the editor menu (the
 // trick palette, one drop zone and one button per trickset, save and test) and the editor's dialogs.
-// The game's classes are looked up by name: what is not in the build yet is left out (and noted).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -24,11 +23,9 @@ namespace Host
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
-        private static readonly List<string> notInBuild = new List<string>();
 
         public static void Build()
         {
-            notInBuild.Clear();
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
 
@@ -53,8 +50,7 @@ namespace Host
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
             {
-                Type type = GameAssembly.GetType(typeName);
-                if (type == null) { notInBuild.Add(typeName); continue; }
+                Type type = GameType(typeName);
                 GameObject dialog = Child(uiRoot.transform, type.Name);
                 dialog.SetActive(false);
                 Fill(dialog.AddComponent(type));
@@ -64,49 +60,41 @@ namespace Host
             GameObject manager = Child(uiRoot.transform, "MenuManager");
             GameObject editor = Child(manager.transform, "LevelEditor");
             editor.SetActive(false);
-            Type editorType = GameAssembly.GetType("UILevelEditorMenu");
-            if (editorType != null)
+            Type editorType = GameType("UILevelEditorMenu");
+            // The palette: a TricksList with its (hidden) item template holding the drag-drop item.
+            GameObject gridObject = Child(editor.transform, "Grid");
+            GameObject itemTemplate = Child(gridObject.transform, "TrickItem");
+            itemTemplate.AddComponent<BoxCollider>();
+            itemTemplate.AddComponent<UIDragScrollView>();
+            Component item = Add(itemTemplate, "CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem");
+            if (item != null)
             {
-                // The palette: a TricksList with its (hidden) item template holding the drag-drop item.
-                GameObject gridObject = Child(editor.transform, "Grid");
-                GameObject itemTemplate = Child(gridObject.transform, "TrickItem");
-                itemTemplate.AddComponent<BoxCollider>();
-                itemTemplate.AddComponent<UIDragScrollView>();
-                Component item = Add(itemTemplate, "CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem");
-                if (item != null)
-                {
-                    Fill(item);
-                    // The lock icon keeps full colour while the item is greyed: it carries a saturation of its own.
-                    Transform lockImage = itemTemplate.transform.Find("lockImage");
-                    if (lockImage != null) lockImage.gameObject.AddComponent<UISaturation>();
-                }
-                Component grid = Add(gridObject, "CYVATRA.LevelEditor.UI.Listings.TricksList");
-                if (grid != null) Set(grid, "trickItemPrefab", itemTemplate);
-                gridObject.AddComponent<UIGrid>();
+                Fill(item);
+                // The lock icon keeps full colour while the item is greyed: it carries a saturation of its own.
+                Transform lockImage = itemTemplate.transform.Find("lockImage");
+                if (lockImage != null) lockImage.gameObject.AddComponent<UISaturation>();
+            }
+            Component grid = Add(gridObject, "CYVATRA.LevelEditor.UI.Listings.TricksList");
+            if (grid != null) Set(grid, "trickItemPrefab", itemTemplate);
+            gridObject.AddComponent<UIGrid>();
 
-                GameObject[] zones = new GameObject[tricksets.Length];
-                GameObject[] buttons = new GameObject[tricksets.Length];
-                for (int i = 0; i < tricksets.Length; i++)
-                {
-                    zones[i] = Child(editor.transform, "DropZone" + (i + 1));
-                    buttons[i] = Child(editor.transform, "TricksetButton" + (i + 1));
-                    buttons[i].AddComponent<BoxCollider>();
-                }
-                Component menu = editor.AddComponent(editorType);
-                Set(menu, "grid", grid);
-                Set(menu, "uiDropZones", zones);
-                Set(menu, "tricksetButtons", buttons);
-                Fill(menu);
-                if (item != null) Set(item, "levelEditorMenu", menu);
-            }
-            else
+            GameObject[] zones = new GameObject[tricksets.Length];
+            GameObject[] buttons = new GameObject[tricksets.Length];
+            for (int i = 0; i < tricksets.Length; i++)
             {
-                notInBuild.Add("UILevelEditorMenu (a blank menu stands for LevelEditor)");
-                editor.AddComponent<UIMDSMenu>();
+                zones[i] = Child(editor.transform, "DropZone" + (i + 1));
+                buttons[i] = Child(editor.transform, "TricksetButton" + (i + 1));
+                buttons[i].AddComponent<BoxCollider>();
             }
+            Component menu = editor.AddComponent(editorType);
+            Set(menu, "grid", grid);
+            Set(menu, "uiDropZones", zones);
+            Set(menu, "tricksetButtons", buttons);
+            Fill(menu);
+            if (item != null) Set(item, "levelEditorMenu", menu);
             GameObject loading = Child(manager.transform, "LoadingScreen");
             loading.SetActive(false);
-            Type loadingType = GameAssembly.GetType("CYVATRA.UI.Menu.UILoadingScreenMenu") ?? typeof(UIMDSMenu);
+            Type loadingType = GameType("CYVATRA.UI.Menu.UILoadingScreenMenu");
             Fill(loading.AddComponent(loadingType));
 
             MenuManager menuManager = manager.AddComponent<MenuManager>();
@@ -114,7 +102,6 @@ namespace Host
             Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
 
-            if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
         }
 
         /// <summary>
@@ -125,7 +112,6 @@ namespace Host
         /// </summary>
         public static void CompleteMainMenu()
         {
-            notInBuild.Clear();
             GameObject manager = GameObject.Find("MenuManager");
             Transform create = manager != null ? manager.transform.Find("LevelEditorCreate") : null;
             Transform browse = manager != null ? manager.transform.Find("LevelEditorNew") : null;
@@ -151,7 +137,6 @@ namespace Host
             ListGrid(browse, "Latest", "LevelEditorGridLatest", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
             MenuButton(browse, "topRatedButton", "LevelEditorTopRated");
             ListGrid(topRated, "TopRated", "LevelEditorGridTopRated", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
-            if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
         }
 
         private static void MenuButton(Transform menu, string name, string nextMenu)
@@ -183,16 +168,10 @@ namespace Host
             return grid;
         }
 
-        /// <summary>The game component of that class on the object, or null (noted) when the class is not in the build.</summary>
+        /// <summary>The game component of that class on the object.</summary>
         private static Component Add(GameObject go, string typeName)
         {
-            Type type = GameAssembly.GetType(typeName);
-            if (type == null)
-            {
-                notInBuild.Add(typeName);
-                return null;
-            }
-            return go.AddComponent(type);
+            return go.AddComponent(GameType(typeName));
         }
 
         /// <summary>Blank widgets for the component's empty serialized references, as the main menu's builder gives them.</summary>

@@ -66,28 +66,21 @@ namespace Host
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
-        private static readonly List<string> notInBuild = new List<string>();
 
         /// <summary>What the Unity player's boot scene runs once through a component before the first menu:
         /// the game settings and the daily quests (nothing in the game's code calls these).</summary>
         public static void InitializeGame()
         {
             GameSettings.Initialize();
-            Type dailyQuests = GameAssembly.GetType("CYVATRA.Game.DailyQuest.DailyQuestManager");
-            if (dailyQuests != null)
-            {
-                // A program started again in the same process (as the tests do) drops the quests of the one before
-                // and reads its saved player, as a new process does on first use.
-                dailyQuests.GetMethod("Shutdown", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
-                CYVATRA.LocalPlayer.Instance.Load();
-                dailyQuests.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
-            }
-            else Console.WriteLine("[Host] not in the build yet: CYVATRA.Game.DailyQuest.DailyQuestManager");
+            // A program started again in the same process (as the tests do) drops the quests of the one before
+            // and reads its saved player, as a new process does on first use.
+            CYVATRA.Game.DailyQuest.DailyQuestManager.Shutdown();
+            CYVATRA.LocalPlayer.Instance.Load();
+            CYVATRA.Game.DailyQuest.DailyQuestManager.Initialize();
         }
 
         public static void Build()
         {
-            notInBuild.Clear();
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
 
@@ -115,12 +108,7 @@ namespace Host
             Dictionary<string, Menu> menus = new Dictionary<string, Menu>();
             for (int i = 0; i < Menus.GetLength(0); i++)
             {
-                Type type = GameAssembly.GetType(Menus[i, 1]);
-                if (type == null)
-                {
-                    notInBuild.Add(Menus[i, 1] + " (a blank menu stands for " + Menus[i, 0] + ")");
-                    type = typeof(UIMDSMenu);
-                }
+                Type type = GameType(Menus[i, 1]);
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
                 menus[Menus[i, 0]] = (Menu)Fill(menu.AddComponent(type));
@@ -189,8 +177,7 @@ namespace Host
             foreach (string typeName in Singletons)
             {
                 // The developer console stays across scene loads: back in the main menu it is there already.
-                Type type = GameAssembly.GetType(typeName);
-                if (type == null || !UnityEngine.Object.FindObjectOfType(type)) Create(typeName, null, true);
+                if (!UnityEngine.Object.FindObjectOfType(GameType(typeName))) Create(typeName, null, true);
             }
 
             // Scene objects saved as prefabs in Resources (their data is set up there).
@@ -199,8 +186,6 @@ namespace Host
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
                 if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
             }
-
-            if (notInBuild.Count > 0) Console.WriteLine("[Host] not in the build yet: " + string.Join(", ", notInBuild));
         }
 
         /// <summary>The daily quests dialog's items (the show's scene has the dialog too), one per quest chain of the data
@@ -220,15 +205,10 @@ namespace Host
             return Blanks.Fill(component, GameParts.Verified);
         }
 
-        /// <summary>An object named after the class, holding it, or null (noted) when the class is not in the build.</summary>
+        /// <summary>An object named after the class, holding it.</summary>
         private static GameObject Create(string typeName, Transform parent, bool active)
         {
-            Type type = GameAssembly.GetType(typeName);
-            if (type == null)
-            {
-                notInBuild.Add(typeName);
-                return null;
-            }
+            Type type = GameType(typeName);
             GameObject go = parent == null ? new GameObject(type.Name) : Child(parent, type.Name);
             go.SetActive(active);
             Fill(go.AddComponent(type));

@@ -3,7 +3,7 @@
 // would). The MultiplayerShow scene, where a 1v1 match against a ghost is played: the FreeShow scene
 // (camera, show objects, arena, the player's dolphin, menus and dialogs) plus the opponent's ghost
 // dolphin, the recorder of the player's own ghost, the intro dialog, and the multiplayer HUD and
-// result menus. Classes are looked up by name, so nothing is added while they are not in the build.
+// result menus.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,7 +56,6 @@ namespace Host
         public static void BuildShow()
         {
             FreeShowScene.Build();
-            if (GameAssembly.GetType("CYVATRA.Multiplayer.Ghost") == null) return;
 
             // Put together inactive, so the parts wake up with their fields filled.
             GameObject ghost = new GameObject("Ghost", typeof(Rigidbody), typeof(CapsuleCollider));
@@ -120,12 +119,7 @@ namespace Host
 
         private static Component Add(GameObject go, string typeName)
         {
-            Type type = GameAssembly.GetType(typeName);
-            if (type == null)
-            {
-                Console.WriteLine("[Host] MultiplayerShow: not in the build yet: " + typeName);
-                return null;
-            }
+            Type type = GameType(typeName);
             Component existing = go.GetComponent(type);
             if (existing != null) return existing;
             Component component = go.AddComponent(type);
