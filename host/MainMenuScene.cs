@@ -85,6 +85,11 @@ namespace Host
             camera.tag = "MainCamera";
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            // NGUI's event camera: orthographic, one unit a screen pixel.
+            Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = Screen.height / 2f;
+            uiCamera.gameObject.AddComponent<UICamera>();
 
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
@@ -97,6 +102,7 @@ namespace Host
             Type wheelType = GameAssembly.GetType("CYVATRA.UI.Dialogues.PrizeWheel.UISpinningWheel");
             Component wheel = wheelType == null ? null : uiRoot.GetComponentInChildren(wheelType, true);
             if (wheel != null) Set(wheel, "itemPrefab", Resources.Load<GameObject>("UI/SpinningWheelItem"));
+            if (wheel != null) wheel.gameObject.AddComponent<SphereCollider>();
 
             AddDailyQuestItems(uiRoot);
 

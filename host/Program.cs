@@ -1,6 +1,8 @@
 // The start: plays the part of the Unity player. It builds each scene the game loads by name,
 // steps the frame loop and reads commands from standard input (see README.md).
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -42,18 +44,41 @@ namespace Host
             int space = line.IndexOf(' ');
             string verb = space < 0 ? line : line.Substring(0, space);
             string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            GameObject target;
+            float[] numbers;
             switch (verb)
             {
                 case "click":
-                    GameObject target = FindAny(rest);
+                    target = FindAny(rest);
                     if (target == null) { Console.WriteLine("[Host] no active object at " + rest); return; }
                     EngineInput.Click(target);
                     EngineLoop.Run(10, FrameTime);
                     break;
                 case "press":
-                    EngineInput.Press(rest);
-                    EngineLoop.Run(3, FrameTime);
-                    if (EngineInput.PendingPresses.Remove(rest)) Console.WriteLine("[Host] no button labelled " + rest);
+                    if (!Press(rest)) Console.WriteLine("[Host] no button labelled " + rest);
+                    EngineLoop.Run(10, FrameTime);
+                    break;
+                case "drag":
+                    target = FindWith<Transform>(rest, 2, out numbers);
+                    if (target != null) Drag(target, new Vector2(numbers[0], numbers[1]));
+                    break;
+                case "type":
+                    UIInput input = FindWith<UIInput>(rest, out string text);
+                    if (input == null) { Console.WriteLine("[Host] no active UIInput at the start of " + rest); return; }
+                    input.value = text;
+                    input.Submit();
+                    EngineLoop.Run(10, FrameTime);
+                    break;
+                case "slide":
+                    target = FindWith<UISlider>(rest, 1, out numbers);
+                    if (target != null) target.GetComponent<UISlider>().value = numbers[0];
+                    EngineLoop.Run(10, FrameTime);
+                    break;
+                case "pause":
+                    EngineLoop.SendApplicationPause(true);
+                    break;
+                case "resume":
+                    EngineLoop.SendApplicationPause(false);
                     EngineLoop.Run(10, FrameTime);
                     break;
                 case "frames":
@@ -62,31 +87,130 @@ namespace Host
                     for (int i = int.TryParse(rest, out n) ? n : 1; i > 0; i--) { EngineLoop.Step(FrameTime); System.Threading.Thread.Sleep(2); }
                     break;
                 case "screen":
-                    foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-                        Print(root, 0);
+                    foreach (Transform t in OnScreen()) Print(t);
+                    if (EngineInput.DrawnLabels.Count > 0) Console.WriteLine("IMGUI labels: " + string.Join(" | ", EngineInput.DrawnLabels));
                     break;
                 default:
-                    EngineInput.TypeLine(line);
-                    EngineLoop.Run(3, FrameTime);
+                    TypeLine(line);
                     break;
             }
         }
 
-        /// <summary>An object by path ("Root/Child/..."), or by name anywhere when the path finds none.</summary>
+        private static bool Press(string label)
+        {
+            EngineInput.Press(label);
+            EngineLoop.Run(3, FrameTime);
+            return !EngineInput.PendingPresses.Remove(label);
+        }
+
+        /// <summary>Types a line into the IMGUI text field that has the focus and presses Return, as on a device.
+        /// With no text field on screen, the developer console is opened first (its corner button) and closed after.</summary>
+        public static void TypeLine(string line)
+        {
+            bool opened = EngineInput.DrawnTextFields == 0 && Press(CYVATRA.DebugConsole.DeveloperConsole.OpenButtonLabel);
+            EngineInput.TypeLine(line);
+            EngineLoop.Run(1, FrameTime);
+            if (EngineInput.PendingText != null)
+            {
+                EngineInput.PendingText = null;
+                Console.WriteLine("[Host] no text field has the focus for " + line);
+            }
+            else
+            {
+                Input.SetKeyDown(KeyCode.Return);
+                EngineLoop.Run(1, FrameTime);
+                Input.SetKeyUp(KeyCode.Return);
+            }
+            EngineLoop.Run(2, FrameTime);
+            if (opened) Press("Close");
+        }
+
+        /// <summary>An NGUI drag as a finger does it, one step a frame: press, drag start, moves of
+        /// UICamera.currentTouch (screen pixels), drop on the hovered object, drag end, release. The finger starts
+        /// on the object; the events go to it or to the nearest parent with a collider (what NGUI's raycast hits).</summary>
+        private static void Drag(GameObject start, Vector2 distance)
+        {
+            const int Steps = 4;
+            GameObject receiver = start;
+            for (Transform t = start.transform; t != null; t = t.parent)
+                if (t.GetComponent<Collider>() != null) { receiver = t.gameObject; break; }
+            Collider collider = receiver.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) return;
+            receiver.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            UICamera.Touch(receiver);
+            UICamera.currentTouch.pos = UICamera.currentCamera.WorldToScreenPoint(start.transform.position);
+            UICamera.currentTouch.delta = Vector2.zero;
+            receiver.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+            // A drag-and-drop item may hand the touch on to the clone it drags.
+            GameObject dragged = UICamera.currentTouch.current;
+            for (int i = 0; i < Steps; i++)
+            {
+                EngineLoop.Step(FrameTime);
+                UICamera.currentTouch.delta = distance / Steps;
+                UICamera.currentTouch.pos += UICamera.currentTouch.delta;
+                if (dragged != null) dragged.SendMessage("OnDrag", UICamera.currentTouch.delta, SendMessageOptions.DontRequireReceiver);
+            }
+            EngineLoop.Step(FrameTime);
+            if (UICamera.hoveredObject != null && dragged != null) UICamera.hoveredObject.SendMessage("OnDrop", dragged, SendMessageOptions.DontRequireReceiver);
+            if (dragged != null) dragged.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+            if (receiver != null) receiver.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            EngineLoop.Run(10, FrameTime);
+        }
+
+        /// <summary>An object by path ("Root/Child/..."), else the N-th active one of that name ("name#N", screen order).</summary>
         private static GameObject FindAny(string path)
         {
             GameObject found = GameObject.Find(path);
             if (found != null) return found;
-            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-                .FirstOrDefault(g => g.activeInHierarchy && g.name == path);
+            int hash = path.LastIndexOf('#'), number;
+            if (hash <= 0 || !int.TryParse(path.Substring(hash + 1), out number) || number < 1) number = 1;
+            else path = path.Substring(0, hash);
+            return OnScreen().Select(t => t.gameObject).Where(g => g.name == path).Skip(number - 1).FirstOrDefault();
         }
 
-        private static void Print(Transform t, int depth)
+        /// <summary>"path n1 n2...": the object at the path with that component, and the numbers after it.</summary>
+        private static GameObject FindWith<T>(string rest, int count, out float[] numbers) where T : Component
         {
-            if (!t.gameObject.activeSelf) return;
+            string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            numbers = words.Skip(words.Length - count).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
+            GameObject found = words.Length > count && !numbers.Any(float.IsNaN) ? FindAny(string.Join(" ", words.Take(words.Length - count))) : null;
+            if (found != null && found.GetComponent<T>() != null) return found;
+            Console.WriteLine("[Host] no active " + typeof(T).Name + " with " + count + " number(s) after it in " + rest);
+            return null;
+        }
+
+        /// <summary>"path text": the shortest leading path that finds an object with that component, and the text after it.</summary>
+        private static T FindWith<T>(string rest, out string text) where T : Component
+        {
+            for (int space = rest.IndexOf(' '); space > 0; space = rest.IndexOf(' ', space + 1))
+            {
+                GameObject found = FindAny(rest.Substring(0, space));
+                if (found != null && found.GetComponent<T>() != null) { text = rest.Substring(space + 1); return found.GetComponent<T>(); }
+            }
+            text = null;
+            return null;
+        }
+
+        /// <summary>The active objects as the screen shows them: each root, then its children depth first.</summary>
+        private static IEnumerable<Transform> OnScreen()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(OnScreen);
+        }
+
+        private static IEnumerable<Transform> OnScreen(Transform t)
+        {
+            if (!t.gameObject.activeSelf) yield break;
+            yield return t;
+            for (int i = 0; i < t.childCount; i++)
+                foreach (Transform child in OnScreen(t.GetChild(i))) yield return child;
+        }
+
+        private static void Print(Transform t)
+        {
+            int depth = 0;
+            for (Transform p = t.parent; p != null; p = p.parent) depth++;
             string text = string.Join(" ", t.GetComponents<Component>().Select(LabelText).Where(s => !string.IsNullOrEmpty(s)));
             Console.WriteLine(new string(' ', depth * 2) + t.name + (text.Length > 0 ? "  \"" + text + "\"" : ""));
-            for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
         }
 
         /// <summary>The text a label shows: any component's public string property "text".</summary>

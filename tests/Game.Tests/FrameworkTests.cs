@@ -30,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void PauseEventReachesListeningCountUpButNotOneThatStoppedListening()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var dolphin = new GameObject("Dolphin").transform;
             var listening = CountUp("Listening", dolphin);
             var stopped = CountUp("Stopped", dolphin);
@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void WeakSingletonIsFoundThenClearedWhenItsSceneGoes()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var show = new GameObject("TrickEditorShow").AddComponent<TrickEditorShow>();
             Assert.Same(show, TrickEditorShow.Instance);
 
@@ -62,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void CollectMessageReturnsToPoolAndIsReused()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var prefab = new GameObject("CollectMessage");
             prefab.SetActive(false);
             var image = new GameObject("Image").AddComponent<UISprite>();
@@ -81,7 +81,7 @@ namespace Game.Tests
         [Fact]
         public void RecordedPathSurvivesPlayerPrefsRoundTrip()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var path = new[] { new TimePoint(new Vector3(1f, 2f, 3f), 0.5f), new TimePoint(new Vector3(-4f, 5f, 0f), 1f) };
 
             PlayerPrefsManager.SetObject("FrameworkTests.Path", path);
@@ -97,7 +97,7 @@ namespace Game.Tests
         [Fact]
         public void AudienceMessageShowsLocalizedText()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var go = new GameObject("AudienceMessage");
             var label = go.AddComponent<UILabel>();
             go.AddComponent<AudienceMessage>();

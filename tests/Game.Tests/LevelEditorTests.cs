@@ -23,7 +23,7 @@ namespace Game.Tests
         // Opens the editor as UILevelEditorCreate does: the LevelEditor scene, then its editor menu.
         private static UILevelEditorMenu OpenEditor()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             SceneManager.SceneBuilder = Host.Scenes.Build;
             SceneManager.LoadScene("LevelEditor");
             EngineLoop.Run(3);
@@ -88,7 +88,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData older = Level(1);
                 SaveData level = Level(1, 2, 0);
@@ -117,7 +117,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData level = Level(1);
                 Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
@@ -136,7 +136,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData liked = Level(1), other = Level(2), foreign = Level(0);
                 liked.Likes = 3;
@@ -157,7 +157,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 bool failed = false;
                 using (var done = new ManualResetEventSlim())

@@ -31,7 +31,7 @@ namespace Game.Tests
             PlayerPrefs.Reload();
             try
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 SceneManager.SceneBuilder = Host.Scenes.Build;
                 Host.MainMenuScene.InitializeGame();
                 SceneManager.LoadScene("MainMenu");

@@ -37,7 +37,7 @@ namespace Game.Tests
         // pointing at the stand-in.
         private static void AsNewDevice(Action test)
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
             string folder = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);

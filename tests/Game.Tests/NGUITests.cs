@@ -48,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void ClickedButtonTweenShrinksTheButton()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var button = new GameObject("PlayButton");
             button.AddComponent<ShrinkOnClick>();
 
@@ -61,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void GridExtensionPlacesNumbersAndScrollsToItsItems()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var view = new GameObject("ScrollView");
             var scrollView = view.AddComponent<UIScrollView>();
             scrollView.movement = UIScrollView.Movement.Vertical;
@@ -90,7 +90,7 @@ namespace Game.Tests
         [Fact]
         public void SpriteSheetPlaysItsFramesOnceAndStops()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
             atlas.texture = new Texture2D(256, 256);
             atlas.spriteList.Add(new UISpriteData { name = "coin", width = 128, height = 64 });

@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 var display = new GameObject("Credits").AddComponent<CreditsDisplay>();
@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void LevelStarsKeepTheBestResultAlsoAfterTheDeviceWasWiped()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 CloudSave.SetInt("LevelStars7", 3, Mathf.Max);
@@ -54,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
@@ -75,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             GameSettings.Initialize();
 
             Assert.Equal(0, GameSettings.GetStarsBySatisfaction(49f));

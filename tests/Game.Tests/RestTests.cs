@@ -25,7 +25,7 @@ namespace Game.Tests
             PlayerPrefs.Reload();
             try
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 GameSettings.Initialize();
                 new GameObject("MenuManager").AddComponent<MenuManager>();
                 new GameObject("CameraFade").AddComponent<CameraFade>();

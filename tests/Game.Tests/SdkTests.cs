@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void CanvasGroupTransitionFadesOverItsTimeAndBack()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var panel = new GameObject("Panel");
             var group = panel.AddComponent<CanvasGroup>();
             group.alpha = 1f;
@@ -35,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void MoreGamesButtonShowsWhenTheAdIsThereAndPlaysItToTheEnd()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var log = new List<string>();
             Application.LogCallback onLog = (message, trace, type) => log.Add(message);
             Application.logMessageReceived += onLog;
@@ -51,7 +51,6 @@ namespace Game.Tests
                 EngineLoop.Step(0.1f);
                 Assert.True(icon.enabled);
 
-                collider.enabled = false;
                 EngineInput.Click(button);
                 EngineLoop.Run(3, 0.1f);
 

@@ -45,7 +45,7 @@ namespace Game.Tests
         {
             TestData.WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 GameSettings.Initialize();
                 test();
             });

@@ -25,7 +25,7 @@ namespace Game.Tests
             PlayerPrefs.Reload();
             try
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 SceneManager.SceneBuilder = Host.Scenes.Build;
                 Host.MainMenuScene.InitializeGame();
                 SceneManager.LoadScene("FreeShow");

@@ -31,7 +31,7 @@ namespace Game.Tests
         // Starts the program as the host does (saved data read again) and runs its first second.
         private static void StartProgram()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             PlayerPrefs.Reload();
             SceneManager.SceneBuilder = Host.Scenes.Build;
             Host.MainMenuScene.InitializeGame();
@@ -41,8 +41,7 @@ namespace Game.Tests
 
         private static void TypeLine(string line)
         {
-            EngineInput.TypeLine(line);
-            EngineLoop.Run(3, FrameTime);
+            Host.Program.TypeLine(line);
         }
 
         // Presses IMGUI buttons one after the other, as the host's "press <label>" does.

@@ -74,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void LoadedGraphRunsTheStartActionsInOrder()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var runtime = StartTutorial();
 
             Assert.IsType<StartState>(runtime.State);
@@ -86,7 +86,7 @@ namespace Game.Tests
         [Fact]
         public void TransitionIsTakenWhenItsParameterConditionHolds()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var runtime = StartTutorial();
             var finished = 0;
             runtime.OnFinished += r => finished++;
@@ -106,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void AnyStateTriggerCancelsAndIsConsumed()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var runtime = StartTutorial();
             var cancelled = 0;
             runtime.OnCanceled += r => cancelled++;
@@ -123,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void RecordResumesAtTheLastSavedStep()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var runtime = StartTutorial();
             var record = new TutorialRecord(runtime.TutorialSettings) { Runtime = runtime };
             runtime.OnStateEnter += (r, state, last) => record.SetState(state);

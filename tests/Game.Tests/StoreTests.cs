@@ -29,7 +29,7 @@ namespace Game.Tests
     {
         private static void WithNewDataFolder(Action test)
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             TestData.WithNewDataFolder(test);
         }
 

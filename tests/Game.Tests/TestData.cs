@@ -26,6 +26,14 @@ namespace Game.Tests
             }
         }
 
+        // The frame loop's reset destroys every object, the world assets WorldManager caches among them:
+        // a new program loads them again.
+        internal static void ResetEngine()
+        {
+            EngineLoop.Reset();
+            typeof(CYVATRA.World.WorldManager).GetField("cachedWorlds", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         // Sets a serialized field, as the scene would.
         internal static void SetField(object target, string field, object value)
         {

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void ClickOnALabelReachesTheEventListenerOfItsButton()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var button = new GameObject("PlayButton");
             button.AddComponent<RectTransform>();
             var label = new GameObject("Label");
@@ -29,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void TypewriterTextRevealsTheLettersOverTime()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var caption = new GameObject("Caption");
             var text = caption.AddComponent<Text>();
             text.text = "ab cd";
@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void RadialLayoutPutsTheActiveChildrenOnACircle()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var wheel = new GameObject("Wheel");
             wheel.AddComponent<RectTransform>();
             var items = new RectTransform[5];

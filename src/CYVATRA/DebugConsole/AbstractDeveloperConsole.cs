@@ -35,13 +35,6 @@ namespace CYVATRA.DebugConsole
 
         protected bool IsVisible { get; private set; }
 
-        /// <summary>
-        /// A typed line (EngineInput) is put into the command field of the first tab and sent with
-        /// Return on the next frame; the key is released and the console hidden again after that.
-        /// </summary>
-        private int typedLineStep;
-        private bool wasVisible;
-
         protected override void OnAwake()
         {
             base.OnAwake();
@@ -93,40 +86,6 @@ namespace CYVATRA.DebugConsole
         protected virtual void Show(bool enable)
         {
             IsVisible = enable;
-        }
-
-        protected virtual void Update()
-        {
-            string line;
-            switch (typedLineStep)
-            {
-                case 0:
-                    if (EngineInput.TryTakeLine(out line))
-                    {
-                        wasVisible = IsVisible;
-                        if (!IsVisible)
-                        {
-                            Show(true);
-                        }
-                        selectedEntry = 0;
-                        EngineInput.TypedText = line;
-                        Input.SetKeyDown(KeyCode.Return);
-                        typedLineStep = 1;
-                    }
-                    break;
-                case 1:
-                    EngineInput.TypedText = null;
-                    typedLineStep = 2;
-                    break;
-                case 2:
-                    Input.SetKeyUp(KeyCode.Return);
-                    if (!wasVisible)
-                    {
-                        Show(false);
-                    }
-                    typedLineStep = 0;
-                    break;
-            }
         }
 
         protected virtual void OnGUI()

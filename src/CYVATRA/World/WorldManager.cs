@@ -38,8 +38,7 @@ namespace CYVATRA.World
         {
             get
             {
-                // Loaded again when the cached world assets were unloaded (a destroyed asset reads as null).
-                if (cachedWorlds == null || cachedWorlds.Exists(w => !w))
+                if (cachedWorlds == null)
                 {
                     cachedWorlds = new List<AbstractWorld>();
 

@@ -1,5 +1,5 @@
 // Stand-in only (no Unity counterpart): the presses, clicks and typed lines that the host or a test
-// sends to the game, read by the engine stand-in's IMGUI and UI parts.
+// sends to the game, read by the engine stand-in's IMGUI and UI parts, and what IMGUI drew last frame.
 using System;
 using System.Collections.Generic;
 
@@ -8,38 +8,41 @@ namespace UnityEngine
     public static class EngineInput
     {
         private static readonly List<string> pressed = new List<string>();
-        private static readonly Queue<string> lines = new Queue<string>();
+        private static string typed;
 
         /// <summary>Called with each clicked object; the UI stand-ins hook their click handling in here.</summary>
         public static event Action<GameObject> Clicked;
 
-        /// <summary>Text that IMGUI text fields return while it is set.</summary>
-        public static string TypedText;
-
+        /// <summary>Queues a press of the first button with that label; "label#N" presses the N-th one drawn in a frame.</summary>
         public static void Press(string label) { pressed.Add(label); }
 
-        /// <summary>True once for each queued press of this label (IMGUI buttons ask it).</summary>
-        public static bool ConsumePress(string label)
+        /// <summary>True once for each queued press of this label and number (IMGUI buttons ask it).</summary>
+        internal static bool ConsumePress(string label, int number)
         {
-            return label != null && pressed.Remove(label);
+            return label != null && pressed.Remove(number == 1 ? label : label + "#" + number);
         }
 
         public static IList<string> PendingPresses { get { return pressed; } }
 
-        public static void TypeLine(string line) { lines.Enqueue(line); }
+        /// <summary>Text for the IMGUI text field that has the focus; it takes the text in the next frame it is drawn.</summary>
+        public static void TypeLine(string line) { typed = line; }
 
-        public static bool TryTakeLine(out string line)
-        {
-            line = lines.Count > 0 ? lines.Dequeue() : null;
-            return line != null;
-        }
+        /// <summary>Typed text that no text field has taken yet.</summary>
+        public static string PendingText { get { return typed; } set { typed = value; } }
 
+        /// <summary>The labels and the number of text fields IMGUI drew in the last frame.</summary>
+        public static IList<string> DrawnLabels { get; internal set; } = new List<string>();
+        public static int DrawnTextFields { get; internal set; }
+
+        /// <summary>A click, as a finger's tap on the object: nothing when its collider is off.</summary>
         public static void Click(GameObject target)
         {
+            Collider collider = target.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) return;
             target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             if (Clicked != null) Clicked(target);
         }
 
-        public static void Clear() { pressed.Clear(); lines.Clear(); TypedText = null; }
+        public static void Clear() { pressed.Clear(); typed = null; }
     }
 }

@@ -1,8 +1,11 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, Event ...): nothing is drawn.
 // A button or toggle returns true (a toggle flips) when the host has queued a press of its label
-// (EngineInput.Press); a text field returns EngineInput.TypedText while that is set.
+// (EngineInput.Press, "label#N" for the N-th drawn in a frame); the text field that has the focus (the
+// focused control by name, else the first drawn) returns the typed text (EngineInput.TypeLine) once.
+// The labels and text fields drawn in a frame are kept for the host (EngineInput.DrawnLabels).
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -154,16 +157,51 @@ namespace UnityEngine
         public static string GetNameOfFocusedControl() { return focusedControl ?? string.Empty; }
         public static void FocusControl(string name) { focusedControl = name; }
 
+        private static readonly Dictionary<string, int> drawnButtons = new Dictionary<string, int>();
+        private static List<string> drawnLabels = new List<string>();
+        private static List<string> drawnNames = new List<string>(), lastDrawnNames = new List<string>();
+        private static int drawnTextFields;
+
+        [ModuleInitializer]
+        internal static void Register() { EngineLoop.AfterOnGUI += EndFrame; }
+
+        private static void EndFrame()
+        {
+            EngineInput.DrawnLabels = drawnLabels;
+            EngineInput.DrawnTextFields = drawnTextFields;
+            drawnLabels = new List<string>();
+            lastDrawnNames = drawnNames;
+            drawnNames = new List<string>();
+            drawnButtons.Clear();
+            drawnTextFields = 0;
+        }
+
         internal static bool Pressed(string label)
         {
             nextControlName = null;
-            return enabled && EngineInput.ConsumePress(label);
+            if (label == null) return false;
+            int number;
+            drawnButtons.TryGetValue(label, out number);
+            drawnButtons[label] = ++number;
+            return enabled && EngineInput.ConsumePress(label, number);
         }
+
+        internal static void Drawn(string label) { if (!string.IsNullOrEmpty(label)) drawnLabels.Add(label); }
 
         internal static string Typed(string text)
         {
+            string name = nextControlName;
             nextControlName = null;
-            return enabled && EngineInput.TypedText != null ? EngineInput.TypedText : text;
+            if (name != null) drawnNames.Add(name);
+            drawnTextFields++;
+            string line = EngineInput.PendingText;
+            if (!enabled || line == null) return text;
+            // The focused control if it was drawn last frame, else the first field drawn (as a finger taps it).
+            bool focused = !string.IsNullOrEmpty(focusedControl) && lastDrawnNames.Contains(focusedControl) ? name == focusedControl : drawnTextFields == 1;
+            if (!focused) return text;
+            EngineInput.PendingText = null;
+            focusedControl = name;
+            return line;
         }
 
         internal static int Selected(int selected, string[] labels)
@@ -176,8 +214,8 @@ namespace UnityEngine
             return selected;
         }
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text) { Drawn(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Drawn(text); }
         public static bool Button(Rect position, string text) { return Pressed(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
         public static bool Toggle(Rect position, bool value, string text) { return Pressed(text) ? !value : value; }
@@ -193,10 +231,10 @@ namespace UnityEngine
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("expandWidth", expand); }
         public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("expandHeight", expand); }
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
+        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
