@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CYVATRA.LevelEditor;
 using CYVATRA.LevelEditor.CloudStorage;
@@ -203,12 +204,15 @@ namespace Game.Tests
                     OpenEditor();
                 }
                 Assert.Equal(5, PlayerPrefsManager.GetInt("LevelEditor.Create.AmountWithinTime"));
+                // A restart keeps the hour's count (the saved time is read back as it was written).
+                PlayerPrefs.Reload();
 
                 var create = new GameObject("Create").AddComponent<UILevelEditorCreate>();
                 create.OnClick();
                 EngineLoop.Run(3);
 
                 Assert.True(ErrorMessageDialogue.Instance.gameObject.activeSelf);
+                Assert.Equal("MAX 5 shared levels per hour\nPlease try again in 1 hour", typeof(ErrorMessageDialogue).GetField("currentHeadlineLocaId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ErrorMessageDialogue.Instance));
                 Assert.Equal("LevelEditor", SceneManager.GetActiveScene().name);
             });
         }

@@ -25,7 +25,8 @@ namespace UnityEngine
                 {
                     try
                     {
-                        JObject o = JObject.Parse(File.ReadAllText(path));
+                        // A saved string that looks like a date stays a string.
+                        JObject o = JObject.Load(new JsonTextReader(new StringReader(File.ReadAllText(path))) { DateParseHandling = DateParseHandling.None });
                         foreach (KeyValuePair<string, JToken> p in o)
                         {
                             switch (p.Value.Type)
