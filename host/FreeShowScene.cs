@@ -1,9 +1,7 @@
 // The FreeShow scene, where single-player, tutorial and coin-mode shows are played: the show camera,
 // the show's scene objects (ShowData with the spawn points, the audiences, the background trainer,
 // the bonus fish spawner), the arena root, the player's dolphin, and a UI root whose MenuManager holds
-// the show's menus (HUD, pause, level complete ...) and dialogs. The game's classes are looked up by
-// name, so the scene holds what is in the build: a menu whose class is not in it yet gets a blank
-// menu of the same name, anything else is left out (the start says which).
+// the show's menus (HUD, pause, level complete ...) and dialogs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 // The MainMenu scene, the boot scene: the UI root with the MenuManager, its menus (the splash screen
 // first, then the main menu and the menus it opens) and the modal dialogs it lists, and the
-// developer console, achievement checker and push notification manager. The game's classes are
-// looked up by name, so the scene holds what is in the build: a menu whose class is not in it yet
-// gets a blank menu of the same name, anything else is left out (the start says which).
+// developer console, achievement checker and push notification manager.
 using System;
 using System.Collections;
 using System.Collections.Generic;

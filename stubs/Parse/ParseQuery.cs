@@ -103,11 +103,6 @@ namespace Parse
 			});
 		}
 
-		public Task<int> CountAsync()
-		{
-			return Run(() => Matches().Count());
-		}
-
 		public Task<T> GetAsync(string objectId)
 		{
 			return Run(() =>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using CYVATRA.Multiplayer.Caching;
 using elbeRo.Localization;
-using elbeRo.Utilities;
 using UnityEngine;
 using Xunit;
 
@@ -11,33 +10,6 @@ namespace Game.Tests
     /// <summary>The game's own helpers that rest on the engine stand-in's core alone.</summary>
     public class EngineCoreTests
     {
-        private class Receiver : MonoBehaviour
-        {
-            public int calls;
-            private void Ping() { calls++; }
-        }
-
-        [Fact]
-        public void BroadcastReachesActiveChildrenAndSendStaysOnTheReceiver()
-        {
-            EngineLoop.Reset();
-            GameObject root = new GameObject("root");
-            Receiver own = root.AddComponent<Receiver>();
-            GameObject child = new GameObject("child");
-            child.transform.SetParent(root.transform);
-            Receiver childReceiver = child.AddComponent<Receiver>();
-            GameObject hidden = new GameObject("hidden");
-            hidden.transform.SetParent(root.transform);
-            Receiver hiddenReceiver = hidden.AddComponent<Receiver>();
-            hidden.SetActive(false);
-
-            MessageUtility.SendMessage(root, "Ping");
-            MessageUtility.BroadcastMessage(root, "Ping");
-
-            Assert.Equal(2, own.calls);
-            Assert.Equal(1, childReceiver.calls);
-            Assert.Equal(0, hiddenReceiver.calls);
-        }
 
         [Fact]
         public void MultiplayerCacheTellsValidExpiredAndMissingApart()

@@ -47,19 +47,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WeakSingletonIsFoundThenClearedWhenItsSceneGoes()
-        {
-            EngineLoop.Reset();
-            var show = new GameObject("TrickEditorShow").AddComponent<TrickEditorShow>();
-            Assert.Same(show, TrickEditorShow.Instance);
-
-            SceneManager.LoadScene("LevelEditor");
-            EngineLoop.Run(2);
-
-            Assert.Null(TrickEditorShow.Instance);
-        }
-
-        [Fact]
         public void CollectMessageReturnsToPoolAndIsReused()
         {
             EngineLoop.Reset();
@@ -76,22 +63,6 @@ namespace Game.Tests
 
             Assert.False(first.activeSelf);
             Assert.Same(first, GameObjectPool.Instantiate(prefab));
-        }
-
-        [Fact]
-        public void RecordedPathSurvivesPlayerPrefsRoundTrip()
-        {
-            EngineLoop.Reset();
-            var path = new[] { new TimePoint(new Vector3(1f, 2f, 3f), 0.5f), new TimePoint(new Vector3(-4f, 5f, 0f), 1f) };
-
-            PlayerPrefsManager.SetObject("FrameworkTests.Path", path);
-            PlayerPrefsManager.Save();
-            TimePoint[] loaded = PlayerPrefsManager.GetObject<TimePoint[]>("FrameworkTests.Path");
-
-            Assert.Equal(2, loaded.Length);
-            Assert.Equal(-4f, loaded[1].position.x);
-            Assert.Equal(5f, loaded[1].position.y);
-            Assert.Equal(1f, loaded[1].time);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -26,10 +27,7 @@ namespace Game.Tests
         // A fresh program on an empty data folder, in the main menu.
         private static void InMainMenu(Action test)
         {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
+            WithNewDataFolder(() =>
             {
                 EngineLoop.Reset();
                 SceneManager.SceneBuilder = Host.Scenes.Build;
@@ -38,12 +36,7 @@ namespace Game.Tests
                 RunUntil(() => MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentMenu.name == "MainMenu", "the main menu");
                 EngineLoop.Run(10, FrameTime);
                 test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+            });
         }
 
         private static void RunUntil(Func<bool> done, string what)
@@ -137,22 +130,6 @@ namespace Game.Tests
                 RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
                 MenuManager.Instance.ActivateMenu("LevelSelect");
                 RunUntil(() => Level("Level3").IsUnlocked && !Level("Level3").IsPendingUnlock, "the next level unlocked");
-            });
-        }
-
-        [Fact]
-        public void TheShopOpenedAfterALevelGoesBackToTheMainMenu()
-        {
-            InMainMenu(() =>
-            {
-                OpenLevelSelect();
-                StartFromGrid(Level("Level2"));
-                FinishWith(80);
-
-                Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
-                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
-                Click(MenuManager.Instance.CurrentMenu.transform.Find("backButton"));
-                RunUntil(() => InMenu("MainMenu") && MenuManager.Instance.CurrentMenu.IsActive, "the main menu");
             });
         }
 

@@ -25,6 +25,7 @@ using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -38,31 +39,21 @@ namespace Game.Tests
         private static void AsNewDevice(Action test)
         {
             EngineLoop.Reset();
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            string folder = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-            PlayerPrefs.Reload();
-            var settings = Resources.Load<RuntimePlayerSettings>("RuntimePlayerSettings");
-            typeof(RuntimePlayerSettings).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings,
-                new List<RuntimePlayerSettings.Entry> { new RuntimePlayerSettings.Entry { key = "leaderboardServer", value = server.Url } });
-            server.RequiredVersion = null;
-            // As at a new start: the settings asset is read again (the reset destroyed the last one), the
-            // in-memory cache is empty and nobody is logged in.
-            ((System.Collections.IDictionary)typeof(CYVATRA.GameLogic.AbstractSettingsAsset<Settings>)
-                .GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            ((System.Collections.IDictionary)typeof(Cache).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            MultiplayerManager.ChangePlayerId(-1);
-            MultiplayerManager.OpponentEntry = null;
-            try
+            WithNewDataFolder(() =>
             {
+                var settings = Resources.Load<RuntimePlayerSettings>("RuntimePlayerSettings");
+                typeof(RuntimePlayerSettings).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings,
+                    new List<RuntimePlayerSettings.Entry> { new RuntimePlayerSettings.Entry { key = "leaderboardServer", value = server.Url } });
+                server.RequiredVersion = null;
+                // As at a new start: the settings asset is read again (the reset destroyed the last one), the
+                // in-memory cache is empty and nobody is logged in.
+                ((System.Collections.IDictionary)typeof(CYVATRA.GameLogic.AbstractSettingsAsset<Settings>)
+                    .GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                ((System.Collections.IDictionary)typeof(Cache).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                MultiplayerManager.ChangePlayerId(-1);
+                MultiplayerManager.OpponentEntry = null;
                 test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-                if (Directory.Exists(folder)) Directory.Delete(folder, true);
-            }
+            });
         }
 
         // Steps frames while the requests travel.
@@ -247,29 +238,35 @@ namespace Game.Tests
             });
         }
 
+        // A player placed with that score who has played a match, uploading their ghost; then a second
+        // player placed the same way, in the leaderboard. Returns the first one's id.
+        private static int RivalThenPlayerInLeaderboard(int placementScore, LeagueType league, MatchResult result, string name, int costume)
+        {
+            Login();
+            Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(placementScore));
+            int rivalId = MultiplayerManager.PlayerId;
+            Await<UploadMatchResultResponse>(() => MultiplayerManager.UploadMatchResult(new MatchResultData
+            {
+                PlayerId = rivalId, League = league, Result = result,
+                GhostData = CustomSerializer.SerializeToString(new GhostData { Username = name, CostumeId = costume, TricksetData = new List<GhostTricksetRecording>() }),
+            }));
+            MultiplayerManager.ChangePlayerId(-1);
+            Login();
+            Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(placementScore));
+            MultiplayerManager.ChangePlayerId(MultiplayerManager.PlayerId);
+            StartProgram();
+            MultiplayerUtilities.MultiplayerWorld.TryInteraction();
+            StepUntil(() => MenuManager.Instance.CurrentMenu.name == "Leaderboard");
+            return rivalId;
+        }
+
         [Fact]
         public void PlayFindsAnOpponentOfTheLeagueAndStartsTheMatchAgainstTheirGhost()
         {
             AsNewDevice(() =>
             {
-                // A Gold player who has played a match, uploading their ghost.
-                Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(90000));
-                int rivalId = MultiplayerManager.PlayerId;
-                Await<UploadMatchResultResponse>(() => MultiplayerManager.UploadMatchResult(new MatchResultData
-                {
-                    PlayerId = rivalId, League = LeagueType.Gold, Result = MatchResult.Draw,
-                    GhostData = CustomSerializer.SerializeToString(new GhostData { Username = "Rival", CostumeId = 3, TricksetData = new List<GhostTricksetRecording>() }),
-                }));
-
-                // Another Gold player enters the leaderboard and presses Play.
-                MultiplayerManager.ChangePlayerId(-1);
-                Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(90000));
-                MultiplayerManager.ChangePlayerId(MultiplayerManager.PlayerId);
-                StartProgram();
-                MultiplayerUtilities.MultiplayerWorld.TryInteraction();
-                StepUntil(() => MenuManager.Instance.CurrentMenu.name == "Leaderboard");
+                // A Gold player who has played a match; another Gold player enters the leaderboard and presses Play.
+                int rivalId = RivalThenPlayerInLeaderboard(90000, LeagueType.Gold, MatchResult.Draw, "Rival", 3);
                 StepUntil(() => MultiplayerManager.CurrentDailyLevel != null);
 
                 EngineInput.Click(MenuManager.Instance.CurrentMenu.transform.Find("playButton").gameObject);
@@ -285,24 +282,8 @@ namespace Game.Tests
         {
             AsNewDevice(() =>
             {
-                // A Bronze player who has played a match, uploading their ghost.
-                Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(0));
-                int rivalId = MultiplayerManager.PlayerId;
-                Await<UploadMatchResultResponse>(() => MultiplayerManager.UploadMatchResult(new MatchResultData
-                {
-                    PlayerId = rivalId, League = LeagueType.Bronze, Result = MatchResult.Win,
-                    GhostData = CustomSerializer.SerializeToString(new GhostData { Username = "Challenger", CostumeId = 2, TricksetData = new List<GhostTricksetRecording>() }),
-                }));
-
-                // Another Bronze player finds them in the leaderboard and challenges them.
-                MultiplayerManager.ChangePlayerId(-1);
-                Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(0));
-                MultiplayerManager.ChangePlayerId(MultiplayerManager.PlayerId);
-                StartProgram();
-                MultiplayerUtilities.MultiplayerWorld.TryInteraction();
-                StepUntil(() => MenuManager.Instance.CurrentMenu.name == "Leaderboard");
+                // A Bronze player who has played a match; another Bronze player finds them in the leaderboard and challenges them.
+                int rivalId = RivalThenPlayerInLeaderboard(0, LeagueType.Bronze, MatchResult.Win, "Challenger", 2);
                 Transform grid = MenuManager.Instance.CurrentMenu.transform.Find("Parts/ScrollView/Grid");
                 StepUntil(() => Array.Exists(grid.GetComponentsInChildren<LeaderboardEntryItem>(), row => row.Entry.PlayerId == rivalId));
                 LeaderboardEntryItem rival = Array.Find(grid.GetComponentsInChildren<LeaderboardEntryItem>(), row => row.Entry.PlayerId == rivalId);

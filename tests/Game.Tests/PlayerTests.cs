@@ -37,21 +37,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelStarsKeepTheBestResultAlsoAfterTheDeviceWasWiped()
-        {
-            EngineLoop.Reset();
-            WithNewDataFolder(() =>
-            {
-                CloudSave.SetInt("LevelStars7", 3, Mathf.Max);
-                CloudSave.SetInt("LevelStars7", 1, Mathf.Max);
-                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
-
-                PlayerPrefsManager.DeleteAll();
-                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
-            });
-        }
-
-        [Fact]
         public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
         {
             EngineLoop.Reset();

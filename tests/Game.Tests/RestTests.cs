@@ -20,10 +20,7 @@ namespace Game.Tests
         [Fact]
         public void APromoCodeGivesItsCoinsOnceAndAWrongCodeShowsTheError()
         {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "rest-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
+            WithNewDataFolder(() =>
             {
                 EngineLoop.Reset();
                 GameSettings.Initialize();
@@ -68,12 +65,7 @@ namespace Game.Tests
                 Assert.True(used.activeSelf);
                 Assert.False(success.activeSelf);
                 Assert.False(enter.activeSelf);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+            });
         }
     }
 }

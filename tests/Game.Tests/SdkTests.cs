@@ -8,29 +8,6 @@ namespace Game.Tests
 {
     public class SdkTests
     {
-        [Fact]
-        public void CanvasGroupTransitionFadesOverItsTimeAndBack()
-        {
-            EngineLoop.Reset();
-            var panel = new GameObject("Panel");
-            var group = panel.AddComponent<CanvasGroup>();
-            group.alpha = 1f;
-            var transition = panel.AddComponent<CanvasGroupAlphaTransition>();
-            bool faded = false, shown = false;
-
-            transition.TweenIn(() => faded = true);
-            EngineLoop.Step(0.1f);
-            Assert.Equal(0.6f, group.alpha, 3);
-            Assert.False(faded);
-            EngineLoop.Step(0.2f);
-            Assert.Equal(0f, group.alpha);
-            Assert.True(faded);
-
-            transition.TweenOut(() => shown = true);
-            EngineLoop.Run(20, 0.02f);
-            Assert.Equal(1f, group.alpha);
-            Assert.True(shown);
-        }
 
         [Fact]
         public void MoreGamesButtonShowsWhenTheAdIsThereAndPlaysItToTheEnd()

@@ -199,7 +199,8 @@ namespace Game.Tests
                 Assert.Equal(1, day);
             });
         }
-            [Fact]
+
+        [Fact]
         public void DailyQuestsStartOnePerChainAndALevelQuestPaysItsRewardThenTheNextQuestStarts()
         {
             WithNewDataFolder(() =>
@@ -345,7 +346,8 @@ namespace Game.Tests
                 DailyQuestManager.Shutdown();
             });
         }
-            [Fact]
+
+        [Fact]
         public void PowerUpTryOutVideoEnablesBothPowerUpsForOneShowOnly()
         {
             WithNewDataFolder(() =>
@@ -372,7 +374,8 @@ namespace Game.Tests
                 Assert.False(powerUps.IsPowerUpActive(PowerUpType.Parachute));
             });
         }
-            [Fact]
+
+        [Fact]
         public void ThePowerUpOffersShopButtonOpensTheShopOnThePowerUps()
         {
             WithNewDataFolder(() =>
@@ -406,7 +409,8 @@ namespace Game.Tests
                 Assert.False(outfits.activeSelf);
             });
         }
-            [Fact]
+
+        [Fact]
         public void ARecommendedCostumeIsTriedOutForCoinsForOneLevelAndThenOfferedOnce()
         {
             WithNewDataFolder(() =>
@@ -438,7 +442,8 @@ namespace Game.Tests
                 Assert.False(ShopManager.TryShowPromotion(ref nextMenu));
             });
         }
-            [Fact]
+
+        [Fact]
         public void ASurpriseChestGivesItsPrizeOnceAndThenOnlyContinueIsOffered()
         {
             WithNewDataFolder(() =>

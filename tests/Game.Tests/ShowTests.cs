@@ -9,6 +9,7 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -20,24 +21,22 @@ namespace Game.Tests
         // A fresh program on an empty data folder with the FreeShow scene loaded.
         private static void InFreeShow(Action test)
         {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "show-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
+            WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
-                SceneManager.SceneBuilder = Host.Scenes.Build;
-                Host.MainMenuScene.InitializeGame();
-                SceneManager.LoadScene("FreeShow");
-                EngineLoop.Run(2, FrameTime);
-                test();
-            }
-            finally
-            {
-                CYVATRAGame.Paused = false;
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+                try
+                {
+                    EngineLoop.Reset();
+                    SceneManager.SceneBuilder = Host.Scenes.Build;
+                    Host.MainMenuScene.InitializeGame();
+                    SceneManager.LoadScene("FreeShow");
+                    EngineLoop.Run(2, FrameTime);
+                    test();
+                }
+                finally
+                {
+                    CYVATRAGame.Paused = false;
+                }
+            });
         }
 
         private static void RunUntil(Func<bool> done, string what)

@@ -9,73 +9,55 @@ namespace elbeRo.Platform
 {
 	/// <summary>
 	/// Typed values and whole objects (as JSON text) over the PlayerPrefs. Every change is
-	/// announced with a PlayerPrefsEvent carrying the key. With an encryption a value is stored as
-	/// encrypted text, with the key as secret.
+	/// announced with a PlayerPrefsEvent carrying the key. No caller passes an encryption.
 	/// </summary>
 	public static class PlayerPrefsManager
 	{
 		public static int GetInt(string key, int defaultValue = 0, IEncryption encryption = null)
 		{
-			if(encryption == null)
-			{
-				return PlayerPrefs.GetInt(key, defaultValue);
-			}
-			int value;
-			string text = GetText(key, encryption);
-			return text != null && int.TryParse(text, out value) ? value : defaultValue;
+			return PlayerPrefs.GetInt(key, defaultValue);
 		}
 
 		public static void SetInt(string key, int value, IEncryption encryption = null)
 		{
-			if(encryption == null)
-			{
-				PlayerPrefs.SetInt(key, value);
-				Changed(key);
-				return;
-			}
-			SetText(key, value.ToString(), encryption);
+			PlayerPrefs.SetInt(key, value);
+			Changed(key);
 		}
 
 		public static bool GetBool(string key, bool defaultValue = false, IEncryption encryption = null)
 		{
-			return GetInt(key, defaultValue ? 1 : 0, encryption) != 0;
+			return GetInt(key, defaultValue ? 1 : 0) != 0;
 		}
 
 		public static void SetBool(string key, bool value, IEncryption encryption = null)
 		{
-			SetInt(key, value ? 1 : 0, encryption);
+			SetInt(key, value ? 1 : 0);
 		}
 
 		public static float GetFloat(string key, float defaultValue = 0.0f, IEncryption encryption = null)
 		{
-			if(encryption == null)
-			{
-				return PlayerPrefs.GetFloat(key, defaultValue);
-			}
-			float value;
-			string text = GetText(key, encryption);
-			return text != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+			return PlayerPrefs.GetFloat(key, defaultValue);
 		}
 
 		public static string GetString(string key, string defaultValue = "", IEncryption encryption = null)
 		{
-			string text = GetText(key, encryption);
+			string text = GetText(key);
 			return text ?? defaultValue;
 		}
 
 		public static void SetString(string key, string value, IEncryption encryption = null)
 		{
-			SetText(key, value, encryption);
+			SetText(key, value);
 		}
 
 		public static DateTime GetDateTime(string key, DateTime defaultValue = default(DateTime), IEncryption encryption = null)
 		{
-			return GetObject(key, defaultValue, encryption);
+			return GetObject(key, defaultValue);
 		}
 
 		public static void SetDateTime(string key, DateTime value, IEncryption encryption = null)
 		{
-			SetObject(key, value, encryption);
+			SetObject(key, value);
 		}
 
 		/// <summary>
@@ -83,7 +65,7 @@ namespace elbeRo.Platform
 		/// </summary>
 		public static T GetObject<T>(string key, T defaultValue = default(T), IEncryption encryption = null)
 		{
-			string text = GetText(key, encryption);
+			string text = GetText(key);
 			if(string.IsNullOrEmpty(text))
 			{
 				return defaultValue;
@@ -101,7 +83,7 @@ namespace elbeRo.Platform
 
 		public static void SetObject<T>(string key, T value, IEncryption encryption = null)
 		{
-			SetText(key, JsonConvert.SerializeObject(value), encryption);
+			SetText(key, JsonConvert.SerializeObject(value));
 		}
 
 		public static void DeleteKey(string key)
@@ -121,23 +103,14 @@ namespace elbeRo.Platform
 			PlayerPrefs.Save();
 		}
 
-		private static string GetText(string key, IEncryption encryption)
+		private static string GetText(string key)
 		{
-			if(!PlayerPrefs.HasKey(key))
-			{
-				return null;
-			}
-			string text = PlayerPrefs.GetString(key);
-			if(encryption != null && !encryption.TryDecrypt(text, key, out text))
-			{
-				return null;
-			}
-			return text;
+			return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : null;
 		}
 
-		private static void SetText(string key, string text, IEncryption encryption)
+		private static void SetText(string key, string text)
 		{
-			PlayerPrefs.SetString(key, encryption != null ? encryption.Encrypt(text, key) : text);
+			PlayerPrefs.SetString(key, text);
 			Changed(key);
 		}
 

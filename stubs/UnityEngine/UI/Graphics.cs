@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI's graphics (Graphic, MaskableGraphic, Text, Image), the mesh effects
-// (BaseMeshEffect, VertexHelper, UIVertex): nothing is drawn, but a graphic builds its mesh (a quad, or a
-// quad per letter for Text) and passes it through its mesh effects when its vertices are read.
+// (BaseMeshEffect, VertexHelper, UIVertex): nothing is drawn and no mesh is built.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -77,9 +76,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
-        private readonly VertexHelper mesh = new VertexHelper();
-        private bool verticesDirty = true;
-
         public virtual Color color
         {
             get { return m_Color; }
@@ -94,7 +90,7 @@ namespace UnityEngine.UI
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { verticesDirty = true; }
+        public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
 
         /// <summary>No fading here: the colour takes the target at once.</summary>
@@ -112,41 +108,6 @@ namespace UnityEngine.UI
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { SetVerticesDirty(); base.OnDisable(); }
-
-        /// <summary>Stand-in only: the vertices this graphic would draw, rebuilt (and passed through its IMeshModifiers) when dirty.</summary>
-        public UIVertex[] meshVertices
-        {
-            get
-            {
-                if (verticesDirty)
-                {
-                    verticesDirty = false;
-                    mesh.Clear();
-                    OnPopulateMesh(mesh);
-                    foreach (IMeshModifier modifier in GetComponents<IMeshModifier>()) modifier.ModifyMesh(mesh);
-                }
-                UIVertex[] result = new UIVertex[mesh.currentVertCount];
-                for (int i = 0; i < result.Length; i++) mesh.PopulateUIVertex(ref result[i], i);
-                return result;
-            }
-        }
-
-        protected virtual void OnPopulateMesh(VertexHelper vh)
-        {
-            Rect r = rectTransform != null ? rectTransform.rect : new Rect(-50f, -50f, 100f, 100f);
-            AddQuad(vh, r.xMin, r.yMin, r.xMax, r.yMax, color);
-        }
-
-        protected static void AddQuad(VertexHelper vh, float xMin, float yMin, float xMax, float yMax, Color32 color)
-        {
-            int start = vh.currentVertCount;
-            vh.AddVert(new Vector3(xMin, yMin), color, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(xMin, yMax), color, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(xMax, yMax), color, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(xMax, yMin), color, new Vector2(1f, 0f));
-            vh.AddTriangle(start, start + 1, start + 2);
-            vh.AddTriangle(start + 2, start + 3, start);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -189,18 +150,6 @@ namespace UnityEngine.UI
             {
                 generator.fontSizeUsedForBestFit = m_BestFit ? Mathf.Clamp(m_FontSize, m_MinSize, m_MaxSize) : m_FontSize;
                 return generator;
-            }
-        }
-
-        /// <summary>One quad per letter (spaces and line breaks make none), each fontSize wide, on one line.</summary>
-        protected override void OnPopulateMesh(VertexHelper vh)
-        {
-            float size = cachedTextGenerator.fontSizeUsedForBestFit;
-            float x = 0f;
-            foreach (char c in m_Text)
-            {
-                if (!char.IsWhiteSpace(c)) AddQuad(vh, x, 0f, x + size, size, color);
-                x += size;
             }
         }
     }
