@@ -38,7 +38,8 @@ namespace Host
             "CYVATRA.UI.Dialogues.PowerUpDialogue", "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.Dialogues.UIDailyQuestsDialog", "CYVATRA.UI.Dialogues.RecommendedCostumeDialog",
             "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog", "CYVATRA.Tutorial.UI.UITutorialFinger",
-            "CYVATRA.LevelEditor.UI.Dialogues.TestModeFinishedDialogue",
+            "CYVATRA.LevelEditor.UI.Dialogues.TestModeFinishedDialogue", "CYVATRA.Game.Missions.UI.QuestDialog",
+            "CYVATRA.Social.UIAchievementsOverlay",
         };
 
         /// <summary>The show's scene singletons, on the "Show" object.</summary>
@@ -182,6 +183,10 @@ namespace Host
             Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
             manager.AddComponent<MenuHistory>(); // the menus' back buttons (pause menu's continue) go back through it
+
+            // The achievements manager, a prefab in Resources as in the main menu's scene.
+            GameObject achievements = Resources.Load<GameObject>("Social/AchievementsManager");
+            if (achievements != null) UnityEngine.Object.Instantiate(achievements).name = achievements.name;
 
         }
 
