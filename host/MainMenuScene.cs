@@ -100,6 +100,25 @@ namespace Host
 
             AddDailyQuestItems(uiRoot);
 
+            // The daily login bonus's row of the next five days: per day its label, coins, background, tick and selection.
+            Type dayType = GameAssembly.GetType("CYVATRA.UI.Dialogues.DailyLoginBonusDialogue+Day");
+            Component bonus = dayType == null ? null : uiRoot.GetComponentInChildren(dayType.DeclaringType, true);
+            if (bonus != null)
+            {
+                IList days = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(dayType));
+                for (int i = 1; i <= 5; i++)
+                {
+                    Transform slot = Child(bonus.transform, "Day" + i).transform;
+                    object day = Activator.CreateInstance(dayType);
+                    dayType.GetField("name").SetValue(day, "Day" + i);
+                    foreach (string sprite in new[] { "coins", "background", "tick" }) dayType.GetField(sprite).SetValue(day, Child(slot, sprite).AddComponent<UISprite>());
+                    foreach (string label in new[] { "day", "coinsLabel" }) dayType.GetField(label).SetValue(day, Child(slot, label).AddComponent<UILabel>());
+                    dayType.GetField("selection").SetValue(day, Child(slot, "selection"));
+                    days.Add(day);
+                }
+                Set(bonus, "daySlots", days);
+            }
+
             GameObject movieBars = Child(uiRoot.transform, "MovieBars");
             Fill(Child(movieBars.transform, "MovieBarTop").AddComponent<CYVATRA.UI.MovieBar>());
             Fill(Child(movieBars.transform, "MovieBarBottom").AddComponent<CYVATRA.UI.MovieBar>());
@@ -112,6 +131,25 @@ namespace Host
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
                 menus[Menus[i, 0]] = (Menu)Fill(menu.AddComponent(type));
+            }
+            // The main menu has no back button (the back key is handled by UIMainMenu itself).
+            UnityEngine.Object.Destroy(menus["MainMenu"].transform.Find("backButton").gameObject);
+            Set(menus["MainMenu"], "backButton", null);
+            // The main menu's prize wheel button: the wheel icon and the time until the next spin.
+            GameObject countdown = Child(menus["MainMenu"].transform, "PrizeWheelCountdown");
+            countdown.AddComponent<BoxCollider>();
+            Component wheelCountdown = Fill(countdown.AddComponent(GameType("CYVATRA.UI.Dialogues.PrizeWheel.PrizeWheelCountdown")));
+            Set(wheelCountdown, "rotationTargetDuration", 1f);
+            Set(wheelCountdown, "rotationCooldownDuration", 4f);
+            // The world selection's quest indicator shows only once a quest has succeeded.
+            menus["WorldSelection"].transform.Find("questSucceededIndicator").gameObject.SetActive(false);
+            // The options' volume sliders.
+            foreach (string slider in new[] { "CYVATRA.UI.Menu.MusicVolumeSlider", "CYVATRA.UI.Menu.SoundVolumeSlider" })
+            {
+                GameObject go = Child(menus["OptionsMenu"].transform, slider.Substring(slider.LastIndexOf('.') + 1));
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<UISlider>();
+                go.AddComponent(GameType(slider));
             }
             Set(menus["SplashScreen"], "duration", 0.5f);
             Set(menus["SplashScreen"], "nextMenu", menus["MainMenu"]);
@@ -155,14 +193,7 @@ namespace Host
                 Set(buy, "buyButton", buyButton.gameObject);
                 Fill(buy);
             }
-            // The coin menus' purchase buttons, one per coin pack of the store, named after its SKU.
-            foreach (string coinsMenu in new[] { "MoreCoins", "MoreCoinsOffer" })
-                foreach (string sku in new[] { "coins_small", "coins_large" })
-                {
-                    Component button = Child(menus[coinsMenu].transform, sku).AddComponent<UIPurchaseCreditsButton>();
-                    Set(button, "sku", sku);
-                    Fill(button);
-                }
+            AddCoinPacks(menus["MoreCoins"], menus["MoreCoinsOffer"]);
             // The options menu's restore-purchases button (a button: its collider).
             GameObject restore = Child(menus["OptionsMenu"].transform, "restoreButton");
             restore.AddComponent<BoxCollider>();
@@ -188,6 +219,35 @@ namespace Host
             }
         }
 
+        /// <summary>The coin menus' purchase buttons, one per coin pack of the store, named after its SKU (on the offer
+        /// screen with the offer's old price and countdown), and their earn-coins buttons, which play a rewarded video.</summary>
+        internal static void AddCoinPacks(Menu moreCoins, Menu moreCoinsOffer)
+        {
+            foreach (Menu coinsMenu in new[] { moreCoins, moreCoinsOffer })
+            {
+                bool offer = coinsMenu == moreCoinsOffer;
+                if (coinsMenu == null) continue;
+                if (offer) Set(coinsMenu, "isOfferScreen", true);
+                foreach (string sku in new[] { "coins_small", "coins_large" })
+                {
+                    GameObject go = Child(coinsMenu.transform, sku);
+                    go.AddComponent<BoxCollider>();
+                    Component button = offer ? go.AddComponent<UIPurchaseCreditsButtonOffer>() : go.AddComponent<UIPurchaseCreditsButton>();
+                    Set(button, "sku", sku);
+                    if (offer) Set(button, "inSaleList", true);
+                    Blanks.Fill(button, GameParts.Verified);
+                }
+                foreach (string earn in new[] { "buttonNormal", "buttonWide" })
+                {
+                    Transform button = coinsMenu.transform.Find(earn);
+                    if (button == null) Set(coinsMenu, earn, (button = Child(coinsMenu.transform, earn).transform).gameObject);
+                    if (button.GetComponent<Collider>() == null) button.gameObject.AddComponent<BoxCollider>();
+                    Component video = Blanks.Fill(button.gameObject.AddComponent(GameType("CYVATRA.UI.RewardedVideoChecker")), GameParts.Verified);
+                    Set(video, "location", coinsMenu.name);
+                }
+            }
+        }
+
         /// <summary>The daily quests dialog's items (the show's scene has the dialog too), one per quest chain of the data
         /// (three), in chain order.</summary>
         internal static void AddDailyQuestItems(GameObject uiRoot)
@@ -196,7 +256,18 @@ namespace Host
             Component quests = uiRoot.GetComponentInChildren(GameAssembly.GetType("CYVATRA.UI.Dialogues.UIDailyQuestsDialog") ?? typeof(Transform), true);
             if (questItem == null || quests == null) return;
             Array items = Array.CreateInstance(questItem.BaseType, 3);
-            for (int i = 0; i < items.Length; i++) items.SetValue(Fill(Child(quests.transform, "Quest" + (i + 1)).AddComponent(questItem)), i);
+            for (int i = 0; i < items.Length; i++)
+            {
+                Component item = Child(quests.transform, "Quest" + (i + 1)).AddComponent(questItem);
+                // The countdown to the next quest and its video button sit inside the countdown's container.
+                GameObject container = Child(item.transform, "questCountdownObjectContainer");
+                Set(item, "questCountdownObjectContainer", container);
+                Set(item, "countdownLabel", Child(container.transform, "countdownLabel").AddComponent<UILabel>());
+                GameObject video = Child(container.transform, "watchVideoButton");
+                video.AddComponent<BoxCollider>();
+                Set(item, "watchVideoButton", video);
+                items.SetValue(Fill(item), i);
+            }
             Set(quests, "items", items);
         }
 

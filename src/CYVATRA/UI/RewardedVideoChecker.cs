@@ -122,7 +122,7 @@ namespace CYVATRA.UI
                     AdsManager.ShowRewardedVideo(callback, eventParams: data, adLoc: AdLocation.General);
                    if (!string.IsNullOrEmpty(trackEvent))
                    {
-                       MonoBehaviourSingleton<DaltavikCYVATRA>.Instance.TrackRewardButtonClick(trackEvent);
+                       DaltavikCYVATRA.Instance.TrackRewardButtonClick(trackEvent);
                    }
                }, null);
             }
