@@ -27,6 +27,8 @@ namespace Host
             { "LevelComplete", "CYVATRA.UI.Menu.UILevelCompleteMenu" },
             { "SkipLevel", "CYVATRA.UI.Menu.UIMDSMenu" },
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
+            { "Shop", "CYVATRA.UI.Shop.ShopMenu" },
+            { "ShopBuy", "UIShopBuyMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
             { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
         };
@@ -47,7 +49,6 @@ namespace Host
         {
             "CYVATRA.Show.ShowData", "CYVATRA.Show.Audience", "CYVATRA.Show.WetAudience",
             "CYVATRA.Show.ShowBackgroundTrainer", "CYVATRA.Show.Tricks.BonusFishSpawn", "CYVATRA.Tutorial.SwipeManager", "FreeShow",
-            "CYVATRA.PowerUp.PowerUpManager",
         };
 
         /// <summary>The player's dolphin: the body, the agent and its parts.</summary>
@@ -154,7 +155,9 @@ namespace Host
                 Type type = GameType(Menus[i, 1]);
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
-                Fill(menu.AddComponent(type));
+                // The shop's menus as in the main menu's scene (its blanks and parts).
+                if (Menus[i, 0].StartsWith("Shop")) Blanks.Fill(menu.AddComponent(type), GameParts.Verified);
+                else Fill(menu.AddComponent(type));
                 // The start popup the show's UI intro finds under the menu manager.
                 if (Menus[i, 0] == "PreShow") Add(Child(menu.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
@@ -176,6 +179,8 @@ namespace Host
                     Set(menu.GetComponent(type), "removeAdsSKU", "remove_ads"); // the remove-ads button's store item, as the scene file sets it
                 }
             }
+            MainMenuScene.AddShopParts(manager.transform.Find("Shop").GetComponent<Menu>(), manager.transform.Find("ShopBuy").GetComponent<Menu>());
+            MainMenuScene.AddCoinPacks(manager.transform.Find("MoreCoins").GetComponent<Menu>(), null);
             // No start menu: the show's actions open the menus.
             MenuManager menuManager = manager.AddComponent<MenuManager>();
             // The values a show's StartTutorial action gives to the tutorial's parameters.
@@ -184,9 +189,12 @@ namespace Host
             Set(menuManager, "modalDialogs", dialogs.ToArray());
             manager.AddComponent<MenuHistory>(); // the menus' back buttons (pause menu's continue) go back through it
 
-            // The achievements manager, a prefab in Resources as in the main menu's scene.
-            GameObject achievements = Resources.Load<GameObject>("Social/AchievementsManager");
-            if (achievements != null) UnityEngine.Object.Instantiate(achievements).name = achievements.name;
+            // The achievements manager and the power-ups (under their manager), prefabs in Resources as in the main menu's scene.
+            foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager" })
+            {
+                GameObject prefab = Resources.Load<GameObject>(prefabPath);
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab, prefabPath.StartsWith("PowerUps") ? show.transform : null).name = prefab.name;
+            }
 
         }
 

@@ -172,27 +172,7 @@ namespace Host
                 GameObject prefab = Resources.Load<GameObject>(grid[1]);
                 if (prefab != null) UnityEngine.Object.Instantiate(prefab, menus[grid[0]].transform).name = "Grid";
             }
-            // The shop's outfit grid (its buy menu buys through it), from its prefab, and the buy menu's button.
-            GameObject shopGrid = Resources.Load<GameObject>("UI/ShopGrid");
-            Transform outfits = menus["Shop"].transform.Find("outfitsGrid");
-            if (shopGrid != null && outfits != null) UnityEngine.Object.Instantiate(shopGrid, outfits).name = "Grid";
-            // The shop's dolphin preview: a chosen costume flies to it (a trail) and is then worn.
-            Type preview = GameAssembly.GetType("ShopPreview");
-            if (preview != null)
-            {
-                GameObject dolphin = Child(menus["Shop"].transform, "ShopPreview");
-                dolphin.AddComponent<CapsuleCollider>();
-                dolphin.AddComponent(GameAssembly.GetType("DolphinCostumes"));
-                Set(dolphin.AddComponent(preview), "Trail", Child(dolphin.transform, "Trail"));
-            }
-            Type shopBuy = GameAssembly.GetType("ShopBuy");
-            Transform buyButton = menus["ShopBuy"].transform.Find("buyButton");
-            if (shopBuy != null && buyButton != null)
-            {
-                Component buy = buyButton.gameObject.AddComponent(shopBuy);
-                Set(buy, "buyButton", buyButton.gameObject);
-                Fill(buy);
-            }
+            AddShopParts(menus["Shop"], menus["ShopBuy"]);
             AddCoinPacks(menus["MoreCoins"], menus["MoreCoinsOffer"]);
             // The options menu's restore-purchases button (a button: its collider).
             GameObject restore = Child(menus["OptionsMenu"].transform, "restoreButton");
@@ -212,10 +192,36 @@ namespace Host
             }
 
             // Scene objects saved as prefabs in Resources (their data is set up there).
-            foreach (string prefabPath in new[] { "Social/AchievementsManager" })
+            foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager" })
             {
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
                 if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+            }
+        }
+
+        /// <summary>The shop's parts: the outfit grid (its buy menu buys through it) from its prefab, the dolphin preview,
+        /// and the buy menu's button.</summary>
+        internal static void AddShopParts(Menu shop, Menu shopBuy)
+        {
+            GameObject shopGrid = Resources.Load<GameObject>("UI/ShopGrid");
+            Transform outfits = shop.transform.Find("outfitsGrid");
+            if (shopGrid != null && outfits != null) UnityEngine.Object.Instantiate(shopGrid, outfits).name = "Grid";
+            // The shop's dolphin preview: a chosen costume flies to it (a trail) and is then worn.
+            Type preview = GameAssembly.GetType("ShopPreview");
+            if (preview != null)
+            {
+                GameObject dolphin = Child(shop.transform, "ShopPreview");
+                dolphin.AddComponent<CapsuleCollider>();
+                dolphin.AddComponent(GameAssembly.GetType("DolphinCostumes"));
+                Set(dolphin.AddComponent(preview), "Trail", Child(dolphin.transform, "Trail"));
+            }
+            Type buyType = GameAssembly.GetType("ShopBuy");
+            Transform buyButton = shopBuy.transform.Find("buyButton");
+            if (buyType != null && buyButton != null)
+            {
+                Component buy = buyButton.gameObject.AddComponent(buyType);
+                Set(buy, "buyButton", buyButton.gameObject);
+                Fill(buy);
             }
         }
 
