@@ -199,13 +199,17 @@ namespace Host
             }
         }
 
-        /// <summary>The shop's parts: the outfit grid (its buy menu buys through it) from its prefab, the dolphin preview,
-        /// and the buy menu's button.</summary>
+        /// <summary>The shop's parts: the outfit grid (its buy menu buys through it) and the powers grid from their
+        /// prefabs, the dolphin preview with its change effect, and the buy menu's button.</summary>
         internal static void AddShopParts(Menu shop, Menu shopBuy)
         {
             GameObject shopGrid = Resources.Load<GameObject>("UI/ShopGrid");
             Transform outfits = shop.transform.Find("outfitsGrid");
             if (shopGrid != null && outfits != null) UnityEngine.Object.Instantiate(shopGrid, outfits).name = "Grid";
+            // The Powers category's grid, one cell per power-up of the PowerUpManager.
+            GameObject powersGrid = Resources.Load<GameObject>("UI/ShopPowersGrid");
+            Transform powers = shop.transform.Find("powersGrid");
+            if (powersGrid != null && powers != null) UnityEngine.Object.Instantiate(powersGrid, powers).name = "Grid";
             // The shop's dolphin preview: a chosen costume flies to it (a trail) and is then worn.
             Type preview = GameAssembly.GetType("ShopPreview");
             if (preview != null)
@@ -213,7 +217,12 @@ namespace Host
                 GameObject dolphin = Child(shop.transform, "ShopPreview");
                 dolphin.AddComponent<CapsuleCollider>();
                 dolphin.AddComponent(GameAssembly.GetType("DolphinCostumes"));
-                Set(dolphin.AddComponent(preview), "Trail", Child(dolphin.transform, "Trail"));
+                Component previewPart = dolphin.AddComponent(preview);
+                Set(previewPart, "Trail", Child(dolphin.transform, "Trail"));
+                Set(previewPart, "Effect", Resources.Load<GameObject>("UI/CostumeChangeEffect"));
+                // The effect is placed through the UI's camera (NGUI's UICamera under the UI root).
+                Transform uiRoot = shop.transform.root;
+                if (uiRoot.Find("Camera") == null) Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>().cachedCamera.orthographic = true;
             }
             Type buyType = GameAssembly.GetType("ShopBuy");
             Transform buyButton = shopBuy.transform.Find("buyButton");

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Linq;
 using CYVATRA.PowerUp;
 using CYVATRA.Legacy;
+using elbeRo.Pooling;
+using elbeRo.Singleton;
 
 [AddComponentMenu("CYVATRA/UI/Shop Powers Grid")]
 public class ShopPowersGrid : UIGridExtended 
@@ -81,7 +83,7 @@ public class ShopPowersGrid : UIGridExtended
 		BroadcastMessage("OnBought", powerUp, SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public ShopPowerItem GetItem(PowerUp id) {
+	public ShopPowerItem GetItem(PowerUpType id) {
 		foreach (var item in GetComponentsInChildren<ShopPowerItem>()) {
 			// Cells whose PowerUp is unset are skipped; returns null when no cell matches, and Buy
 			// does not check for that.
