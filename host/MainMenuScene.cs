@@ -62,7 +62,7 @@ namespace Host
         {
             "CYVATRA.DebugConsole.DeveloperConsole", "CYVATRA.Social.AchievementChecker",
             "CYVATRA.Platform.PushNotifications.PushNotificationManager", "CYVATRA.RewardManager",
-            "PackItemManager", "LimitedItemManager", "QualityDetectionCYVATRA",
+            "LimitedItemManager", "QualityDetectionCYVATRA",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
@@ -192,7 +192,7 @@ namespace Host
             }
 
             // Scene objects saved as prefabs in Resources (their data is set up there).
-            foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager" })
+            foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager", "Shop/PackItemManager" })
             {
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
                 if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
