@@ -16,6 +16,7 @@ namespace Host
                 case "MultiplayerShow": MultiplayerScene.BuildShow(); break;
                 default: Debug.LogWarning("[Host] no builder for scene " + scene); break;
             }
+            TextIds.Apply();
         }
 
         /// <summary>The boot scene. Filled by the issue "The start: boot to the main menu, and typed commands".</summary>
