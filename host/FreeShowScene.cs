@@ -29,6 +29,7 @@ namespace Host
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
             { "Shop", "CYVATRA.UI.Shop.ShopMenu" },
             { "ShopBuy", "UIShopBuyMenu" },
+            { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
             { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
         };
