@@ -119,6 +119,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShopListsThePowerUpsUnderPowersAndThePackAmongTheOutfits()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+
+                CYVATRA.UI.Shop.AbstractShopMenu.ActivateMenuWithCategory(CYVATRA.UI.Shop.ShopCategoryType.Powers);
+                EngineLoop.Run(30, FrameTime);
+
+                Menu shop = MenuManager.Instance.CurrentMenu;
+                Assert.Equal("Shop", shop.name);
+                Assert.Equal(new[] { "Double Jump", "Parachute" },
+                    shop.GetComponentsInChildren<ShopPowerItem>().Select(i => i.transform.Find("Name").GetComponent<UILabel>().text));
+                EngineInput.Click(shop.transform.Find("outfitsButton").gameObject);
+                EngineLoop.Run(10, FrameTime);
+                UIShopPackItem pack = shop.GetComponentInChildren<UIShopPackItem>();
+                Assert.Equal("Pirate & Astronaut Pack", pack.transform.Find("Name").GetComponent<UILabel>().text);
+            });
+        }
+
+        [Fact]
         public void PlayerprefsDeleteRemovesOnlyTheNamedKey()
         {
             WithNewDataFolder(() =>
