@@ -44,7 +44,8 @@ namespace Game.Tests
             {
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
                 UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-                EngineLoop.Run(3, 1f / 30f);
+                // A second start of the scene opens the main menu at once: its store connection is answered too.
+                EngineLoop.Run(30, 1f / 30f);
 
                 CYVATRA.Game.Dolphin.ConfigGlobals.SetInt(CYVATRA.Events.ControlGlobals.Quality, 0);
                 Assert.Equal(0, QualitySettings.GetQualityLevel());

@@ -125,7 +125,8 @@ namespace Game.Tests
                 LevelManager.CancelLevel();
                 Assert.Equal(1, cancelled);
                 RunUntil(() => stopped == 1, "the stopped show");
-                EngineLoop.Step(FrameTime);
+                // A second: the main menu it goes back to gets its store connection answered before the next test.
+                EngineLoop.Run(30, FrameTime);
 
                 Assert.Null(ShowRuntimeManager.CurrentShowRuntime);
                 Assert.Null(LevelManager.CurrentLevelController);
