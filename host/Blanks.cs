@@ -48,7 +48,8 @@ namespace Host
         }
 
         /// <summary>Gives the component's empty serialized fields what a saved scene gives them: empty strings,
-        /// arrays and lists, new plain serializable objects, and blank child objects named after the field for
+        /// arrays and lists, new plain serializable objects, the parts of the game's serializable structs (in a
+        /// child named after the field), and blank child objects named after the field for
         /// GameObject, Transform and widget (NGUI, UGUI and other engine component) references, and the game's
         /// own components as <paramref name="parts"/> says.</summary>
         internal static Component Fill(Component component, GameParts parts)
@@ -64,11 +65,25 @@ namespace Host
                 foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))) continue;
+                    if (depth < 3 && IsPartsStruct(field.FieldType))
+                    {
+                        // A serializable struct of the game's holding parts: its parts go into a child named after the field.
+                        object boxed = field.GetValue(target);
+                        FillFields(boxed, Child(owner, field.Name).transform, depth + 1, parts);
+                        field.SetValue(target, boxed);
+                        continue;
+                    }
                     if (field.GetValue(target) != null) continue;
                     object value = Blank(field.FieldType, field.Name, owner, depth, field.IsDefined(typeof(elbeRo.AssetVerifier.Attributes.VerifyNotNullAttribute), true), parts);
                     if (value != null) field.SetValue(target, value);
                 }
             }
+        }
+
+        private static bool IsPartsStruct(Type type)
+        {
+            return type.IsValueType && !type.IsEnum && type.IsSerializable && type.Assembly == GameAssembly
+                && Array.Exists(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType));
         }
 
         private static object Blank(Type type, string name, Transform owner, int depth, bool verifiedNotNull, GameParts parts)

@@ -8,6 +8,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using CYVATRA.Multiplayer;
+using CYVATRA.Multiplayer.UI;
+using elbeRo.Legacy.NGUIExtensions.UI.Transition;
 using elbeRo.UI.Window;
 using UnityEngine;
 using static Host.Blanks;
@@ -45,6 +48,25 @@ namespace Host
             Component leaderboard = menu.GetComponent(type);
             Set(leaderboard, "grid", parts.transform.Find("ScrollView/Grid").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardListing")));
             Set(leaderboard, "prizeDisplay", parts.transform.Find("PrizeDisplay").GetComponent(GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardPrizeDisplay")));
+            // The league buttons under their container, each with its selected and unselected art.
+            Transform container = menu.Find("leagueButtonContainer");
+            List<LeagueButton> buttons = new List<LeagueButton>();
+            foreach (LeagueType league in new[] { LeagueType.Bronze, LeagueType.Silver, LeagueType.Gold })
+            {
+                GameObject button = Child(container, league + "Button");
+                button.AddComponent<BoxCollider>();
+                buttons.Add(new LeagueButton
+                {
+                    league = league, button = button,
+                    activeSprite = Child(button.transform, "activeSprite").AddComponent<UISprite>(),
+                    inactiveSprite = Child(button.transform, "inactiveSprite").AddComponent<UISprite>(),
+                });
+            }
+            Set(leaderboard, "leagueButtons", buttons);
+            // The locked panel holds the locked and the loading states, the locked one its rating and icon.
+            Transform locked = menu.Find("lockedPanel");
+            foreach (string state in new[] { "lockedContainer", "loadingContainer", "loadingFailedContainer" }) menu.Find(state).SetParent(locked, false);
+            foreach (string part in new[] { "lockedRatingLabel", "lockedLeagueIcon" }) menu.Find(part).SetParent(locked.Find("lockedContainer"), false);
             // The info dialog's own prize display (the league's prizes and previous winners).
             Type infoType = GameAssembly.GetType("CYVATRA.Multiplayer.UI.LeaderboardInfoDialog");
             Transform info = infoType == null ? null : manager.transform.parent.Find(infoType.Name);
@@ -87,6 +109,8 @@ namespace Host
                 {
                     Set(component, "proceedButtons", new[] { Child(menu.transform, "proceedButton") });
                     Set(component, "retryButtons", new[] { Child(menu.transform, "retryButton") });
+                    // It slides in: its code fills the scores before the transition's end starts their count-up.
+                    menu.AddComponent<PositionTransition>();
                 }
             }
             FieldInfo dialogsField = typeof(MenuManager).GetField("modalDialogs", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

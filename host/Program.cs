@@ -18,8 +18,9 @@ namespace Host
             if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "data"));
             SceneManager.SceneBuilder = Scenes.Build;
-            // the multiplayer server's stand-in, where the game's settings point (127.0.0.1)
-            try { Server.MultiplayerServer.Start(new Uri(elbeRo.Platform.RuntimePlayerSettings.Get("leaderboardServer", "http://127.0.0.1:8080/")).Port); }
+            // the multiplayer server's stand-in, where the game's settings point (127.0.0.1), keeping its players in the data folder
+            try { Server.MultiplayerServer.Start(new Uri(elbeRo.Platform.RuntimePlayerSettings.Get("leaderboardServer", "http://127.0.0.1:8080/")).Port,
+                Path.Combine(Application.persistentDataPath, "MultiplayerServer.json")); }
             catch (Exception e) { Console.WriteLine("[Host] multiplayer server stand-in not started: " + e.Message); }
             MainMenuScene.InitializeGame();
             SceneManager.LoadScene("MainMenu");

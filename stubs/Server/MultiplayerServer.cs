@@ -1,6 +1,8 @@
 // Stand-in for the game's multiplayer server (the REST service behind "leaderboardServer"): players,
 // login sessions, the day identifier and daily level, opponents, ghosts, league leaderboards, ratings
-// and rewards, kept in memory. Answers the endpoints the game's requests call, in their JSON shapes.
+// and rewards, kept in memory and, when started with a data file, saved there and loaded at the next
+// start. When the day changes it keeps each league's top three and every player's rank of the day
+// before. Answers the endpoints the game's requests call, in their JSON shapes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,11 +37,39 @@ namespace Server
             public int CostumeId;
             public string GhostData;
             public string RewardCollectedDay;
+            /// <summary>The rank of the day before (from 0, as the entries give it); null when unranked then.</summary>
+            public int? PreviousRank;
         }
+
+        private class Winner
+        {
+            public int PlayerId { get; set; }
+            public string Name { get; set; }
+            public int League { get; set; }
+            public int Rank { get; set; }
+        }
+
+        /// <summary>What the data file holds.</summary>
+        private class State
+        {
+            public string Day { get; set; }
+            public List<Player> Players { get; set; }
+            public Dictionary<int, List<Winner>> Winners { get; set; }
+        }
+
+        /// <summary>The requests after which the data file is saved.</summary>
+        private static readonly HashSet<string> Changes = new HashSet<string>
+        {
+            "/api/Player/CreatePlayer", "/api/Leaderboard/UploadPlacementMatchResults", "/api/Leaderboard/UploadMatchResult", "/api/Rewards/CollectReward",
+        };
+        private static readonly JsonSerializerOptions FileOptions = new JsonSerializerOptions { IncludeFields = true };
 
         private readonly object gate = new object();
         private readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
         private readonly Dictionary<string, int> sessions = new Dictionary<string, int>();
+        private Dictionary<int, List<Winner>> winners = new Dictionary<int, List<Winner>>();
+        private string day;
+        private string dataFile;
         private readonly HttpListener listener = new HttpListener();
         private readonly Random random = new Random();
         private Thread thread;
@@ -58,10 +88,12 @@ namespace Server
         /// <summary>How many requests reached each path (e.g. "/api/Leaderboard/GetLeaderboard").</summary>
         public Dictionary<string, int> Calls { get; } = new Dictionary<string, int>();
 
-        /// <summary>Starts listening on 127.0.0.1; port 0 takes a free port.</summary>
-        public static MultiplayerServer Start(int port = 0)
+        /// <summary>Starts listening on 127.0.0.1; port 0 takes a free port. With a data file, the players
+        /// saved there are loaded, and what changes is saved there.</summary>
+        public static MultiplayerServer Start(int port = 0, string dataFile = null)
         {
-            var server = new MultiplayerServer();
+            var server = new MultiplayerServer { dataFile = dataFile };
+            if (dataFile != null && File.Exists(dataFile)) server.Load();
             server.Port = port != 0 ? port : FreePort();
             server.listener.Prefixes.Add(server.Url + "/");
             server.listener.Start();
@@ -83,6 +115,39 @@ namespace Server
         {
             if (listener.IsListening) listener.Stop();
             listener.Close();
+        }
+
+        private void Load()
+        {
+            State state = JsonSerializer.Deserialize<State>(File.ReadAllText(dataFile), FileOptions);
+            day = state.Day;
+            foreach (Player player in state.Players ?? new List<Player>()) players[player.Id] = player;
+            winners = state.Winners ?? winners;
+            nextId = players.Count == 0 ? 1 : players.Keys.Max() + 1;
+        }
+
+        private void Save()
+        {
+            if (dataFile == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dataFile)));
+            File.WriteAllText(dataFile, JsonSerializer.Serialize(new State { Day = day, Players = players.Values.ToList(), Winners = winners }, FileOptions));
+        }
+
+        /// <summary>
+        /// On the first request of a new day the leagues of the day before end: each keeps its top three
+        /// as the previous winners, and each player the rank they had.
+        /// </summary>
+        private void StartDay()
+        {
+            if (day == DayIdentifier) return;
+            if (day != null)
+            {
+                foreach (Player player in players.Values) player.PreviousRank = player.League == None ? (int?)null : Rank(player);
+                winners = new[] { Bronze, Silver, Gold }.ToDictionary(league => league, league => Ranked(league).Take(3)
+                    .Select((p, i) => new Winner { PlayerId = p.Id, Name = p.Name, League = league, Rank = i + 1 }).ToList());
+            }
+            day = DayIdentifier;
+            Save();
         }
 
         public int CallCount(string path)
@@ -115,7 +180,9 @@ namespace Server
                 {
                     int n;
                     Calls[path] = Calls.TryGetValue(path, out n) ? n + 1 : 1;
+                    StartDay();
                     answer = Answer(path, body, context.Request.Headers[LoginTokenHeader], out status);
+                    if (status == 200 && Changes.Contains(path)) Save();
                 }
             }
             catch (Exception e)
@@ -221,12 +288,17 @@ namespace Server
                     return new { Entry = Entry(player) };
                 }
                 case "/api/Leaderboard/GetPreviousWinners":
-                    // The stand-in keeps no past days: no winners yet.
-                    return new { League = Int(body, "LeagueId"), Winners = new object[0] };
+                {
+                    // The top three of the league's day before (none before the first day change).
+                    List<Winner> top;
+                    int league = Int(body, "LeagueId");
+                    return new { League = league, Winners = winners.TryGetValue(league, out top) ? top : new List<Winner>() };
+                }
                 case "/api/Leaderboard/UploadPlacementMatchResults":
                 {
-                    // The placement score sets the first rating (1000 + score / 100), which gives the league.
-                    me.Rating = 1000 + Math.Max(0, Int(body, "Score")) / 100;
+                    // The placement score sets the first rating (1000 + score / 20), which gives the league:
+                    // 8000 points make 1400 (Silver), 16000 make 1800 (Gold).
+                    me.Rating = 1000 + Math.Max(0, Int(body, "Score")) / 20;
                     me.League = LeagueOf(me.Rating);
                     return new { League = me.League };
                 }
@@ -242,7 +314,7 @@ namespace Server
                     // Once a day, the reward of the player's rank in their league.
                     if (me.League == None || me.RewardCollectedDay == DayIdentifier) { status = 404; return new { Message = "No reward to collect" }; }
                     me.RewardCollectedDay = DayIdentifier;
-                    int rank = Rank(me);
+                    int rank = Rank(me) + 1;
                     var reward = Rewards(me.League).First(r => rank >= r.MinRank && (r.MaxRank == null || rank <= r.MaxRank));
                     return new { PlayerRank = rank, Reward = reward };
                 }
@@ -286,17 +358,17 @@ namespace Server
             public int? CostumeRewardId { get; set; }
         }
 
-        /// <summary>Coins by rank (0 is first), the higher leagues paying more.</summary>
+        /// <summary>Coins by rank (1 is first), the higher leagues paying more.</summary>
         private static List<Reward> Rewards(int league)
         {
             int factor = Math.Max(1, league + 1);
             return new List<Reward>
             {
-                new Reward { League = league, MinRank = 0, MaxRank = 0, CoinReward = 500 * factor },
-                new Reward { League = league, MinRank = 1, MaxRank = 1, CoinReward = 300 * factor },
-                new Reward { League = league, MinRank = 2, MaxRank = 2, CoinReward = 200 * factor },
-                new Reward { League = league, MinRank = 3, MaxRank = 9, CoinReward = 100 * factor },
-                new Reward { League = league, MinRank = 10, MaxRank = null, CoinReward = 50 * factor },
+                new Reward { League = league, MinRank = 1, MaxRank = 1, CoinReward = 500 * factor },
+                new Reward { League = league, MinRank = 2, MaxRank = 2, CoinReward = 300 * factor },
+                new Reward { League = league, MinRank = 3, MaxRank = 3, CoinReward = 200 * factor },
+                new Reward { League = league, MinRank = 4, MaxRank = 10, CoinReward = 100 * factor },
+                new Reward { League = league, MinRank = 11, MaxRank = null, CoinReward = 50 * factor },
             };
         }
 
@@ -310,6 +382,7 @@ namespace Server
             return players.Values.Where(p => p.League == league).OrderByDescending(p => p.Rating).ThenBy(p => p.Id).ToList();
         }
 
+        /// <summary>The place in the league from 0, as the entries give it (the game shows it plus one).</summary>
         private int Rank(Player player)
         {
             return Ranked(player.League).FindIndex(p => p.Id == player.Id);
@@ -318,7 +391,7 @@ namespace Server
         private object Entry(Player p)
         {
             int rank = Rank(p);
-            return new { PlayerId = p.Id, Rank = rank, PreviousRank = rank, League = p.League, Username = p.Name, CostumeId = p.CostumeId, MatchCount = p.MatchCount, Rating = p.Rating };
+            return new { PlayerId = p.Id, Rank = rank, PreviousRank = p.PreviousRank ?? rank, League = p.League, Username = p.Name, CostumeId = p.CostumeId, MatchCount = p.MatchCount, Rating = p.Rating };
         }
 
         private static object Model(Player p)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using CYVATRA;
@@ -34,8 +35,8 @@ namespace Game.Tests
         private static readonly MultiplayerServer server = MultiplayerServer.Start();
 
         // Runs the test as a new device (empty player prefs) with the build's server setting
-        // pointing at the stand-in.
-        private static void AsNewDevice(Action test)
+        // pointing at the stand-in (or at the server of that url).
+        private static void AsNewDevice(Action test, string url = null)
         {
             EngineLoop.Reset();
             string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
@@ -44,7 +45,7 @@ namespace Game.Tests
             PlayerPrefs.Reload();
             var settings = Resources.Load<RuntimePlayerSettings>("RuntimePlayerSettings");
             typeof(RuntimePlayerSettings).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings,
-                new List<RuntimePlayerSettings.Entry> { new RuntimePlayerSettings.Entry { key = "leaderboardServer", value = server.Url } });
+                new List<RuntimePlayerSettings.Entry> { new RuntimePlayerSettings.Entry { key = "leaderboardServer", value = url ?? server.Url } });
             server.RequiredVersion = null;
             // As at a new start: the settings asset is read again (the reset destroyed the last one), the
             // in-memory cache is empty and nobody is logged in.
@@ -144,9 +145,9 @@ namespace Game.Tests
         {
             AsNewDevice(() =>
             {
-                // A player who placed into Silver on an earlier start.
+                // A player who placed into Silver on an earlier start (the console's "Placement Silver").
                 Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(25000));
+                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(8000));
                 int id = MultiplayerManager.PlayerId;
                 MultiplayerManager.ChangePlayerId(id);
                 StartProgram();
@@ -161,7 +162,14 @@ namespace Game.Tests
                 StepUntil(() => grid.GetComponentsInChildren<LeaderboardEntryItem>().Length == entries);
                 LeaderboardEntryItem own = Array.Find(grid.GetComponentsInChildren<LeaderboardEntryItem>(), row => row.Entry.PlayerId == id);
                 Assert.Equal(LocalPlayer.CurrentPlayerData.PlayerName, own.transform.Find("Username").GetComponent<UILabel>().text);
-                Assert.Equal("1250", own.transform.Find("Rating").GetComponent<UILabel>().text);
+                Assert.Equal("1400", own.transform.Find("Rating").GetComponent<UILabel>().text);
+
+                // The prizes by rank from 1; another league's button shows that league locked, with the rating it needs.
+                Transform menu = MenuManager.Instance.CurrentMenu.transform;
+                StepUntil(() => menu.Find("Parts/PrizeDisplay/Prize1/Bracket").GetComponent<UILabel>().text == "1 - 1");
+                EngineInput.Click(menu.Find("leagueButtonContainer/GoldButton").gameObject);
+                Assert.True(menu.Find("lockedPanel/lockedContainer").gameObject.activeInHierarchy);
+                Assert.Equal("1599 +", menu.Find("lockedPanel/lockedContainer/lockedRatingLabel").GetComponent<UILabel>().text);
             });
         }
 
@@ -209,11 +217,11 @@ namespace Game.Tests
                 ShowRuntime show = ShowRuntimeManager.CurrentShowRuntime;
                 Assert.Equal("Coach", GhostManager.CurrentGhostData.Username);
                 PlayShowUntil(() => show.State != null && show.State.UniqueName == "Trickset");
-                ScoreManager.AddScore(new ScoreBonus { Points = 30000 }, LocalPlayer.CurrentPlayerData);
+                ScoreManager.AddScore(new ScoreBonus { Points = 8000 }, LocalPlayer.CurrentPlayerData);
                 PlayShowUntil(() => MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentMenu.name == "MultiplayerComplete");
-                Assert.Equal(30000, MultiplayerManager.PlacementMatchResult);
+                Assert.Equal(8000, MultiplayerManager.PlacementMatchResult);
 
-                // Back in the leaderboard the result is uploaded and the league assigned: 1000 + 30000 / 100 is Silver.
+                // Back in the leaderboard the result is uploaded and the league assigned: 1000 + 8000 / 20 is Silver.
                 EngineInput.Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton").gameObject);
                 Transform quests = CYVATRA.UI.Dialogues.UIDailyQuestsDialog.Instance.transform;
                 PlayShowUntil(() => quests.gameObject.activeInHierarchy);
@@ -277,6 +285,10 @@ namespace Game.Tests
                 Assert.Equal(rivalId, MultiplayerManager.OpponentEntry.PlayerId);
                 Assert.IsType<MultiplayerLevelController>(LevelManager.CurrentLevelController);
                 PlayShowUntil(() => SceneManager.GetActiveScene().name == "MultiplayerShow" && !SceneUtility.IsCurrentlyLoading);
+                // The intro dialog introduces the opponent.
+                Transform intro = MultiplayerIntroDialog.Instance.transform;
+                PlayShowUntil(() => intro.gameObject.activeInHierarchy);
+                Assert.Contains("Rival", new[] { "leftPlayer", "rightPlayer" }.Select(side => intro.Find(side + "/playerNameLabel").GetComponent<UILabel>().text));
             });
         }
 
@@ -326,7 +338,7 @@ namespace Game.Tests
             AsNewDevice(() =>
             {
                 Login();
-                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(25000));
+                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(8000));
                 StartProgram();
                 StepUntil(() => MultiplayerManager.CurrentDailyLevel != null);
                 int uploads = server.CallCount("/api/Leaderboard/UploadMatchResult");
@@ -345,11 +357,43 @@ namespace Game.Tests
                 Assert.Equal(MatchResult.Win, result.UserResult.Result);
                 // Silver pays 50 coins for a win and 200 as the bonus against rank 0.
                 Assert.Equal(coins + 50 + 200, LocalPlayer.GetCredits(MoneyType.Coin));
+                // The scores count up once the menu is in.
+                Transform menu = MenuManager.Instance.CurrentMenu.transform;
+                PlayShowUntil(() => Array.Exists(menu.GetComponentsInChildren<UILabel>(), label => label.name == "scoreLabel" && label.text == "500"));
 
                 // The result goes to the server: a win against an equal rating gives half of K.
                 StepUntil(() => server.CallCount("/api/Leaderboard/UploadMatchResult") == uploads + 1 && MultiplayerManager.LastRatingChange != 0);
                 Assert.Equal(16, MultiplayerManager.LastRatingChange);
             });
+        }
+
+        [Fact]
+        public void TheServerKeepsItsPlayersInItsFileAndANewDayKeepsTheWinnersAndRanksOfTheDayBefore()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mp-server-" + Guid.NewGuid().ToString("N") + ".json");
+            MultiplayerServer first = MultiplayerServer.Start(0, file);
+            AsNewDevice(() =>
+            {
+                // A player placed into Silver; the server stops, and starts again the next day.
+                Login();
+                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(8000));
+                int id = MultiplayerManager.PlayerId;
+                first.Dispose();
+                File.WriteAllText(file, File.ReadAllText(file).Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd")));
+                using (MultiplayerServer second = MultiplayerServer.Start(first.Port, file))
+                {
+                    Login();
+                    // A new player places above them: yesterday's winner is now second.
+                    MultiplayerManager.ChangePlayerId(-1);
+                    Login();
+                    Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(10000));
+                    var winners = Await<GetPreviousWinnersResponse>(() => MultiplayerManager.GetPreviousWinners(LeagueType.Silver));
+                    Assert.Equal(new[] { id }, winners.Response.Winners.Select(w => w.PlayerId));
+                    var entry = Await<GetLeaderboardEntryResponse>(() => MultiplayerManager.GetUserEntry(id)).Response.Entry;
+                    Assert.Equal(new[] { 1, 0 }, new[] { entry.Rank, entry.PreviousRank });
+                }
+            }, first.Url);
+            File.Delete(file);
         }
 
         [Fact]
