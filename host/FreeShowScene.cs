@@ -53,7 +53,8 @@ namespace Host
         private static readonly string[] DolphinParts =
         {
             "CYVATRA.Physics.Buoyancy", "DolphinBend", "DolphinBendController", "CYVATRA.Game.Dolphin.DolphinSpawner",
-            "CYVATRA.Game.Dolphin.DolphinInputControls", "CYVATRA.Game.Dolphin.Dolphin", "CYVATRA.PowerUps.DolphinPowerUpController",
+            "DolphinCostumes", "DolphinControls", "CYVATRA.Game.Dolphin.Dolphin", "CYVATRA.PowerUps.DolphinPowerUpController",
+            "CYVATRA.Game.Dolphin.DolphinFlipControl", "CYVATRA.Show.Tricks.TrickObserver",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
@@ -106,13 +107,21 @@ namespace Host
                     Set(c, "force", new[] { new elbeRo.General.MinMaxFloat(-8f, -4f), new elbeRo.General.MinMaxFloat(-2f, 2f), new elbeRo.General.MinMaxFloat(4f, 8f) });
                     Set(c, "torque", new[] { new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f) });
                 }
+                // The power-ups the manager finds among its children (the swipe reads the double jump, the controls the parachute).
+                if (c != null && typeName == "CYVATRA.PowerUp.PowerUpManager")
+                    foreach (CYVATRA.PowerUp.PowerUpType id in new[] { CYVATRA.PowerUp.PowerUpType.DoubleJump, CYVATRA.PowerUp.PowerUpType.Parachute })
+                        Set(Add(Child(c.transform, id.ToString()), id == CYVATRA.PowerUp.PowerUpType.DoubleJump ? "DoubleJump" : "CYVATRA.PowerUp.Parachute"), "id", id);
                 if (c != null && typeName == "CYVATRA.Show.ShowBackgroundTrainer") Set(c, "trainerInstance", Add(Child(c.transform, "Trainer"), "CYVATRA.Show.Trainer"));
             }
 
             new GameObject("Arena");
 
-            GameObject dolphin = new GameObject("Dolphin", typeof(Rigidbody), typeof(CapsuleCollider));
+            GameObject dolphin = new GameObject("Dolphin", typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource));
+            dolphin.tag = "Player";
             foreach (string typeName in DolphinParts) Add(dolphin, typeName);
+            // The swipe scheme's trail, drawn where the finger goes.
+            DolphinControls controls = dolphin.GetComponent<DolphinControls>();
+            controls.swipeControl.SwipeTrailPrefab = Resources.Load<GameObject>("Show/SwipeTrail");
             // The dolphin model's animation, with blank clips under the names the bend finds them by.
             Transform model = dolphin.transform.Find("animationTarget");
             if (model != null && model.GetComponent<Animation>() != null)
@@ -159,6 +168,8 @@ namespace Host
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
                 // score display, the level-complete screen's bar (stars, score, coins) and its proceed and retry buttons.
                 if (Menus[i, 0] == "HUD" || Menus[i, 0] == "CustomLevelHUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));
+                // The message a scored bonus pops up (its text, points and combo), from its prefab.
+                if (Menus[i, 0] == "HUD" || Menus[i, 0] == "CustomLevelHUD") Set(menu.GetComponent(type), "messagePrefab", Resources.Load<GameObject>("UI/ScoreMessage").GetComponent<CYVATRA.UI.Score.ScoreMessageCYVATRA>());
                 // Skipping a level for coins: the HUD's button opens the SkipLevel menu, whose accept button pays,
                 // pends the next level's unlock and goes back to the level selection.
                 if (Menus[i, 0] == "HUD") Add(Child(menu.transform, "skipLevelButton"), "CYVATRA.UI.UISkipLevelButton");

@@ -65,11 +65,44 @@ namespace Host
                     foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                         Print(root, 0);
                     break;
+                case "touch":
+                case "swipe":
+                    // touch <x> <y> <frames>: a finger held still; swipe <x> <y> <dx> <dy>: a finger moved over 6 frames
+                    float[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (a.Length != (verb == "touch" ? 3 : 4)) { Console.WriteLine("[Host] " + (verb == "touch" ? "touch <x> <y> <frames>" : "swipe <x> <y> <dx> <dy>") + " (screen pixels, 0 0 at the bottom left)"); return; }
+                    Vector2 from = new Vector2(a[0], a[1]);
+                    Finger(from, verb == "touch" ? from : from + new Vector2(a[2], a[3]), verb == "touch" ? Math.Max(1, (int)a[2]) : 6);
+                    break;
+                case "where":
+                    GameObject seen = FindAny(rest);
+                    if (seen == null || Camera.main == null) { Console.WriteLine("[Host] no active object at " + rest); return; }
+                    Vector3 onScreen = Camera.main.WorldToScreenPoint(seen.transform.position);
+                    Console.WriteLine("[Host] " + rest + " at " + seen.transform.position + ", on the screen at " + Mathf.RoundToInt(onScreen.x) + " " + Mathf.RoundToInt(onScreen.y));
+                    break;
                 default:
                     EngineInput.TypeLine(line);
                     EngineLoop.Run(3, FrameTime);
                     break;
             }
+        }
+
+        /// <summary>One finger (also the mouse, as a device reports it) on the screen from one point to another over
+        /// that many frames: down (Began), moved or held, up (Ended) on the last frame; then one frame without it.</summary>
+        private static void Finger(Vector2 from, Vector2 to, int frames)
+        {
+            Vector2 last = from;
+            for (int i = 0; i <= frames; i++)
+            {
+                Vector2 at = Vector2.Lerp(from, to, (float)i / frames);
+                TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : at != last ? TouchPhase.Moved : TouchPhase.Stationary;
+                Input.SetTouches(new Touch { fingerId = 0, position = at, rawPosition = at, deltaPosition = at - last, deltaTime = FrameTime, tapCount = 1, phase = phase });
+                Input.SetMousePosition(at);
+                if (i == 0 || i == frames) Input.SetKey(KeyCode.Mouse0, i == 0);
+                last = at;
+                EngineLoop.Step(FrameTime);
+            }
+            Input.SetTouches();
+            EngineLoop.Step(FrameTime);
         }
 
         /// <summary>An object by path ("Root/Child/..."), or by name anywhere when the path finds none.</summary>

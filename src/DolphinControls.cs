@@ -3,6 +3,7 @@ using elbeRo.EventSystems;
 using elbeRo.EventSystems.Events;
 using elbeRo.Singleton;
 using CYVATRA.Events;
+using CYVATRA.Game;
 using CYVATRA.Game.Dolphin;
 using CYVATRA.Physics;
 using CYVATRA.PowerUp;
@@ -10,7 +11,7 @@ using CYVATRA.Social;
 
 [AddComponentMenu("CYVATRA/Dolphin/DolphinControls")]
 [RequireComponent(typeof(Buoyancy), typeof(Rigidbody), typeof(DolphinBend))]
-public class DolphinControls : DolphinComponent
+public class DolphinControls : DolphinComponent, IPlayerControls
 {
     public delegate void InputDelegate();
     public event InputDelegate OnInput;
@@ -21,6 +22,12 @@ public class DolphinControls : DolphinComponent
 	public Vector3 startPosition { get; private set; }
 	public Quaternion startRotation { get; private set; }
 	public Quaternion lookRotation { get; set; }
+
+	// IPlayerControls: the look rotation, whether the body is turned to it, input as the opposite of paused, bounces
+	public Quaternion LookRotation { get { return lookRotation; } set { lookRotation = value; } }
+	public bool UpdateRotation { get; set; } = true;
+	public bool InputEnabled { get { return !paused; } set { paused = !value; } }
+	public void Bounce(Vector3 force) { GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange); }
 
 	public Vector3 idleLookDirection = new Vector3(1f, 0f, -1f);
     public float AirWaterVelocityModifier = 0.75f;
@@ -318,7 +325,7 @@ public class DolphinControls : DolphinComponent
         }
 
         // MoveRotation runs even on kinematic bodies so that idle turning still shows.
-        cachedRigidbody.MoveRotation(wantedRotation);
+        if (UpdateRotation) cachedRigidbody.MoveRotation(wantedRotation);
 
         AchievementChecker.CheckAndReportHugeJumpAchievement(cachedRigidbody.position.y);
     }

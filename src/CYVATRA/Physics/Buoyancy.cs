@@ -6,7 +6,8 @@ namespace CYVATRA.Physics
 {
 	/// <summary>
 	/// Water buoyancy of a rigidbody: whether it is under water, its buoyant volume, and the trail
-	/// it leaves. The water surface is the plane y = 0; no forces are simulated here.
+	/// it leaves. The water surface is the plane y = 0; the water lifts the body against gravity
+	/// by how much of it is under water (it floats mostly submerged).
 	/// </summary>
 	public class Buoyancy : CachedMonoBehaviour
 	{
@@ -42,6 +43,11 @@ namespace CYVATRA.Physics
 		{
 			float previous = submerged;
 			submerged = Depth();
+			Rigidbody body = GetComponent<Rigidbody>();
+			if (enableBuoyancy && submerged > 0f && body && !body.isKinematic && body.useGravity)
+			{
+				body.AddForce(-UnityEngine.Physics.gravity * (1.2f * submerged * volume), ForceMode.Acceleration);
+			}
 			if ((previous > 0f) != (submerged > 0f))
 			{
 				Action handler = submerged > 0f ? OnEnteredWater : OnLeftWater;

@@ -71,7 +71,7 @@ namespace UnityEngine
         /// <summary>True while the loop is inside Step.</summary>
         public static bool InFrame { get; private set; }
 
-        /// <summary>One frame: time, scene loads, Start, FixedUpdate steps, Update, coroutines, invokes, LateUpdate, OnGUI, end of frame.</summary>
+        /// <summary>One frame: time, scene loads, Start, FixedUpdate and physics steps, triggers, Update, coroutines, invokes, LateUpdate, OnGUI, end of frame.</summary>
         public static void Step(float deltaTime)
         {
             if (InFrame) throw new InvalidOperationException("EngineLoop.Step called from inside a frame");
@@ -90,6 +90,7 @@ namespace UnityEngine
                     try
                     {
                         Engine.RunMessage("FixedUpdate");
+                        PhysicsStep.Simulate((float)fixedStep);
                         Raise(AfterFixedUpdate);
                         Engine.fixedStepCount++;
                         Coroutines.ResumeFixed();
@@ -97,6 +98,7 @@ namespace UnityEngine
                     finally { Time.inFixedStep = false; }
                     Engine.RunStarts();
                 }
+                PhysicsStep.CheckTriggers();
                 Engine.RunMessage("Update");
                 Coroutines.ResumeFrame();
                 Invokes.Run();
@@ -134,6 +136,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokes.Clear();
             Resources.ClearCache();
+            PhysicsStep.Clear();
             SceneManagement.SceneManager.ResetState();
             Time.ResetClock();
             QuitRequested = false;

@@ -115,7 +115,7 @@ namespace UnityEngine
                 {
                     RequireComponent rc = (RequireComponent)attr;
                     foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                        if (req != null && req != componentType && !requiring.Contains(req) && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                        if (req != null && typeof(Component).IsAssignableFrom(req) && req != componentType && !requiring.Contains(req) && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
                 }
             }
             finally

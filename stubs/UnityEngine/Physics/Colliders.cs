@@ -1,5 +1,5 @@
 // Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and PhysicMaterial:
-// they hold their shape and settings; nothing collides (no physics is simulated).
+// they hold their shape and settings; triggers overlap by their bounds (PhysicsStep), nothing collides.
 namespace UnityEngine
 {
     public class Collider : Component

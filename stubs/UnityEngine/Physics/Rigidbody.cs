@@ -1,5 +1,5 @@
-// Stand-in for Unity's Rigidbody: holds its settings and velocities; forces change the velocities as
-// Unity would for one physics step, but nothing moves by itself (no simulation). Torque treats the
+// Stand-in for Unity's Rigidbody: holds its settings and velocities; as in Unity, the forces given during
+// a step change the velocities at the physics step (one step's worth), which then moves the body (PhysicsStep). Torque treats the
 // inertia as the mass on every axis.
 using System;
 
@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        private Vector3 linear, angular;
+        private Vector3 linear, angular, addedLinear, addedAngular;
         private bool sleeping;
 
         public float mass = 1f;
@@ -50,12 +50,12 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (!isKinematic) velocity = linear + Change(force, mode);
+            if (!isKinematic) { addedLinear += Change(force, mode); sleeping = false; }
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (!isKinematic) angularVelocity = angular + Change(torque, mode);
+            if (!isKinematic) { addedAngular += Change(torque, mode); sleeping = false; }
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
@@ -73,6 +73,14 @@ namespace UnityEngine
             float fade = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
             Vector3 direction = distance > 0f ? away / distance : Vector3.up;
             AddForce((direction + Vector3.up * upwardsModifier).normalized * (explosionForce * fade), mode);
+        }
+
+        /// <summary>The physics step: the velocity changes of the forces given since the last step.</summary>
+        internal void ApplyForces()
+        {
+            if (addedLinear != Vector3.zero) velocity = linear + addedLinear;
+            if (addedAngular != Vector3.zero) angularVelocity = angular + addedAngular;
+            addedLinear = addedAngular = Vector3.zero;
         }
 
         // The velocity change one physics step of this force gives.

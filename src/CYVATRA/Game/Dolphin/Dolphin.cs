@@ -16,7 +16,7 @@ namespace CYVATRA.Game.Dolphin
 	[RequireComponent(typeof(DolphinBend))]
 	[RequireComponent(typeof(DolphinBendController))]
 	[RequireComponent(typeof(DolphinSpawner))]
-	[RequireComponent(typeof(DolphinInputControls))]
+	[RequireComponent(typeof(DolphinControls))]
 	public class Dolphin : MonoBehaviourSingleton<Dolphin>, IPlayerAgent
 	{
 		public PlayerData Player { get { return LocalPlayer.CurrentPlayerData; } }
@@ -29,7 +29,7 @@ namespace CYVATRA.Game.Dolphin
 
 		public Rigidbody CachedRigidbody { get; private set; }
 
-		public DolphinInputControls Controls { get; private set; }
+		public DolphinControls Controls { get; private set; }
 
 		public DolphinSpawner Spawner { get; private set; }
 
@@ -50,7 +50,7 @@ namespace CYVATRA.Game.Dolphin
 			Bend = GetComponentInChildren<DolphinBend>();
 			BendController = GetComponentInChildren<DolphinBendController>();
 			CachedRigidbody = GetComponent<Rigidbody>();
-			Controls = GetComponent<DolphinInputControls>();
+			Controls = GetComponent<DolphinControls>();
 			Spawner = GetComponent<DolphinSpawner>();
 		}
 
@@ -68,38 +68,6 @@ namespace CYVATRA.Game.Dolphin
 					tweens[i].play();
 				else
 					tweens[i].pause();
-			}
-		}
-	}
-
-	/// <summary>
-	/// The dolphin's side of IPlayerControls: whether input steers it, the rotation it looks to,
-	/// and bounces.
-	/// </summary>
-	public class DolphinInputControls : AgentComponent, IPlayerControls
-	{
-		[SerializeField]
-		private float maxSpeed = 25f;
-
-		[SerializeField]
-		private bool inputEnabled = true;
-
-		private bool updateRotation = true;
-
-		public Quaternion LookRotation { get; set; }
-
-		public bool UpdateRotation { get { return updateRotation; } set { updateRotation = value; } }
-
-		public float MaxSpeed { get { return maxSpeed; } }
-
-		public bool InputEnabled { get { return inputEnabled; } set { inputEnabled = value; } }
-
-		public void Bounce(Vector3 force)
-		{
-			Rigidbody body = GetComponent<Rigidbody>();
-			if (body)
-			{
-				body.AddForce(force, ForceMode.VelocityChange);
 			}
 		}
 	}
