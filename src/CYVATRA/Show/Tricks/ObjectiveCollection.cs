@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
+using elbeRo.EventSystems;
+using elbeRo.EventSystems.Events;
 
 namespace CYVATRA.Show.Tricks
 {
 	/// <summary>
 	/// The objectives of one trickset runtime. It is completed when every objective is completed
 	/// (or when the developer console says so); the audience time is the time it took, less the
-	/// time bonuses.
+	/// time bonuses and the time the game was paused.
 	/// </summary>
 	public class ObjectiveCollection
 	{
@@ -15,6 +17,8 @@ namespace CYVATRA.Show.Tricks
 		private float startTime;
 
 		private float? completedTime;
+
+		private float? pausedTime;
 
 		private float audienceTimeBonus;
 
@@ -83,6 +87,27 @@ namespace CYVATRA.Show.Tricks
 				{
 					objectives[i].Activate();
 				}
+			}
+			EventSystem.Instance.AddListener<GamePauseEvent>(HandleGamePauseEvent);
+		}
+
+		/// <summary>
+		/// The clock stops while the game is paused, until the trickset is completed.
+		/// </summary>
+		private void HandleGamePauseEvent(GamePauseEvent @event)
+		{
+			if (completedTime != null)
+			{
+				EventSystem.Instance.RemoveListener<GamePauseEvent>(HandleGamePauseEvent);
+			}
+			else if (@event.Paused)
+			{
+				pausedTime = Time.time;
+			}
+			else if (pausedTime != null)
+			{
+				startTime += Time.time - pausedTime.Value;
+				pausedTime = null;
 			}
 		}
 
