@@ -88,7 +88,7 @@ namespace Host
 
         /// <summary>One finger (also the mouse, as a device reports it) on the screen from one point to another over
         /// that many frames: down (Began), moved or held, up (Ended) on the last frame; then one frame without it.</summary>
-        private static void Finger(Vector2 from, Vector2 to, int frames)
+        public static void Finger(Vector2 from, Vector2 to, int frames)
         {
             Vector2 last = from;
             for (int i = 0; i <= frames; i++)

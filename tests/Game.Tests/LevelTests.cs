@@ -140,6 +140,36 @@ namespace Game.Tests
             });
         }
 
+        // A swipe from the dolphin, as on the screen, towards the active trick and up.
+        private static void JumpAtTheTrick()
+        {
+            RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<CYVATRA.Show.Tricks.Objective>(), o => o.IsActive), "a trick to do");
+            EngineLoop.Run(10, FrameTime);
+            Vector3 dolphin = CYVATRA.Game.Dolphin.Dolphin.Instance.CachedTransform.position;
+            Vector3 trick = Array.Find(UnityEngine.Object.FindObjectsOfType<CYVATRA.Show.Tricks.Objective>(), o => o.IsActive).transform.position;
+            Vector2 from = Camera.main.WorldToScreenPoint(dolphin);
+            Host.Program.Finger(from, from + new Vector2(trick.x > dolphin.x ? 100f : -100f, 200f), 6);
+        }
+
+        [Fact]
+        public void ALevelIsPlayedByTouchWithItsTricksScoredInACombo()
+        {
+            InMainMenu(() =>
+            {
+                OpenLevelSelect();
+                StartFromGrid(Level("Level2"));
+                ScoreData score = LocalPlayer.CurrentPlayerData.ScoreData;
+                // Trickset1's two hoops in one jump, then Trickset2's hoop.
+                JumpAtTheTrick();
+                RunUntil(() => score.HighestCombo == 2, "two tricks in a combo");
+                JumpAtTheTrick();
+                RunUntil(() => InMenu("LevelComplete"), "the level-complete screen");
+                Assert.True(score.CurrentScore > 20 + 20 + 30);
+                Transform shownStars = MenuManager.Instance.CurrentMenu.transform.Find("FinishScreenBar/Stars/Enabled");
+                RunUntil(() => shownStars.Find("Star1").gameObject.activeSelf, "a star on the level-complete screen");
+            });
+        }
+
         [Fact]
         public void TheShopOpenedAfterALevelGoesBackToTheMainMenu()
         {
