@@ -43,7 +43,7 @@ namespace Host
             Component arena = Add(arenaObject, "CYVATRA.LevelEditor.Arena");
             if (arena != null) Set(arena, "tricksets", tricksets);
             GameObject area = Child(arenaObject.transform, "PlacementArea");
-            area.AddComponent<BoxCollider>();
+            area.AddComponent<BoxCollider>().size = new Vector3(200f, 100f, 50f); // the placement region: a dragged trick's trigger enters it
             Add(area, "LevelEditorArea");
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
