@@ -1,8 +1,6 @@
 // The MainMenu scene, the boot scene: the UI root with the MenuManager, its menus (the splash screen
 // first, then the main menu and the menus it opens) and the modal dialogs it lists, and the
-// developer console, achievement checker and push notification manager. The game's classes are
-// looked up by name, so the scene holds what is in the build: a menu whose class is not in it yet
-// gets a blank menu of the same name, anything else is left out (the start says which).
+// developer console, achievement checker and push notification manager.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,6 +83,11 @@ namespace Host
             camera.tag = "MainCamera";
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            // NGUI's event camera: orthographic, one unit a screen pixel.
+            Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = Screen.height / 2f;
+            uiCamera.gameObject.AddComponent<UICamera>();
 
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
@@ -97,6 +100,7 @@ namespace Host
             Type wheelType = GameAssembly.GetType("CYVATRA.UI.Dialogues.PrizeWheel.UISpinningWheel");
             Component wheel = wheelType == null ? null : uiRoot.GetComponentInChildren(wheelType, true);
             if (wheel != null) Set(wheel, "itemPrefab", Resources.Load<GameObject>("UI/SpinningWheelItem"));
+            if (wheel != null) wheel.gameObject.AddComponent<SphereCollider>();
 
             AddDailyQuestItems(uiRoot);
 

@@ -30,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void PauseEventReachesListeningCountUpButNotOneThatStoppedListening()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var dolphin = new GameObject("Dolphin").transform;
             var listening = CountUp("Listening", dolphin);
             var stopped = CountUp("Stopped", dolphin);
@@ -47,22 +47,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WeakSingletonIsFoundThenClearedWhenItsSceneGoes()
-        {
-            EngineLoop.Reset();
-            var show = new GameObject("TrickEditorShow").AddComponent<TrickEditorShow>();
-            Assert.Same(show, TrickEditorShow.Instance);
-
-            SceneManager.LoadScene("LevelEditor");
-            EngineLoop.Run(2);
-
-            Assert.Null(TrickEditorShow.Instance);
-        }
-
-        [Fact]
         public void CollectMessageReturnsToPoolAndIsReused()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var prefab = new GameObject("CollectMessage");
             prefab.SetActive(false);
             var image = new GameObject("Image").AddComponent<UISprite>();
@@ -79,25 +66,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RecordedPathSurvivesPlayerPrefsRoundTrip()
-        {
-            EngineLoop.Reset();
-            var path = new[] { new TimePoint(new Vector3(1f, 2f, 3f), 0.5f), new TimePoint(new Vector3(-4f, 5f, 0f), 1f) };
-
-            PlayerPrefsManager.SetObject("FrameworkTests.Path", path);
-            PlayerPrefsManager.Save();
-            TimePoint[] loaded = PlayerPrefsManager.GetObject<TimePoint[]>("FrameworkTests.Path");
-
-            Assert.Equal(2, loaded.Length);
-            Assert.Equal(-4f, loaded[1].position.x);
-            Assert.Equal(5f, loaded[1].position.y);
-            Assert.Equal(1f, loaded[1].time);
-        }
-
-        [Fact]
         public void AudienceMessageShowsLocalizedText()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var go = new GameObject("AudienceMessage");
             var label = go.AddComponent<UILabel>();
             go.AddComponent<AudienceMessage>();

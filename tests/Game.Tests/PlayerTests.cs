@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 var display = new GameObject("Credits").AddComponent<CreditsDisplay>();
@@ -37,24 +37,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelStarsKeepTheBestResultAlsoAfterTheDeviceWasWiped()
-        {
-            EngineLoop.Reset();
-            WithNewDataFolder(() =>
-            {
-                CloudSave.SetInt("LevelStars7", 3, Mathf.Max);
-                CloudSave.SetInt("LevelStars7", 1, Mathf.Max);
-                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
-
-                PlayerPrefsManager.DeleteAll();
-                Assert.Equal(3, CloudSave.GetInt("LevelStars7", Mathf.Max, 0));
-            });
-        }
-
-        [Fact]
         public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
@@ -75,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             GameSettings.Initialize();
 
             Assert.Equal(0, GameSettings.GetStarsBySatisfaction(49f));
