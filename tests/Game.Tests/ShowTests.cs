@@ -154,6 +154,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATricksetsClockStopsWhileTheGameIsPaused()
+        {
+            InFreeShow(() =>
+            {
+                CYVATRA.Show.Tricks.ObjectiveCollection objectives = new CYVATRA.Show.Tricks.ObjectiveCollection();
+                objectives.Activate(0f);
+                EngineLoop.Run(20, FrameTime);
+                CYVATRAGame.Paused = true;
+                EngineLoop.Run(300, FrameTime);
+                CYVATRAGame.Paused = false;
+                EngineLoop.Run(10, FrameTime);
+                Assert.InRange(objectives.GetAudienceTime(true), 2.9f, 3.1f);
+            });
+        }
+
+        [Fact]
         public void SwipeTutorialShowsTheSwipeThenRestsUntilCancelled()
         {
             InFreeShow(() =>
