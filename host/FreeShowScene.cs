@@ -102,6 +102,7 @@ namespace Host
                 if (c != null && typeName == "CYVATRA.Show.Tricks.BonusFishSpawn")
                 {
                     Set(c, "BonusFishPrefab", Resources.Load<GameObject>("Show/BonusFish"));
+                    c.transform.position = new Vector3(0f, 10f, 0f); // thrown from above the pool, they fall back into it
                     Set(c, "force", new[] { new elbeRo.General.MinMaxFloat(-8f, -4f), new elbeRo.General.MinMaxFloat(-2f, 2f), new elbeRo.General.MinMaxFloat(4f, 8f) });
                     Set(c, "torque", new[] { new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f), new elbeRo.General.MinMaxFloat(-1f, 1f) });
                 }
