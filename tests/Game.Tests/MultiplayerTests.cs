@@ -39,7 +39,7 @@ namespace Game.Tests
         // pointing at the stand-in (or at the server of that url).
         private static void AsNewDevice(Action test, string url = null)
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 var settings = Resources.Load<RuntimePlayerSettings>("RuntimePlayerSettings");

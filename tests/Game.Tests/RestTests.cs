@@ -22,7 +22,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 GameSettings.Initialize();
                 new GameObject("MenuManager").AddComponent<MenuManager>();
                 new GameObject("CameraFade").AddComponent<CameraFade>();
