@@ -83,7 +83,7 @@ namespace Host
             camera.tag = "MainCamera";
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
-            // NGUI's event camera: orthographic, one unit a screen pixel.
+            // NGUI's event camera: orthographic, one unit a screen pixel (the wheel's drag and the shop's effect use it).
             Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
             uiCamera.orthographic = true;
             uiCamera.orthographicSize = Screen.height / 2f;
@@ -224,9 +224,6 @@ namespace Host
                 Component previewPart = dolphin.AddComponent(preview);
                 Set(previewPart, "Trail", Child(dolphin.transform, "Trail"));
                 Set(previewPart, "Effect", Resources.Load<GameObject>("UI/CostumeChangeEffect"));
-                // The effect is placed through the UI's camera (NGUI's UICamera under the UI root).
-                Transform uiRoot = shop.transform.root;
-                if (uiRoot.Find("Camera") == null) Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>().cachedCamera.orthographic = true;
             }
             Type buyType = GameAssembly.GetType("ShopBuy");
             Transform buyButton = shopBuy.transform.Find("buyButton");
