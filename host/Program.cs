@@ -20,8 +20,9 @@ namespace Host
             if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "data"));
             SceneManager.SceneBuilder = Scenes.Build;
-            // the multiplayer server's stand-in, where the game's settings point (127.0.0.1)
-            try { Server.MultiplayerServer.Start(new Uri(elbeRo.Platform.RuntimePlayerSettings.Get("leaderboardServer", "http://127.0.0.1:8080/")).Port); }
+            // the multiplayer server's stand-in, where the game's settings point (127.0.0.1), keeping its players in the data folder
+            try { Server.MultiplayerServer.Start(new Uri(elbeRo.Platform.RuntimePlayerSettings.Get("leaderboardServer", "http://127.0.0.1:8080/")).Port,
+                Path.Combine(Application.persistentDataPath, "MultiplayerServer.json")); }
             catch (Exception e) { Console.WriteLine("[Host] multiplayer server stand-in not started: " + e.Message); }
             MainMenuScene.InitializeGame();
             SceneManager.LoadScene("MainMenu");
@@ -90,10 +91,43 @@ namespace Host
                     foreach (Transform t in OnScreen()) Print(t);
                     if (EngineInput.DrawnLabels.Count > 0) Console.WriteLine("IMGUI labels: " + string.Join(" | ", EngineInput.DrawnLabels));
                     break;
+                case "touch":
+                case "swipe":
+                    // touch <x> <y> <frames>: a finger held still; swipe <x> <y> <dx> <dy>: a finger moved over 6 frames
+                    float[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (a.Length != (verb == "touch" ? 3 : 4)) { Console.WriteLine("[Host] " + (verb == "touch" ? "touch <x> <y> <frames>" : "swipe <x> <y> <dx> <dy>") + " (screen pixels, 0 0 at the bottom left)"); return; }
+                    Vector2 from = new Vector2(a[0], a[1]);
+                    Finger(from, verb == "touch" ? from : from + new Vector2(a[2], a[3]), verb == "touch" ? Math.Max(1, (int)a[2]) : 6);
+                    break;
+                case "where":
+                    GameObject seen = FindAny(rest);
+                    if (seen == null || Camera.main == null) { Console.WriteLine("[Host] no active object at " + rest); return; }
+                    Vector3 onScreen = Camera.main.WorldToScreenPoint(seen.transform.position);
+                    Console.WriteLine("[Host] " + rest + " at " + seen.transform.position + ", on the screen at " + Mathf.RoundToInt(onScreen.x) + " " + Mathf.RoundToInt(onScreen.y));
+                    break;
                 default:
                     TypeLine(line);
                     break;
             }
+        }
+
+        /// <summary>One finger (also the mouse, as a device reports it) on the screen from one point to another over
+        /// that many frames: down (Began), moved or held, up (Ended) on the last frame; then one frame without it.</summary>
+        public static void Finger(Vector2 from, Vector2 to, int frames)
+        {
+            Vector2 last = from;
+            for (int i = 0; i <= frames; i++)
+            {
+                Vector2 at = Vector2.Lerp(from, to, (float)i / frames);
+                TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : at != last ? TouchPhase.Moved : TouchPhase.Stationary;
+                Input.SetTouches(new Touch { fingerId = 0, position = at, rawPosition = at, deltaPosition = at - last, deltaTime = FrameTime, tapCount = 1, phase = phase });
+                Input.SetMousePosition(at);
+                if (i == 0 || i == frames) Input.SetKey(KeyCode.Mouse0, i == 0);
+                last = at;
+                EngineLoop.Step(FrameTime);
+            }
+            Input.SetTouches();
+            EngineLoop.Step(FrameTime);
         }
 
         private static bool Press(string label)
