@@ -82,8 +82,7 @@ public class LevelEditorGridLoad : CachedMonoBehaviour
 
 
             callbackLoadingFinished = false;
-            // The version string is turned into a number by removing its dots, so "1.2.3" gives
-            // 123. A non-numeric version or level version throws here.
+            // A non-numeric level version throws here.
             int bundleVersion = LevelEditorSettings.Instance.Version;
             // Levels made with a newer build are refused before loading. The cache entry was
             // already written above.

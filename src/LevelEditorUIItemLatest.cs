@@ -152,8 +152,7 @@ public class LevelEditorUIItemLatest : LevelEditorUIItem
     {
         base.OnClick();
 
-        // The version is compared as an integer with dots removed, for example "1.2.3" becomes
-        // 123; formats with differing digit counts compare differently.
+        // The editor versions are whole numbers.
         int currentBundleVersion = LevelEditorSettings.Instance.Version;
         
         if (currentBundleVersion < int.Parse(level.Version))	// Load latest version

@@ -161,8 +161,6 @@ public static partial class Utilities
 			for (int t = 0; t < tricksets.Count; t++)
 			{
 				List<Dictionary<string, string>> trickset = tricksets[t];
-				// Relies on customLevel already having at least as many orderedTricksets as the
-				// save data, in the same order.
 				ObstacleTrickset storedTrickset = ScriptableObject.CreateInstance<ObstacleTrickset>();
 
 				List<TricksetElement> trickElements = new List<TricksetElement>();
@@ -235,8 +233,6 @@ public static partial class Utilities
 				int.TryParse(data["Regular"].ToString(), out regular);
 			}
 
-			string regularOrEvent = regular == 1 ? "Eventshow" : "NormalShow";
-
 			// Update the custom level world and regular
 			customLevel.FillData(regular == 1 ? ShowType.EventShow : ShowType.RegularShow, null, parsedTricksets, null);
 
@@ -245,8 +241,6 @@ public static partial class Utilities
 
 			LevelWorld wm = WorldDatabase.GetWorld(world) as LevelWorld;
 			if (wm != null) {
-				// Event levels take music from level slot 2 of the world, normal ones from slot 0.
-				int worldLevel = regular == 1 ? 2 : 0;
 				ArenaSettings world_level = wm.GetArenaByType(customLevel.ShowType);
 				customLevel.FillData(customLevel.ShowType, world_level.arenaPrefab, parsedTricksets, world_level.music);
 			}

@@ -8,6 +8,9 @@ using CYVATRA.UI.Menu;
 using elbeRo.Platform;
 using elbeRo.Pooling;
 using elbeRo.Singleton;
+using elbeRo.Audio;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
 using UnityEngine;
 
 /// <summary>
@@ -283,6 +286,17 @@ public class UILevelEditorMenu : UIMDSMenu
     public void TestLevel()
     {
         Utilities.TestLevel(Save());
+    }
+
+    /// <summary>Back saves the work in progress and returns to the main menu scene's LevelEditorCreate, the way UILevelEditorCreate came in.</summary>
+    protected override void HandleBackButtonClickEvent(GameObject button)
+    {
+        Save();
+        MenuManager.Instance.ActivateMenu("LoadingScreen", () =>
+        {
+            AudioManager.Mute(AudioManager.musicCategoryId, false);
+            SceneUtility.LoadScene("MainMenu", n => MenuManager.Instance.ActivateMenu("LevelEditorCreate"), 1, false);
+        });
     }
 
     private void HandleTricksetButtonClickEvent(GameObject go)

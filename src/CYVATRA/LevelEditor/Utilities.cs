@@ -101,6 +101,10 @@ namespace CYVATRA.LevelEditor
 			storage.SubmitToCloud(level, delegate(string id)
 			{
 				level.Submitted = true;
+				// The file as submitted (My levels: shared, no longer editable), and the latest list
+				// asks the cloud again, so the new level shows there.
+				level.Save(level.FileName);
+				PlayerPrefsManager.DeleteKey("LevelEditor.Cache.LatestTime");
 				LastLevelLoaded = level;
 				if (onShared != null) onShared();
 			}, delegate
