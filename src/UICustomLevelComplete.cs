@@ -1,5 +1,20 @@
 using System.Collections.Generic;
 using CYVATRA;
+using CYVATRA.Ads;
+using CYVATRA.Level;
+using CYVATRA.LevelEditor.CloudStorage;
+using CYVATRA.UI;
+using CYVATRA.UI.Dialogues;
+using CYVATRA.UI.Menu;
+using elbeRo.Audio;
+using elbeRo.Platform;
+using elbeRo.Singleton;
+using elbeRo.UI.Window;
+using elbeRo.Utilities;
+using elbeRo.UI.Transition;
+using LevelEditorSaveData = CYVATRA.LevelEditor.SaveData;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
+using UIMenuTweenTransitionMoveIn = elbeRo.Legacy.NGUIExtensions.UI.Transition.PositionTransition;
 
 [UnityEngine.AddComponentMenu("CYVATRA/UI/UICustomLevelCompleteMenu")]
 public class UICustomLevelComplete : UIMDSMenu
@@ -50,9 +65,6 @@ public class UICustomLevelComplete : UIMDSMenu
         // appear only afterwards.
         ShowLikeButtons(true);
         ShowControlButtons(false);
-
-        // When the ad completes we leave the level
-		ChartBoostCYVATRA.Instance.CompleteCallback = LeaveLevel;
     }
 
     protected override void OnDisable()
@@ -74,11 +86,11 @@ public class UICustomLevelComplete : UIMDSMenu
         // is read but not increased here.
         if (numWonLevels % 2 == 1)
         {
-			AdsManager.ShowInterstitial("default");                
+			if (!AdsManager.AllAdsDisabled) SelriNex.Unity.Spil.Instance.TrackPlayerDiesEvent("ignorethisevent");
 		}
 		else
 		{
-			AdsManager.ShowInterstitial ("levelcomplete2");
+			if (!AdsManager.AllAdsDisabled) SelriNex.Unity.Spil.Instance.TrackPlayerDiesEvent("ignorethisevent");
 			PlayerPrefsManager.SetInt ("numWonLevels", 0);
 		}
 
@@ -91,7 +103,7 @@ public class UICustomLevelComplete : UIMDSMenu
 
     private void HandleRetryButtonClickedEvent(UnityEngine.GameObject go)
     {
-        UITrainerOverlay.Hide(true);
+        UITrainerOverlay.Instance.HideAll();
 
         UnityEngine.Object[] objs = UnityEngine.Object.FindObjectsOfType(typeof(MovieBar));
         foreach (UnityEngine.Object mb in objs)
@@ -104,11 +116,10 @@ public class UICustomLevelComplete : UIMDSMenu
             MonoBehaviourSingleton<MusicSource>.Instance.FadeOut(1.0f);
         }
 
-        if (MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance &&
-            MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.CurrentLevel)
+        if (LevelManager.CurrentLevelController || LevelManager.CurrentLevelResult != null)
         {
-			// Restarts the stored custom level, not CurrentLevel, which only has to be set.
-			MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.StartLevel (MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.CustomLevel, true);
+			// Restarts the custom level just played.
+			LevelManager.RestartLevel();
         }
     }
 
@@ -133,18 +144,16 @@ public class UICustomLevelComplete : UIMDSMenu
         string nextMenu = "LevelEditorNew";
 
 		// Captured before the loading screen opens so that menu can be shut once loading is shown.
-		Menu lastMenu = MonoBehaviourSingleton<MenuManager>.Instance.currentMenu;
+		Menu lastMenu = MonoBehaviourSingleton<MenuManager>.Instance.CurrentMenu;
 
-		MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.ClearCurrentLevel();
-
-		MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", m =>
+		MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("LoadingScreen", () =>
 		{
 			// The loading screen is opened without deactivating the old menu, which is closed here
 			// instead.
 			MonoBehaviourSingleton<MenuManager>.Instance.DeactivateMenuImmediately(lastMenu);
-			lastMenu = MonoBehaviourSingleton<MenuManager>.Instance.currentMenu;
+			lastMenu = MonoBehaviourSingleton<MenuManager>.Instance.CurrentMenu;
 
-		    SceneManager.LoadScene("MainMenu", sceneName =>
+		    SceneUtility.LoadScene("MainMenu", sceneName =>
 		    {
                 MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu(nextMenu);
 		    });
@@ -190,7 +199,7 @@ public class UICustomLevelComplete : UIMDSMenu
 
 			ILevelEditorCloudStorage cls = LevelEditorSettings.Instance.GetCloudServiceImplementation();
 			// Sends a relative change to the cloud, +1 for like and -1 for dislike.
-			cls.IncrementValuesById (leveldata.Id, dictionary);
+			cls.IncrementValuesById (leveldata.AlternativeId, dictionary);
 		}
 
 		PlayerPrefsManager.DeleteKey("LevelEditor.Cache.LastLevelLoaded");

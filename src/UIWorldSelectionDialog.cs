@@ -1,4 +1,14 @@
 using UnityEngine;
+using CYVATRA.Events;
+using CYVATRA.LevelEditor;
+using CYVATRA.LevelEditor.UI.Dialogues;
+using CYVATRA.UI.Dialogues;
+using CYVATRA.World;
+using elbeRo.EventSystems;
+using elbeRo.Extensions;
+using elbeRo.Localization;
+using elbeRo.Singleton;
+using LevelEditorSettings = CYVATRA.LevelEditor.Settings;
 
 /// <summary>
 /// Dialog for choosing the editor background world and day or night; a locked world can be shown
@@ -83,12 +93,12 @@ public class UIWorldSelectionDialog : AbstractDialog<UIWorldSelectionDialog> {
 	}
 	
 	public override void UpdateData() {
-		if(LevelEditorBackground.Instance) {
-			nighttime = LevelEditorBackground.Instance.SelectedNightTime;
-			nightTimeButton.FindChildWithName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? highlightColor : defaultColor);
-			dayTimeButton.FindChildWithName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? defaultColor : highlightColor);
+		if(Arena.Instance) {
+			nighttime = Arena.Instance.SelectedLevelType == CYVATRA.Level.LevelType.EventShow;
+			nightTimeButton.transform.FindChildByName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? highlightColor : defaultColor);
+			dayTimeButton.transform.FindChildByName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? defaultColor : highlightColor);
 			
-			SelectWorld(LevelEditorBackground.Instance.SelectedWorld);
+			SelectWorld(Arena.Instance.SelectedWorld);
 		}
 	}
 	
@@ -98,11 +108,11 @@ public class UIWorldSelectionDialog : AbstractDialog<UIWorldSelectionDialog> {
 	/// </summary>
 	private void SelectNight(bool night) {
 		nighttime = night;
-		nightTimeButton.FindChildWithName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? highlightColor : defaultColor);
-		dayTimeButton.FindChildWithName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? defaultColor : highlightColor);
+		nightTimeButton.transform.FindChildByName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? highlightColor : defaultColor);
+		dayTimeButton.transform.FindChildByName("Sprite - Background").GetComponent<UISprite>().color = (nighttime == true ? defaultColor : highlightColor);
 		
-		if(LevelEditorBackground.Instance) {
-			LevelEditorBackground.Instance.SetBackground(selectedWorld, nighttime);
+		if(Arena.Instance) {
+			Arena.Instance.SetActiveArena(selectedWorld, nighttime ? CYVATRA.Level.LevelType.EventShow : CYVATRA.Level.LevelType.RegularShow);
 		}
 	}
 	
@@ -118,7 +128,7 @@ public class UIWorldSelectionDialog : AbstractDialog<UIWorldSelectionDialog> {
 		currentWorldLabel.text = Localizer.Get ("WorldSelection.Title.World" + currentIndex);
 		
 		// Unlocked in progress or bought, locally or in the cloud, hides the lock.
-		var showLock = !(MonoBehaviourSingleton<LevelManagerCYVATRA>.Instance.Worlds[currentIndex-1].IsUnlocked || 
+		var showLock = !(WorldManager.OrderedWorlds[currentIndex-1].IsUnlocked || 
 			CYVATRA.CloudSave.GetBool("BackgroundBought" + world, (bool local, bool cloud) => local || cloud, false));
 		
 		if (lockSprite) {
@@ -134,8 +144,8 @@ public class UIWorldSelectionDialog : AbstractDialog<UIWorldSelectionDialog> {
 		if (!showLock) {
 			selectedWorld = world;
 			
-			if(LevelEditorBackground.Instance) {
-				LevelEditorBackground.Instance.SetBackground(selectedWorld, nighttime);
+			if(Arena.Instance) {
+				Arena.Instance.SetActiveArena(selectedWorld, nighttime ? CYVATRA.Level.LevelType.EventShow : CYVATRA.Level.LevelType.RegularShow);
 			}
 		}
 	}
@@ -150,7 +160,7 @@ public class UIWorldSelectionDialog : AbstractDialog<UIWorldSelectionDialog> {
 	}
 
 	private void HandleLockedWorldClickedEvent(GameObject go) {
-		UIUnlockAllEditorItemsDialog.Instance.Show();
+		UnlockAllEditorItemsDialogue.Instance.Show();
 	}
 	
 	private void HandleNextWorldButtonClickedEvent(GameObject go) {
