@@ -20,17 +20,18 @@ namespace Host
             "UIEditorItemLockedDialog",
             "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.CameraFade",
+            "UIWorldSelectionDialog",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
 
         public static void Build()
         {
-            GameObject camera = new GameObject("Main Camera", typeof(Camera));
-            camera.tag = "MainCamera";
-
-            // The arena: the editor world camera, four trickset roots and a placement area (all areas).
+            // The arena: the editor world camera, four trickset roots and a placement area (all areas) around the
+            // water's surface (y 50), which the camera sees from 60 in front, as the UI camera sees the UI.
             GameObject worldCamera = new GameObject("LevelEditorWorldCamera", typeof(Camera));
+            worldCamera.tag = "MainCamera";
+            worldCamera.transform.position = new Vector3(0f, 50f, -60f);
             Component cameras = Add(worldCamera, "LevelEditorWorldCamera");
             if (cameras != null)
             {
@@ -43,10 +44,20 @@ namespace Host
             Component arena = Add(arenaObject, "CYVATRA.LevelEditor.Arena");
             if (arena != null) Set(arena, "tricksets", tricksets);
             GameObject area = Child(arenaObject.transform, "PlacementArea");
-            area.AddComponent<BoxCollider>();
+            area.transform.position = new Vector3(0f, 50f, 0f);
+            BoxCollider areaBox = area.AddComponent<BoxCollider>();
+            areaBox.size = new Vector3(100f, 40f, 20f);
+            areaBox.isTrigger = true;
+            area.AddComponent<Rigidbody>().isKinematic = true;
             Add(area, "LevelEditorArea");
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            // The UI camera: orthographic over the UI's 720 units of height, taking the touches.
+            Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = 360f;
+            uiCamera.transform.localPosition = new Vector3(0f, 0f, -60f);
+            uiCamera.gameObject.AddComponent<UICamera>();
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
             {
@@ -56,13 +67,18 @@ namespace Host
                 Fill(dialog.AddComponent(type));
                 dialogs.Add(dialog);
             }
+            // The world dialog's day and night buttons show the choice on their background sprites.
+            foreach (string button in new[] { "dayTimeButton", "nightTimeButton" })
+                Child(uiRoot.transform.Find("UIWorldSelectionDialog/" + button), "Sprite - Background").AddComponent<UISprite>();
 
             GameObject manager = Child(uiRoot.transform, "MenuManager");
             GameObject editor = Child(manager.transform, "LevelEditor");
             editor.SetActive(false);
             Type editorType = GameType("UILevelEditorMenu");
-            // The palette: a TricksList with its (hidden) item template holding the drag-drop item.
+            // The palette (at the screen's bottom): a TricksList with its (hidden) item template holding the
+            // drag-drop item; a palette item is dragged as a copy, and a placed one's delete button removes it.
             GameObject gridObject = Child(editor.transform, "Grid");
+            gridObject.transform.localPosition = new Vector3(0f, -300f, 0f);
             GameObject itemTemplate = Child(gridObject.transform, "TrickItem");
             itemTemplate.AddComponent<BoxCollider>();
             itemTemplate.AddComponent<UIDragScrollView>();
@@ -73,6 +89,12 @@ namespace Host
                 // The lock icon keeps full colour while the item is greyed: it carries a saturation of its own.
                 Transform lockImage = itemTemplate.transform.Find("lockImage");
                 if (lockImage != null) lockImage.gameObject.AddComponent<UISaturation>();
+                Set(item, "cloneOnDrag", true);
+                GameObject deleteButton = itemTemplate.transform.Find("deleteButton").gameObject;
+                deleteButton.SetActive(false);
+                Component delete = Add(deleteButton, "UILevelEditorDeleteButton");
+                Set(delete, "trickItem", itemTemplate);
+                deleteButton.AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)delete, "DeleteTrickItem"));
             }
             Component grid = Add(gridObject, "CYVATRA.LevelEditor.UI.Listings.TricksList");
             if (grid != null) Set(grid, "trickItemPrefab", itemTemplate);

@@ -122,16 +122,26 @@ public class UIEventListener : MonoBehaviour
     void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
 }
 
-/// <summary>A callback kept in a list of a component (a button's onClick, an input's onSubmit).</summary>
+/// <summary>A callback kept in a list of a component (a button's onClick, an input's onSubmit); one set in a
+/// scene names a component's method, and a copy of the object (Instantiate) calls its own component's.</summary>
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
+    public MonoBehaviour target;
+    public string methodName;
     private readonly Callback callback;
 
     public EventDelegate(Callback call) { callback = call; }
 
-    public void Execute() { if (callback != null) callback(); }
+    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+    public void Execute()
+    {
+        if (callback != null) callback();
+        else if (target != null) target.SendMessage(methodName);
+    }
 
     public static void Execute(List<EventDelegate> list)
     {

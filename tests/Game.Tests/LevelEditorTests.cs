@@ -113,25 +113,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LikesAndDislikesChangeAPublishedLevelsCount()
-        {
-            WithNewDataFolder(() =>
-            {
-                EngineLoop.Reset();
-                var cloud = Settings.Instance.GetCloudServiceImplementation();
-                SaveData level = Level(1);
-                Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
-                level = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
-
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, false, () => ok(true), fail));
-
-                Assert.Equal(1, Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes);
-            });
-        }
-
-        [Fact]
         public void TopRatedListsThisWeeksLevelsMostLikedFirstAndMyLevelsOnlyMine()
         {
             WithNewDataFolder(() =>

@@ -8,8 +8,7 @@ namespace CYVATRA.LevelEditor
 {
 	/// <summary>
 	/// The level editor's shared state and steps: which level was loaded last and whether it runs in
-	/// test mode, the scores of custom levels, turning a saved level into a playable one, sharing it,
-	/// and rating a downloaded one.
+	/// test mode, the scores of custom levels, turning a saved level into a playable one and sharing it.
 	/// </summary>
 	public static partial class Utilities
 	{
@@ -53,13 +52,6 @@ namespace CYVATRA.LevelEditor
 		public static void TestLevel(SaveData level)
 		{
 			IsTestMode = true;
-			StartLevel(level);
-		}
-
-		/// <summary>Plays a saved or downloaded level.</summary>
-		public static void PlayLevel(SaveData level)
-		{
-			IsTestMode = false;
 			StartLevel(level);
 		}
 
@@ -112,13 +104,6 @@ namespace CYVATRA.LevelEditor
 				Debug.LogError("[LevelEditor] sharing failed");
 				if (onFailed != null) onFailed();
 			});
-		}
-
-		/// <summary>Likes (+1) or dislikes (-1) a downloaded level in the cloud.</summary>
-		public static void RateLevel(SaveData level, bool like, Action onRated = null, Action onFailed = null)
-		{
-			ILevelEditorCloudStorage storage = Settings.Instance.GetCloudServiceImplementation();
-			storage.IncrementValuesById(level.AlternativeId, new Dictionary<string, int> { { "likes", like ? 1 : -1 } }, onRated, onFailed);
 		}
 	}
 }
