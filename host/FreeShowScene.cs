@@ -27,6 +27,7 @@ namespace Host
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
             { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
+            { "CustomLevelComplete", "UICustomLevelComplete" },
         };
 
         /// <summary>The modal dialogs the show opens.</summary>

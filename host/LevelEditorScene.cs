@@ -161,6 +161,20 @@ namespace Host
             ListGrid(topRated, "TopRated", "LevelEditorGridTopRated", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
         }
 
+        /// <summary>The show's end of a downloaded level (CustomLevelComplete): the like and dislike buttons in one
+        /// group, proceed and retry in the other (shown once the level is rated).</summary>
+        public static void CompleteFreeShow()
+        {
+            GameObject manager = GameObject.Find("MenuManager");
+            Transform complete = manager != null ? manager.transform.Find("CustomLevelComplete") : null;
+            if (complete == null) return;
+            foreach (string[] group in new[] { new[] { "likeButtons", "likeButton", "dislikeButton" }, new[] { "controlButtons", "proceedButton", "retryButton" } })
+            {
+                complete.Find(group[1]).SetParent(complete.Find(group[0]), false);
+                complete.Find(group[2]).SetParent(complete.Find(group[0]), false);
+            }
+        }
+
         private static void MenuButton(Transform menu, string name, string nextMenu)
         {
             GameObject button = Child(menu, name);

@@ -11,7 +11,7 @@ namespace Host
             switch (scene)
             {
                 case "MainMenu": MainMenu(); break;
-                case "FreeShow": FreeShowScene.Build(); break;
+                case "FreeShow": FreeShowScene.Build(); LevelEditorScene.CompleteFreeShow(); break;
                 case "LevelEditor": LevelEditorScene.Build(); break;
                 case "MultiplayerShow": MultiplayerScene.BuildShow(); break;
                 default: Debug.LogWarning("[Host] no builder for scene " + scene); break;
