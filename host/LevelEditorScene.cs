@@ -129,7 +129,7 @@ namespace Host
         /// <summary>
         /// The main menu's editor menus: LevelEditorCreate (my levels with the create button, and a button to the
         /// online listings), LevelEditorNew (the latest levels, and a button to the top-rated ones) and
-        /// LevelEditorTopRated. Each grid has its item
+        /// LevelEditorTopRated, and LevelEditorLoad (from LevelEditorNew: a level's id typed and submitted). Each grid has its item
         /// template beside it (hidden by the grid); a level item plays or edits the custom level of the editor world.
         /// </summary>
         public static void CompleteMainMenu()
@@ -138,7 +138,8 @@ namespace Host
             Transform create = manager != null ? manager.transform.Find("LevelEditorCreate") : null;
             Transform browse = manager != null ? manager.transform.Find("LevelEditorNew") : null;
             Transform topRated = manager != null ? manager.transform.Find("LevelEditorTopRated") : null;
-            if (create == null || browse == null || topRated == null) return;
+            Transform load = manager != null ? manager.transform.Find("LevelEditorLoad") : null;
+            if (create == null || browse == null || topRated == null || load == null) return;
             UnityEngine.Object customLevel = Resources.Load("LevelEditor/CustomLevel");
 
             Component myLevels = ListGrid(create, "MyLevels", "LevelEditorGridMyLevels", "myLevelPrefab", "LevelEditorUIItemMyLevel", customLevel);
@@ -159,6 +160,16 @@ namespace Host
             ListGrid(browse, "Latest", "LevelEditorGridLatest", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
             MenuButton(browse, "topRatedButton", "LevelEditorTopRated");
             ListGrid(topRated, "TopRated", "LevelEditorGridTopRated", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
+            MenuButton(browse, "loadButton", "LevelEditorLoad");
+            UIInput input = Child(load, "inputField").AddComponent<UIInput>();
+            input.label = Child(input.transform, "label").AddComponent<UILabel>();
+            GameObject submit = Child(load, "submitButton");
+            submit.AddComponent<BoxCollider>();
+            Component loadById = Add(load.gameObject, "LevelEditorGridLoad");
+            Set(loadById, "inputField", input);
+            Set(loadById, "submitButton", submit);
+            Set(loadById, "customLevel", customLevel);
+            input.onSubmit.Add(new EventDelegate((MonoBehaviour)loadById, "HandleInputFieldSubmission"));
         }
 
         /// <summary>The show's end of a downloaded level (CustomLevelComplete): the like and dislike buttons in one

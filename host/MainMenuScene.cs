@@ -33,6 +33,7 @@ namespace Host
             { "LevelEditorCreate", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "LevelEditorNew", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "LevelEditorTopRated", "CYVATRA.LevelEditor.UI.ListingsMenu" },
+            { "LevelEditorLoad", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "CrossPromotionMenu", "CYVATRA.UI.Menu.CrossPromotionMenu" },
             { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
         };
