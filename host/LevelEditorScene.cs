@@ -55,7 +55,7 @@ namespace Host
             // The UI camera: orthographic over the UI's 720 units of height, taking the touches.
             Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
             uiCamera.orthographic = true;
-            uiCamera.orthographicSize = 360f;
+            uiCamera.orthographicSize = Screen.height / 2f;
             uiCamera.transform.localPosition = new Vector3(0f, 0f, -60f);
             uiCamera.gameObject.AddComponent<UICamera>();
             List<GameObject> dialogs = new List<GameObject>();

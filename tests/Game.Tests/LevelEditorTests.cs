@@ -113,6 +113,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALikeOnTheScreenThatEndsADownloadedLevelCountsForThatLevel()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                var cloud = Settings.Instance.GetCloudServiceImplementation();
+                SaveData level = Level(1);
+                Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
+                Utilities.LastLevelLoaded = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
+                GameObject menu = new GameObject("CustomLevelComplete");
+                menu.SetActive(false);
+                GameObject like = new GameObject("likeButton");
+                SetField(menu.AddComponent<UICustomLevelComplete>(), "likeButton", like);
+                menu.SetActive(true);
+
+                like.SendMessage("OnClick");
+
+                for (int i = 0; i < 100 && Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes == 0; i++) Thread.Sleep(20);
+                Assert.Equal(1, Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes);
+            });
+        }
+
+        [Fact]
         public void TopRatedListsThisWeeksLevelsMostLikedFirstAndMyLevelsOnlyMine()
         {
             WithNewDataFolder(() =>
