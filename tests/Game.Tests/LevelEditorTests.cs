@@ -136,6 +136,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASharedLevelIsSavedAsSubmittedAndTheLatestListAsksTheCloudAgain()
+        {
+            WithNewDataFolder(() =>
+            {
+                EngineLoop.Reset();
+                SaveData level = Level(1);
+                Utilities.LastLevelLoaded = level;
+                PlayerPrefsManager.SetString("LevelEditor.Cache.LatestTime", DateTime.Now.ToString("O"));
+
+                Wait<bool>((ok, fail) => Utilities.ShareLevel(() => ok(true), fail));
+
+                Assert.True(SaveData.Load(level.FileName + ".cyvatra").Submitted);
+                Assert.Equal("", PlayerPrefsManager.GetString("LevelEditor.Cache.LatestTime"));
+            });
+        }
+
+        [Fact]
+        public void BackFromTheEditorSavesTheWorkInProgressAndOpensLevelEditorCreate()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, new Vector3(3f, 2f, 0f));
+
+                editor.transform.Find("backButton").gameObject.SendMessage("OnClick");
+                EngineLoop.Run(300, 1f / 30f);
+
+                Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+                Assert.Equal("LevelEditorCreate", MenuManager.Instance.CurrentMenu.name);
+                Assert.Single(PlayerPrefsManager.GetObject<SaveData>(UILevelEditorMenu.WorkInProgressKey, null).Tricksets[0]);
+            });
+        }
+
+        [Fact]
         public void TopRatedListsThisWeeksLevelsMostLikedFirstAndMyLevelsOnlyMine()
         {
             WithNewDataFolder(() =>
