@@ -45,10 +45,7 @@ namespace Host
             if (arena != null) Set(arena, "tricksets", tricksets);
             GameObject area = Child(arenaObject.transform, "PlacementArea");
             area.transform.position = new Vector3(0f, 50f, 0f);
-            BoxCollider areaBox = area.AddComponent<BoxCollider>();
-            areaBox.size = new Vector3(100f, 40f, 20f);
-            areaBox.isTrigger = true;
-            area.AddComponent<Rigidbody>().isKinematic = true;
+            area.AddComponent<BoxCollider>().size = new Vector3(100f, 40f, 20f); // the placement region: a dragged trick's trigger enters it
             Add(area, "LevelEditorArea");
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));

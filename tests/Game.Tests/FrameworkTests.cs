@@ -30,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void PauseEventReachesListeningCountUpButNotOneThatStoppedListening()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var dolphin = new GameObject("Dolphin").transform;
             var listening = CountUp("Listening", dolphin);
             var stopped = CountUp("Stopped", dolphin);
@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void CollectMessageReturnsToPoolAndIsReused()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var prefab = new GameObject("CollectMessage");
             prefab.SetActive(false);
             var image = new GameObject("Image").AddComponent<UISprite>();
@@ -68,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void AudienceMessageShowsLocalizedText()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var go = new GameObject("AudienceMessage");
             var label = go.AddComponent<UILabel>();
             go.AddComponent<AudienceMessage>();

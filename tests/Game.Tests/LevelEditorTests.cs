@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CYVATRA.LevelEditor;
 using CYVATRA.LevelEditor.CloudStorage;
@@ -23,7 +24,7 @@ namespace Game.Tests
         // Opens the editor as UILevelEditorCreate does: the LevelEditor scene, then its editor menu.
         private static UILevelEditorMenu OpenEditor()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             SceneManager.SceneBuilder = Host.Scenes.Build;
             SceneManager.LoadScene("LevelEditor");
             EngineLoop.Run(3);
@@ -88,7 +89,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData older = Level(1);
                 SaveData level = Level(1, 2, 0);
@@ -117,7 +118,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData level = Level(1);
                 Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
@@ -174,7 +175,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData liked = Level(1), other = Level(2), foreign = Level(0);
                 liked.Likes = 3;
@@ -195,7 +196,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 bool failed = false;
                 using (var done = new ManualResetEventSlim())
@@ -241,12 +242,15 @@ namespace Game.Tests
                     OpenEditor();
                 }
                 Assert.Equal(5, PlayerPrefsManager.GetInt("LevelEditor.Create.AmountWithinTime"));
+                // A restart keeps the hour's count (the saved time is read back as it was written).
+                PlayerPrefs.Reload();
 
                 var create = new GameObject("Create").AddComponent<UILevelEditorCreate>();
                 create.OnClick();
                 EngineLoop.Run(3);
 
                 Assert.True(ErrorMessageDialogue.Instance.gameObject.activeSelf);
+                Assert.Equal("MAX 5 shared levels per hour\nPlease try again in 1 hour", typeof(ErrorMessageDialogue).GetField("currentHeadlineLocaId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ErrorMessageDialogue.Instance));
                 Assert.Equal("LevelEditor", SceneManager.GetActiveScene().name);
             });
         }

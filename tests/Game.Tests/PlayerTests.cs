@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 var display = new GameObject("Credits").AddComponent<CreditsDisplay>();
@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
@@ -60,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             GameSettings.Initialize();
 
             Assert.Equal(0, GameSettings.GetStarsBySatisfaction(49f));

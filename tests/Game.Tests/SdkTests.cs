@@ -12,7 +12,7 @@ namespace Game.Tests
         [Fact]
         public void MoreGamesButtonShowsWhenTheAdIsThereAndPlaysItToTheEnd()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var log = new List<string>();
             Application.LogCallback onLog = (message, trace, type) => log.Add(message);
             Application.logMessageReceived += onLog;
@@ -28,7 +28,6 @@ namespace Game.Tests
                 EngineLoop.Step(0.1f);
                 Assert.True(icon.enabled);
 
-                collider.enabled = false;
                 EngineInput.Click(button);
                 EngineLoop.Run(3, 0.1f);
 
