@@ -85,6 +85,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaletteTrickDraggedOntoTheAreaIsPlacedAndItsDeleteButtonRemovesIt()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                GameObject item = editor.Grid.GetComponentInChildren<CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem>().gameObject;
+                item.SendMessage("OnDragStart");
+                GameObject copy = UICamera.currentTouch.current;
+                copy.SendMessage("OnDrag", new Vector2(0f, 300f));
+                EngineLoop.Run(2);
+                copy.SendMessage("OnDragEnd");
+                EngineLoop.Run(2);
+
+                Assert.Equal(new[] { 1, 0, 0, 0 }, editor.CurrentObjectAmount);
+                Assert.Equal("4", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
+                LevelEditorTrickItem placed = Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>();
+                Assert.InRange(placed.transform.position.y, 45f, 55f);
+
+                editor.ActiveUIDropZone.transform.GetChild(0).Find("deleteButton").gameObject.SendMessage("OnClick");
+                EngineLoop.Run(2);
+                Assert.Equal(new[] { 0, 0, 0, 0 }, editor.CurrentObjectAmount);
+                Assert.Equal("5", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
+                Assert.Null(Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>());
+            });
+        }
+
+        [Fact]
         public void APublishedLevelIsListedAmongTheLatestAndLoadsById()
         {
             WithNewDataFolder(() =>
@@ -141,7 +168,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 SaveData level = Level(1);
                 Utilities.LastLevelLoaded = level;
                 PlayerPrefsManager.SetString("LevelEditor.Cache.LatestTime", DateTime.Now.ToString("O"));
