@@ -82,8 +82,8 @@ public class UICustomLevelComplete : UIMDSMenu
         AudioManager.Mute(AudioManager.sfxCategoryId, true);
         AudioManager.Mute(AudioManager.musicCategoryId, true);
 
-        // Odd counts show the default ad; even counts show the other and reset the counter, which
-        // is read but not increased here.
+        // Both counts ask Spil for its interstitial (the current call, as the level-complete menu makes
+        // it); even counts reset the counter, which is read but not increased here.
         if (numWonLevels % 2 == 1)
         {
 			if (!AdsManager.AllAdsDisabled) SelriNex.Unity.Spil.Instance.TrackPlayerDiesEvent("ignorethisevent");
