@@ -30,6 +30,7 @@ namespace Host
             { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
             { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
+            { "CustomLevelComplete", "UICustomLevelComplete" },
         };
 
         /// <summary>The modal dialogs the show opens.</summary>
