@@ -1,4 +1,4 @@
-// Stand-in for NGUI's atlas and font assets (UIAtlas, UISpriteData, UIFont), BetterList and
+// Stand-in for NGUI's atlas assets (UIAtlas, UISpriteData), BetterList and
 // NGUIMath: they hold the sprite list and texture; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,17 +30,11 @@ public class UIAtlas : MonoBehaviour
     }
 }
 
-public class UIFont : MonoBehaviour
-{
-}
-
 /// <summary>A growable array with its buffer and used size open to the caller.</summary>
 public class BetterList<T>
 {
     public T[] buffer = new T[0];
     public int size;
-
-    public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
 
     public void Add(T item)
     {

@@ -95,12 +95,6 @@ public class UIEventListener : MonoBehaviour
         if (onClick != null) onClick(gameObject);
     }
 
-    void OnHover(bool isOver)
-    {
-        UICamera.hoveredObject = isOver ? gameObject : null;
-        if (onHover != null) onHover(gameObject, isOver);
-    }
-
     void OnPress(bool isPressed)
     {
         UICamera.Touch(gameObject);
@@ -114,10 +108,6 @@ public class UIEventListener : MonoBehaviour
         UICamera.currentTouch.delta = delta;
         if (onDrag != null) onDrag(gameObject, delta);
     }
-
-    void OnDragOver() { if (onDragOver != null) onDragOver(gameObject); }
-
-    void OnDragOut() { if (onDragOut != null) onDragOut(gameObject); }
 
     void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
 }
@@ -147,13 +137,6 @@ public class EventDelegate
     {
         if (list == null) return;
         foreach (EventDelegate del in list.ToArray()) del.Execute();
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        EventDelegate del = new EventDelegate(callback);
-        list.Add(del);
-        return del;
     }
 }
 

@@ -259,8 +259,6 @@ public class UIAnchor : MonoBehaviour
 
     public Camera uiCamera;
     public Side side = Side.Center;
-    public Vector2 relativeOffset = Vector2.zero;
-    public Vector2 pixelOffset = Vector2.zero;
 }
 
 public class UIRoot : MonoBehaviour

@@ -34,8 +34,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
     protected virtual void Start() { Update(); }
 
     protected virtual void Update()
@@ -82,26 +80,6 @@ public abstract class UITweener : MonoBehaviour
         else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
         else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
         OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
-    }
-
-    public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
-
-    public void Play(bool forward)
-    {
-        mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        if (!forward) mAmountPerDelta = -mAmountPerDelta;
-        enabled = true;
-        Update();
-    }
-
-    /// <summary>Back to the start of the current direction, to play again after the delay.</summary>
-    public void ResetToBeginning()
-    {
-        mStarted = false;
-        mFactor = amountPerDelta < 0f ? 1f : 0f;
-        Sample(mFactor, false);
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);

@@ -9,26 +9,15 @@ public abstract class UIRect : MonoBehaviour
     public class AnchorPoint
     {
         public Transform target;
-        public float relative;
         public int absolute;
     }
 
-    public AnchorPoint leftAnchor = new AnchorPoint();
-    public AnchorPoint rightAnchor = new AnchorPoint { relative = 1f };
     public AnchorPoint bottomAnchor = new AnchorPoint();
-    public AnchorPoint topAnchor = new AnchorPoint { relative = 1f };
 
     public abstract float alpha { get; set; }
 
     public Transform cachedTransform { get { return transform; } }
     public GameObject cachedGameObject { get { return gameObject; } }
-
-    /// <summary>Anchors all four sides to the given object.</summary>
-    public void SetAnchor(GameObject go)
-    {
-        Transform t = go != null ? go.transform : null;
-        leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
-    }
 }
 
 public class UIWidget : UIRect
@@ -55,8 +44,6 @@ public class UIWidget : UIRect
     public int width { get { return mWidth; } set { mWidth = Mathf.Max(value, 2); MarkAsChanged(); } }
 
     public int height { get { return mHeight; } set { mHeight = Mathf.Max(value, 2); MarkAsChanged(); } }
-
-    public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
     /// <summary>Size relative to the transform's scale (the scale carries the pixel size).</summary>
     public Vector2 relativeSize { get { return Vector2.one; } }
@@ -166,14 +153,8 @@ public class UISprite : UIBasicSprite
 public class UILabel : UIWidget
 {
     [SerializeField] private string mText = "";
-    [SerializeField] private UIFont mFont;
-    [SerializeField] private int mFontSize = 16;
 
     public string text { get { return mText; } set { mText = value ?? ""; MarkAsChanged(); } }
-
-    public UIFont bitmapFont { get { return mFont; } set { mFont = value; MarkAsChanged(); } }
-
-    public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Clamp(value, 0, 256); MarkAsChanged(); } }
 }
 
 public class UITexture : UIBasicSprite
@@ -199,9 +180,6 @@ public class UITexture : UIBasicSprite
 public class UIPanel : UIRect
 {
     [SerializeField] private float mAlpha = 1f;
-    [SerializeField] private int mDepth;
 
     public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-
-    public int depth { get { return mDepth; } set { mDepth = value; } }
 }

@@ -38,11 +38,6 @@ namespace Parse
 			}
 		}
 
-		public bool ContainsKey(string key)
-		{
-			return data.ContainsKey(key);
-		}
-
 		public T Get<T>(string key)
 		{
 			return ParseStore.Convert<T>(this[key]);

@@ -1,5 +1,5 @@
 // Stand-in for the Parse SDK's ParseQuery<T>: runs the query for real over the local store (filters,
-// ordering, skip and limit; Parse's default limit of 100). Each call returns a new query, as in Parse.
+// ordering and limit; Parse's default limit of 100). Each call returns a new query, as in Parse.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,6 @@ namespace Parse
 		readonly List<Func<Dictionary<string, object>, bool>> filters = new List<Func<Dictionary<string, object>, bool>>();
 		readonly List<KeyValuePair<string, bool>> order = new List<KeyValuePair<string, bool>>();
 		int limit = 100;
-		int skip;
 
 		public ParseQuery(string className)
 		{
@@ -23,7 +22,7 @@ namespace Parse
 
 		ParseQuery<T> With(Action<ParseQuery<T>> change)
 		{
-			var copy = new ParseQuery<T>(className) { limit = limit, skip = skip };
+			var copy = new ParseQuery<T>(className) { limit = limit };
 			copy.filters.AddRange(filters);
 			copy.order.AddRange(order);
 			change(copy);
@@ -56,24 +55,9 @@ namespace Parse
 			return Where(key, stored => Compare(stored, value) <= 0);
 		}
 
-		public ParseQuery<T> OrderBy(string key)
-		{
-			return With(q => { q.order.Clear(); q.order.Add(new KeyValuePair<string, bool>(key, false)); });
-		}
-
 		public ParseQuery<T> OrderByDescending(string key)
 		{
 			return With(q => { q.order.Clear(); q.order.Add(new KeyValuePair<string, bool>(key, true)); });
-		}
-
-		public ParseQuery<T> ThenBy(string key)
-		{
-			return With(q => q.order.Add(new KeyValuePair<string, bool>(key, false)));
-		}
-
-		public ParseQuery<T> ThenByDescending(string key)
-		{
-			return With(q => q.order.Add(new KeyValuePair<string, bool>(key, true)));
 		}
 
 		public ParseQuery<T> Limit(int count)
@@ -81,14 +65,9 @@ namespace Parse
 			return With(q => q.limit = count);
 		}
 
-		public ParseQuery<T> Skip(int count)
-		{
-			return With(q => q.skip = count);
-		}
-
 		public Task<IEnumerable<T>> FindAsync()
 		{
-			return Run(() => (IEnumerable<T>)Matches().Skip(skip).Take(limit).Select(Make).ToList());
+			return Run(() => (IEnumerable<T>)Matches().Take(limit).Select(Make).ToList());
 		}
 
 		/// <summary>Faults with ObjectNotFound when nothing matches.</summary>
@@ -96,21 +75,10 @@ namespace Parse
 		{
 			return Run(() =>
 			{
-				var first = Matches().Skip(skip).FirstOrDefault();
+				var first = Matches().FirstOrDefault();
 				if (first == null)
 					throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "No results matched the query.");
 				return Make(first);
-			});
-		}
-
-		public Task<T> GetAsync(string objectId)
-		{
-			return Run(() =>
-			{
-				var record = ParseStore.Load(className, objectId);
-				if (record == null || !filters.All(f => f((Dictionary<string, object>)ParseStore.ToPlain(record))))
-					throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "Object not found: " + className + " " + objectId);
-				return Make(record);
 			});
 		}
 

@@ -24,13 +24,9 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool v; return bools.TryGetValue(id, out v) && v; }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { triggers.Add(id); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { triggers.Remove(id); }
 
         /// <summary>Makes stateName the current state of the layer (-1: layer 0).</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
@@ -59,6 +55,5 @@ namespace UnityEngine
 
         public bool IsName(string name) { return hash != 0 && hash == Animator.StringToHash(name); }
         public float length { get { return 1f; } }
-        public float normalizedTime { get { return time / length; } }
     }
 }

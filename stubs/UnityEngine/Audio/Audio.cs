@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public int samples;
         public int frequency = 44100;
-        public int channels = 1;
 
         /// <summary>Seconds: samples over frequency.</summary>
         public float length { get { return frequency > 0 ? samples / (float)frequency : 0f; } }
@@ -19,7 +18,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
 
         private bool playing, paused;
         private float offset, startedAt;
@@ -64,14 +62,6 @@ namespace UnityEngine
             offset = Played;
             playing = false;
             paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            playing = true;
-            paused = false;
-            startedAt = Now;
         }
     }
 }

@@ -63,18 +63,6 @@ namespace UnityEngine
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-
-        public static string temporaryCachePath
-        {
-            get
-            {
-                string path = Path.Combine(Path.GetTempPath(), "unity-cache");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
         public static string version
         {
             get
@@ -84,19 +72,11 @@ namespace UnityEngine
             }
         }
 
-        public static string productName { get { return "Game"; } }
-        public static string companyName { get { return "Company"; } }
-        public static string identifier { get { return "com.company.game"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Console.Out.WriteLine("[OpenURL] " + url); }
 

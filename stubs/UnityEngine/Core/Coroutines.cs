@@ -46,13 +46,6 @@ namespace UnityEngine
         public override void Reset() { until = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
     public sealed class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> predicate;
@@ -77,8 +70,6 @@ namespace UnityEngine
         }
 
         public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed
         {

@@ -23,17 +23,6 @@ namespace UnityEngine
 
         internal static void RemoveLiveComponent(Component c) { liveComponents.Remove(c); }
 
-        internal static int RootIndex(Transform t)
-        {
-            int i = 0;
-            foreach (GameObject g in gameObjects)
-            {
-                if (ReferenceEquals(g, t.gameObject)) return i;
-                if (g.transform.parentRef == null) i++;
-            }
-            return -1;
-        }
-
         // ---- activation ----
 
         /// <summary>While suspended (scene building, cloning), no Awake/OnEnable/OnDisable runs; Resume brings every object up to date.</summary>
@@ -405,11 +394,6 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour target, string name)
         {
             entries.RemoveAll(e => ReferenceEquals(e.target, target) && (name == null || e.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string name)
-        {
-            return entries.Exists(e => ReferenceEquals(e.target, target) && (name == null || e.name == name));
         }
 
         internal static void Run()

@@ -5,22 +5,16 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double timeNow, unscaledNow, realtimeNow, fixedNow, levelLoadAt;
+        internal static double timeNow, unscaledNow, realtimeNow, fixedNow;
         internal static bool inFixedStep;
-        private static float scale = 1f, delta, unscaledDelta, smoothDelta, fixedDelta = 0.02f;
+        private static float scale = 1f, delta, unscaledDelta, fixedDelta = 0.02f;
         private static int frames;
 
         public static float time { get { return (float)(inFixedStep ? fixedNow : timeNow); } }
         public static float deltaTime { get { return inFixedStep ? fixedDelta : delta; } }
         public static float unscaledTime { get { return (float)unscaledNow; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float realtimeSinceStartup { get { return (float)realtimeNow; } }
-        public static float smoothDeltaTime { get { return smoothDelta; } }
-        public static float fixedTime { get { return (float)fixedNow; } }
-        public static float fixedUnscaledDeltaTime { get { return scale == 0f ? fixedDelta : fixedDelta / scale; } }
-        public static float timeSinceLevelLoad { get { return (float)(timeNow - levelLoadAt); } }
         public static int frameCount { get { return frames; } }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         public static float timeScale
         {
@@ -42,15 +36,14 @@ namespace UnityEngine
             realtimeNow += dt;
             delta = dt * scale;
             timeNow += delta;
-            smoothDelta = frames == 1 ? delta : smoothDelta + (delta - smoothDelta) * 0.2f;
         }
 
         internal static void ResetClock()
         {
-            timeNow = unscaledNow = realtimeNow = fixedNow = levelLoadAt = 0;
+            timeNow = unscaledNow = realtimeNow = fixedNow = 0;
             inFixedStep = false;
             scale = 1f;
-            delta = unscaledDelta = smoothDelta = 0f;
+            delta = unscaledDelta = 0f;
             fixedDelta = 0.02f;
             frames = 0;
         }
@@ -145,8 +138,5 @@ namespace UnityEngine
 
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour, as Unity does when the app is paused or resumed.</summary>
         public static void SendApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
-
-        /// <summary>Sends OnApplicationFocus(focused) to every active behaviour.</summary>
-        public static void SendApplicationFocus(bool focused) { Engine.SendToAll("OnApplicationFocus", focused); }
     }
 }

@@ -51,11 +51,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return tagValue == tag; }
 
-        public SceneManagement.Scene scene
-        {
-            get { return new SceneManagement.Scene(transform.root.gameObject.sceneHandle); }
-        }
-
         // ---- activation ----
 
         public bool activeSelf { get { return activeSelfValue; } }
@@ -129,7 +124,6 @@ namespace UnityEngine
         // Unity 4's shortcut properties: the component of that type on the object, or null.
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
@@ -147,27 +141,11 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() { return Engine.ToTypedArray<T>(Collect(typeof(T), 0, true)); }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in Collect(typeof(T), 0, true)) results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponents(Type type) { return (Component[])Engine.ToTypedArray(Collect(type, 0, true), type, typeof(Component)); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -179,16 +157,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.ToTypedArray<T>(Collect(typeof(T), 1, includeInactive)); }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in Collect(typeof(T), 1, includeInactive)) results.Add((T)(object)c);
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             return (Component[])Engine.ToTypedArray(Collect(type, 1, includeInactive), type, typeof(Component));
@@ -198,21 +166,10 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
 
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             foreach (Component c in Collect(type, 2, includeInactive)) return c;
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return Engine.ToTypedArray<T>(Collect(typeof(T), 2, includeInactive)); }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            return (Component[])Engine.ToTypedArray(Collect(type, 2, includeInactive), type, typeof(Component));
         }
 
         /// <summary>mode 0: this object only; 1: this object and its descendants (depth first); 2: this object and its ancestors.</summary>
@@ -275,14 +232,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject g in Engine.gameObjects.ToArray())
-                if (!g.destroyed && g.tagValue == tag && g.activeInHierarchy) list.Add(g);
-            return list.ToArray();
-        }
-
         // ---- messages ----
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -292,19 +241,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = Messages.SendToObject(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parentRef)
-                received |= Messages.SendToObject(t.gameObject, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

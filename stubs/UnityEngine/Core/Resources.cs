@@ -40,10 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return data; } }
-
-        public long dataSize { get { return data.LongLength; } }
-
         public override string ToString() { return text; }
     }
 
@@ -87,8 +83,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return (T[])LoadAll(path, typeof(T)); }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {

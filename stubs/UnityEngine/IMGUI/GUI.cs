@@ -20,8 +20,6 @@ namespace UnityEngine
         public int left, right, top, bottom;
         public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
     }
 
     public class GUIStyleState
@@ -69,9 +67,7 @@ namespace UnityEngine
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
-        public GUIStyleState onNormal { get; set; } = new GUIStyleState();
         public GUIStyleState onHover { get; set; } = new GUIStyleState();
-        public GUIStyleState onActive { get; set; } = new GUIStyleState();
 
         public static implicit operator GUIStyle(string styleName) { return new GUIStyle { name = styleName }; }
     }
@@ -83,9 +79,7 @@ namespace UnityEngine
         public GUIStyle button { get; set; } = new GUIStyle { name = "button", fontSize = 12 };
         public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle", fontSize = 12 };
         public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield", fontSize = 12 };
-        public GUIStyle textArea { get; set; } = new GUIStyle { name = "textarea", fontSize = 12 };
         public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
-        public GUIStyle scrollView { get; set; } = new GUIStyle { name = "scrollview" };
     }
 
     public sealed class GUILayoutOption
@@ -100,10 +94,6 @@ namespace UnityEngine
     {
         public EventType type { get; set; }
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
-        public Vector2 mousePosition { get; set; }
-
-        public void Use() { type = EventType.Used; }
 
         public static Event current
         {
@@ -218,10 +208,6 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) { Drawn(text); }
         public static bool Button(Rect position, string text) { return Pressed(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
-        public static bool Toggle(Rect position, bool value, string text) { return Pressed(text) ? !value : value; }
-        public static string TextField(Rect position, string text) { return Typed(text); }
-        public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text); }
-        public static Rect Window(int id, Rect clientRect, Action<int> func, string text) { if (func != null) func(id); return clientRect; }
     }
 
     public class GUILayout
@@ -229,49 +215,31 @@ namespace UnityEngine
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("height", height); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("expandWidth", expand); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("expandHeight", expand); }
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
-        public static void Box(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-        public static bool RepeatButton(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-        public static bool RepeatButton(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Pressed(text) ? !value : value; }
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text) ? !value : value; }
 
-        public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return GUI.Selected(selected, texts); }
         public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) { return GUI.Selected(selected, texts); }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return GUI.Selected(selected, texts); }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return GUI.Selected(selected, texts); }
 
         public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Typed(text); }
-        public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.Typed(text); }
-        public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
-        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Typed(text); }
 
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
 
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void BeginArea(Rect screenRect, string text) { }
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
         public static void EndArea() { }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
 
         public class HorizontalScope : IDisposable

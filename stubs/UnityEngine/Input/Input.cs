@@ -29,9 +29,8 @@ namespace UnityEngine
         private class KeyState { public bool held; public int changeFrame = -1; }
 
         private static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static Touch[] currentTouches = new Touch[0];
-        private static Vector3 mouse, accel;
+        private static Vector3 mouse;
         private static int seenFrame;
 
         /// <summary>The frame count going back means the engine was reset: nothing is pressed any more.</summary>
@@ -40,9 +39,8 @@ namespace UnityEngine
             if (Time.frameCount < seenFrame)
             {
                 keys.Clear();
-                axes.Clear();
                 currentTouches = new Touch[0];
-                mouse = accel = Vector3.zero;
+                mouse = Vector3.zero;
             }
             seenFrame = Time.frameCount;
         }
@@ -64,15 +62,11 @@ namespace UnityEngine
         public static void SetKeyDown(KeyCode key) { SetKey(key, true); }
         public static void SetKeyUp(KeyCode key) { SetKey(key, false); }
         public static void SetMousePosition(Vector3 position) { Sync(); mouse = position; }
-        public static void SetAcceleration(Vector3 value) { Sync(); accel = value; }
-        public static void SetAxis(string axisName, float value) { Sync(); axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { Sync(); currentTouches = touches ?? new Touch[0]; }
 
         // ---- Unity API ----
 
         public static Vector3 mousePosition { get { Sync(); return mouse; } }
-        public static Vector3 acceleration { get { Sync(); return accel; } }
-        public static bool multiTouchEnabled { get; set; }
 
         private static KeyState State(KeyCode key)
         {
@@ -99,26 +93,9 @@ namespace UnityEngine
             return !state.held && state.changeFrame == Time.frameCount;
         }
 
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-        public static bool GetButton(string buttonName) { return GetKey(ButtonKey(buttonName)); }
-        public static bool GetButtonDown(string buttonName) { return GetKeyDown(ButtonKey(buttonName)); }
         public static bool GetButtonUp(string buttonName) { return GetKeyUp(ButtonKey(buttonName)); }
 
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-        public static float GetAxis(string axisName)
-        {
-            Sync();
-            float value;
-            return axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         public static int touchCount { get { Sync(); return currentTouches.Length; } }
         public static Touch[] touches { get { Sync(); return (Touch[])currentTouches.Clone(); } }

@@ -38,17 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
-            set
-            {
-                var k = value == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])value.Clone();
-                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
-                m_AlphaKeys = k;
-            }
-        }
-
         // Blends linearly between the keys around t; outside the keys the end key holds.
         public Color Evaluate(float time)
         {

@@ -14,12 +14,6 @@ namespace UnityEngine
             rng = new System.Random(seed);
         }
 
-        public static int seed
-        {
-            get => currentSeed;
-            set => InitState(value);
-        }
-
         // Uniform in [0, 1], both ends included.
         public static float value => rng.Next(0, 0x1000000 + 1) / (float)0x1000000;
 
@@ -31,29 +25,6 @@ namespace UnityEngine
             if (minInclusive > maxExclusive) return (int)(minInclusive - (long)(rng.NextDouble() * ((long)minInclusive - maxExclusive)));
             return minInclusive;
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = (float)(rng.NextDouble() * 2.0 * Math.PI);
-                float radius = (float)Math.Sqrt(value);
-                return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = (float)(rng.NextDouble() * 2.0 * Math.PI);
-                float r = (float)Math.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3((float)Math.Cos(angle) * r, (float)Math.Sin(angle) * r, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
 
         // Uniformly distributed unit quaternion (subgroup algorithm).
         public static Quaternion rotation

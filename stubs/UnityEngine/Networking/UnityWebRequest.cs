@@ -51,30 +51,7 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
         }
 
-        public static UnityWebRequest Delete(string uri)
-        {
-            return new UnityWebRequest(uri, "DELETE");
-        }
-
-        /// <summary>Posts the string as a url-encoded form body.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), upload);
-        }
-
-        public static UnityWebRequest Put(string uri, byte[] bodyData)
-        {
-            return new UnityWebRequest(uri, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        }
-
         public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-
-        public string GetResponseHeader(string name)
-        {
-            string value;
-            return responseHeaders != null && responseHeaders.TryGetValue(name, out value) ? value : null;
-        }
 
         public Dictionary<string, string> GetResponseHeaders() { return responseHeaders; }
 

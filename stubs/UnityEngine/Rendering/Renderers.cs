@@ -11,20 +11,12 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return false; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Material sharedMaterial
         {
             get { return shared.Length > 0 ? shared[0] : null; }
             set { SetShared(value == null ? new Material[0] : new[] { value }); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])shared.Clone(); }
-            set { SetShared(value ?? new Material[0]); }
         }
 
         /// <summary>The renderer's own copies of its materials, made on first use as in Unity.</summary>
@@ -45,12 +37,6 @@ namespace UnityEngine
             set { SetShared(value ?? new Material[0]); }
         }
 
-        public Material material
-        {
-            get { Material[] all = materials; return all.Length > 0 ? all[0] : null; }
-            set { sharedMaterial = value; }
-        }
-
         private void SetShared(Material[] value)
         {
             shared = (Material[])value.Clone();
@@ -68,7 +54,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -77,24 +62,11 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class Shader : Object
     {
-        private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; } = int.MaxValue;
-
-        public static Shader Find(string name) { return new Shader { name = name }; }
-
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
-            return id;
-        }
     }
 
     public class Material : Object
@@ -102,8 +74,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-
-        public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
         {
@@ -119,16 +89,12 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public bool HasProperty(string name) { return colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name); }
 
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color value; return colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f); }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float value; return floats.TryGetValue(name, out value) ? value : 0f; }
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture value; return textures.TryGetValue(name, out value) ? value : null; }
     }
 
     public class Texture : Object
@@ -148,11 +114,5 @@ namespace UnityEngine
             base.height = height;
             pixels = new Color[width * height];
         }
-
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void Apply() { }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Screen, Resolution, SleepTimeout, QualitySettings, SystemInfo and Gizmos: a fixed
-// 1280x720 screen (SetResolution changes it), a device id kept in the data folder, gizmos draw nothing.
+// Stand-in for UnityEngine.Screen, Resolution, QualitySettings, SystemInfo and Gizmos: a fixed
+// 1280x720 screen, a device id kept in the data folder, gizmos draw nothing.
 using System;
 using System.IO;
 
@@ -13,12 +13,6 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
     public static class Screen
     {
         private static int screenWidth = 1280;
@@ -26,20 +20,10 @@ namespace UnityEngine
 
         public static int width { get { return screenWidth; } }
         public static int height { get { return screenHeight; } }
-        public static float dpi { get { return 160f; } }
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static Resolution currentResolution
         {
             get { return new Resolution { width = screenWidth, height = screenHeight, refreshRate = 60 }; }
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            screenWidth = width;
-            screenHeight = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -49,7 +33,6 @@ namespace UnityEngine
         public static string[] names { get { return new[] { "Low", "Medium", "High" }; } }
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
     }
 
     public static class SystemInfo
@@ -69,11 +52,6 @@ namespace UnityEngine
         }
 
         public static string deviceModel { get { return "Stand-in Device"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 
     public static class Gizmos

@@ -16,30 +16,13 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(int handle) { handleValue = handle; }
 
-        internal int handle { get { return handleValue; } }
-
         private SceneManager.SceneData Data { get { return SceneManager.Lookup(handleValue); } }
 
         public string name { get { SceneManager.SceneData d = Data; return d == null ? null : d.name; } }
-        public int buildIndex { get { SceneManager.SceneData d = Data; return d == null ? -1 : d.buildIndex; } }
-        public bool isLoaded { get { SceneManager.SceneData d = Data; return d != null && d.loaded; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
-        public bool IsValid() { return Data != null; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject g in Engine.gameObjects)
-                if (!g.destroyed && !g.isAsset && g.transform.parentRef == null && g.sceneHandle == handleValue) roots.Add(g);
-            return roots.ToArray();
-        }
 
         public bool Equals(Scene other) { return handleValue == other.handleValue; }
         public override bool Equals(object other) { return other is Scene s && Equals(s); }
         public override int GetHashCode() { return handleValue; }
-        public static bool operator ==(Scene a, Scene b) { return a.handleValue == b.handleValue; }
-        public static bool operator !=(Scene a, Scene b) { return a.handleValue != b.handleValue; }
         public override string ToString() { return name; }
     }
 
@@ -97,22 +80,7 @@ namespace UnityEngine.SceneManagement
             return d;
         }
 
-        public static int sceneCount { get { return scenes.Count; } }
-
         public static Scene GetActiveScene() { return new Scene(ActiveHandle); }
-
-        public static Scene GetSceneByName(string name)
-        {
-            SceneData d = scenes.Find(s => s.name == name);
-            return new Scene(d == null ? 0 : d.handle);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.IsValid() || scene.handle == DontDestroyHandle) return false;
-            activeHandle = scene.handle;
-            return true;
-        }
 
         /// <summary>Loads now when called between frames (host or test code); from inside a frame the load happens at the start of the next frame, as in Unity.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -122,8 +90,6 @@ namespace UnityEngine.SceneManagement
             if (EngineLoop.InFrame) pending.Add(new PendingLoad { name = sceneName, mode = mode });
             else Load(sceneName, mode);
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -159,7 +125,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
             {
                 activeHandle = data.handle;
-                Time.levelLoadAt = Time.timeNow;
             }
             int previousActive = activeHandle;
             activeHandle = data.handle;

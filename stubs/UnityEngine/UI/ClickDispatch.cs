@@ -1,6 +1,6 @@
 // Stand-in only (no Unity counterpart): turns a click the host sends (EngineInput.Click) into the pointer
 // events Unity's EventSystem would send: down, up, then click, each to the nearest object up the hierarchy
-// with an enabled handler (so Button.onClick, Toggle, EventTrigger and IPointer*Handler components react).
+// with an enabled handler (so Button and IPointer*Handler components react).
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine.EventSystems;

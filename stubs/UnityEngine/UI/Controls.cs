@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's controls and layout (Selectable, Button, Toggle, InputField, ScrollRect, LayoutGroup,
+// Stand-in for UnityEngine.UI's controls and layout (Selectable, Button, InputField, ScrollRect, LayoutGroup,
 // LayoutElement, LayoutRebuilder): they hold their values and react to the pointer events they are sent;
 // a layout is recalculated at once when it is marked for rebuild.
 using System;
@@ -11,8 +11,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
         /// <summary>Interactable, and not inside a CanvasGroup that is not.</summary>
         public virtual bool IsInteractable()
@@ -38,34 +36,10 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
             m_OnClick.Invoke();
-        }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        [SerializeField] private bool m_IsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
         }
     }
 
@@ -127,12 +101,6 @@ namespace UnityEngine.UI
             m_Content.anchoredPosition += delta;
         }
 
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
-
         public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
         public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
 
@@ -191,17 +159,11 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
-        [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
         protected DrivenRectTransformTracker m_Tracker;
 
         private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
 
-        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; SetDirty(); } }
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; SetDirty(); } }
-
         protected RectTransform rectTransform { get { return transform as RectTransform; } }
-        protected List<RectTransform> rectChildren { get { return m_RectChildren; } }
 
         /// <summary>Collects the active children that take part in the layout.</summary>
         public virtual void CalculateLayoutInputHorizontal()

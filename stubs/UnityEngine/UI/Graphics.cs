@@ -8,13 +8,8 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
         public Vector2 uv0;
-        public Vector2 uv1;
-
-        public static UIVertex simpleVert = new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = new Color32(255, 255, 255, 255) };
     }
 }
 
@@ -27,26 +22,12 @@ namespace UnityEngine.UI
         private readonly List<int> indices = new List<int>();
 
         public int currentVertCount { get { return vertices.Count; } }
-        public int currentIndexCount { get { return indices.Count; } }
 
         public void Clear() { vertices.Clear(); indices.Clear(); }
         public void Dispose() { Clear(); }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = vertices[i]; }
         public void SetUIVertex(UIVertex vertex, int i) { vertices[i] = vertex; }
-
-        public void AddVert(UIVertex v) { vertices.Add(v); }
-
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-        {
-            UIVertex v = UIVertex.simpleVert;
-            v.position = position;
-            v.color = color;
-            v.uv0 = uv0;
-            vertices.Add(v);
-        }
-
-        public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
 
         /// <summary>The mesh as a list of triangles, three vertices each.</summary>
         public void GetUIVertexStream(List<UIVertex> stream)
@@ -84,27 +65,10 @@ namespace UnityEngine.UI
 
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetLayoutDirty() { }
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
-
-        /// <summary>No fading here: the colour takes the target at once.</summary>
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a);
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = color;
-            c.a = alpha;
-            color = c;
-        }
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { SetVerticesDirty(); base.OnDisable(); }
@@ -112,7 +76,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class TextGenerator
@@ -124,7 +87,6 @@ namespace UnityEngine.UI
     {
         [TextArea(3, 10)] [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] private bool m_BestFit;
         [SerializeField] private int m_MinSize = 10;
         [SerializeField] private int m_MaxSize = 40;
@@ -137,10 +99,7 @@ namespace UnityEngine.UI
             set { value = value ?? string.Empty; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); }
         }
 
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; SetVerticesDirty(); } }
-        public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; SetVerticesDirty(); } }
         public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; SetVerticesDirty(); } }
-        public int resizeTextMinSize { get { return m_MinSize; } set { m_MinSize = value; SetVerticesDirty(); } }
         public int resizeTextMaxSize { get { return m_MaxSize; } set { m_MaxSize = value; SetVerticesDirty(); } }
 
         /// <summary>No glyph metrics: with best fit the font size is only clamped to the min/max sizes.</summary>
@@ -182,7 +141,6 @@ namespace UnityEngine.UI
 
         protected override void OnEnable() { base.OnEnable(); if (graphic != null) graphic.SetVerticesDirty(); }
         protected override void OnDisable() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDisable(); }
-        protected override void OnDidApplyAnimationProperties() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDidApplyAnimationProperties(); }
 
         public abstract void ModifyMesh(VertexHelper vh);
     }
