@@ -27,6 +27,11 @@ namespace CYVATRA.Game.DailyQuest
             if (LocalPlayer.Instance.Record.ActiveQuests.Count == 0)
                 StartAllQuestChains();
 
+            // A collected quest whose cooldown ran out while the game was closed is finished, as its
+            // row's timer would have done, so the next quest of its chain comes.
+            foreach (var quest in LocalPlayer.Instance.Record.ActiveQuests.FindAll(q => q.IsRewardCollected && !q.GetIsWaitingForCooldown()))
+                LocalPlayer.Instance.FinishQuest(quest, false);
+
             foreach (var quest in LocalPlayer.Instance.Record.ActiveQuests)
             {
                 CreateController(quest);
