@@ -20,7 +20,7 @@ namespace CYVATRA.Game.Missions
 		private static QuestRecord currentQuest;
 
 		/// <summary>
-		/// The saved mission is read on first use; a mission whose asset is gone is dropped.
+		/// The saved mission is read at the start (Initialize) or on first use; a mission whose asset is gone is dropped.
 		/// </summary>
 		public static QuestRecord CurrentQuest
 		{
@@ -32,6 +32,19 @@ namespace CYVATRA.Game.Missions
 				}
 				return currentQuest;
 			}
+		}
+
+		/// <summary>
+		/// Reads the saved mission at the start, so that its progress counts from the first level.
+		/// </summary>
+		public static void Initialize()
+		{
+			if (currentQuest && currentQuest.Controller)
+			{
+				currentQuest.Controller.Dispose();
+			}
+			currentQuest = null;
+			Load();
 		}
 
 		public static QuestRecord StartNewQuest()
