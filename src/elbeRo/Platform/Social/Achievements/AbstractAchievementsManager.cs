@@ -9,11 +9,14 @@ namespace elbeRo.Platform.Social.Achievements
 	/// <summary>
 	/// The game's achievements and their progress (0..1), reported to the social platform. A report
 	/// stays pending until the platform took it (a signed-out player's reports are sent again
-	/// later); each report taken is announced with an AchievementEvent.
+	/// later); each report taken is announced with an AchievementEvent. The manager stays across scene
+	/// loads and keeps progress and pending flags in the player prefs.
 	/// </summary>
 	public abstract class AbstractAchievementsManager<T> : MonoBehaviourSingleton<T>, IAchievementsManager where T : MonoBehaviour
 	{
 		public static event Action OnAuthenticated = delegate { };
+
+		private const string SaveKey = "Achievements.";
 
 		[SerializeField]
 		private SocialSettings socialSettings;
@@ -31,6 +34,19 @@ namespace elbeRo.Platform.Social.Achievements
 		protected override void OnAwake()
 		{
 			base.OnAwake();
+			// The scene loaded again brings a second manager: the first one stays.
+			if (instance != this)
+			{
+				Destroy(gameObject);
+				return;
+			}
+			DontDestroyOnLoad(gameObject);
+			foreach (SerializedAchievement achievement in achievements)
+			{
+				if (achievement == null) continue;
+				achievement.Progress = PlayerPrefsManager.GetObject<float>(SaveKey + achievement.AchievementsId + ".Progress");
+				achievement.IsReportPending = PlayerPrefsManager.GetBool(SaveKey + achievement.AchievementsId + ".Pending");
+			}
 			SocialManager = new UnitySocialManager();
 			SocialManager.OnAuthenticated += HandleAuthenticated;
 			SocialManager.Initialize(this, socialSettings, success =>
@@ -62,7 +78,7 @@ namespace elbeRo.Platform.Social.Achievements
 		}
 
 		/// <summary>
-		/// percentCompleted runs from 0 to 100; progress never goes down.
+		/// percentCompleted runs from 0 to 100; progress never goes down, but a report of 0 clears it.
 		/// </summary>
 		public void ReportAchievement(string id, float percentCompleted, bool displayNotification = true)
 		{
@@ -72,8 +88,9 @@ namespace elbeRo.Platform.Social.Achievements
 				Debug.LogWarning("No achievement " + id);
 				return;
 			}
-			achievement.Progress = Mathf.Max(achievement.Progress, percentCompleted);
+			achievement.Progress = percentCompleted == 0f ? 0f : Mathf.Max(achievement.Progress, percentCompleted);
 			achievement.IsReportPending = true;
+			Save(achievement);
 			if (SocialManager == null || !SocialManager.IsUserAuthenticated)
 			{
 				return;
@@ -81,6 +98,7 @@ namespace elbeRo.Platform.Social.Achievements
 			SocialManager.ReportAchievementProgress(achievement.AchievementsReportId, achievement.Progress, displayNotification, (success, reportId, percent, notify) =>
 			{
 				achievement.IsReportPending = !success;
+				Save(achievement);
 				if (success)
 				{
 					EventSystem.Instance.SendEvent<AchievementEvent>(e =>
@@ -91,6 +109,13 @@ namespace elbeRo.Platform.Social.Achievements
 					});
 				}
 			});
+		}
+
+		private static void Save(IAchievement achievement)
+		{
+			PlayerPrefsManager.SetObject(SaveKey + achievement.AchievementsId + ".Progress", achievement.Progress);
+			PlayerPrefsManager.SetBool(SaveKey + achievement.AchievementsId + ".Pending", achievement.IsReportPending);
+			PlayerPrefsManager.Save();
 		}
 
 		private void HandleAuthenticated()
