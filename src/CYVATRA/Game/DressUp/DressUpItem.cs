@@ -5,8 +5,8 @@ using CYVATRA.Shop.Packages.Unlockables;
 namespace CYVATRA.Game.DressUp
 {
     /// <summary>
-    /// An item of the dress-up menu. It is bought for coins or won; owning it is cloud-saved and
-    /// can only go from false to true.
+    /// An item of the dress-up menu. It is bought for coins or won; owning it is cloud-saved, and the
+    /// value set is written as it is (the console's reset relocks).
     /// </summary>
     public abstract class DressUpItem : AbstractPrizeItem
     {
@@ -15,7 +15,7 @@ namespace CYVATRA.Game.DressUp
         public override bool IsUnlocked
         {
             get { return UnlockType == UnlockType.InitiallyOwned || CloudSave.GetBool("DressUp." + Id + ".Unlocked", (local, cloud) => local || cloud, false); }
-            set { CloudSave.SetBool("DressUp." + Id + ".Unlocked", value, (target, cloud) => target || cloud); }
+            set { CloudSave.SetBool("DressUp." + Id + ".Unlocked", value, (target, cloud) => target); }
         }
 
         public void Unlock()
