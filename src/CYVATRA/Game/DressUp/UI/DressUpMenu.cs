@@ -7,14 +7,11 @@ using UnityEngine;
 namespace CYVATRA.Game.DressUp.UI
 {
     /// <summary>
-    /// The dress-up menu: one entry per item of the chosen category. A click buys an item the
+    /// The dress-up menu: one entry per visible item (hats, glasses, trails). A click buys an item the
     /// player does not own (coins) and puts an owned one on the current costume, or takes it off.
     /// </summary>
     public class DressUpMenu : UIMDSMenu
     {
-        [SerializeField]
-        private EquipCategory category;
-
         [SerializeField]
         private GameObject itemPrefab;
 
@@ -26,12 +23,6 @@ namespace CYVATRA.Game.DressUp.UI
         protected override void OnActivate()
         {
             base.OnActivate();
-            UpdateData();
-        }
-
-        public void SelectCategory(EquipCategory newCategory)
-        {
-            category = newCategory;
             UpdateData();
         }
 
@@ -47,10 +38,9 @@ namespace CYVATRA.Game.DressUp.UI
             }
             itemInstances.Clear();
 
-            EquipableItem worn = DressUp.GetEquippedItem(category);
             foreach (EquipableItem item in EquipableItemDatabase.GetAllItems())
             {
-                if (item.Category != category || !item.IsVisible)
+                if (!item.IsVisible)
                     continue;
 
                 GameObject go = itemPrefab ? GameObjectPool.Instantiate(itemPrefab, itemContainer ? itemContainer : cachedTransform) : new GameObject();
@@ -60,7 +50,7 @@ namespace CYVATRA.Game.DressUp.UI
 
                 UILabel label = go.GetComponentInChildren<UILabel>();
                 if (label)
-                    label.text = item == worn ? "worn" : item.IsUnlocked ? "owned" : item.CoinPrice.ToString();
+                    label.text = item == DressUp.GetEquippedItem(item.Category) ? "worn" : item.IsUnlocked ? "owned" : item.CoinPrice.ToString();
 
                 EquipableItem clicked = item;
                 UIEventListener.Get(go).onClick = g => HandleItemClicked(clicked);
