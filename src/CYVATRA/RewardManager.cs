@@ -59,6 +59,27 @@ namespace CYVATRA
         }
 
         /// <summary>
+        /// Going to the background schedules the database's notifications from now (one that was shown
+        /// goes again only when it is recurring); coming back runs those that came due meanwhile.
+        /// </summary>
+        private void OnApplicationPause(bool paused)
+        {
+            if (!paused)
+            {
+                ProcessCostumePushNotifications();
+                return;
+            }
+            PushNotificationManager.CancelAllNotifications();
+            foreach (PushNotificationSettings notification in PushNotificationDatabase.GetNotifications(n => true))
+            {
+                if (notification.WasShown)
+                    notification.Reset();
+                if (!notification.WasShown)
+                    PushNotificationManager.SetupNotification(notification, notification.Duration);
+            }
+        }
+
+        /// <summary>
         /// Runs the costume notifications that have come due and were not handled yet.
         /// </summary>
         public void ProcessCostumePushNotifications()
