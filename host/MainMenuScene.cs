@@ -68,7 +68,7 @@ namespace Host
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
 
         /// <summary>What the Unity player's boot scene runs once through a component before the first menu:
-        /// the game settings and the daily quests (nothing in the game's code calls these).</summary>
+        /// the game settings, the daily quests and the saved mission (nothing in the game's code calls these).</summary>
         public static void InitializeGame()
         {
             GameSettings.Initialize();
@@ -77,6 +77,7 @@ namespace Host
             CYVATRA.Game.DailyQuest.DailyQuestManager.Shutdown();
             CYVATRA.LocalPlayer.Instance.Load();
             CYVATRA.Game.DailyQuest.DailyQuestManager.Initialize();
+            CYVATRA.Game.Missions.QuestManager.Initialize();
         }
 
         public static void Build()
@@ -155,6 +156,8 @@ namespace Host
                 Set(buy, "buyButton", buyButton.gameObject);
                 Fill(buy);
             }
+            // The dress-up menu's entry (its label: price, owned or worn), a prefab.
+            Set(menus["DressUpMenu"], "itemPrefab", Resources.Load<GameObject>("UI/DressUpItem"));
             // The coin menus' purchase buttons, one per coin pack of the store, named after its SKU.
             foreach (string coinsMenu in new[] { "MoreCoins", "MoreCoinsOffer" })
                 foreach (string sku in new[] { "coins_small", "coins_large" })
@@ -180,11 +183,12 @@ namespace Host
                 if (!UnityEngine.Object.FindObjectOfType(GameType(typeName))) Create(typeName, null, true);
             }
 
-            // Scene objects saved as prefabs in Resources (their data is set up there).
+            // Scene objects saved as prefabs in Resources (their data is set up there); the achievements manager
+            // stays across scene loads.
             foreach (string prefabPath in new[] { "Social/AchievementsManager" })
             {
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
-                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                if (prefab != null && GameObject.Find(prefab.name) == null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CYVATRA;
 using CYVATRA.Ads;
 using CYVATRA.CoinMode;
@@ -134,14 +135,14 @@ namespace Game.Tests
 
                 // Proceeding goes back to the main menu scene, where the level grid plays the pending unlock.
                 Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
-                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("DressUpMenu"), "the dress-up menu after the level");
                 MenuManager.Instance.ActivateMenu("LevelSelect");
                 RunUntil(() => Level("Level3").IsUnlocked && !Level("Level3").IsPendingUnlock, "the next level unlocked");
             });
         }
 
         [Fact]
-        public void TheShopOpenedAfterALevelGoesBackToTheMainMenu()
+        public void TheDressUpMenuOpenedAfterALevelListsEveryItemAndGoesBackToTheMainMenu()
         {
             InMainMenu(() =>
             {
@@ -150,7 +151,9 @@ namespace Game.Tests
                 FinishWith(80);
 
                 Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
-                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("DressUpMenu"), "the dress-up menu after the level");
+                Transform items = MenuManager.Instance.CurrentMenu.transform.Find("itemContainer");
+                Assert.Equal(new[] { "Hat_Cap", "Hat_Crown", "Trail_Bubbles", "Trail_Stars", "Fun_Glasses" }, Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).name));
                 Click(MenuManager.Instance.CurrentMenu.transform.Find("backButton"));
                 RunUntil(() => InMenu("MainMenu") && MenuManager.Instance.CurrentMenu.IsActive, "the main menu");
             });

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CYVATRA;
 using CYVATRA.DebugConsole;
 using CYVATRA.Game.Costumes;
@@ -9,9 +10,14 @@ using CYVATRA.Game.DailyQuest.Records;
 using CYVATRA.Game.DressUp;
 using CYVATRA.Game.Missions;
 using CYVATRA.GameLogic;
+using CYVATRA.Events.Level;
 using CYVATRA.Level;
+using CYVATRA.Platform.PushNotifications;
+using CYVATRA.Platform.PushNotifications.Components;
 using CYVATRA.Multiplayer.Utilities;
+using CYVATRA.Shop;
 using CYVATRA.Show;
+using elbeRo.EventSystems;
 using elbeRo.Platform;
 using elbeRo.UI.Window;
 using UnityEngine;
@@ -181,7 +187,7 @@ namespace Game.Tests
             });
         }
         [Fact]
-        public void TheAchievementsTabUnlocksAnAchievement()
+        public void TheAchievementsTabUnlocksAnAchievementThatStaysAfterARestartUntilItIsLocked()
         {
             WithNewDataFolder(() =>
             {
@@ -189,8 +195,11 @@ namespace Game.Tests
                 string first = CYVATRAAchievementsManager.Instance.Achievements[0].AchievementsId;
 
                 Press(DeveloperConsole.OpenButtonLabel, "Achievements", "Unlock");
-
+                StartProgram();
                 Assert.True(CYVATRAAchievementsManager.Instance.HasUnlockedAchievement(first));
+
+                Press(DeveloperConsole.OpenButtonLabel, "Achievements", "Lock");
+                Assert.False(CYVATRAAchievementsManager.Instance.HasUnlockedAchievement(first));
             });
         }
 
@@ -226,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheGeneralTabUnlocksAllDressUpItems()
+        public void TheGeneralTabUnlocksAllDressUpItemsAndResetsThem()
         {
             WithNewDataFolder(() =>
             {
@@ -235,6 +244,8 @@ namespace Game.Tests
                 Press(DeveloperConsole.OpenButtonLabel, "General", "Unlock all Dress Up Items");
 
                 Assert.All(DressUp.GetAllItems(), i => Assert.True(i.IsUnlocked));
+                Press("Reset Dress Up Items");
+                Assert.Equal(new[] { "Trail_Bubbles" }, DressUp.GetOwnedItems().Select(i => i.Id)); // owned from the start
             });
         }
 
@@ -261,9 +272,48 @@ namespace Game.Tests
             {
                 StartProgram();
 
-                Press(DeveloperConsole.OpenButtonLabel, "Mission", "Start new Mission", "Increase Progress (+5)");
+                Press(DeveloperConsole.OpenButtonLabel, "Mission", "Start new Mission", "Increase Progress (+1)");
 
-                Assert.Equal(5, QuestManager.CurrentQuest.Progress);
+                Assert.Equal(1, QuestManager.CurrentQuest.Progress);
+                // A new process: the saved mission hears a level won before anything asks for it.
+                typeof(QuestManager).GetField("currentQuest", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                StartProgram();
+                EventSystem.Instance.SendEvent<LevelCompletedEvent<PlayableLevelData>>(e => e.Succeeded = true);
+                Assert.Equal(2, QuestManager.CurrentQuest.Progress);
+            });
+        }
+
+        [Fact]
+        public void ACollectedQuestWhoseCooldownRanOutWhileTheGameWasClosedGivesWayToTheNextAtTheStart()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                DailyQuestRecord quest = LocalPlayer.Instance.Record.ActiveQuests.GetQuest(0);
+                LocalPlayer.Instance.StartQuestCooldown(quest);
+                quest.CooldownEndTimestamp = DateTime.Now.AddSeconds(-1);
+                LocalPlayer.Instance.Save();
+
+                StartProgram();
+
+                Assert.Equal("Quest_PlayMoreLevels", LocalPlayer.Instance.Record.ActiveQuests.GetQuest(0).DailyQuestSettings.Id);
+            });
+        }
+
+        [Fact]
+        public void GoingToTheBackgroundSchedulesTheNotificationsAndADueCostumeOneGivesACostumeOnReturn()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                RewardManager.Instance.SendMessage("OnApplicationPause", true);
+                Assert.Contains(LocalNotifications.Scheduled, n => n.title == "Your dolphin misses you!");
+                PushNotificationSettings costume = PushNotificationDatabase.GetNotifications(n => n.GetComponent<CostumeComponent>() != null).Single();
+                costume.TimeScheduled = DateTime.Now.AddSeconds(-1);
+                int owned = CostumeManager.NumBoughtCostumes;
+
+                RewardManager.Instance.SendMessage("OnApplicationPause", false);
+                Assert.Equal(owned + 1, CostumeManager.NumBoughtCostumes);
             });
         }
 

@@ -138,15 +138,15 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                PushNotificationSettings notification = PushNotificationDatabase.GetNotifications(n => true).Single();
+                PushNotificationSettings notification = PushNotificationDatabase.GetNotifications(n => true).First();
 
                 PushNotificationManager.SetupNotification(notification, TimeSpan.FromHours(2));
-                LocalNotifications.Notification scheduled = LocalNotifications.Scheduled.Single();
+                LocalNotifications.Notification scheduled = LocalNotifications.Scheduled.Last();
                 Assert.Equal(notification.LocalizedMessage, scheduled.message);
                 Assert.False(notification.WasShown);
 
                 PushNotificationManager.CancelNotification(notification);
-                Assert.Empty(LocalNotifications.Scheduled);
+                Assert.DoesNotContain(scheduled, LocalNotifications.Scheduled);
             });
         }
 
