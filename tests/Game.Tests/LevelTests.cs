@@ -15,6 +15,7 @@ using elbeRo.UI.Window;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestData;
 
 namespace Game.Tests
 {
@@ -27,10 +28,7 @@ namespace Game.Tests
         // A fresh program on an empty data folder, in the main menu.
         private static void InMainMenu(Action test)
         {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            try
+            WithNewDataFolder(() =>
             {
                 EngineLoop.Reset();
                 SceneManager.SceneBuilder = Host.Scenes.Build;
@@ -39,12 +37,7 @@ namespace Game.Tests
                 RunUntil(() => MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentMenu.name == "MainMenu", "the main menu");
                 EngineLoop.Run(10, FrameTime);
                 test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                PlayerPrefs.Reload();
-            }
+            });
         }
 
         private static void RunUntil(Func<bool> done, string what)
