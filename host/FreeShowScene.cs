@@ -25,6 +25,9 @@ namespace Host
             { "LevelComplete", "CYVATRA.UI.Menu.UILevelCompleteMenu" },
             { "SkipLevel", "CYVATRA.UI.Menu.UIMDSMenu" },
             { "MoreCoins", "CYVATRA.UI.Menu.UIMoreCoinsMenu" },
+            { "Shop", "CYVATRA.UI.Shop.ShopMenu" },
+            { "ShopBuy", "UIShopBuyMenu" },
+            { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
             { "LoadingScreen", "CYVATRA.UI.Menu.UILoadingScreenMenu" },
             { "CustomLevelHUD", "CYVATRA.LevelEditor.UI.CustomLevelHUD" },
         };
@@ -36,7 +39,8 @@ namespace Host
             "CYVATRA.UI.Dialogues.PowerUpDialogue", "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.Dialogues.UIDailyQuestsDialog", "CYVATRA.UI.Dialogues.RecommendedCostumeDialog",
             "CYVATRA.UI.Menu.TryMorePowerfulCostumeDialog", "CYVATRA.Tutorial.UI.UITutorialFinger",
-            "CYVATRA.LevelEditor.UI.Dialogues.TestModeFinishedDialogue",
+            "CYVATRA.LevelEditor.UI.Dialogues.TestModeFinishedDialogue", "CYVATRA.Game.Missions.UI.QuestDialog",
+            "CYVATRA.Social.UIAchievementsOverlay",
         };
 
         /// <summary>The show's scene singletons, on the "Show" object.</summary>
@@ -44,7 +48,6 @@ namespace Host
         {
             "CYVATRA.Show.ShowData", "CYVATRA.Show.Audience", "CYVATRA.Show.WetAudience",
             "CYVATRA.Show.ShowBackgroundTrainer", "CYVATRA.Show.Tricks.BonusFishSpawn", "CYVATRA.Tutorial.SwipeManager", "FreeShow",
-            "CYVATRA.PowerUp.PowerUpManager",
         };
 
         /// <summary>The player's dolphin: the body, the agent and its parts.</summary>
@@ -151,7 +154,9 @@ namespace Host
                 Type type = GameType(Menus[i, 1]);
                 GameObject menu = Child(manager.transform, Menus[i, 0]);
                 menu.SetActive(false);
-                Fill(menu.AddComponent(type));
+                // The shop's menus as in the main menu's scene (its blanks and parts).
+                if (Menus[i, 0].StartsWith("Shop")) Blanks.Fill(menu.AddComponent(type), GameParts.Verified);
+                else Fill(menu.AddComponent(type));
                 // The start popup the show's UI intro finds under the menu manager.
                 if (Menus[i, 0] == "PreShow") Add(Child(menu.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
@@ -173,6 +178,8 @@ namespace Host
                     Set(menu.GetComponent(type), "removeAdsSKU", "remove_ads"); // the remove-ads button's store item, as the scene file sets it
                 }
             }
+            MainMenuScene.AddShopParts(manager.transform.Find("Shop").GetComponent<Menu>(), manager.transform.Find("ShopBuy").GetComponent<Menu>());
+            MainMenuScene.AddCoinPacks(manager.transform.Find("MoreCoins").GetComponent<Menu>(), null);
             // No start menu: the show's actions open the menus.
             MenuManager menuManager = manager.AddComponent<MenuManager>();
             // The values a show's StartTutorial action gives to the tutorial's parameters.
@@ -180,6 +187,13 @@ namespace Host
             Set(menuManager, "startMenu", string.Empty);
             Set(menuManager, "modalDialogs", dialogs.ToArray());
             manager.AddComponent<MenuHistory>(); // the menus' back buttons (pause menu's continue) go back through it
+
+            // The achievements manager and the power-ups (under their manager), prefabs in Resources as in the main menu's scene.
+            foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager" })
+            {
+                GameObject prefab = Resources.Load<GameObject>(prefabPath);
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab, prefabPath.StartsWith("PowerUps") ? show.transform : null).name = prefab.name;
+            }
 
         }
 
