@@ -20,17 +20,18 @@ namespace Host
             "UIEditorItemLockedDialog",
             "CYVATRA.UI.Dialogues.UIParentalGate",
             "CYVATRA.UI.CameraFade",
+            "UIWorldSelectionDialog",
         };
 
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
 
         public static void Build()
         {
-            GameObject camera = new GameObject("Main Camera", typeof(Camera));
-            camera.tag = "MainCamera";
-
-            // The arena: the editor world camera, four trickset roots and a placement area (all areas).
+            // The arena: the editor world camera, four trickset roots and a placement area (all areas) around the
+            // water's surface (y 50), which the camera sees from 60 in front, as the UI camera sees the UI.
             GameObject worldCamera = new GameObject("LevelEditorWorldCamera", typeof(Camera));
+            worldCamera.tag = "MainCamera";
+            worldCamera.transform.position = new Vector3(0f, 50f, -60f);
             Component cameras = Add(worldCamera, "LevelEditorWorldCamera");
             if (cameras != null)
             {
@@ -43,10 +44,17 @@ namespace Host
             Component arena = Add(arenaObject, "CYVATRA.LevelEditor.Arena");
             if (arena != null) Set(arena, "tricksets", tricksets);
             GameObject area = Child(arenaObject.transform, "PlacementArea");
-            area.AddComponent<BoxCollider>();
+            area.transform.position = new Vector3(0f, 50f, 0f);
+            area.AddComponent<BoxCollider>().size = new Vector3(100f, 40f, 20f); // the placement region: a dragged trick's trigger enters it
             Add(area, "LevelEditorArea");
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            // The UI camera: orthographic over the UI's 720 units of height, taking the touches.
+            Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = Screen.height / 2f;
+            uiCamera.transform.localPosition = new Vector3(0f, 0f, -60f);
+            uiCamera.gameObject.AddComponent<UICamera>();
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
             {
@@ -56,13 +64,18 @@ namespace Host
                 Fill(dialog.AddComponent(type));
                 dialogs.Add(dialog);
             }
+            // The world dialog's day and night buttons show the choice on their background sprites.
+            foreach (string button in new[] { "dayTimeButton", "nightTimeButton" })
+                Child(uiRoot.transform.Find("UIWorldSelectionDialog/" + button), "Sprite - Background").AddComponent<UISprite>();
 
             GameObject manager = Child(uiRoot.transform, "MenuManager");
             GameObject editor = Child(manager.transform, "LevelEditor");
             editor.SetActive(false);
             Type editorType = GameType("UILevelEditorMenu");
-            // The palette: a TricksList with its (hidden) item template holding the drag-drop item.
+            // The palette (at the screen's bottom): a TricksList with its (hidden) item template holding the
+            // drag-drop item; a palette item is dragged as a copy, and a placed one's delete button removes it.
             GameObject gridObject = Child(editor.transform, "Grid");
+            gridObject.transform.localPosition = new Vector3(0f, -300f, 0f);
             GameObject itemTemplate = Child(gridObject.transform, "TrickItem");
             itemTemplate.AddComponent<BoxCollider>();
             itemTemplate.AddComponent<UIDragScrollView>();
@@ -73,6 +86,12 @@ namespace Host
                 // The lock icon keeps full colour while the item is greyed: it carries a saturation of its own.
                 Transform lockImage = itemTemplate.transform.Find("lockImage");
                 if (lockImage != null) lockImage.gameObject.AddComponent<UISaturation>();
+                Set(item, "cloneOnDrag", true);
+                GameObject deleteButton = itemTemplate.transform.Find("deleteButton").gameObject;
+                deleteButton.SetActive(false);
+                Component delete = Add(deleteButton, "UILevelEditorDeleteButton");
+                Set(delete, "trickItem", itemTemplate);
+                deleteButton.AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)delete, "DeleteTrickItem"));
             }
             Component grid = Add(gridObject, "CYVATRA.LevelEditor.UI.Listings.TricksList");
             if (grid != null) Set(grid, "trickItemPrefab", itemTemplate);
@@ -107,7 +126,7 @@ namespace Host
         /// <summary>
         /// The main menu's editor menus: LevelEditorCreate (my levels with the create button, and a button to the
         /// online listings), LevelEditorNew (the latest levels, and a button to the top-rated ones) and
-        /// LevelEditorTopRated. Each grid has its item
+        /// LevelEditorTopRated, and LevelEditorLoad (from LevelEditorNew: a level's id typed and submitted). Each grid has its item
         /// template beside it (hidden by the grid); a level item plays or edits the custom level of the editor world.
         /// </summary>
         public static void CompleteMainMenu()
@@ -116,7 +135,8 @@ namespace Host
             Transform create = manager != null ? manager.transform.Find("LevelEditorCreate") : null;
             Transform browse = manager != null ? manager.transform.Find("LevelEditorNew") : null;
             Transform topRated = manager != null ? manager.transform.Find("LevelEditorTopRated") : null;
-            if (create == null || browse == null || topRated == null) return;
+            Transform load = manager != null ? manager.transform.Find("LevelEditorLoad") : null;
+            if (create == null || browse == null || topRated == null || load == null) return;
             UnityEngine.Object customLevel = Resources.Load("LevelEditor/CustomLevel");
 
             Component myLevels = ListGrid(create, "MyLevels", "LevelEditorGridMyLevels", "myLevelPrefab", "LevelEditorUIItemMyLevel", customLevel);
@@ -137,6 +157,30 @@ namespace Host
             ListGrid(browse, "Latest", "LevelEditorGridLatest", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
             MenuButton(browse, "topRatedButton", "LevelEditorTopRated");
             ListGrid(topRated, "TopRated", "LevelEditorGridTopRated", "levelPrefab", "LevelEditorUIItemLatest", customLevel);
+            MenuButton(browse, "loadButton", "LevelEditorLoad");
+            UIInput input = Child(load, "inputField").AddComponent<UIInput>();
+            input.label = Child(input.transform, "label").AddComponent<UILabel>();
+            GameObject submit = Child(load, "submitButton");
+            submit.AddComponent<BoxCollider>();
+            Component loadById = Add(load.gameObject, "LevelEditorGridLoad");
+            Set(loadById, "inputField", input);
+            Set(loadById, "submitButton", submit);
+            Set(loadById, "customLevel", customLevel);
+            input.onSubmit.Add(new EventDelegate((MonoBehaviour)loadById, "HandleInputFieldSubmission"));
+        }
+
+        /// <summary>The show's end of a downloaded level (CustomLevelComplete): the like and dislike buttons in one
+        /// group, proceed and retry in the other (shown once the level is rated).</summary>
+        public static void CompleteFreeShow()
+        {
+            GameObject manager = GameObject.Find("MenuManager");
+            Transform complete = manager != null ? manager.transform.Find("CustomLevelComplete") : null;
+            if (complete == null) return;
+            foreach (string[] group in new[] { new[] { "likeButtons", "likeButton", "dislikeButton" }, new[] { "controlButtons", "proceedButton", "retryButton" } })
+            {
+                complete.Find(group[1]).SetParent(complete.Find(group[0]), false);
+                complete.Find(group[2]).SetParent(complete.Find(group[0]), false);
+            }
         }
 
         private static void MenuButton(Transform menu, string name, string nextMenu)

@@ -33,6 +33,7 @@ namespace Host
             { "LevelEditorCreate", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "LevelEditorNew", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "LevelEditorTopRated", "CYVATRA.LevelEditor.UI.ListingsMenu" },
+            { "LevelEditorLoad", "CYVATRA.LevelEditor.UI.ListingsMenu" },
             { "CrossPromotionMenu", "CYVATRA.UI.Menu.CrossPromotionMenu" },
             { "ChartboostVideo", "CYVATRA.UI.Menu.UIChartboostVideoMenu" },
         };
@@ -84,6 +85,11 @@ namespace Host
             camera.tag = "MainCamera";
 
             GameObject uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
+            // NGUI's event camera: orthographic, one unit a screen pixel (the wheel's drag and the shop's effect use it).
+            Camera uiCamera = Child(uiRoot.transform, "Camera").AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = Screen.height / 2f;
+            uiCamera.gameObject.AddComponent<UICamera>();
 
             List<GameObject> dialogs = new List<GameObject>();
             foreach (string typeName in Dialogs)
@@ -96,6 +102,7 @@ namespace Host
             Type wheelType = GameAssembly.GetType("CYVATRA.UI.Dialogues.PrizeWheel.UISpinningWheel");
             Component wheel = wheelType == null ? null : uiRoot.GetComponentInChildren(wheelType, true);
             if (wheel != null) Set(wheel, "itemPrefab", Resources.Load<GameObject>("UI/SpinningWheelItem"));
+            if (wheel != null) wheel.gameObject.AddComponent<SphereCollider>();
 
             AddDailyQuestItems(uiRoot);
 
@@ -222,9 +229,6 @@ namespace Host
                 Component previewPart = dolphin.AddComponent(preview);
                 Set(previewPart, "Trail", Child(dolphin.transform, "Trail"));
                 Set(previewPart, "Effect", Resources.Load<GameObject>("UI/CostumeChangeEffect"));
-                // The effect is placed through the UI's camera (NGUI's UICamera under the UI root).
-                Transform uiRoot = shop.transform.root;
-                if (uiRoot.Find("Camera") == null) Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>().cachedCamera.orthographic = true;
             }
             Type buyType = GameAssembly.GetType("ShopBuy");
             Transform buyButton = shopBuy.transform.Find("buyButton");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CYVATRA.LevelEditor;
 using CYVATRA.LevelEditor.CloudStorage;
@@ -23,7 +24,7 @@ namespace Game.Tests
         // Opens the editor as UILevelEditorCreate does: the LevelEditor scene, then its editor menu.
         private static UILevelEditorMenu OpenEditor()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             SceneManager.SceneBuilder = Host.Scenes.Build;
             SceneManager.LoadScene("LevelEditor");
             EngineLoop.Run(3);
@@ -84,11 +85,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaletteTrickDraggedOntoTheAreaIsPlacedAndItsDeleteButtonRemovesIt()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                GameObject item = editor.Grid.GetComponentInChildren<CYVATRA.LevelEditor.UI.DragDrop.TrickUIItem>().gameObject;
+                item.SendMessage("OnDragStart");
+                GameObject copy = UICamera.currentTouch.current;
+                copy.SendMessage("OnDrag", new Vector2(0f, 300f));
+                EngineLoop.Run(2);
+                copy.SendMessage("OnDragEnd");
+                EngineLoop.Run(2);
+
+                Assert.Equal(new[] { 1, 0, 0, 0 }, editor.CurrentObjectAmount);
+                Assert.Equal("4", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
+                LevelEditorTrickItem placed = Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>();
+                Assert.InRange(placed.transform.position.y, 45f, 55f);
+
+                editor.ActiveUIDropZone.transform.GetChild(0).Find("deleteButton").gameObject.SendMessage("OnClick");
+                EngineLoop.Run(2);
+                Assert.Equal(new[] { 0, 0, 0, 0 }, editor.CurrentObjectAmount);
+                Assert.Equal("5", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
+                Assert.Null(Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>());
+            });
+        }
+
+        [Fact]
         public void APublishedLevelIsListedAmongTheLatestAndLoadsById()
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData older = Level(1);
                 SaveData level = Level(1, 2, 0);
@@ -113,21 +141,59 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LikesAndDislikesChangeAPublishedLevelsCount()
+        public void ALikeOnTheScreenThatEndsADownloadedLevelCountsForThatLevel()
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData level = Level(1);
                 Wait<string>((ok, fail) => cloud.SubmitToCloud(level, ok, fail));
-                level = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
+                Utilities.LastLevelLoaded = Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail));
+                GameObject menu = new GameObject("CustomLevelComplete");
+                menu.SetActive(false);
+                GameObject like = new GameObject("likeButton");
+                SetField(menu.AddComponent<UICustomLevelComplete>(), "likeButton", like);
+                menu.SetActive(true);
 
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, true, () => ok(true), fail));
-                Wait<bool>((ok, fail) => Utilities.RateLevel(level, false, () => ok(true), fail));
+                like.SendMessage("OnClick");
 
+                for (int i = 0; i < 100 && Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes == 0; i++) Thread.Sleep(20);
                 Assert.Equal(1, Wait<SaveData>((ok, fail) => cloud.LoadLevelById(level.Id, ok, fail)).Likes);
+            });
+        }
+
+        [Fact]
+        public void ASharedLevelIsSavedAsSubmittedAndTheLatestListAsksTheCloudAgain()
+        {
+            WithNewDataFolder(() =>
+            {
+                TestData.ResetEngine();
+                SaveData level = Level(1);
+                Utilities.LastLevelLoaded = level;
+                PlayerPrefsManager.SetString("LevelEditor.Cache.LatestTime", DateTime.Now.ToString("O"));
+
+                Wait<bool>((ok, fail) => Utilities.ShareLevel(() => ok(true), fail));
+
+                Assert.True(SaveData.Load(level.FileName + ".cyvatra").Submitted);
+                Assert.Equal("", PlayerPrefsManager.GetString("LevelEditor.Cache.LatestTime"));
+            });
+        }
+
+        [Fact]
+        public void BackFromTheEditorSavesTheWorkInProgressAndOpensLevelEditorCreate()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, new Vector3(3f, 2f, 0f));
+
+                editor.transform.Find("backButton").gameObject.SendMessage("OnClick");
+                EngineLoop.Run(300, 1f / 30f);
+
+                Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+                Assert.Equal("LevelEditorCreate", MenuManager.Instance.CurrentMenu.name);
+                Assert.Single(PlayerPrefsManager.GetObject<SaveData>(UILevelEditorMenu.WorkInProgressKey, null).Tricksets[0]);
             });
         }
 
@@ -136,7 +202,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 SaveData liked = Level(1), other = Level(2), foreign = Level(0);
                 liked.Likes = 3;
@@ -157,7 +223,7 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
-                EngineLoop.Reset();
+                TestData.ResetEngine();
                 var cloud = Settings.Instance.GetCloudServiceImplementation();
                 bool failed = false;
                 using (var done = new ManualResetEventSlim())
@@ -203,12 +269,15 @@ namespace Game.Tests
                     OpenEditor();
                 }
                 Assert.Equal(5, PlayerPrefsManager.GetInt("LevelEditor.Create.AmountWithinTime"));
+                // A restart keeps the hour's count (the saved time is read back as it was written).
+                PlayerPrefs.Reload();
 
                 var create = new GameObject("Create").AddComponent<UILevelEditorCreate>();
                 create.OnClick();
                 EngineLoop.Run(3);
 
                 Assert.True(ErrorMessageDialogue.Instance.gameObject.activeSelf);
+                Assert.Equal("MAX 5 shared levels per hour\nPlease try again in 1 hour", typeof(ErrorMessageDialogue).GetField("currentHeadlineLocaId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ErrorMessageDialogue.Instance));
                 Assert.Equal("LevelEditor", SceneManager.GetActiveScene().name);
             });
         }

@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void SpriteSheetPlaysItsFramesOnceAndStops()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             var atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
             atlas.texture = new Texture2D(256, 256);
             atlas.spriteList.Add(new UISpriteData { name = "coin", width = 128, height = 64 });

@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void CreditsAreAddedSpentRefusedShownAndKeptAcrossReload()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 var display = new GameObject("Credits").AddComponent<CreditsDisplay>();
@@ -39,12 +39,13 @@ namespace Game.Tests
         [Fact]
         public void TheQualityOptionSetsTheQualityLevelAndShaderLod()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             WithNewDataFolder(() =>
             {
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
                 UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-                EngineLoop.Run(3, 1f / 30f);
+                // A second start of the scene opens the main menu at once: its store connection is answered too.
+                EngineLoop.Run(30, 1f / 30f);
 
                 CYVATRA.Game.Dolphin.ConfigGlobals.SetInt(CYVATRA.Events.ControlGlobals.Quality, 0);
                 Assert.Equal(0, QualitySettings.GetQualityLevel());
@@ -60,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void StarsFollowTheSatisfactionThresholdsOfTheSettings()
         {
-            EngineLoop.Reset();
+            TestData.ResetEngine();
             GameSettings.Initialize();
 
             Assert.Equal(0, GameSettings.GetStarsBySatisfaction(49f));

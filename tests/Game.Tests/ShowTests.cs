@@ -25,7 +25,7 @@ namespace Game.Tests
             {
                 try
                 {
-                    EngineLoop.Reset();
+                    TestData.ResetEngine();
                     SceneManager.SceneBuilder = Host.Scenes.Build;
                     Host.MainMenuScene.InitializeGame();
                     SceneManager.LoadScene("FreeShow");
@@ -125,7 +125,8 @@ namespace Game.Tests
                 LevelManager.CancelLevel();
                 Assert.Equal(1, cancelled);
                 RunUntil(() => stopped == 1, "the stopped show");
-                EngineLoop.Step(FrameTime);
+                // A second: the main menu it goes back to gets its store connection answered before the next test.
+                EngineLoop.Run(30, FrameTime);
 
                 Assert.Null(ShowRuntimeManager.CurrentShowRuntime);
                 Assert.Null(LevelManager.CurrentLevelController);
@@ -150,6 +151,22 @@ namespace Game.Tests
                 Assert.Equal("tutorial-swipe", stopped);
                 Assert.Null(TutorialRuntimeManager.CurrentTutorialRuntime);
                 Assert.False(UITutorialFinger.Instance.gameObject.activeSelf);
+            });
+        }
+
+        [Fact]
+        public void ATricksetsClockStopsWhileTheGameIsPaused()
+        {
+            InFreeShow(() =>
+            {
+                CYVATRA.Show.Tricks.ObjectiveCollection objectives = new CYVATRA.Show.Tricks.ObjectiveCollection();
+                objectives.Activate(0f);
+                EngineLoop.Run(20, FrameTime);
+                CYVATRAGame.Paused = true;
+                EngineLoop.Run(300, FrameTime);
+                CYVATRAGame.Paused = false;
+                EngineLoop.Run(10, FrameTime);
+                Assert.InRange(objectives.GetAudienceTime(true), 2.9f, 3.1f);
             });
         }
 
