@@ -326,13 +326,13 @@ namespace Game.Tests
             WithNewDataFolder(() =>
             {
                 StartProgram();
-                RewardManager.Instance.SendMessage("OnApplicationPause", true);
+                EngineLoop.SendApplicationPause(true);
                 Assert.Contains(LocalNotifications.Scheduled, n => n.title == "Your dolphin misses you!");
                 PushNotificationSettings costume = PushNotificationDatabase.GetNotifications(n => n.GetComponent<CostumeComponent>() != null).Single();
                 costume.TimeScheduled = DateTime.Now.AddSeconds(-1);
                 int owned = CostumeManager.NumBoughtCostumes;
 
-                RewardManager.Instance.SendMessage("OnApplicationPause", false);
+                EngineLoop.SendApplicationPause(false);
                 Assert.Equal(owned + 1, CostumeManager.NumBoughtCostumes);
             });
         }
