@@ -331,11 +331,12 @@ namespace Game.Tests
                 PlayShowUntil(() => show.State != null && show.State.UniqueName == "Trickset");
                 Assert.Equal("MultiplayerShow", SceneManager.GetActiveScene().name);
 
-                // The player scores a trick; the ghost has none. The trickset ends with its timer.
+                // The player scores 500; the ghost replays its recording, whose jump through the hoop ends the trickset.
                 ScoreManager.AddScore(new ScoreBonus { Points = 500 }, LocalPlayer.CurrentPlayerData);
                 PlayShowUntil(() => MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentMenu.name == "MultiplayerComplete");
                 var result = (CYVATRA.Multiplayer.Score.MultiplayerLevelResult)LevelManager.CurrentLevelResult;
                 Assert.Equal(MatchResult.Win, result.UserResult.Result);
+                Assert.Equal(20, (result.UserResult == result.LeftPlayerResult ? result.RightPlayerResult : result.LeftPlayerResult).Score);
                 // Silver pays 50 coins for a win and 200 as the bonus against rank 0.
                 Assert.Equal(coins + 50 + 200, LocalPlayer.GetCredits(MoneyType.Coin));
                 // The scores count up once the menu is in.

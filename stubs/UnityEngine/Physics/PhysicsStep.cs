@@ -17,7 +17,6 @@ namespace UnityEngine
             {
                 Rigidbody body = c as Rigidbody;
                 if (body == null || body.isKinematic || body.IsSleeping() || !body.gameObject.activeInHierarchy) continue;
-                if (body.gameObject.name == "Dolphin")
                 body.ApplyForces();
                 Vector3 v = body.velocity;
                 if (body.useGravity) v += Physics.gravity * dt;
