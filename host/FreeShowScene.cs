@@ -201,7 +201,7 @@ namespace Host
             foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager" })
             {
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
-                if (prefab != null) UnityEngine.Object.Instantiate(prefab, prefabPath.StartsWith("PowerUps") ? show.transform : null).name = prefab.name;
+                if (prefab != null && GameObject.Find(prefab.name) == null) UnityEngine.Object.Instantiate(prefab, prefabPath.StartsWith("PowerUps") ? show.transform : null).name = prefab.name;
             }
 
         }
