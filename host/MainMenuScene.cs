@@ -67,7 +67,7 @@ namespace Host
         private static readonly Assembly GameAssembly = typeof(MenuManager).Assembly;
 
         /// <summary>What the Unity player's boot scene runs once through a component before the first menu:
-        /// the game settings and the daily quests (nothing in the game's code calls these).</summary>
+        /// the game settings, the daily quests and the saved mission (nothing in the game's code calls these).</summary>
         public static void InitializeGame()
         {
             GameSettings.Initialize();
@@ -76,6 +76,7 @@ namespace Host
             CYVATRA.Game.DailyQuest.DailyQuestManager.Shutdown();
             CYVATRA.LocalPlayer.Instance.Load();
             CYVATRA.Game.DailyQuest.DailyQuestManager.Initialize();
+            CYVATRA.Game.Missions.QuestManager.Initialize();
         }
 
         public static void Build()
@@ -179,6 +180,8 @@ namespace Host
             }
             AddShopParts(menus["Shop"], menus["ShopBuy"]);
             AddCoinPacks(menus["MoreCoins"], menus["MoreCoinsOffer"]);
+            // The dress-up menu's entry (its label: price, owned or worn), a prefab.
+            Set(menus["DressUpMenu"], "itemPrefab", Resources.Load<GameObject>("UI/DressUpItem"));
             // The options menu's restore-purchases button (a button: its collider).
             GameObject restore = Child(menus["OptionsMenu"].transform, "restoreButton");
             restore.AddComponent<BoxCollider>();
@@ -196,11 +199,12 @@ namespace Host
                 if (!UnityEngine.Object.FindObjectOfType(GameType(typeName))) Create(typeName, null, true);
             }
 
-            // Scene objects saved as prefabs in Resources (their data is set up there).
+            // Scene objects saved as prefabs in Resources (their data is set up there); the achievements manager
+            // stays across scene loads.
             foreach (string prefabPath in new[] { "Social/AchievementsManager", "PowerUps/PowerUpManager", "Shop/PackItemManager" })
             {
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
-                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                if (prefab != null && GameObject.Find(prefab.name) == null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CYVATRA;
 using CYVATRA.Ads;
 using CYVATRA.CoinMode;
@@ -127,7 +128,7 @@ namespace Game.Tests
 
                 // Proceeding goes back to the main menu scene, where the level grid plays the pending unlock.
                 Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
-                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("Shop"), "the shop after the level");
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("DressUpMenu"), "the dress-up menu after the level");
                 MenuManager.Instance.ActivateMenu("LevelSelect");
                 RunUntil(() => Level("Level3").IsUnlocked && !Level("Level3").IsPendingUnlock, "the next level unlocked");
             });
@@ -160,6 +161,24 @@ namespace Game.Tests
                 Assert.True(score.CurrentScore > 20 + 20 + 30);
                 Transform shownStars = MenuManager.Instance.CurrentMenu.transform.Find("FinishScreenBar/Stars/Enabled");
                 RunUntil(() => shownStars.Find("Star1").gameObject.activeSelf, "a star on the level-complete screen");
+            });
+        }
+
+        [Fact]
+        public void TheDressUpMenuOpenedAfterALevelListsEveryItemAndGoesBackToTheMainMenu()
+        {
+            InMainMenu(() =>
+            {
+                OpenLevelSelect();
+                StartFromGrid(Level("Level2"));
+                FinishWith(80);
+
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("proceedButton"));
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("DressUpMenu"), "the dress-up menu after the level");
+                Transform items = MenuManager.Instance.CurrentMenu.transform.Find("itemContainer");
+                Assert.Equal(new[] { "Hat_Cap", "Hat_Crown", "Trail_Bubbles", "Trail_Stars", "Fun_Glasses" }, Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).name));
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("backButton"));
+                RunUntil(() => InMenu("MainMenu") && MenuManager.Instance.CurrentMenu.IsActive, "the main menu");
             });
         }
 
