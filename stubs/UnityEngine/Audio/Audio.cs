@@ -19,7 +19,7 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
 
-        private bool playing, paused;
+        private bool playing;
         private float offset, startedAt;
 
         private static float Now { get { return Time.time; } }
@@ -46,7 +46,6 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             playing = true;
-            paused = false;
             offset = 0f;
             startedAt = Now + delay;
         }
@@ -54,14 +53,13 @@ namespace UnityEngine
         /// <summary>A one-shot layers over the source without changing its state.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
-        public void Stop() { playing = paused = false; offset = 0f; }
+        public void Stop() { playing = false; offset = 0f; }
 
         public void Pause()
         {
             if (!playing) return;
             offset = Played;
             playing = false;
-            paused = true;
         }
     }
 }

@@ -116,7 +116,6 @@ namespace UnityEngine
 
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished;
         internal Wait wait;
@@ -134,14 +133,14 @@ namespace UnityEngine
         internal static readonly List<Coroutine> active = new List<Coroutine>();
         internal static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (owner.destroyed || owner.gameObjectRef == null || !owner.gameObjectRef.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             active.Add(c);
             Advance(c);

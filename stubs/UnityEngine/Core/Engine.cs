@@ -105,7 +105,7 @@ namespace UnityEngine
                     any = true;
                     object r = Messages.Call(c, "Start");
                     if (r is IEnumerator e && c is MonoBehaviour mb && !mb.destroyed && mb.gameObjectRef.activeInHierarchy)
-                        Coroutines.Start(mb, e, "Start");
+                        Coroutines.Start(mb, e);
                 }
                 if (!any) break;
             }
