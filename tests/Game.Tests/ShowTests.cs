@@ -145,8 +145,16 @@ namespace Game.Tests
                 TutorialRuntime tutorial = TutorialRuntimeManager.CurrentTutorialRuntime;
                 Assert.Equal("tutorial-swipe", tutorial.TutorialSettings.Id);
                 RunUntil(() => tutorial.State.UniqueName == "Swipe", "the swipe step");
+                EngineLoop.Run(30, FrameTime);
 
-                FinishTrickset();
+                // The swipe must pass the trick's two gesture points in order: the wrong way round the dolphin stays.
+                Vector2 from = Camera.main.WorldToScreenPoint(GameObject.Find("SwipeStart").transform.position);
+                Vector2 to = Camera.main.WorldToScreenPoint(GameObject.Find("SwipeEnd").transform.position);
+                Vector2 beyond = (to - from) * 0.3f;
+                Host.Program.Finger(to + beyond, from - beyond, 6);
+                EngineLoop.Run(20, FrameTime);
+                Assert.Equal("Trickset", StateOf(show));
+                Host.Program.Finger(from - beyond, to + beyond, 6);
                 RunUntil(() => show.State is FinishState, "the end of the tutorial show");
                 Assert.Equal("tutorial-swipe", stopped);
                 Assert.Null(TutorialRuntimeManager.CurrentTutorialRuntime);

@@ -28,7 +28,8 @@ namespace CYVATRA.Tutorial
 	}
 
 	/// <summary>
-	/// Marks a gesture point of the tutorial: it remembers when the dolphin first touched it.
+	/// Marks a gesture point of the tutorial: it remembers when the swipe's trail (GestureAction's, at
+	/// the finger) first touched it.
 	/// </summary>
 	public class TriggerIndicator : CachedMonoBehaviour
 	{
@@ -38,7 +39,7 @@ namespace CYVATRA.Tutorial
 
 		protected virtual void OnTriggerEnter(Collider other)
 		{
-			if (!IsStartTriggered && other.GetComponentInParent<CYVATRA.Game.IPlayerAgent>() != null)
+			if (!IsStartTriggered && other.GetComponentInParent<ExtendedTrailRenderer>() != null)
 			{
 				IsStartTriggered = true;
 				TimeStartTriggered = Time.time;
