@@ -31,29 +31,32 @@ namespace UnityEngine
         /// <summary>Compares the overlaps of this frame with the last frame's and sends the trigger messages.</summary>
         internal static void CheckTriggers()
         {
-            List<Collider> all = new List<Collider>(), moving = new List<Collider>();
+            List<Collider> still = new List<Collider>(), moving = new List<Collider>();
             foreach (Component c in Engine.liveComponents)
             {
                 Collider col = c as Collider;
                 if (col == null || col.destroyed || !col.enabled || !col.gameObject.activeInHierarchy) continue;
-                all.Add(col);
-                if (col.attachedRigidbody != null) moving.Add(col);
+                (col.attachedRigidbody != null ? moving : still).Add(col);
             }
             HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
-            foreach (Collider a in moving)
-                foreach (Collider b in all)
-                {
-                    if (a == b || !(a.isTrigger || b.isTrigger) || a.attachedRigidbody == b.attachedRigidbody) continue;
-                    // each pair once: a moving collider pairs with a still one, or with a later moving one
-                    if (b.attachedRigidbody != null && moving.IndexOf(b) < moving.IndexOf(a)) continue;
-                    if (a.bounds.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
-                }
+            // each pair once: a moving collider pairs with a still one, or with a later moving one
+            for (int i = 0; i < moving.Count; i++)
+            {
+                foreach (Collider b in still) Pair(moving[i], b, now);
+                for (int j = i + 1; j < moving.Count; j++) Pair(moving[i], moving[j], now);
+            }
             foreach (KeyValuePair<Collider, Collider> pair in now)
                 Send(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach (KeyValuePair<Collider, Collider> pair in touching)
                 if (!now.Contains(pair) && pair.Key != null && pair.Value != null) Send(pair, "OnTriggerExit");
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        private static void Pair(Collider a, Collider b, HashSet<KeyValuePair<Collider, Collider>> now)
+        {
+            if ((a.isTrigger || b.isTrigger) && a.attachedRigidbody != b.attachedRigidbody && a.bounds.Intersects(b.bounds))
+                now.Add(new KeyValuePair<Collider, Collider>(a, b));
         }
 
         // To each collider's object (and its rigidbody's object), with the other collider.
