@@ -2,8 +2,8 @@
 // display (the prefab Resources/UI/LeaderboardParts, set into the menu's fields as the scene file
 // would). The MultiplayerShow scene, where a 1v1 match against a ghost is played: the FreeShow scene
 // (camera, show objects, arena, the player's dolphin, menus and dialogs) plus the opponent's ghost
-// dolphin, the recorder of the player's own ghost, the intro dialog, and the multiplayer HUD and
-// result menus.
+// dolphin, the recorder of the player's own ghost (on the player's dolphin, whose path it records), the
+// intro dialog, and the multiplayer HUD and result menus.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,7 +88,7 @@ namespace Host
             if (model != null && model.GetComponent<Animation>() != null)
                 foreach (string clip in new[] { "swim", "bend_in", "bend_out", "blink", "yawn", "turn_in", "turn_out", "nod", "fail" })
                     model.GetComponent<Animation>().AddClip(new AnimationClip(), clip);
-            Add(new GameObject("GhostRecorder"), "CYVATRA.Multiplayer.GhostRecorder");
+            Add(GameObject.FindWithTag("Player"), "CYVATRA.Multiplayer.GhostRecorder"); // on the player's dolphin, whose position it records
 
             // The intro dialog and the menus go beside the FreeShow ones; the menu manager then sets
             // itself up again, as it would with them in the scene from the start.

@@ -399,6 +399,8 @@ namespace Game.Tests
                 Assert.Single(files);
                 var recording = Newtonsoft.Json.JsonConvert.DeserializeObject<GhostTricksetRecording>(File.ReadAllText(files[0]));
                 Assert.NotEmpty(recording.TimePoints);
+                // The points are where the player's dolphin went (it starts on its side of the pool, away from the origin).
+                Assert.Contains(recording.TimePoints, p => p.position.x != 0f);
             });
         }
 
