@@ -311,10 +311,10 @@ namespace Server
                 }
                 case "/api/Rewards/CollectReward":
                 {
-                    // Once a day, the reward of the player's rank in their league.
-                    if (me.League == None || me.RewardCollectedDay == DayIdentifier) { status = 404; return new { Message = "No reward to collect" }; }
+                    // Once a day, the reward of the player's rank in their league on the day that ended (none on the day of placement).
+                    if (me.League == None || me.PreviousRank == null || me.RewardCollectedDay == DayIdentifier) { status = 404; return new { Message = "No reward to collect" }; }
                     me.RewardCollectedDay = DayIdentifier;
-                    int rank = Rank(me) + 1;
+                    int rank = me.PreviousRank.Value + 1;
                     var reward = Rewards(me.League).First(r => rank >= r.MinRank && (r.MaxRank == null || rank <= r.MaxRank));
                     return new { PlayerRank = rank, Reward = reward };
                 }

@@ -407,10 +407,17 @@ namespace Game.Tests
         [Fact]
         public void TheLeaderboardCollectsTheDayRewardOnceAndItsCoinsAreAdded()
         {
+            string file = Path.Combine(Path.GetTempPath(), "mp-server-" + Guid.NewGuid().ToString("N") + ".json");
+            MultiplayerServer first = MultiplayerServer.Start(0, file);
             AsNewDevice(() =>
             {
                 Login();
                 Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(0));
+                // On the day of placement no day has ended yet: nothing to collect.
+                Assert.False(Await<CollectRewardResponse>(() => MultiplayerManager.TryCollectReward()).Success);
+                first.Dispose();
+                File.WriteAllText(file, File.ReadAllText(file).Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd")));
+                using MultiplayerServer second = MultiplayerServer.Start(first.Port, file);
                 MultiplayerManager.ChangePlayerId(MultiplayerManager.PlayerId);
                 StartProgram();
                 int coins = LocalPlayer.GetCredits(MoneyType.Coin);
@@ -425,7 +432,8 @@ namespace Game.Tests
 
                 // The server gives the day's reward once.
                 Assert.False(Await<CollectRewardResponse>(() => MultiplayerManager.TryCollectReward()).Success);
-            });
+            }, first.Url);
+            File.Delete(file);
         }
 
         [Fact]
