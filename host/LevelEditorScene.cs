@@ -28,10 +28,11 @@ namespace Host
         public static void Build()
         {
             // The arena: the editor world camera, four trickset roots and a placement area (all areas) around the
-            // water's surface (y 50), which the camera sees from 60 in front, as the UI camera sees the UI.
+            // water's surface (y 0, as in the show, which plays the placed positions), which the camera sees from 60
+            // in front, as the UI camera sees the UI.
             GameObject worldCamera = new GameObject("LevelEditorWorldCamera", typeof(Camera));
             worldCamera.tag = "MainCamera";
-            worldCamera.transform.position = new Vector3(0f, 50f, -60f);
+            worldCamera.transform.position = new Vector3(0f, 0f, -60f);
             Component cameras = Add(worldCamera, "LevelEditorWorldCamera");
             if (cameras != null)
             {
@@ -44,7 +45,7 @@ namespace Host
             Component arena = Add(arenaObject, "CYVATRA.LevelEditor.Arena");
             if (arena != null) Set(arena, "tricksets", tricksets);
             GameObject area = Child(arenaObject.transform, "PlacementArea");
-            area.transform.position = new Vector3(0f, 50f, 0f);
+            area.transform.position = Vector3.zero;
             area.AddComponent<BoxCollider>().size = new Vector3(100f, 40f, 20f); // the placement region: a dragged trick's trigger enters it
             Add(area, "LevelEditorArea");
 

@@ -101,7 +101,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { 1, 0, 0, 0 }, editor.CurrentObjectAmount);
                 Assert.Equal("4", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
                 LevelEditorTrickItem placed = Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>();
-                Assert.InRange(placed.transform.position.y, 45f, 55f);
+                Assert.InRange(placed.transform.position.y, 0f, 5f); // by the water, within the dolphin's jump
 
                 editor.ActiveUIDropZone.transform.GetChild(0).Find("deleteButton").gameObject.SendMessage("OnClick");
                 EngineLoop.Run(2);
