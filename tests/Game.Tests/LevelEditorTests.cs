@@ -112,6 +112,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATestPlayedLevelWithACoinAndAHoopIsDoneInOneJumpFromTheDolphin()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(0), 0, new Vector3(-4f, 4f, 0f));
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, new Vector3(6f, 5f, 0f));
+                editor.TestLevel();
+                EngineLoop.Run(120, 1f / 30f);
+
+                Vector2 from = Camera.main.WorldToScreenPoint(CYVATRA.Game.Dolphin.Dolphin.Instance.CachedTransform.position);
+                Host.Program.Finger(from, from + new Vector2(100f, 200f), 6);
+                EngineLoop.Run(90, 1f / 30f);
+
+                // The coin's collect objective and the hoop are both done, so the show goes on to its end.
+                Assert.True(CYVATRA.Level.LevelManager.CurrentLevelController.CurrentTricksetRuntime.IsFinished);
+            });
+        }
+
+        [Fact]
         public void APublishedLevelIsListedAmongTheLatestAndLoadsById()
         {
             WithNewDataFolder(() =>
