@@ -101,13 +101,33 @@ namespace Game.Tests
                 Assert.Equal(new[] { 1, 0, 0, 0 }, editor.CurrentObjectAmount);
                 Assert.Equal("4", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
                 LevelEditorTrickItem placed = Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>();
-                Assert.InRange(placed.transform.position.y, 45f, 55f);
+                Assert.InRange(placed.transform.position.y, 0f, 5f); // by the water, within the dolphin's jump
 
                 editor.ActiveUIDropZone.transform.GetChild(0).Find("deleteButton").gameObject.SendMessage("OnClick");
                 EngineLoop.Run(2);
                 Assert.Equal(new[] { 0, 0, 0, 0 }, editor.CurrentObjectAmount);
                 Assert.Equal("5", item.GetComponentsInChildren<UILabel>(true).First(l => l.name == "counterLabel").text);
                 Assert.Null(Arena.Instance.Tricksets[0].GetComponentInChildren<LevelEditorTrickItem>());
+            });
+        }
+
+        [Fact]
+        public void ATestPlayedLevelWithACoinAndAHoopIsDoneInOneJumpFromTheDolphin()
+        {
+            WithNewDataFolder(() =>
+            {
+                UILevelEditorMenu editor = OpenEditor();
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(0), 0, new Vector3(-4f, 4f, 0f));
+                editor.PlaceTrick(Settings.Instance.GetTrickItemByID(1), 0, new Vector3(6f, 5f, 0f));
+                editor.TestLevel();
+                EngineLoop.Run(120, 1f / 30f);
+
+                Vector2 from = Camera.main.WorldToScreenPoint(CYVATRA.Game.Dolphin.Dolphin.Instance.CachedTransform.position);
+                Host.Program.Finger(from, from + new Vector2(100f, 200f), 6);
+                EngineLoop.Run(90, 1f / 30f);
+
+                // The coin's collect objective and the hoop are both done, so the show goes on to its end.
+                Assert.True(CYVATRA.Level.LevelManager.CurrentLevelController.CurrentTricksetRuntime.IsFinished);
             });
         }
 
