@@ -287,6 +287,13 @@ namespace Host
                 GameObject video = Child(container.transform, "watchVideoButton");
                 video.AddComponent<BoxCollider>();
                 Set(item, "watchVideoButton", video);
+                // The active quest's parts sit inside its container, which the row hides during the cooldown.
+                GameObject active = Child(item.transform, "activeQuestObjectContainer");
+                Set(item, "activeQuestObjectContainer", active);
+                Set(item, "finishQuestButton", Child(active.transform, "finishQuestButton").AddComponent<BoxCollider>().gameObject);
+                Set(item, "questSucceededCheck", Child(active.transform, "questSucceededCheck"));
+                foreach (string label in new[] { "descriptionLabel", "progressLabel", "rewardAmountLabel" })
+                    Set(item, label, Child(active.transform, label).AddComponent<UILabel>());
                 items.SetValue(Fill(item), i);
             }
             Set(quests, "items", items);

@@ -338,11 +338,18 @@ namespace Game.Tests
                 UIDailyQuestsDialog.Instance.Show();
                 EngineLoop.Run(30);
                 Transform quest = UIDailyQuestsDialog.Instance.transform.Find("Quest1");
-                EngineInput.Click(quest.Find("finishQuestButton").gameObject);
+                EngineInput.Click(quest.Find("activeQuestObjectContainer/finishQuestButton").gameObject);
                 EngineLoop.Run(30);
                 Assert.Equal(100, LocalPlayer.GetCredits(MoneyType.Coin));
                 Assert.True(quest.Find("questCountdownObjectContainer").gameObject.activeSelf);
                 Assert.False(quest.Find("activeQuestObjectContainer").gameObject.activeSelf);
+
+                // A row built anew during the cooldown (the next start) shows no finish button beside the countdown.
+                UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+                EngineLoop.Run(30, 1f / 30f);
+                UIDailyQuestsDialog.Instance.Show();
+                EngineLoop.Run(30);
+                Assert.False(UIDailyQuestsDialog.Instance.transform.Find("Quest1/activeQuestObjectContainer/finishQuestButton").gameObject.activeInHierarchy);
                 DailyQuestManager.Shutdown();
             });
         }
