@@ -108,6 +108,12 @@ namespace Game.Tests
                 Assert.Same(bubbles, CostumeEquip.GetEquippedItem(CostumeManager.SelectedCostumeID, EquipCategory.Trail));
                 Assert.Null(CostumeEquip.GetEquippedItem(CostumeManager.SelectedCostumeID, EquipCategory.Fun));
                 Assert.Equal(2, DressUp.GetOwnedItems().Count);
+
+                // The show's dolphin wears them: its spawner puts on the costume with the saved items in their slots.
+                DolphinSpawner spawner = new GameObject("Dolphin").AddComponent<DolphinSpawner>();
+                spawner.SetCostume(CostumeManager.SelectedCostumeID);
+                Assert.NotNull(spawner.CostumeInstance.transform.Find("Attach_Hat/Hat_Cap"));
+                Assert.NotNull(spawner.CostumeInstance.transform.Find("Attach_Body/Trail_Bubbles"));
             });
         }
 

@@ -118,12 +118,13 @@ namespace CYVATRA.Game.Costumes
         }
 
         /// <summary>
-        /// Wears the record's items instead of the saved ones, one per category node.
+        /// Wears the record's items instead of the saved ones, one per category node; the trail is
+        /// left to the spawner's buoyancy (GhostSpawner.ApplyTrail), which would else show it twice.
         /// </summary>
         public void InitializeEquip(EquipRecord record)
         {
             equipRecord = record;
-            ExecuteForAllEquipNodes(n => n.SpawnItemInstance(GetEquippedItems(n.Category).Find(i => true)));
+            ExecuteForAllEquipNodes(n => n.SpawnItemInstance(n.Category == EquipCategory.Trail ? null : GetEquippedItems(n.Category).Find(i => true)));
         }
 
         /// <summary>

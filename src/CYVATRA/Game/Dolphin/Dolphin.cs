@@ -102,6 +102,10 @@ namespace CYVATRA.Game.Dolphin
 			{
 				GameObject costumeObject = GameObjectPool.Instantiate(costume.CostumePrefab.gameObject, cachedTransform, cachedTransform.position, cachedTransform.rotation, null);
 				CostumeInstance = costumeObject.GetComponent<DolphinCostume>();
+				// The costume wears the items saved for it, as the ghost's spawner does with its record.
+				CostumeEquip equip = costumeObject.GetComponent<CostumeEquip>();
+				equip.CostumeID = costumeId;
+				equip.SpawnAllEquippedItems();
 			}
 		}
 	}
