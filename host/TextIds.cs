@@ -23,6 +23,8 @@ namespace Host
             { "CYVATRA.Multiplayer.UI.LeaderboardMenu", "uploadPlacementFailedLoca", "mp_upload_placement_failed_txt" },
             { "CYVATRA.Multiplayer.UI.LeaderboardMenu", "tryCollectRewardLoca", "mp_collect_reward_txt" },
             { "CYVATRA.Multiplayer.UI.LeagueAssignmentDialog", "assignmentLoca", "mp_league_assignment_txt" },
+            { "CYVATRA.Multiplayer.UI.LeaderboardChallengeDialog", "loadingLoca", "mp_challenge_loading_txt" },
+            { "CYVATRA.Multiplayer.UI.LeaderboardChallengeDialog", "failedLoca", "mp_challenge_failed_txt" },
             { "CYVATRA.Multiplayer.UI.MultiplayerHUD", "showtimeLoca", "mp_showtime_txt" },
             { "CYVATRA.Multiplayer.UI.MultiplayerHUD", "timeUpLoca", "mp_time_up_txt" },
         };
