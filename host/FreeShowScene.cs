@@ -164,8 +164,8 @@ namespace Host
                 // The shop's menus as in the main menu's scene (its blanks and parts).
                 if (Menus[i, 0].StartsWith("Shop")) Blanks.Fill(menu.AddComponent(type), GameParts.Verified);
                 else Fill(menu.AddComponent(type));
-                // The start popup the show's UI intro finds under the menu manager.
-                if (Menus[i, 0] == "PreShow") Add(Child(menu.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
+                // The start popup the show's UI intro finds under the menu manager, beside the menus: found whichever is up (the shop from the power-up offer).
+                if (Menus[i, 0] == "PreShow") Add(Child(manager.transform, "GamePopup"), "CYVATRA.UI.UIGamePopup");
                 // The level screens' widgets the code uses unchecked, from their prefabs in Resources: the HUD's
                 // score display, the level-complete screen's bar (stars, score, coins) and its proceed and retry buttons.
                 if (Menus[i, 0] == "HUD" || Menus[i, 0] == "CustomLevelHUD") Set(menu.GetComponent(type), "leftScoreDisplay", Part(menu, "UI/ScoreDisplay"));

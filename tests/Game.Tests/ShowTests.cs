@@ -92,6 +92,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APowerUpOffersShopTripEndsInTheShowOnItsHUD()
+        {
+            InFreeShow(() =>
+            {
+                LevelManager.StartLevel(Resources.Load<PlayableLevelData>("Levels/Level3"));
+                ShowRuntime show = ShowRuntimeManager.CurrentShowRuntime;
+                RunUntil(() => CYVATRA.UI.Dialogues.PowerUpDialogue.Instance.IsActive, "the power-up offer");
+                GameObject.Find("UI Root/PowerUpDialogue/shopButton").SendMessage("OnClick");
+                RunUntil(() => MenuManager.Instance.CurrentMenu.name == "Shop", "the shop");
+                // The start popup comes up while the shop is open; the show then starts on its HUD.
+                RunUntil(() => StateOf(show) == "Trickset", "the first trickset");
+                EngineLoop.Run(10, FrameTime);
+                Assert.Equal("HUD", MenuManager.Instance.CurrentMenu.name);
+            });
+        }
+
+        [Fact]
         public void TricksetIsLeftOnlyOnceItsObjectivesAreDoneAndTheGameRuns()
         {
             InFreeShow(() =>

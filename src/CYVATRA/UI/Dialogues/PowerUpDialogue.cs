@@ -34,7 +34,7 @@ namespace CYVATRA.UI.Dialogues
         private bool allowTryOut;
 
         /// <summary>
-        /// Set while the dialog leaves for the shop, so the show does not start behind it.
+        /// Set while the dialog switches to the shop, so the show's start leaves the menus alone meanwhile.
         /// </summary>
         public bool IsChangingToShop { get; private set; }
 
@@ -97,7 +97,7 @@ namespace CYVATRA.UI.Dialogues
         private void HandleShopButtonClicked(GameObject go)
         {
             IsChangingToShop = true;
-            Hide(() => AbstractShopMenu.ActivateMenuWithCategory(ShopCategoryType.Powers));
+            Hide(() => AbstractShopMenu.ActivateMenuWithCategory(ShopCategoryType.Powers, () => IsChangingToShop = false));
         }
     }
 }
