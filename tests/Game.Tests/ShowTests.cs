@@ -92,6 +92,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APowerUpOffersShopTripEndsInTheShowOnItsHUD()
+        {
+            InFreeShow(() =>
+            {
+                LevelManager.StartLevel(Resources.Load<PlayableLevelData>("Levels/Level3"));
+                ShowRuntime show = ShowRuntimeManager.CurrentShowRuntime;
+                RunUntil(() => CYVATRA.UI.Dialogues.PowerUpDialogue.Instance.IsActive, "the power-up offer");
+                GameObject.Find("UI Root/PowerUpDialogue/shopButton").SendMessage("OnClick");
+                RunUntil(() => MenuManager.Instance.CurrentMenu.name == "Shop", "the shop");
+                // The start popup comes up while the shop is open; the show then starts on its HUD.
+                RunUntil(() => StateOf(show) == "Trickset", "the first trickset");
+                EngineLoop.Run(10, FrameTime);
+                Assert.Equal("HUD", MenuManager.Instance.CurrentMenu.name);
+            });
+        }
+
+        [Fact]
         public void TricksetIsLeftOnlyOnceItsObjectivesAreDoneAndTheGameRuns()
         {
             InFreeShow(() =>
@@ -157,6 +174,22 @@ namespace Game.Tests
                 Host.Program.Finger(from - beyond, to + beyond, 6);
                 RunUntil(() => show.State is FinishState, "the end of the tutorial show");
                 Assert.Equal("tutorial-swipe", stopped);
+                Assert.Null(TutorialRuntimeManager.CurrentTutorialRuntime);
+                Assert.False(UITutorialFinger.Instance.gameObject.activeSelf);
+            });
+        }
+
+        [Fact]
+        public void ATutorialShowFinishedFromTheConsoleEndsItsTutorialAndFinger()
+        {
+            InFreeShow(() =>
+            {
+                ShowRuntime show = StartLevel("Levels/Tutorial1");
+                TutorialRuntime tutorial = TutorialRuntimeManager.CurrentTutorialRuntime;
+                RunUntil(() => tutorial.State.UniqueName == "Swipe", "the swipe step");
+
+                show.FinishShow(); // the console's "Finish Level"
+                EngineLoop.Run(10, FrameTime);
                 Assert.Null(TutorialRuntimeManager.CurrentTutorialRuntime);
                 Assert.False(UITutorialFinger.Instance.gameObject.activeSelf);
             });
