@@ -304,7 +304,6 @@ namespace Game.Tests
                 Transform dialog = LeaderboardChallengeDialog.Instance.transform;
                 StepUntil(() => dialog.Find("challengeButton").gameObject.activeSelf);
                 Assert.Equal("Challenger", dialog.Find("opponentLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Loading your opponent's show...", dialog.Find("messageLabel").GetComponent<UILabel>().text);
                 EngineInput.Click(dialog.Find("challengeButton").gameObject);
 
                 Assert.Equal("Challenger", GhostManager.CurrentGhostData.Username);

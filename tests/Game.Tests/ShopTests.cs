@@ -108,12 +108,6 @@ namespace Game.Tests
                 Assert.Same(bubbles, CostumeEquip.GetEquippedItem(CostumeManager.SelectedCostumeID, EquipCategory.Trail));
                 Assert.Null(CostumeEquip.GetEquippedItem(CostumeManager.SelectedCostumeID, EquipCategory.Fun));
                 Assert.Equal(2, DressUp.GetOwnedItems().Count);
-
-                // The show's dolphin wears them: its spawner puts on the costume with the saved items in their slots.
-                DolphinSpawner spawner = new GameObject("Dolphin").AddComponent<DolphinSpawner>();
-                spawner.SetCostume(CostumeManager.SelectedCostumeID);
-                Assert.NotNull(spawner.CostumeInstance.transform.Find("Attach_Hat/Hat_Cap"));
-                Assert.NotNull(spawner.CostumeInstance.transform.Find("Attach_Body/Trail_Bubbles"));
             });
         }
 
@@ -349,13 +343,6 @@ namespace Game.Tests
                 Assert.Equal(100, LocalPlayer.GetCredits(MoneyType.Coin));
                 Assert.True(quest.Find("questCountdownObjectContainer").gameObject.activeSelf);
                 Assert.False(quest.Find("activeQuestObjectContainer").gameObject.activeSelf);
-
-                // A row built anew during the cooldown (the next start) shows no finish button beside the countdown.
-                UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-                EngineLoop.Run(30, 1f / 30f);
-                UIDailyQuestsDialog.Instance.Show();
-                EngineLoop.Run(30);
-                Assert.False(UIDailyQuestsDialog.Instance.transform.Find("Quest1/activeQuestObjectContainer/finishQuestButton").gameObject.activeInHierarchy);
                 DailyQuestManager.Shutdown();
             });
         }

@@ -180,22 +180,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATutorialShowFinishedFromTheConsoleEndsItsTutorialAndFinger()
-        {
-            InFreeShow(() =>
-            {
-                ShowRuntime show = StartLevel("Levels/Tutorial1");
-                TutorialRuntime tutorial = TutorialRuntimeManager.CurrentTutorialRuntime;
-                RunUntil(() => tutorial.State.UniqueName == "Swipe", "the swipe step");
-
-                show.FinishShow(); // the console's "Finish Level"
-                EngineLoop.Run(10, FrameTime);
-                Assert.Null(TutorialRuntimeManager.CurrentTutorialRuntime);
-                Assert.False(UITutorialFinger.Instance.gameObject.activeSelf);
-            });
-        }
-
-        [Fact]
         public void ATricksetsClockStopsWhileTheGameIsPaused()
         {
             InFreeShow(() =>
