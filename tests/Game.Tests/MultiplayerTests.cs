@@ -352,28 +352,41 @@ namespace Game.Tests
         [Fact]
         public void TheServerKeepsItsPlayersInItsFileAndANewDayKeepsTheWinnersAndRanksOfTheDayBefore()
         {
-            string file = Path.Combine(Path.GetTempPath(), "mp-server-" + Guid.NewGuid().ToString("N") + ".json");
-            MultiplayerServer first = MultiplayerServer.Start(0, file);
-            AsNewDevice(() =>
+            int id = 0;
+            AcrossADayChange(() =>
             {
                 // A player placed into Silver; the server stops, and starts again the next day.
                 Login();
                 Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(8000));
-                int id = MultiplayerManager.PlayerId;
+                id = MultiplayerManager.PlayerId;
+            }, () =>
+            {
+                Login();
+                // A new player places above them: yesterday's winner is now second.
+                MultiplayerManager.ChangePlayerId(-1);
+                Login();
+                Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(10000));
+                var winners = Await<GetPreviousWinnersResponse>(() => MultiplayerManager.GetPreviousWinners(LeagueType.Silver));
+                Assert.Equal(new[] { id }, winners.Response.Winners.Select(w => w.PlayerId));
+                var entry = Await<GetLeaderboardEntryResponse>(() => MultiplayerManager.GetUserEntry(id)).Response.Entry;
+                Assert.Equal(new[] { 1, 0 }, new[] { entry.Rank, entry.PreviousRank });
+            });
+        }
+
+        /// <summary>
+        /// A new device on a server of its own that saves to a file: after the first part the server stops, its day is
+        /// moved back by one, and it starts again on the same port for the second part.
+        /// </summary>
+        private static void AcrossADayChange(Action dayBefore, Action nextDay)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mp-server-" + Guid.NewGuid().ToString("N") + ".json");
+            MultiplayerServer first = MultiplayerServer.Start(0, file);
+            AsNewDevice(() =>
+            {
+                dayBefore();
                 first.Dispose();
                 File.WriteAllText(file, File.ReadAllText(file).Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd")));
-                using (MultiplayerServer second = MultiplayerServer.Start(first.Port, file))
-                {
-                    Login();
-                    // A new player places above them: yesterday's winner is now second.
-                    MultiplayerManager.ChangePlayerId(-1);
-                    Login();
-                    Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(10000));
-                    var winners = Await<GetPreviousWinnersResponse>(() => MultiplayerManager.GetPreviousWinners(LeagueType.Silver));
-                    Assert.Equal(new[] { id }, winners.Response.Winners.Select(w => w.PlayerId));
-                    var entry = Await<GetLeaderboardEntryResponse>(() => MultiplayerManager.GetUserEntry(id)).Response.Entry;
-                    Assert.Equal(new[] { 1, 0 }, new[] { entry.Rank, entry.PreviousRank });
-                }
+                using (MultiplayerServer.Start(first.Port, file)) nextDay();
             }, first.Url);
             File.Delete(file);
         }
@@ -407,17 +420,14 @@ namespace Game.Tests
         [Fact]
         public void TheLeaderboardCollectsTheDayRewardOnceAndItsCoinsAreAdded()
         {
-            string file = Path.Combine(Path.GetTempPath(), "mp-server-" + Guid.NewGuid().ToString("N") + ".json");
-            MultiplayerServer first = MultiplayerServer.Start(0, file);
-            AsNewDevice(() =>
+            AcrossADayChange(() =>
             {
                 Login();
                 Await<UploadPlacementMatchResultsResponse>(() => MultiplayerManager.SubmitPlacementMatches(0));
                 // On the day of placement no day has ended yet: nothing to collect.
                 Assert.False(Await<CollectRewardResponse>(() => MultiplayerManager.TryCollectReward()).Success);
-                first.Dispose();
-                File.WriteAllText(file, File.ReadAllText(file).Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd")));
-                using MultiplayerServer second = MultiplayerServer.Start(first.Port, file);
+            }, () =>
+            {
                 MultiplayerManager.ChangePlayerId(MultiplayerManager.PlayerId);
                 StartProgram();
                 int coins = LocalPlayer.GetCredits(MoneyType.Coin);
@@ -432,8 +442,7 @@ namespace Game.Tests
 
                 // The server gives the day's reward once.
                 Assert.False(Await<CollectRewardResponse>(() => MultiplayerManager.TryCollectReward()).Success);
-            }, first.Url);
-            File.Delete(file);
+            });
         }
 
         [Fact]
