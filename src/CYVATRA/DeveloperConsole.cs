@@ -264,10 +264,10 @@ namespace CYVATRA
                 if (GUILayout.Button("Copy", largeButton, GUILayout.ExpandWidth(false)) && selectedLog != null)
                 {
                     var systemCopyBufferInfo = typeof(GUIUtility).GetProperty(
-                        "systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
+                        "systemCopyBuffer", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 
                     // This writes the selected log's message and stack trace to the clipboard
-                    // through a non-public static property found by reflection.
+                    // through a static property found by reflection.
                     systemCopyBufferInfo.SetValue(null, selectedLog.Value.message + "\n\n" + selectedLog.Value.stackTrace, null);
                 }
             }
@@ -784,7 +784,7 @@ namespace CYVATRA
                             {
                                 foreach (var lvl in world.VisibleLevel)
                                 {
-                                    if (lvl.IsPlayable)
+                                    if (!lvl.IsPlayable)
                                         continue;
 
                                     CloudSave.SetInt("LevelStars" + lvl.Id, levelStars, (target, cloud) => target);
