@@ -33,7 +33,7 @@ namespace CYVATRA.Game.Costumes
         #region Public Functions
         public EquipableItem GetEquippedItem(EquipSlotType slotType)
         {
-            if (equippedItems.ContainsKey(slotType))
+            if (equippedItems != null && equippedItems.ContainsKey(slotType))
             {
                 return EquipableItemDatabase.GetItemByGUID(equippedItems[slotType]);
             }
@@ -48,6 +48,10 @@ namespace CYVATRA.Game.Costumes
         {
             if (item != null)
             {
+                if (equippedItems == null)
+                {
+                    equippedItems = new Dictionary<EquipSlotType, string>();
+                }
                 equippedItems[item.ItemSlot] = item.Id;
             }
         }
@@ -57,7 +61,7 @@ namespace CYVATRA.Game.Costumes
         /// </summary>
         public void RemoveItem(EquipSlotType slotType)
         {
-            if (equippedItems.ContainsKey(slotType))
+            if (equippedItems != null && equippedItems.ContainsKey(slotType))
             {
                 equippedItems[slotType] = null;
             }
