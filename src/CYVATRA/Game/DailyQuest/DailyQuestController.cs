@@ -67,7 +67,7 @@ namespace CYVATRA.Game.DailyQuest
             // An already succeeded quest ignores further progress and sends no events.
             if (!Record.GetIsSucceeded())
             {
-                if (goalController.CheckProgressEvent(progress))
+                if (goalController != null && goalController.CheckProgressEvent(progress))
                 {
                     Debug.LogFormat("QuestGoalRecord.ReportProgress: progress reported: {0}, progress: {1}", progress.GoalType.Name, progress.Progress);
                     goalController.Record.ReportProgress(progress.Progress);
