@@ -128,7 +128,7 @@ namespace CYVATRA.Game.DailyQuest
 
         /// <summary>
         /// A quest is valid only if its goal is present and valid, a non-repeating quest has never
-        /// cycled, and no active quest with an uncollected reward lists it in its ignore list.
+        /// cycled, and no quest in its ignore list is active with an uncollected reward.
         /// </summary>
         public bool GetIsValid()
         {
@@ -144,8 +144,8 @@ namespace CYVATRA.Game.DailyQuest
             bool isValid = true;
             LocalPlayer.Instance.Record.ActiveQuests.ForEach(q =>
             {
-                // A null IgnoreQuestList on any active quest would throw here.
-                if (!q.IsRewardCollected && q.DailyQuestSettings.IgnoreQuestList.Contains(this))
+                // A null ignoreList on this quest would throw here.
+                if (!q.IsRewardCollected && ignoreList.Contains(q.DailyQuestSettings))
                     isValid = false;
             });
 
