@@ -27,7 +27,7 @@ namespace CYVATRA.Game.DailyQuests.Records
         #region Constructors
         public DailyQuestRuntimeDatabase(DailyQuestRuntimeDatabase rhs) : base(rhs)
         {
-
+            this.questRepetitions = new Dictionary<string, int>(rhs.questRepetitions);
         }
 
         public DailyQuestRuntimeDatabase() : base()
