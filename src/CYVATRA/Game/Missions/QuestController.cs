@@ -70,12 +70,15 @@ namespace CYVATRA.Game.Missions
 		{
 			if (GetRemainingTime().TotalSeconds <= 0.0)
 			{
-				// When time runs out, the result depends only on whether the goal was met by then.
-				Record.QuestState = ((!Record.GetIsSucceeded()) ? QuestState.Failed : QuestState.Successful);
-				EventSystem.Instance.SendEvent(delegate(Events.QuestFinished @event)
+				if (Record.QuestState != QuestState.Successful)
 				{
-					@event.Quest = Record;
-				});
+					// When time runs out, the result depends only on whether the goal was met by then.
+					Record.QuestState = ((!Record.GetIsSucceeded()) ? QuestState.Failed : QuestState.Successful);
+					EventSystem.Instance.SendEvent(delegate(Events.QuestFinished @event)
+					{
+						@event.Quest = Record;
+					});
+				}
 				// Unsubscribing makes the deadline handler set the final state and send
 				// QuestFinished only once.
 				Timer.OnTimerInterval -= HandleTimerUpdate;
