@@ -117,6 +117,10 @@ namespace CYVATRA.Level
 				// stop.
 				ShowRuntimeManager.StopCurrentShow();
 			}
+			// The stop above may have removed the handler; keep exactly one subscription for the
+			// new show.
+			ShowRuntimeManager.OnShowStopped -= HandleShowStopped;
+			ShowRuntimeManager.OnShowStopped += HandleShowStopped;
 
 
 			// A fresh controller is created on every start; trickset index and state never carry
