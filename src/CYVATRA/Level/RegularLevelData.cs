@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 using elbeRo;
 using elbeRo.Attributes;
@@ -194,12 +195,15 @@ namespace CYVATRA.Level
                 // default.
                 if (config == string.Empty || config == null)
                 {
-                    config = audienceTimeBonus.ToString();
+                    config = audienceTimeBonus.ToString(CultureInfo.InvariantCulture);
                 }
 
-                // float.Parse uses the current culture and throws if the remote config is not a
-                // number.
-                result = float.Parse(config);
+                // The value is parsed with the invariant culture; a non-numeric remote value falls
+                // back to the serialized bonus.
+                if (!float.TryParse(config, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+                {
+                    result = audienceTimeBonus;
+                }
 				return result;
 			}
 		}
