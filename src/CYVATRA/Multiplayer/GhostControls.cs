@@ -479,9 +479,9 @@ namespace CYVATRA.Multiplayer
 
         private void HandleGamePauseEvent(GamePauseEvent @event)
         {
-            // Resuming re-enables input even after the recording ended, but recordFinished still
-            // keeps physics in control.
-            InputEnabled = !@event.Paused;
+            // Resuming re-enables input only while the recording is still playing, so physics
+            // keeps control after it ended.
+            InputEnabled = !@event.Paused && !recordFinished;
         }
 
         private void UpdateConfig()
