@@ -133,7 +133,11 @@ namespace CYVATRA.Multiplayer
     {
       if (!((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null))
         return;
+      if ((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+        this.particleScaler.ResetParticleSystems();
       GameObjectPool.ReturnToPool(this.CostumeInstance.cachedGameObject);
+      this.CostumeInstance = (DolphinCostume) null;
+      this.CurrentCostume = (CostumeItem) null;
     }
   }
 }
