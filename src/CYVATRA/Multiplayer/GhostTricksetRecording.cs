@@ -45,6 +45,8 @@ namespace CYVATRA.Multiplayer
     {
       get
       {
+        if (this.assetRef == null && this.tricksetRef == null)
+          return null;
         if (this.assetRef == null)
           this.assetRef = new AssetRef<AbstractTrickset>(this.tricksetRef.id);
         return (AbstractTrickset) this.assetRef;
