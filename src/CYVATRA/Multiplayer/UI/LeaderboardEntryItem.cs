@@ -138,7 +138,7 @@ namespace CYVATRA.Multiplayer.UI
             if (challengeButton)
             {
                 // A challenge is offered only to others in the same league while time remains.
-                challengeButton.SetActive(!isPlayer && Entry.League == MultiplayerManager.LocalPlayer.League && MultiplayerManager.RemainingTime.Seconds > 0);
+                challengeButton.SetActive(!isPlayer && MultiplayerManager.LocalPlayer != null && Entry.League == MultiplayerManager.LocalPlayer.League && MultiplayerManager.RemainingTime.TotalSeconds > 0);
             }
 
             UpdateRankDisplay(Entry.PreviousRank, Entry.Rank);
