@@ -433,12 +433,12 @@ namespace CYVATRA.Multiplayer.UI
 
 		/// <summary>
 		/// Tweens frozen when pause was requested are resumed here. The tweens are toggled back on
-		/// no matter what state the pause event carries.
+		/// only when the game is no longer paused.
 		/// </summary>
 		protected override void HandleGamePaused(GamePauseEvent e) 
 		{
-			CYVATRA.Game.Dolphin.Dolphin.Instance.ToggleAllTweens(true);
-			Ghost.Instance.ToggleAllTweens(true);
+			CYVATRA.Game.Dolphin.Dolphin.Instance.ToggleAllTweens(!CYVATRAGame.Paused);
+			Ghost.Instance.ToggleAllTweens(!CYVATRAGame.Paused);
 		}
 
 		protected override void HandleNavigationButton() 
