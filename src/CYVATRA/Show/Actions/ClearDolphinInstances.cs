@@ -10,14 +10,14 @@ namespace CYVATRA.Show.Actions
 		#region Public Methods
 		/// <summary>
 		/// Hands the first child of every spawn point back to the pool; a spawn point with no child
-		/// throws in GetChild(0).
+		/// is skipped.
 		/// </summary>
 		public override void OnStateEnter() {
 			base.OnStateEnter();
 			List<SpawnPosition> spawnpoints = MonoBehaviourSingleton<ShowData>.Instance.Spawnpoints;
 			for(int i = 0; i < spawnpoints.Count; i++) {
 				SpawnPosition spawnPosition = spawnpoints[i];
-				if(spawnPosition.transform) {
+				if(spawnPosition.transform.childCount > 0) {
 					Transform dolphin = spawnpoints[i].transform.GetChild(0);
 					GameObjectPool.ReturnToPool(dolphin.gameObject);
 				}
