@@ -60,10 +60,10 @@ namespace CYVATRA.Show.Actions
 				{
 					timer -= Time.deltaTime;
 				}
-				else
+				else if(delayFinishRoutine == null)
 				{
-					// When the timeout runs out this is called every frame until the delayed
-					// finish fires, and each call starts a new delay routine.
+					// When the timeout runs out the delayed finish is started once, unless
+					// a delay routine is already pending.
 					HandleCollectedFish();
 				}
 			}
