@@ -36,7 +36,7 @@ namespace CYVATRA.Show.Actions
 			MonoBehaviourSingleton<Dolphin>.Instance.Spawner.SetCostume(costumeID);
 
 			var controller = MonoBehaviourSingleton<Dolphin>.Instance.cachedTransform.GetComponent<DolphinPowerUpController>();
-			if(controller)
+			if(controller && allowPowerUps)
 			{
 				controller.UpdatePowerUps();
 			}
