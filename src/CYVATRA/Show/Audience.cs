@@ -180,6 +180,8 @@ namespace CYVATRA.Show
         /// </summary>
         public void ReInitializeAudience()
         {
+            foreach (var v in Viewers)
+                v.sprite.cachedTransform.localScale = v.scale;
             Viewers.Clear();
             foreach (var parent in mainAudienceParents)
                 mainAudience = mainAudience.Union(parent.GetComponentsInChildren<ELBEROSprite>(true)).ToArray();
@@ -196,7 +198,7 @@ namespace CYVATRA.Show
             if (LevelManager.CurrentLevelController)
             {
                 var levelData = LevelManager.CurrentLevelController.Level;
-                Satisfaction = levelData.AudienceSatisfaction;
+                Satisfaction = levelData != null ? levelData.AudienceSatisfaction : 0;
             }
 
             foreach (var viewer in mainAudience)
@@ -239,6 +241,7 @@ namespace CYVATRA.Show
             foreach (var v in Viewers)
             {
                 v.sprite.cachedTransform.localScale = Vector3.zero;
+                v.active = false;
             }
         }
 
