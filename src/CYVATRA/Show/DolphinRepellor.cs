@@ -17,7 +17,7 @@ namespace CYVATRA.Show
 			Dolphin d = other.GetComponent<Dolphin>();
 			if (d)
 			{
-				Vector3 dir = direction.sqrMagnitude > 0f ? direction * force : (cachedTransform.position - d.cachedTransform.position).x > 0f ? Vector3.right : Vector3.left * force;
+				Vector3 dir = direction.sqrMagnitude > 0f ? direction * force : ((cachedTransform.position - d.cachedTransform.position).x > 0f ? Vector3.right : Vector3.left) * force;
 				d.GetComponent<Rigidbody>().AddForce(dir, ForceMode.Acceleration);
 			}
 		}
