@@ -12,9 +12,9 @@ namespace CYVATRA.Show
 		Dolphin d = MonoBehaviourSingleton<Dolphin>.Instance;
 		if (d != null)
 		{
-			// This composes onto the current rotation each frame rather than replacing it. The
+			// This replaces the current rotation each frame with one facing the dolphin. The
 			// extra 180 degrees turns around the Y axis.
-			cachedTransform.rotation = cachedTransform.rotation * Quaternion.LookRotation(d.cachedTransform.position - cachedTransform.position) * Quaternion.Euler (0, 180, 0);
+			cachedTransform.rotation = Quaternion.LookRotation(d.cachedTransform.position - cachedTransform.position) * Quaternion.Euler (0, 180, 0);
 		}
 	}
 }
