@@ -25,6 +25,8 @@ namespace CYVATRA.Show
 
 		private Objective objective;
 
+		private bool following;
+
 		protected override void Awake()
 		{
 			base.Awake();
@@ -67,6 +69,14 @@ namespace CYVATRA.Show
 			}
 		}
 
+		private void Update()
+		{
+			if (following && !cameraTrigger.bounds.Intersects(ball.GetComponent<Collider>().bounds))
+			{
+				StopFollowAndZoom();
+			}
+		}
+
 		private void StartFollowAndZoom()
 		{
 			Transform transform = ball.transform;
@@ -79,6 +89,7 @@ namespace CYVATRA.Show
 			}
 			MonoBehaviourSingleton<Dolphin>.Instance.Controls.InputEnabled = false;
 			MovieBars.FadeIn(false, null);
+			following = true;
 		}
 
 		private void StopFollowAndZoom()
@@ -99,6 +110,7 @@ namespace CYVATRA.Show
 			}
 			MonoBehaviourSingleton<Dolphin>.Instance.Controls.InputEnabled = true;
 			MovieBars.FadeOut(null);
+			following = false;
 		}
 	}
 }
