@@ -14,7 +14,15 @@ namespace CYVATRA.Show
 		{
 			// The cast throws if the graph holds a node that is not a ShowState, for example a
 			// StartState.
-			get { return (ShowState[])(object)nodes.ToArray(); }
+			get
+			{
+				var states = new ShowState[nodes.Count];
+				for (var i = 0; i < states.Length; i++)
+				{
+					states[i] = (ShowState)nodes[i];
+				}
+				return states;
+			}
 		}
 
 		/// <summary>
