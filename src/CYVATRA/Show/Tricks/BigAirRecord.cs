@@ -82,6 +82,11 @@ namespace CYVATRA.Show.Tricks
         float heightTargetInWorldMeter = 0;
 
         /// <summary>
+        /// Whether the dolphin was at the target height in the previous frame
+        /// </summary>
+        bool wasAtTarget = false;
+
+        /// <summary>
         /// The displayed height, containing: {0} - <see cref="heightIndicatorText"/>
         /// </summary>
         const string FORMAT_STRING = "{0}m";
@@ -148,7 +153,8 @@ namespace CYVATRA.Show.Tricks
                 }
 
                 // Check if the objective was reached
-                if (currentDoplphinHeight >= this.heightTargetInWorldMeter)
+                bool atTarget = currentDoplphinHeight >= this.heightTargetInWorldMeter;
+                if (atTarget && !this.wasAtTarget)
                 {
                     // Only set this objective complete when it was actually reached
                     this.objective.SetCompleted(Dolphin.Instance);
@@ -156,6 +162,7 @@ namespace CYVATRA.Show.Tricks
                     // Special effect
                     GameObjectPool.Instantiate(this.effectPrefab, null, this.heightIndicator.transform.position);
                 }
+                this.wasAtTarget = atTarget;
             }
         }
         #endregion MonoBehaviour functions
