@@ -136,6 +136,12 @@ namespace CYVATRA.Show.Tricks
 		{
 			GameObject go = other.gameObject;
 
+			var o = go.GetComponentInParent<Objective>();
+			if(o)
+			{
+				go = o.cachedGameObject;
+			}
+
 			if(contacts.Contains(go))
 			{
 				LostContactBelow(go);
