@@ -80,6 +80,7 @@ namespace CYVATRA.Show.Tricks
             // still in flight is not enough.
             if (ballCollected && other.CompareTag(targetTag) && thrown)
             {
+                this.thrown = false;
                 maleTrainer.PlayAnimation(TrainerAnimation.CatchBall);
                 StartFollow(ball.cachedTransform);
                 // Parented before the tween, so the ball keeps moving with the hand after it
