@@ -18,9 +18,9 @@ namespace CYVATRA.Show.Tricks
             {
                 if (GetComponent<Collider>().bounds.Intersects(dolphin.GetComponent<Collider>().bounds))
                 {
-                    // Pushes the dolphin sideways away from the spawned net, toward its centre's x
+                    // Pushes the dolphin sideways away from the spawned net, away from its centre's x
                     // side.
-                    dolphin.GetComponent<Rigidbody>().AddForce(((cachedTransform.position - dolphin.cachedTransform.position).x > 0 ? Vector3.right : Vector3.left) * 500, ForceMode.Acceleration);
+                    dolphin.GetComponent<Rigidbody>().AddForce(((cachedTransform.position - dolphin.cachedTransform.position).x > 0 ? Vector3.left : Vector3.right) * 500, ForceMode.Acceleration);
                 }
             }
         }
