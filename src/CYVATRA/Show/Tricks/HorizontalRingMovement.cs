@@ -44,6 +44,10 @@ namespace CYVATRA.Show.Tricks
                     tweenCompleted = true;
                 };
             }
+            else
+            {
+                tweenCompleted = true;
+            }
         }
 
         public override void Initialize(Vector3 position, Quaternion rotation, Vector3 scale)
@@ -58,8 +62,8 @@ namespace CYVATRA.Show.Tricks
             }
             
             // Pulls both edges inward by the trick's own extent, e.g. borders -24..24 with trick
-            // bounds -2..3 give -26..21 when min is negative.
-            borders.min += trickBoundaries.min;
+            // bounds -2..3 give -22..21 when min is negative.
+            borders.min -= trickBoundaries.min;
             borders.max -= trickBoundaries.max;
 
             if (Application.isPlaying)
