@@ -65,6 +65,10 @@ namespace CYVATRA.Show.Tricks
 				cam.MoveTo(cachedTransform.position, true, null, 2.0f),   // move to new position
 				cam.RotateTo(cachedTransform.rotation, true, null, 2.0f)); // rotate around	
 			}
+			else
+			{
+				elbeRo.General.Coroutine.Create(WaitAndRestore(FollowSplashTime));
+			}
 
 			// Any trick type other than SplashRight or SplashLeft falls back to the small splash.
 			GameObject splashPrefab = SmallSplash;
@@ -86,8 +90,8 @@ namespace CYVATRA.Show.Tricks
 			splashEffect.GetComponent<Animation>().Play("splash_002"); //ncrunch: no coverage
 			splashEffect.GetComponent<Animation>().Play("splash_002", PlayMode.StopAll); //ncrunch: no coverage
 
-			// Input stays off until OnMoveBackCompleted; if no camera is found, StopSplash never
-			// reaches it and input is not turned back on.
+			// Input stays off until OnMoveBackCompleted; if no camera is found, it is reached after
+			// FollowSplashTime without moving the camera.
 			Dolphin.Instance.Controls.InputEnabled = false;
 		}
 
@@ -110,6 +114,12 @@ namespace CYVATRA.Show.Tricks
 			// calling it.
 			stopSplashCoroutine = null;
 			StopSplash();
+		}
+
+		IEnumerator WaitAndRestore(float delay)
+		{
+			yield return new WaitForSeconds(delay);
+			OnMoveBackCompleted();
 		}
 		// ncrunch: no coverage end
 
