@@ -34,6 +34,7 @@ namespace CYVATRA.Show.Tricks.World8
         private List<Rigidbody> bodiesOnTop = new List<Rigidbody>();
         private float originalVolume;
         private Buoyancy buoyancy;
+        private bool summingMass;
 
         protected override void Awake()
         {
@@ -85,7 +86,7 @@ namespace CYVATRA.Show.Tricks.World8
                     float angle = body.transform.eulerAngles.z;
 
                     //axis seems to be unstable
-                    if (Mathf.Approximately(body.angularVelocity.z, 0))
+                    if (Mathf.Approximately(body.angularVelocity.z, 0) && Mathf.Approximately(angle, 0))
                     {
                         body.angularVelocity = Vector3.zero;
                         return;
@@ -112,14 +113,19 @@ namespace CYVATRA.Show.Tricks.World8
         {
             float val = 0;
 
+            if (summingMass)
+                return val;
+            summingMass = true;
 
+            try
+            {
             for (int i = 0; i < bodiesOnTop.Count; i++)
             {
                 Rigidbody b = bodiesOnTop[i];
 
                 // Stacked crates add their own load recursively, and rubber blocks are left out. A
-                // crate cycle would recurse without end.
-                if (b != null && b != this)
+                // crate already being summed adds no load a second time.
+                if (b != null && b != body)
                 {
                     ChinaCrate crate = b.GetComponent<ChinaCrate>();
                     RubberBlock rubberBlock = b.GetComponent<RubberBlock>();
@@ -137,6 +143,11 @@ namespace CYVATRA.Show.Tricks.World8
                         val += b.mass;
                     }
                 }
+            }
+            }
+            finally
+            {
+                summingMass = false;
             }
 
             return val;
