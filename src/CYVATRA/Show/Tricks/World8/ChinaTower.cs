@@ -25,6 +25,7 @@ namespace CYVATRA.Show.Tricks.World8
     [SerializeField] private float pushForce = 2000f;
 
     private int windowCounter;
+    private readonly HashSet<Collider> brokenWindows = new HashSet<Collider>();
     private Vector3 pushDirection = Vector3.zero;
 
     protected override void Awake()
@@ -77,7 +78,7 @@ namespace CYVATRA.Show.Tricks.World8
     private void HandleWindowTriggerEnter(Collider thisCollider, Collider other)
     {
       Objective thisObjective = thisCollider.GetComponent<Objective>();
-      if (thisObjective)
+      if (thisObjective && brokenWindows.Add(thisCollider))
       {
         thisObjective.SetCompleted(Dolphin.Instance);
         AudioManager.Play("barrel");
