@@ -129,7 +129,8 @@ namespace CYVATRA.Show.Tricks.World8
         {
             List<Vector3> currentPathPoints = pathPoints;
             List<Vector3> nodes = GetNodes(from, to);
-            currentPathPoints.AddRange(nodes);
+            if(nodes != null)
+                currentPathPoints.AddRange(nodes);
 
             // The exit direction runs from the exit trigger toward its direction marker. The ray
             // starts 5 units back so it still hits colliders that touch the exit.
