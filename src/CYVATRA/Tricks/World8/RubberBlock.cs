@@ -113,8 +113,8 @@ namespace CYVATRA.Tricks.World8
                     // current z angle of the body
                     float currentAngle = body.transform.eulerAngles.z;		
 
-					// stop rotation if angular velocity is near 0
-					if (Mathf.Approximately(body.angularVelocity.z, 0.0f))
+					// stop rotation if angular velocity is near 0 and the body is upright
+					if (Mathf.Approximately(body.angularVelocity.z, 0.0f) && Mathf.Approximately(Mathf.DeltaAngle(currentAngle, 0.0f), 0.0f))
 					{
 						// Zeroes all axes, not just Z, once Z spin has settled.
 						body.angularVelocity = Vector3.zero;
