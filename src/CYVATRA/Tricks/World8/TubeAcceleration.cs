@@ -73,6 +73,7 @@ namespace CYVATRA.Tricks.World8
         /// </summary>
         private static int dolphinControlCounter = 0;
         private static bool canActivateTween = true;
+        private static int tubeChainDepth = 0;
 
         protected override void Awake()
         {
@@ -200,21 +201,22 @@ namespace CYVATRA.Tricks.World8
             // If created tube chain is long enough, we quit.
             // We multiply by two. Tube count stands for nodes, like:
             // entry -> node -> node -> exit == 2 tubes, 4 nodes
-            if (pointsList.Count >= this.maximumTubesInChain * 2)
+            if (pointsList.Count >= this.maximumTubesInChain * 2 || tubeChainDepth >= this.maximumTubesInChain)
             {
                 return pointsList;
             }
 
             // Raycast along the exit direction to see if any tube collides with this tube's direction
             RaycastHit[] hits = UnityEngine.Physics.RaycastAll(origin, direction, 100f);
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
             bool nextTubeAdded = false;
 
             RubberBlock rubberBlock = null;
             TubeBlocker tubeBlocker = null;
 
-            // Only the first rubber block or blocker in hit order is kept; RaycastAll does not
-            // sort hits by distance.
+            // Only the first rubber block or blocker in hit order is kept; hits are sorted by
+            // distance above.
             for(int i = 0; i < hits.Length; ++i)
             {
                 GameObject hit = hits[i].collider.gameObject;
@@ -294,7 +296,15 @@ namespace CYVATRA.Tricks.World8
                     // Uses this tube's position to decide which end of the next tube is its
                     // entrance.
                     tubeAcceleration.GetFromAndToPoints(this.cachedTransform.position, out newFrom, out newTo, out newDirectionVector);
-                    pointsList = tubeAcceleration.FindNextTube(pointsList, newFrom, newTo, newDirectionVector, out lastDirection);
+                    tubeChainDepth++;
+                    try
+                    {
+                        pointsList = tubeAcceleration.FindNextTube(pointsList, newFrom, newTo, newDirectionVector, out lastDirection);
+                    }
+                    finally
+                    {
+                        tubeChainDepth--;
+                    }
                     nextTubeAdded = true;
                     // Only the first matching tube in hit order is chained.
                     break;
