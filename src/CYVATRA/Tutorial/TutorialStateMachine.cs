@@ -1,3 +1,4 @@
+using System.Linq;
 using elbeRo.Graphs;
 using elbeRo.StateMachine;
 using CYVATRA.Tutorial.States;
@@ -8,10 +9,10 @@ namespace CYVATRA.Tutorial
     {
         #region Convenience Properties
         /// <summary>
-        /// Casts the node list to the tutorial state array type; this throws if the runtime array
-        /// type differs.
+        /// Casts each node in the node list to the tutorial state type; this throws if a node
+        /// is not a tutorial state.
         /// </summary>
-        public CYVATRA.Tutorial.States.TutorialState[] States  {  get { return (CYVATRA.Tutorial.States.TutorialState[])(object)this.nodes.ToArray(); } }
+        public CYVATRA.Tutorial.States.TutorialState[] States  {  get { return this.nodes.Cast<CYVATRA.Tutorial.States.TutorialState>().ToArray(); } }
         public StartState StartState { get { return FindFirstState<StartState>(); } }
         public FinishState FinishState { get { return FindFirstState<FinishState>(); } }
         public CancelState CancelState { get { return FindFirstState<CancelState>(); } }
