@@ -23,12 +23,12 @@ namespace CYVATRA.UI
         private float WaitBeforeStart = 2f;
 
         /// <summary>
-        /// The count-up is reset and restarted on disable, not enable, so it is primed for the next
-        /// showing. Skipped during shutdown because Audience.Instance may already be gone.
+        /// The count-up is reset and restarted on enable, so each showing counts up from zero.
+        /// Skipped during shutdown because Audience.Instance may already be gone.
         /// </summary>
-        protected override void OnDisable()
+        protected override void OnEnable()
         {
-            base.OnDisable();
+            base.OnEnable();
             if (!CachedMonoBehaviour.IsApplicationShuttingDown)
             {
                 this.currentAudience = 0;
@@ -40,12 +40,22 @@ namespace CYVATRA.UI
             }
         }
 
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+            this.IsActive = false;
+        }
+
         /// <summary>
         /// Steps the count by one per Interval until it reaches the satisfaction value. Example:
         /// satisfaction 30 at 0.025 s takes 0.75 s after the 2 s wait.
         /// </summary>
         private void OnUpdateCountDown()
         {
+            if (this == null || !base.isActiveAndEnabled)
+            {
+                return;
+            }
             if (this.currentAudience < this.audience)
             {
                 this.currentAudience++;
