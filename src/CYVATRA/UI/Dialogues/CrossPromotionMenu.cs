@@ -35,8 +35,8 @@ namespace CYVATRA.UI.Dialogues
 
         private void OnApplicationPause(bool pause)
         {
-            // Both pause and focus callbacks can fire on return, so Continue may run twice;
-            // onContinue should tolerate that.
+            // Both pause and focus callbacks can fire on return; Continue clears the flag,
+            // so only the first of them continues.
             if (this.closeOnFocus && !pause)
             {
                 Continue();
@@ -57,6 +57,7 @@ namespace CYVATRA.UI.Dialogues
         private void Continue()
         {
             // Show sets onContinue; if the menu was activated without Show, Continue does nothing.
+            this.closeOnFocus = false;
             if (onContinue != null)
             {
                 onContinue();
