@@ -133,7 +133,7 @@ namespace CYVATRA.UI.Dialogues
                     // The preview uses index day, but AddReward uses day-1, so both lookups must
                     // change together.
                     int reward = rewardsTable.ElementAtOrDefault(currentDay + i + 1);
-                    reward = reward != 0 ? reward : defaultReward;
+                    reward = reward != 0 ? reward : ((currentDay + i + 1) % interval != 0 ? defaultReward : specialReward);
 
                     daySlots[i].coinsLabel.text = "+" + reward.IntToStringCulture();
 
@@ -159,7 +159,7 @@ namespace CYVATRA.UI.Dialogues
                 {
                     // Slots before today are drawn as collected with a tick; today and later show
                     // coins.
-                    if ((firstDay + i) % interval >= remain)
+                    if ((firstDay + i - 1) % interval + 1 >= remain)
                     {
                         bool todayOrYesterday = (firstDay + i) % interval == remain;
 
@@ -180,7 +180,7 @@ namespace CYVATRA.UI.Dialogues
                         // Uses index day-1, the same index AddReward uses, so the amount shown
                         // matches the amount paid.
                         int reward = rewardsTable.ElementAtOrDefault(firstDay + i - 1);
-                        reward = reward != 0 ? reward : defaultReward;
+                        reward = reward != 0 ? reward : ((firstDay + i) % interval != 0 ? defaultReward : specialReward);
 
                         daySlots[i].coinsLabel.text = "+" + reward.IntToStringCulture();
 
@@ -268,7 +268,7 @@ namespace CYVATRA.UI.Dialogues
         {
             // Example for currentDay 3: index 2 pays 750. For day 10, past the table, the reward
             // is specialReward because 10 % 5 is 0.
-            int reward = rewardsTable.ElementAtOrDefault(currentDay - 1);
+            int reward = rewardsTable.ElementAtOrDefault(Math.Max(currentDay, 1) - 1);
             if (reward == 0)
             {
                 reward = currentDay % interval != 0 ? defaultReward : specialReward;
@@ -293,12 +293,14 @@ namespace CYVATRA.UI.Dialogues
         protected override void PerformDefaultAction()
         {
             // Every close route goes through the collect click, so the bonus is never skipped.
-            collectButton.SendMessage("OnClick");
+            if (collectButton.GetComponent<Collider>().enabled)
+                collectButton.SendMessage("OnClick");
         }
 
         protected override void HandleEscapeEvent()
         {
-            collectButton.SendMessage("OnClick");
+            if (collectButton.GetComponent<Collider>().enabled)
+                collectButton.SendMessage("OnClick");
         }
 
         [Serializable]
