@@ -74,6 +74,11 @@ namespace CYVATRA.UI.Dialogues
             }
         }
 
+        private void OnDestroy()
+        {
+            UIDailyQuestsDialog.Timer.OnTimerInterval -= HandleCooldownTimerUpdate;
+        }
+
         /// <summary>
         /// The refresh waits until any running tween has finished so content does not change
         /// mid-animation; a newer call replaces a pending one, so only the latest record gets
@@ -265,13 +270,14 @@ namespace CYVATRA.UI.Dialogues
         #endregion
 
         /// <summary>
-        /// Drops the click handler so a pooled row cannot act on its old quest.
+        /// Drops the click and timer handlers so a pooled row cannot act on its old quest.
         /// </summary>
         protected override void OnReturnedToPool()
         {
             base.OnReturnedToPool();
 
             UIEventListener.Get(finishQuestButton).onClick -= HandleFinishQuestButtonClickEvent;
+            UIDailyQuestsDialog.Timer.OnTimerInterval -= HandleCooldownTimerUpdate;
         }
     }
 }
