@@ -13,6 +13,7 @@ namespace CYVATRA.UI.Dialogues
         [SerializeField] private UILabel label;
         [SerializeField] private UITexture image;
         private Coroutine hideCoroutine;
+        private int hideVersion;
 
         #endregion
 
@@ -58,6 +59,7 @@ namespace CYVATRA.UI.Dialogues
         {
             if (IsHiding)
             {
+                int version = ++hideVersion;
                 if (label)
                     UpdateLabel(locaID, length);
 
@@ -81,7 +83,7 @@ namespace CYVATRA.UI.Dialogues
                 { 
                     // A time of zero or less keeps the message until hidden explicitly.
                     if (time > 0)  
-                        hideCoroutine = Coroutine.WaitForSeconds(time, () => { Hide(); });
+                        hideCoroutine = Coroutine.WaitForSeconds(time, () => { if (version == hideVersion) Hide(); });
                 });
             }
             else
@@ -93,6 +95,7 @@ namespace CYVATRA.UI.Dialogues
 
         public void HideAll()
         {
+            ++hideVersion;
             items.Clear();
             Hide();
         }
