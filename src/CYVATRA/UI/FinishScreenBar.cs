@@ -156,7 +156,10 @@ namespace CYVATRA.UI
                     NGUITools.SetActive(this.successMessage, Audience.Instance.Satisfaction >= 50);
                 }
 
-                this.SetBarPosition(0f);
+                if (this.min && this.max)
+                {
+                    this.SetBarPosition(0f);
+                }
 
                 if(this.coinsLabel)
                 {
