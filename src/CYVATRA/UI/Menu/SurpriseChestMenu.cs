@@ -97,9 +97,9 @@ namespace CYVATRA.UI.Menu
         // type.
         possibleRewards.Sort((AbstractPrizeItem a, AbstractPrizeItem b)=> { return a.CoinPrice.CompareTo(b.CoinPrice); } );
 
-		// One roll decides the reward type for all chests: a value at or above the setting gives
-		// dress items, below gives coins.
-		bool useDressItem = UnityEngine.Random.value >= GameSettings.SurpriseChestCostumePropability;
+		// One roll decides the reward type for all chests: a value below the setting gives
+		// dress items, at or above gives coins.
+		bool useDressItem = UnityEngine.Random.value < GameSettings.SurpriseChestCostumePropability;
         for(int i = 0; i < chests.Count; i++)
         {
           AbstractPrizeItem reward = possibleRewards.FindFirstOrDefault((AbstractPrizeItem r) => r.RewardType == (!useDressItem ? PrizeRewardType.Coins : PrizeRewardType.DressUpItem));
