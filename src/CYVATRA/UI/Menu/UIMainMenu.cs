@@ -184,6 +184,7 @@ public sealed class UIMainMenu : UIMDSMenu {
     /// the web page opens instead.
     /// </summary>
     private IEnumerator OpenFacebookPage() {
+        leftApp = false;
         Application.OpenURL("fb://page/100000000000000");
         yield return new WaitForSeconds(1);
         if (leftApp) {
@@ -195,7 +196,9 @@ public sealed class UIMainMenu : UIMDSMenu {
     }
 
     private void OnApplicationPause(bool pauseStatus) {
-        leftApp = pauseStatus;
+        if (pauseStatus) {
+            leftApp = true;
+        }
     }
 
     //##################################################################################################################
