@@ -17,10 +17,11 @@ namespace CYVATRA.UI.Menu {
         [SerializeField, TextArea(1, 2)] private string thankYouLocaId;
         [SerializeField, TextArea(1, 2)] private string rewardLocaId;
 
+        private bool rewardGranted;
+
         protected override void OnEnable() {
             base.OnEnable();
-            // Each enable adds FacebookButtonCoins again, so showing the screen twice grants the
-            // reward twice.
+            // FacebookButtonCoins is credited only on the first enable of this screen.
             UpdateData();
         }
 
@@ -28,6 +29,10 @@ namespace CYVATRA.UI.Menu {
             messageLabel.text = Localizer.Get(thankYouLocaId) + "\n" + Localizer.Get(rewardLocaId);
             // The label and the credited amount come from the same setting, so they always match.
             finishedCoinsLabel.text = "+ " + GameSettings.FacebookButtonCoins.IntToStringCulture();
+            if (rewardGranted) {
+                return;
+            }
+            rewardGranted = true;
             LocalPlayer.AddCredits(GameSettings.FacebookButtonCoins, MoneyType.Coin,
                 PlayerDataUpdateReasons.RewardAds, "Facebook Reward");
         }
