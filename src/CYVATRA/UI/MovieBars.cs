@@ -71,10 +71,12 @@ namespace CYVATRA.UI
 
         private void FadeOutInternal(Action onFinishedFadeOut)
         {
+            bool waiting = false;
             foreach (MovieBar bar in this.bars)
             {
-                if (onFinishedFadeOut != null)
+                if ((onFinishedFadeOut != null) && bar.IsVisible)
                 {
+                    waiting = true;
                     if (!this.pendingFadeOut.ContainsKey(onFinishedFadeOut))
                     {
                         this.pendingFadeOut[onFinishedFadeOut] = new HashSet<MovieBar>();
@@ -82,6 +84,11 @@ namespace CYVATRA.UI
                     this.pendingFadeOut[onFinishedFadeOut].Add(bar);
                 }
                 bar.FadeOut(new Action<MovieBar, object>(this.OnFinishedFadeOut), onFinishedFadeOut);
+            }
+            if ((onFinishedFadeOut != null) && !waiting && (!this.pendingFadeOut.ContainsKey(onFinishedFadeOut) || (this.pendingFadeOut[onFinishedFadeOut].Count == 0)))
+            {
+                this.isFadedIn = false;
+                onFinishedFadeOut();
             }
         }
 
