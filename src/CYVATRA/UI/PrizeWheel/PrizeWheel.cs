@@ -162,10 +162,9 @@ namespace CYVATRA.UI.PrizeWheel
 				}
 				else
 				{
-					// Integer division: with fieldCount 8 each field spans 360 / 8 = 45 degrees,
-					// so z = 100 gives index 2. A fieldCount that does not divide 360 leaves a gap
-					// at the top, and z near 360 can then give an index of fieldCount.
-					int index = Mathf.FloorToInt(wheel.rotation.eulerAngles.z / (360 / fieldCount));
+					// Each field spans 360 / fieldCount degrees: with fieldCount 8 each field spans
+					// 45 degrees, so z = 100 gives index 2.
+					int index = Mathf.Min(Mathf.FloorToInt(wheel.rotation.eulerAngles.z / (360f / fieldCount)), fieldCount - 1);
 					// A costume field pays out a costume only while its list still holds one not
 					// bought; otherwise it falls through to the coin value stored for that index.
 					if (index == costumeRewardsIndex1 && GetUnlockableCostume(costumeRewardsIds1) != null)
@@ -240,7 +239,7 @@ namespace CYVATRA.UI.PrizeWheel
 
 					// This is a per-frame delta in euler angles, so it also serves as the starting
 					// speed in degrees per frame.
-					float tempRotationDelta = wheel.rotation.eulerAngles.z - lastKnownWheelRotation;
+					float tempRotationDelta = Mathf.DeltaAngle(lastKnownWheelRotation, wheel.rotation.eulerAngles.z);
 
 					//Determine actual rotating behaviour of wheel; spin fast or slow
 					currentRotationSpeed = Mathf.Clamp(tempRotationDelta, -maxRotationSpeed, maxRotationSpeed);
