@@ -320,6 +320,13 @@ namespace CYVATRA.UI.Score
 			
 			this.cachedTransform.localScale = this.startScale;
 			
+			UIAnchor anchor = this.GetComponent<UIAnchor>();
+			
+			if (anchor)
+			{
+				anchor.enabled = true;
+			}
+			
 			base.OnReturnedToPool ();
 		}
 		
