@@ -205,6 +205,11 @@ namespace CYVATRA.UI {
                     }
                 }
 				
+				// This variant shows no mask
+				if (Instance.maskSprite) {
+					NGUITools.SetActive(Instance.maskSprite.gameObject, false);
+				}
+
 				// Cache target
 				Instance.target = go;
             }
