@@ -30,6 +30,7 @@ namespace CYVATRA.UI {
         // Private variables
 
         private Vector3 labelScale;
+        private int showCount;
 
         // Method
         protected override void Awake() {
@@ -74,6 +75,8 @@ namespace CYVATRA.UI {
         }
 
         public void Show(string str, System.Action onCompleted) {
+
+            int showId = ++showCount;
             
             if (background) {
 
@@ -110,7 +113,7 @@ namespace CYVATRA.UI {
                     .onComplete((goTween) => {
                         
                         // Handle delay                        
-                        Coroutine.Create(WaitAndHide(onCompleted));
+                        Coroutine.Create(WaitAndHide(onCompleted, showId));
                     })
                 );
             }
@@ -120,13 +123,14 @@ namespace CYVATRA.UI {
         /// The callback runs only if the label exists, because only the label's tween starts the
         /// hold and the hide.
         /// </summary>
-        private IEnumerator WaitAndHide(System.Action onCompleted) {
+        private IEnumerator WaitAndHide(System.Action onCompleted, int showId) {
             
             // Handle delay                        
             yield return new WaitForSeconds(time);
 
-            // Hide
-            Hide(onCompleted);
+            // Hide only if no newer Show has started
+            if (showId == showCount)
+                Hide(onCompleted);
         }
 
         private void Hide(System.Action onCompleted) {
