@@ -103,6 +103,8 @@ namespace CYVATRA.UI
 
         private Dictionary<UIWidget, TweenAlpha> alphaTweens = new Dictionary<UIWidget, TweenAlpha>();
 
+        private bool introPending;
+
         public void SetTrickId(int id)
         {
             trickId = id;
@@ -124,6 +126,7 @@ namespace CYVATRA.UI
 
         private void Start()
         {
+            introPending = false;
             state = State.FadeIn;
             startScale = cachedTransform.localScale;
             opacity = 1;
@@ -220,6 +223,7 @@ namespace CYVATRA.UI
             alphaTweens.Clear();
             cachedTransform.localScale = startScale;
             state = State.FadeIn;
+            introPending = true;
         }
 
         private void HandlePlayerPrefsChanged(PlayerPrefsEvent evt)
@@ -280,6 +284,11 @@ namespace CYVATRA.UI
         {
             if (Target && Root)
             {
+                if (introPending)
+                {
+                    Start();
+                }
+
                 const bool SIMPLE_VERSION = false;
 
                 // Half-width of the UI in root units, less half a marker. Example: height 640 at
