@@ -489,9 +489,10 @@ public class DolphinBend : DolphinComponent
 
 	void FinishDance() {
 		if (OnDanceComplete != null) {
-			OnDanceComplete (currentDance); 
-			// Cleared after calling so each handler fires for one trick only.
+			DanceDelegate handler = OnDanceComplete;
+			// Cleared before calling so each handler fires for one trick only.
 			OnDanceComplete = null;
+			handler (currentDance); 
 		}
 		EnableBend = true;
 	}
@@ -522,6 +523,8 @@ public class DolphinBend : DolphinComponent
 				camFollow.ShowCenter(OnShowCenter);
 				camFollow.useLookAt = false;
 				TimeManager.SetTimeScale (1.0f, null, null, true, 1.0f, GoEaseType.ExpoIn);
+			} else {
+				OnShowCenter(null);
 			}
 		} else {
 			// Without a main camera the trick is finished at once instead of waiting for the
