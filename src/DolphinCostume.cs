@@ -159,7 +159,11 @@ public class DolphinCostume : DolphinComponent
     {
         float wantedDelta = Time.deltaTime;
         // Speed comes from the change in position, not from a rigidbody. lastPosition starts at
-        // zero, so the first frame can spike, and a zero deltaTime divides by zero.
+        // zero, so the first frame can spike; a frame with zero deltaTime is skipped.
+        if (wantedDelta <= 0f)
+        {
+            return;
+        }
         Vector3 velocity = (transform.position - lastPosition) / wantedDelta;
         // 10 units/s or more gives full swim volume, and idle volume gets the remainder, so the
         // two always add up to 1.
@@ -211,6 +215,18 @@ public class DolphinCostume : DolphinComponent
                 break;
             case DolphinAudio.FrontFlip:
                 AudioManager.Play (frontflip.name, null);
+                break;
+            case DolphinAudio.Accelerate:
+                if (accelerate)
+                {
+                    AudioManager.Play (accelerate.name, null);
+                }
+                break;
+            case DolphinAudio.Slowdown:
+                if (slowdown)
+                {
+                    AudioManager.Play (slowdown.name, null);
+                }
                 break;
             case DolphinAudio.Idle:
                 // Loops start only once while their handle is alive.
