@@ -28,6 +28,12 @@ public class FollowTouch : ControlsScheme
 
 	public override void FixedUpdate (out Vector3 velocity, out Vector3 angularVelocity, out Quaternion look)
 	{
+		bool tracked = false;
+		foreach(int fingerId in InputHelper.FingerIds)
+			tracked |= fingerId == currentFinger;
+		if(!tracked)
+			currentFinger = -1;
+		
 		// Sets the current finger id to the first one
 		if(InputHelper.TouchCount > 0 && currentFinger == -1)
 		{
