@@ -147,6 +147,7 @@ public class LevelEditorGridLatest : UIGridExtended
 
                 });
                 callbackLoadingFailed = false;
+                loadingBarFinished = false;
             }
         }
 	}
