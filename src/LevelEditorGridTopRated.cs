@@ -119,6 +119,7 @@ public class LevelEditorGridTopRated : UIGridExtended
                     loadingInProgress = false;
                 });
                 callbackLoadingFailed = false; // show only once
+                loadingInProgress = false;
             }
         }
     }
