@@ -7,10 +7,10 @@ public sealed class LookAtDolphin : CachedMonoBehaviour
 	private void LateUpdate() 
 	{
 		var dolphin = Dolphin.Instance;
-		// Multiplies onto the current rotation each frame instead of assigning it; the 180 degree
+		// Assigns the rotation each frame; the 180 degree
 		// turn makes the prop's back axis point at the dolphin.
 		if( dolphin != null )
-			cachedTransform.rotation *= Quaternion.LookRotation( dolphin.cachedTransform.position - cachedTransform.position ) * Quaternion.Euler(0f, 180f, 0)
+			cachedTransform.rotation = Quaternion.LookRotation( dolphin.cachedTransform.position - cachedTransform.position ) * Quaternion.Euler(0f, 180f, 0)
 		;
 	}
 }
