@@ -303,8 +303,8 @@ public class ShopItem : UIGridItem
 							if (menu != null)
 							{
 								ShopGrid[] grids = menu.GetComponentsInChildren<ShopGrid>(true);
-								// grids[0] assumes the current menu holds at least one ShopGrid.
-								if (grids [0] && Costume != null)
+								// The first ShopGrid of the current menu, if any, grants the costume.
+								if (grids.Length > 0 && grids [0] && Costume != null)
 								{
 									grids [0].Buy (Costume);
 									AchievementChecker.CheckAndReportAmazingAchievement ();
