@@ -68,8 +68,8 @@ public class UIAnchorSpriteFilled : UIBase
         Vector2 size = m_lastSize;
         // Moves the origin from the pivot to the sprite's centre, e.g. pivotOffset (0, 1) with
         // size 100x40 gives (50, -20).
-        pos.x += (sprite.pivotOffset.x + 0.5f) * size.x;
-        pos.y += (sprite.pivotOffset.y - 0.5f) * size.y;
+        pos.x += (0.5f - sprite.pivotOffset.x) * size.x;
+        pos.y += (0.5f - sprite.pivotOffset.y) * size.y;
 
         float hw = size.x * 0.5f;
         float hh = size.y * 0.5f;
