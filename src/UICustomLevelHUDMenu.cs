@@ -103,8 +103,8 @@ public class UICustomLevelHUDMenu : UIMDSMenu
                                      false);
 
                 GoSpline path = new GoSpline(positions);
-                // Iterations of -1 repeat forever; the tween is never stopped here, only the
-                // overlay is hidden on first input.
+                // Iterations of -1 repeat forever; the tween is stopped when the stop button is
+                // pointed out, and the overlay is hidden on first input.
                 tutorialTween = Go.to(UIFingerOverlay.Instance.cachedTransform, 2f,
                             new GoTweenConfig().positionPath(path).setEaseType(GoEaseType.SineInOut)
                             .setIterations(-1, GoLoopType.RestartFromBeginning));
@@ -359,6 +359,11 @@ public class UICustomLevelHUDMenu : UIMDSMenu
             && LevelEditorUtilities.tutorialStep == LevelEditorUtilities.LevelEditorTutorialStep.Playmode)
         {
             //Show tutorial
+            if (tutorialTween != null)
+            {
+                tutorialTween.destroy();
+                tutorialTween = null;
+            }
             stopButton.transform.localPosition -= new Vector3(0f, 0f, 100f);
             UIWidget[] widgets = stopButton.GetComponentsInChildren<UIWidget>(true);
             UIFingerOverlay.Show(stopButton, UIFingerOverlay.Offset.None, UIFingerOverlay.Orientation.TopLeft, UIFingerOverlay.FingerAnimation.Pushing);
