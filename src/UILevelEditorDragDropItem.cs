@@ -980,6 +980,10 @@ public class TrickUIItem : UIDragDropItem
                 dragItem.TrickState = TrickObjectState.PERSISTENT_OBJECT;
                 dragItem.Original.ChangeAmount(levelEditorMenu.CurrentTrickset, -1);
             }
+            else
+            {
+                levelEditorMenu.CurrentObjectAmount[levelEditorMenu.CurrentTrickset]--;
+            }
 
             this.AdjustBoundary(dragItem);
 
