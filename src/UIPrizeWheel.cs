@@ -215,10 +215,10 @@ public class UIPrizeWheel : UIMDSMenu
             }
             else
             {
-                // The field is taken from the wheel's z angle; 360 / fieldCount is integer
-                // division, so with 8 fields each covers 45 degrees and 100 degrees maps to index
+                // The field is taken from the wheel's z angle; each field covers 360 / fieldCount
+                // degrees, so with 8 fields each covers 45 degrees and 100 degrees maps to index
                 // 2.
-                int index = Mathf.FloorToInt(wheel.rotation.eulerAngles.z / (360 / fieldCount));
+                int index = Mathf.Min(Mathf.FloorToInt(wheel.rotation.eulerAngles.z / (360f / fieldCount)), fieldCount - 1);
 
                 // A costume field pays the first unowned costume from its list; once all of that
                 // list are owned, the field falls through to its coin value.
