@@ -33,6 +33,7 @@ public class UIPrizeWheelReward : UIMDSMenu
 
 	void Awake()
 	{
+		base.Awake();
 		// Specify that we'll be changing the dimensions of the sprite
 		rewardSprite.type = UIBasicSprite.Type.Tiled;
 
