@@ -285,8 +285,9 @@ public class UIShopMenu : UIMDSMenu
 		string[] tempOldVersion = new string[3];
 		tempOldVersion = PlayerPrefsManager.GetString ("PrizeWheel.LastVersion", "1.0.0").Split (new char[]{ '.' });
 
-		for (int i = 0; i < tempOldVersion.Length; i++) {
-			if (int.Parse (tempVersion [i]) > int.Parse (tempOldVersion [i])) {
+		int newPart, oldPart;
+		for (int i = 0; i < tempOldVersion.Length && i < tempVersion.Length; i++) {
+			if (int.TryParse (tempVersion [i], out newPart) && int.TryParse (tempOldVersion [i], out oldPart) && newPart > oldPart) {
 				isNew = true;
 				PlayerPrefsManager.SetString ("PrizeWheel.LastVersion", GenericPlayerSettings.Get ("bundleVersion", string.Empty));
 				break;
