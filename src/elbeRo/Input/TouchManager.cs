@@ -256,11 +256,11 @@ namespace elbeRo.Input
         }
 
         /// <summary>
-        /// Clears tracked fingers and the pause flag, but does not resume the coroutine.
+        /// Clears tracked fingers and the pause flag, resuming the coroutine if it was paused.
         /// </summary>
         public void DoReset()
         {
-            IsPaused = false;
+            Continue();
             touches.Clear();
         }
         #endregion
