@@ -60,7 +60,7 @@ namespace elbeRo.Legacy.NGUIExtensions.UI
 		#region UNITY METHODS
 		protected override void Awake()
 		{
-			UISpriteData sprite = atlas.GetSprite(spriteName);
+			UISpriteData sprite = atlas != null ? atlas.GetSprite(spriteName) : null;
 			if (sprite != null)
 			{
 				// Kept in atlas pixels so that each frame, and the reset on disable, can be worked
