@@ -184,7 +184,7 @@ namespace elbeRo.Localization
 			}
 
             string lang = !string.IsNullOrEmpty(language) ? language : currentLanguage;
-            if (localizationAsset.Options.IgnoredLanguages.Contains(lang))
+            if (localizationAsset.Options.IgnoredLanguages != null && localizationAsset.Options.IgnoredLanguages.Contains(lang))
             {
                 lang = localizationAsset.Options.DefaultLanguage;
             }
@@ -208,7 +208,7 @@ namespace elbeRo.Localization
 				return false;
 			}
 			string text = (!string.IsNullOrEmpty(language)) ? language : CurrentLanguage;
-			if (Instance.localizationAsset.Options.IgnoredLanguages.Contains(text))
+			if (Instance.localizationAsset.Options.IgnoredLanguages != null && Instance.localizationAsset.Options.IgnoredLanguages.Contains(text))
 			{
 				text = Instance.localizationAsset.Options.DefaultLanguage;
 			}
