@@ -40,7 +40,7 @@ namespace elbeRo.Platform
             commonWorkApplicationQuit();
         }
 
-        void OnApplicationPaused(bool paused)
+        void OnApplicationPause(bool paused)
         {
             if (!Application.isEditor)
             {
