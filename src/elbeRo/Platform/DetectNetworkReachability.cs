@@ -161,6 +161,13 @@ namespace elbeRo.Platform
 
         void PingCompletedCallback(object sender, PingCompletedEventArgs e)
         {
+            // A ping that was replaced by a newer one is only released.
+            if (sender != ping)
+            {
+                ((System.Net.NetworkInformation.Ping)sender).Dispose();
+                return;
+            }
+
             // On cancel or error the reply may be null, so the result stays false.
             if (e.Cancelled || e.Error != null)
             {
