@@ -18,9 +18,9 @@ namespace elbeRo.UI.UGUI.Components
             base.Awake();
             if (parentScrollRect == null)
             {
-                // GetComponentInParent also searches this object, so with no other ScrollRect
-                // above it, the lookup finds this component itself.
-                parentScrollRect = GetComponentInParent<ScrollRect>();
+                // The search starts at the parent transform, because GetComponentInParent also
+                // searches the object it is called on and would find this component itself.
+                parentScrollRect = transform.parent != null ? transform.parent.GetComponentInParent<ScrollRect>() : null;
             }
         }
 
