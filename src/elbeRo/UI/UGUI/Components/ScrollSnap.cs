@@ -51,7 +51,7 @@ namespace elbeRo.UI.UGUI.Components
             Go.killAllTweensWithTarget(cachedScrollRect);
             Go.to(cachedScrollRect, snapTime, new GoTweenConfig()
                 .floatProp(cachedScrollRect.horizontal ? "horizontalNormalizedPosition" : "verticalNormalizedPosition",
-                    fraction, false)
+                    cachedScrollRect.horizontal ? fraction : 1f - fraction, false)
                 .onIterationEnd(t => OnSnapped(child)));
         }
     }
