@@ -77,6 +77,7 @@ namespace elbeRo.UI.UGUI {
 				instance.transform.SetParent(cachedTransform.parent);
 
 				var dragItem = instance.GetComponent<DragDropItem>();
+				eventData.pointerDrag = instance;
 				dragItem.OnDragStartInternal(eventData);
 			} else {
 				OnDragStartInternal(eventData);
