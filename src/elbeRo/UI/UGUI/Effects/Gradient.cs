@@ -121,21 +121,24 @@ namespace elbeRo.UI.UGUI.Effects {
 			for(int i = 0, n = verts.Count; i < n; ++i) {
 				UIVertex vertex = verts[i];
 				Color32 color = vertex.color;
+				// The triangle stream holds each quad as corners 0,1,2,2,3,0.
+				int corner = i % 6;
+				corner = corner == 3 ? 2 : corner == 4 ? 3 : corner == 5 ? 0 : corner;
 
 				switch(direction) {
 					case GradientDirection.Vertical:
 						// Vertices 0 and 3 of each quad get one end of the gradient and vertices 1
-						// and 2 the other; this assumes the four-per-quad order, which the
-						// triangle stream from GetUIVertexStream does not keep.
-						color = (i % 4 == 0 || (i - 3) % 4 == 0) ? gradient.Evaluate(flip ? 0 : 1) : gradient.Evaluate(flip ? 1 : 0);
+						// and 2 the other; the quad corner is taken from the six-vertex
+						// triangle stream from GetUIVertexStream.
+						color = (corner % 4 == 0 || (corner - 3) % 4 == 0) ? gradient.Evaluate(flip ? 0 : 1) : gradient.Evaluate(flip ? 1 : 0);
 						break;
 					case GradientDirection.Horizontal:
-						color = (i % 4 == 0 || (i - 1) % 4 == 0) ? gradient.Evaluate(flip ? 1 : 0) : gradient.Evaluate(flip ? 0 : 1);
+						color = (corner % 4 == 0 || (corner - 1) % 4 == 0) ? gradient.Evaluate(flip ? 1 : 0) : gradient.Evaluate(flip ? 0 : 1);
 						break;
 					case GradientDirection.Diagonal1:
 						// The corners at index 0 and 2 take the midpoint, and the other two take
 						// opposite ends.
-						switch(i % 4) {
+						switch(corner % 4) {
 							case 0:
 							case 2:
 								color = gradient.Evaluate(0.5f);
@@ -149,7 +152,7 @@ namespace elbeRo.UI.UGUI.Effects {
 						}
 						break;
 					case GradientDirection.Diagonal2:
-						switch(i % 4) {
+						switch(corner % 4) {
 							case 1:
 							case 3:
 								color = gradient.Evaluate(0.5f);
