@@ -53,7 +53,7 @@ namespace elbeRo.UI.Window
 
                 if (toMenu != null && NavigationHistory.Count > 1)
                 {
-                    while (NavigationHistory.Count > 1 && toMenu != menu)
+                    while (NavigationHistory.Count > 2 && toMenu != menu)
                     {
                         NavigationHistory.RemoveLast();
                         menu = NavigationHistory.Last.Previous.Value;
