@@ -270,6 +270,8 @@ namespace elbeRo.UI.Window
 						}
 						else
 						{
+							CurrentMenu = null;
+
 							if(onCompleted != null)
 								onCompleted();
 						}
