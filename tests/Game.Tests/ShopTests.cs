@@ -466,8 +466,8 @@ namespace Game.Tests
                 SetField(menu, "continueButton", continueButton);
                 SetField(menu, "unlockCoinsFX", new GameObject("CoinsFX"));
                 SetField(menu, "unlockCostumeFX", new GameObject("CostumeFX"));
-                // The roll below the dress-up probability fills the chests with coins.
-                UnityEngine.Random.InitState(1);
+                // The roll at or above the dress-up probability fills the chests with coins.
+                UnityEngine.Random.InitState(8);
                 go.SetActive(true);
 
                 Assert.IsType<CoinPrizeItem>(chests[0].RewardItem);
