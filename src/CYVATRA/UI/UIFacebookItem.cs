@@ -75,6 +75,7 @@ namespace CYVATRA.UI {
         private IEnumerator OpenFacebookPage() {
 
             // Open facebook app
+            leftApp = false;
             Application.OpenURL("fb://page/100000000000000");
 
             // Wait some time
@@ -89,9 +90,11 @@ namespace CYVATRA.UI {
         }
 
         private void OnApplicationPause(bool pauseStatus) {
-            // Set on pause and cleared on resume, so the check after the wait only sees a pause
-            // still in effect.
-            leftApp = pauseStatus;
+            // Set on pause and kept on resume (which comes before the wait ends), so the check
+            // after the wait sees that the app was left.
+            if (pauseStatus) {
+                leftApp = true;
+            }
         }
     }
 }
