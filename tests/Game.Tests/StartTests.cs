@@ -124,6 +124,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFacebookButtonOpensNoWebPageWhenTheGameWasLeftForTheApp()
+        {
+            WithNewDataFolder(() =>
+            {
+                StartProgram();
+                TextWriter console = Console.Out;
+                var output = new StringWriter();
+                Console.SetOut(output);
+                try
+                {
+                    EngineInput.Click(GameObject.Find("UI Root/MenuManager/MainMenu/facebookButton"));
+                    EngineLoop.Run(3, FrameTime);
+                    EngineLoop.SendApplicationPause(true);
+                    EngineLoop.SendApplicationPause(false);
+                    EngineLoop.Run(40, FrameTime);
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Contains("[OpenURL] fb://page/", output.ToString());
+                Assert.DoesNotContain("[OpenURL] https://www.facebook.com/", output.ToString());
+            });
+        }
+
+        [Fact]
         public void TheShopListsThePowerUpsUnderPowersAndThePackAmongTheOutfits()
         {
             WithNewDataFolder(() =>
