@@ -94,11 +94,14 @@ namespace CYVATRA.LevelEditor.Level
 
                 if (configValue == string.Empty || configValue == null)
                 {
-                    configValue = audienceTimeBonus.ToString();
+                    configValue = audienceTimeBonus.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
-                // float.Parse uses the current culture and throws on malformed config text, and
-                // the fallback ToString uses the same culture.
-                value = float.Parse(configValue);
+                // The value is parsed with the invariant culture; a non-numeric remote value falls
+                // back to the serialized bonus.
+                if (!float.TryParse(configValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                {
+                    value = audienceTimeBonus;
+                }
                 return value;
             }
         }
