@@ -294,8 +294,8 @@ namespace CYVATRA.Multiplayer
 
         protected override void HandleGamePaused(GamePauseEvent e)
         {
-            MonoBehaviourSingleton<Dolphin>.Instance.ToggleAllTweens(true);
-            MonoBehaviourSingleton<Ghost>.Instance.ToggleAllTweens(true);
+            MonoBehaviourSingleton<Dolphin>.Instance.ToggleAllTweens(!e.Paused);
+            MonoBehaviourSingleton<Ghost>.Instance.ToggleAllTweens(!e.Paused);
         }
 
         protected override void HandleNavigateBack(Menu previousMenu)
