@@ -304,6 +304,13 @@ namespace Game.Tests
 
                 Assert.Equal("FreeShow", SceneManager.GetActiveScene().name);
                 Assert.Same(level, LevelManager.CurrentLevelController.Level);
+
+                // The restarted show's controller is released too when the player quits it.
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("pauseButton"));
+                RunUntil(() => InMenu("PauseMenu"), "the pause menu");
+                Click(MenuManager.Instance.CurrentMenu.transform.Find("mainMenuButton"));
+                RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && InMenu("LevelSelect"), "the level selection");
+                Assert.False(LevelManager.CurrentLevelController);
             });
         }
 
