@@ -96,9 +96,9 @@ namespace CYVATRA.Show.Tricks.World8
                 if(body != null)
                 {
                     var zAngle = body.transform.eulerAngles.z;
-                    // Zero Z spin is taken as settled and all angular velocity is cleared, so
-                    // correction only acts while the block is already turning.
-                    if(Mathf.Approximately(body.angularVelocity.z, 0))
+                    // Zero Z spin on an upright block is taken as settled and all angular
+                    // velocity is cleared; a block resting tilted is still corrected.
+                    if(Mathf.Approximately(body.angularVelocity.z, 0) && Mathf.Approximately(zAngle, 0))
                     {
                         body.angularVelocity = Vector3.zero;
                         return;
