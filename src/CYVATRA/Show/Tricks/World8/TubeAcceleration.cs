@@ -29,6 +29,7 @@ namespace CYVATRA.Show.Tricks.World8
 		/// Static count shared by all tubes; dolphin physics is switched off while it is non-zero.
 		/// </summary>
 		private static int dolphinControlCounter = 0;
+		private static int tubeChainDepth = 0;
 
 		[SerializeField] private float tubeDuration = 0.5f;
         [SerializeField] private float tubePieceLength = 10f;
@@ -139,17 +140,18 @@ namespace CYVATRA.Show.Tricks.World8
 			lastDirection = direction;
 
             // Limits chain length by point count: maximumTubesInChain 20 stops at 40 points.
-            if(currentPathPoints.Count >= maximumTubesInChain * 2)
+            if(currentPathPoints.Count >= maximumTubesInChain * 2 || tubeChainDepth >= maximumTubesInChain)
                 return currentPathPoints;
             
             RaycastHit[] hits = UnityEngine.Physics.RaycastAll(from2, direction, 100.0f);
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
             bool otherTubeFound = false;
 
             // Check if part of the collided objects is a blocker or a rubber block
             RubberBlock rubberBlock = null;
             TubeBlocker tubeBlocker = null;
 
-            // Only the first rubber block or blocker in the hit order is kept for comparison.
+            // Only the nearest rubber block or blocker (hits sorted above) is kept for comparison.
             for(int i = 0; i < hits.Length; i++)
             {
                 var currGameObject = hits[i].collider.gameObject;
@@ -216,7 +218,15 @@ namespace CYVATRA.Show.Tricks.World8
                     effect.GetFromAndToPoints(cachedTransform.position, out start, out end, out dirVector);
 
                     // Add the new tube path pieces to the list
-                    currentPathPoints = effect.FindNextTube(currentPathPoints, start, end, dirVector, out lastDirection);
+                    tubeChainDepth++;
+                    try
+                    {
+                        currentPathPoints = effect.FindNextTube(currentPathPoints, start, end, dirVector, out lastDirection);
+                    }
+                    finally
+                    {
+                        tubeChainDepth--;
+                    }
                     otherTubeFound = true;
 
                     break;
