@@ -306,8 +306,8 @@ namespace CYVATRA.UI.Dialogues.PrizeWheel
                 cachedTransform.rotation = Quaternion.AngleAxis(newAngle, Vector3.forward);
 
                 // Velocity is measured from the last drag frame only, so a release decides the
-                // flick speed.
-                angularVelocity = (newAngle - lastAngle) / Time.deltaTime;
+                // flick speed, wrapped to -180..180 (Atan2 jumps by 360 left of the centre).
+                angularVelocity = ((newAngle - lastAngle + 540f) % 360f - 180f) / Time.deltaTime;
                 lastAngle = newAngle;
             }
         }
