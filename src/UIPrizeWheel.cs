@@ -297,9 +297,9 @@ public class UIPrizeWheel : UIMDSMenu
             {
                 firstTouch = true;
                 // Release speed is the angle change over the last dragged frame. It is read from
-                // eulerAngles, which lie between 0 and 360, so a drag across 0 degrees gives a
-                // jump of about 360 before clamping.
-                float rotationSpeed = wheel.transform.rotation.eulerAngles.z - lastKnownWheelRotation;
+                // eulerAngles, which lie between 0 and 360, so it is wrapped to -180..180 for a
+                // drag across 0 degrees.
+                float rotationSpeed = Mathf.DeltaAngle(lastKnownWheelRotation, wheel.transform.rotation.eulerAngles.z);
 
                 currentRotationSpeed = Mathf.Clamp(rotationSpeed, -maxRotationSpeed, maxRotationSpeed);
 
