@@ -75,8 +75,8 @@ namespace CYVATRA.UI.Menu
 
         void OnApplicationPause(bool pause)
         {
-            // Pause and focus callbacks can both fire on resume, so Continue may run twice. The
-            // onContinue callback should tolerate that.
+            // Pause and focus callbacks can both fire on resume; Continue clears the flag, so
+            // only the first of them continues.
             if(closeOnFocus && !pause)
             {
                 Continue();
@@ -96,6 +96,7 @@ namespace CYVATRA.UI.Menu
 
         void Continue()
         {
+            closeOnFocus = false;
             if(onContinue != null)
                 onContinue();
         }
