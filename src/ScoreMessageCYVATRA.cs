@@ -50,6 +50,11 @@ public class ScoreMessageCYVATRA : ScoreMessage
 	{
 		KillAllTweens();
 		cachedTransform.localScale = startScale;
+		UIAnchor anchor = GetComponent<UIAnchor>();
+		if (anchor)
+		{
+			anchor.enabled = true;
+		}
 		base.OnReturnedToPool();
 	}
 
