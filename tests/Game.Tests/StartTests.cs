@@ -77,6 +77,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnAChestDayTheDailyBonusIsPaidOnceThoughTheDialogIsClosedWhileTheChestOpens()
+        {
+            WithNewDataFolder(() =>
+            {
+                // Yesterday was day 9 of the row: today is day 10, a chest day paying 3,000.
+                PlayerPrefsManager.SetInt(RewardManager.DayKey, 9);
+                PlayerPrefsManager.SetDateTime(RewardManager.LastLoginKey, DateTime.Today.AddDays(-1));
+                StartProgram();
+
+                EngineInput.Click(GameObject.Find("UI Root/DailyLoginBonusDialogue/collectButton"));
+                EngineLoop.Run(10, FrameTime);
+                EngineInput.Click(GameObject.Find("UI Root/DailyLoginBonusDialogue/closeButton"));
+                EngineLoop.Run(150, FrameTime);
+
+                Assert.Equal(3000, LocalPlayer.GetCredits(MoneyType.Coin));
+            });
+        }
+
+        [Fact]
         public void RosebudAddsCoinsThatAreStillThereAfterARestart()
         {
             WithNewDataFolder(() =>
