@@ -146,8 +146,9 @@ namespace CYVATRA.UI.Dialogues.PrizeWheel
             base.HandleEscapeEvent();
 
             // Escape goes through the continue button's click path, so it also hides and grants
-            // the reward.
-            continueButton.SendMessage("OnClick");
+            // the reward; not again while it is hiding, which would pay the reward twice.
+            if (!IsHiding)
+                continueButton.SendMessage("OnClick");
         }
 
         private void HandleViewVideoButtonPressed(GameObject go)
