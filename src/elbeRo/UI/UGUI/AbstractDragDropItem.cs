@@ -103,6 +103,7 @@ namespace elbeRo.UI.UGUI
                             // layout space before being moved to the drag root.
                             cloned.transform.SetParent(cachedTransform.parent);
                             var item = cloned.GetComponent<AbstractDragDropItem>();
+                            eventData.pointerDrag = cloned;
                             item.OnDragStartInternal(eventData);
                         }
                         else
