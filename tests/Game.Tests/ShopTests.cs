@@ -326,6 +326,8 @@ namespace Game.Tests
         {
             WithNewDataFolder(() =>
             {
+                // The shared countdown timer stopped with an earlier test's engine; it starts again, as in a new program.
+                typeof(UIDailyQuestsDialog).GetField("timer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
                 UnityEngine.SceneManagement.SceneManager.SceneBuilder = Host.Scenes.Build;
                 Host.MainMenuScene.InitializeGame();
                 UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
@@ -343,6 +345,15 @@ namespace Game.Tests
                 Assert.Equal(100, LocalPlayer.GetCredits(MoneyType.Coin));
                 Assert.True(quest.Find("questCountdownObjectContainer").gameObject.activeSelf);
                 Assert.False(quest.Find("activeQuestObjectContainer").gameObject.activeSelf);
+
+                // In the show scene's dialog the video ends the cooldown: the next quest comes and is not skipped.
+                UnityEngine.SceneManagement.SceneManager.LoadScene("FreeShow");
+                EngineLoop.Run(30);
+                UIDailyQuestsDialog.Instance.Show();
+                EngineLoop.Run(30);
+                EngineInput.Click(UIDailyQuestsDialog.Instance.transform.Find("Quest1/questCountdownObjectContainer/watchVideoButton").gameObject);
+                EngineLoop.Run(90);
+                Assert.Equal("Quest_PlayMoreLevels", LocalPlayer.Instance.Record.ActiveQuests.GetQuest(0).DailyQuestSettings.Id);
                 DailyQuestManager.Shutdown();
             });
         }
