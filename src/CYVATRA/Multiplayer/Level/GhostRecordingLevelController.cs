@@ -19,9 +19,9 @@ namespace CYVATRA.Multiplayer.Level
       this.CurrentShowRuntime = ShowRuntimeManager.StartShow(Settings.GhostRecordingShowSettings, this);
       // The same left/right player assignment as the base controller, repeated after starting the
       // show with different settings.
-      bool flag = MultiplayerUtilities.CurrentPlayerSide == Show.Side.Left;
-      MultiplayerUtilities.LeftPlayer = !flag ? GhostManager.CurrentGhostPlayerData : LocalPlayer.CurrentPlayerData;
-      MultiplayerUtilities.RightPlayer = !flag ? LocalPlayer.CurrentPlayerData : GhostManager.CurrentGhostPlayerData;
+      bool isLeft = MultiplayerUtilities.CurrentPlayerSide == Show.Side.Left;
+      MultiplayerUtilities.LeftPlayer = !isLeft ? GhostManager.CurrentGhostPlayerData : LocalPlayer.CurrentPlayerData;
+      MultiplayerUtilities.RightPlayer = !isLeft ? LocalPlayer.CurrentPlayerData : GhostManager.CurrentGhostPlayerData;
     }
   }
 }

@@ -75,9 +75,9 @@ namespace CYVATRA.Multiplayer.Level
     public override void StartShowRuntime()
     {
       base.StartShowRuntime();
-      bool flag = MultiplayerUtilities.CurrentPlayerSide == Show.Side.Left;
-      MultiplayerUtilities.LeftPlayer = !flag ? GhostManager.CurrentGhostPlayerData : LocalPlayer.CurrentPlayerData;
-      MultiplayerUtilities.RightPlayer = !flag ? LocalPlayer.CurrentPlayerData : GhostManager.CurrentGhostPlayerData;
+      bool isLeft = MultiplayerUtilities.CurrentPlayerSide == Show.Side.Left;
+      MultiplayerUtilities.LeftPlayer = !isLeft ? GhostManager.CurrentGhostPlayerData : LocalPlayer.CurrentPlayerData;
+      MultiplayerUtilities.RightPlayer = !isLeft ? LocalPlayer.CurrentPlayerData : GhostManager.CurrentGhostPlayerData;
     }
 
     /// <summary>
@@ -93,17 +93,17 @@ namespace CYVATRA.Multiplayer.Level
     {
       PlayerData leftPlayer = MultiplayerUtilities.LeftPlayer;
       PlayerData rightPlayer = MultiplayerUtilities.RightPlayer;
-      int num1 = leftPlayer.ScoreData.CurrentScore - rightPlayer.ScoreData.CurrentScore;
+      int diff = leftPlayer.ScoreData.CurrentScore - rightPlayer.ScoreData.CurrentScore;
       // Results are from the left player's view with diff = left - right; for example 120 - 100 =
       // 20 makes left Win and right Lose, and 0 is a Draw for both.
-      MatchResult matchResult1 = num1 <= 0 ? (num1 >= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
-      MatchResult matchResult2 = num1 >= 0 ? (num1 <= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
+      MatchResult leftResult = diff <= 0 ? (diff >= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
+      MatchResult rightResult = diff >= 0 ? (diff <= 0 ? MatchResult.Draw : MatchResult.Fail) : MatchResult.Win;
       LeaderboardEntryViewModel opponentEntry = MultiplayerManager.OpponentEntry;
       int bonusAmount = MultiplayerUtilities.GetBonusAmount(MultiplayerManager.PlayerLeague, opponentEntry == null ? 0 : opponentEntry.Rank);
       // Only the local user gets the league bonus; with no opponent entry rank 0 is used.
-      PlayerResult leftPlayer1 = new PlayerResult(leftPlayer, MultiplayerUtilities.GetMatchCoinReward(matchResult1), !leftPlayer.IsUser ? 0 : bonusAmount, matchResult1);
-      PlayerResult rightPlayer1 = new PlayerResult(rightPlayer, MultiplayerUtilities.GetMatchCoinReward(matchResult2), !rightPlayer.IsUser ? 0 : bonusAmount, matchResult2);
-      return (PlayableLevelResult) new MultiplayerLevelResult(this.MultiplayerLevel, leftPlayer1, rightPlayer1);
+      PlayerResult leftPlayerResult = new PlayerResult(leftPlayer, MultiplayerUtilities.GetMatchCoinReward(leftResult), !leftPlayer.IsUser ? 0 : bonusAmount, leftResult);
+      PlayerResult rightPlayerResult = new PlayerResult(rightPlayer, MultiplayerUtilities.GetMatchCoinReward(rightResult), !rightPlayer.IsUser ? 0 : bonusAmount, rightResult);
+      return new MultiplayerLevelResult(this.MultiplayerLevel, leftPlayerResult, rightPlayerResult);
     }
 
     /// <summary>
