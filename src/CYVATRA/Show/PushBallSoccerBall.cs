@@ -62,9 +62,9 @@ namespace CYVATRA.Show
 		/// </summary>
 		private bool HitFromViableDirection(Vector3 ballPosition, Vector3 streamPosition)
 		{
-			float num = Vector3.Distance(ballPosition, goalTransform.position);
-			float num2 = Vector3.Distance(streamPosition, goalTransform.position);
-			return num2 > num;
+			float ballDistance = Vector3.Distance(ballPosition, goalTransform.position);
+			float streamDistance = Vector3.Distance(streamPosition, goalTransform.position);
+			return streamDistance > ballDistance;
 		}
 	}
 }

@@ -111,9 +111,9 @@ namespace CYVATRA.Show
 			if (tween != null && !canReset)
 			{
 				Go.removeTween(tween);
-				Rigidbody component = ball.GetComponent<Rigidbody>();
-				component.isKinematic = false;
-				component.useGravity = true;
+				Rigidbody ballBody = ball.GetComponent<Rigidbody>();
+				ballBody.isKinematic = false;
+				ballBody.useGravity = true;
 				Vector3 point = collision.contacts[0].point;
 				// Contact below the ball's centre counts as a kick toward a target; other contacts
 				// just bounce it back along the relative velocity.
@@ -122,23 +122,22 @@ namespace CYVATRA.Show
 					Collider target = GetTarget(point);
 					if (target != null)
 					{
-						Vector3 a;
 						// Force scales with target distance over 14, e.g. a target 7 units away
 						// gets half the base knockback.
-						float num = Vector3.Distance(target.transform.position, ball.transform.position) / 14f;
-						Vector3 vector = target.transform.position - ball.transform.position;
-						a = vector.normalized * component.mass * ballKnockbackForce * num;
-						component.AddForce(a);
+						float distanceFactor = Vector3.Distance(target.transform.position, ball.transform.position) / 14f;
+						Vector3 direction = target.transform.position - ball.transform.position;
+						Vector3 force = direction.normalized * ballBody.mass * ballKnockbackForce * distanceFactor;
+						ballBody.AddForce(force);
 						StartFollowAndZoom();
 					}
 					else
 					{
-						component.AddForce(collision.relativeVelocity.normalized * component.mass * ballKnockbackForce);
+						ballBody.AddForce(collision.relativeVelocity.normalized * ballBody.mass * ballKnockbackForce);
 					}
 				}
 				else
 				{
-					component.AddForce(collision.relativeVelocity.normalized * component.mass * ballKnockbackForce);
+					ballBody.AddForce(collision.relativeVelocity.normalized * ballBody.mass * ballKnockbackForce);
 				}
 				canReset = true;
 			}
@@ -150,14 +149,14 @@ namespace CYVATRA.Show
 		/// </summary>
 		private Collider GetTarget(Vector3 contact)
 		{
-			float num = float.MaxValue;
+			float nearest = float.MaxValue;
 			Collider result = null;
 			for (int i = 0; i < targets.Count; i++)
 			{
 				float sqrMagnitude = (targets[i].transform.position - ball.transform.position).sqrMagnitude;
-				if (sqrMagnitude < num)
+				if (sqrMagnitude < nearest)
 				{
-					num = sqrMagnitude;
+					nearest = sqrMagnitude;
 					result = targets[i];
 				}
 			}

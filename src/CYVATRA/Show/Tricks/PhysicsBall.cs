@@ -215,7 +215,7 @@ namespace CYVATRA.Show.Tricks
 		protected virtual void ResetPosition()
 		{
 			Quaternion startRotation = base.StartRotation;
-			Vector3 vector = base.StartPosition;
+			Vector3 startPosition = base.StartPosition;
 			if ((bool)CachedRigidbody && !CachedRigidbody.isKinematic)
 			{
 				CachedRigidbody.velocity = Vector3.zero;
@@ -224,37 +224,34 @@ namespace CYVATRA.Show.Tricks
 			if (transformForReset != null)
 			{
 				startRotation = transformForReset.rotation;
-				vector = transformForReset.position;
+				startPosition = transformForReset.position;
 			}
 			if (checkForColliderOnRespawn)
 			{
 				// Needs a SphereCollider on this object; if the spawn sphere overlaps anything,
 				// the ball is lifted to the highest top edge among those colliders, for example
 				// colliders topping at 2 and 3.5 give y = 3.5.
-				Collider[] array = UnityEngine.Physics.OverlapSphere(vector, GetComponent<SphereCollider>().radius);
-				int num = array.Length;
-				if (num > 0)
+				Collider[] overlaps = UnityEngine.Physics.OverlapSphere(startPosition, GetComponent<SphereCollider>().radius);
+				if (overlaps.Length > 0)
 				{
-					float num2 = float.MinValue;
-					bool flag = false;
-					for (int i = 0; i < num; i++)
+					float highestTop = float.MinValue;
+					bool foundTop = false;
+					for (int i = 0; i < overlaps.Length; i++)
 					{
-						Bounds bounds = array[i].bounds;
-						Vector3 max = bounds.max;
-						if (max.y > num2)
+						if (overlaps[i].bounds.max.y > highestTop)
 						{
-							flag = true;
-							num2 = array[i].bounds.max.y;
+							foundTop = true;
+							highestTop = overlaps[i].bounds.max.y;
 						}
 					}
-					if (flag)
+					if (foundTop)
 					{
-						vector.y = num2;
+						startPosition.y = highestTop;
 					}
 				}
 			}
 			cachedTransform.rotation = startRotation;
-			cachedTransform.position = vector;
+			cachedTransform.position = startPosition;
 			TriggerAgent = null;
 		}
 
