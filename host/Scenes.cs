@@ -19,7 +19,7 @@ namespace Host
             TextIds.Apply();
         }
 
-        /// <summary>The boot scene. Filled by the issue "The start: boot to the main menu, and typed commands".</summary>
+        /// <summary>The boot scene.</summary>
         private static void MainMenu()
         {
             MainMenuScene.Build();
