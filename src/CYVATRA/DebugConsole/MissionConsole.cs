@@ -168,13 +168,13 @@ namespace CYVATRA.DebugConsole
 				GUILayout.Space(20);
 				// The columns use widths of 2, 2, 1, 2 and 2 tenths of the screen, which is nine
 				// tenths plus the 20-pixel indent.
-				float quanter = Screen.width / 10f;
+				float tenth = Screen.width / 10f;
 				
-				GUILayout.Label(string.Format("Reward at: {0}", goal.TargetValue), GUILayout.Width(2*quanter));
-				GUILayout.Label(string.Format("{0}", goal.Prize.RewardType), GUILayout.Width(2*quanter));
-				GUILayout.Label(string.Format("{0}x", goal.PrizeAmount), GUILayout.Width(quanter));
-				GUILayout.Label(string.Format("{0}", goal.Prize.DisplayName), GUILayout.Width(2*quanter));
-				GUILayout.Label(string.Format("[collected: {0}]", goal.PrizeCollected), GUILayout.Width(2*quanter));
+				GUILayout.Label(string.Format("Reward at: {0}", goal.TargetValue), GUILayout.Width(2*tenth));
+				GUILayout.Label(string.Format("{0}", goal.Prize.RewardType), GUILayout.Width(2*tenth));
+				GUILayout.Label(string.Format("{0}x", goal.PrizeAmount), GUILayout.Width(tenth));
+				GUILayout.Label(string.Format("{0}", goal.Prize.DisplayName), GUILayout.Width(2*tenth));
+				GUILayout.Label(string.Format("[collected: {0}]", goal.PrizeCollected), GUILayout.Width(2*tenth));
 			}
 			
 			GUI.color = oldColor;
