@@ -133,13 +133,13 @@ public sealed class IceTube : MonoBehaviour
 			}
 			else
 			{
-				Vector3[] array = path.nodes.ToArray();
-				Vector3[] array2 = new Vector3[array.Length];
-				for (int i = 0; i < array.Length; i++)
+				Vector3[] nodes = path.nodes.ToArray();
+				Vector3[] reversed = new Vector3[nodes.Length];
+				for (int i = 0; i < nodes.Length; i++)
 				{
-					array2[i] = array[array.Length - 1 - i];
+					reversed[i] = nodes[nodes.Length - 1 - i];
 				}
-				currentPath = array2;
+				currentPath = reversed;
 			}
 			Dolphin.Instance.Controls.InputEnabled = false;
 			firstRotation = Dolphin.Instance.transform.rotation;

@@ -39,9 +39,9 @@ namespace CYVATRA.UI
         private void HandlePlayerPrefsChanged(PlayerPrefsEvent e)
         {
             string moneyPlayerPrefName = CurrencyUtils.GetMoneyPlayerPrefName(this.moneyType);
-            string str2 = moneyPlayerPrefName + "_Deposit";
-            string str3 = moneyPlayerPrefName + "_Withdraw";
-            if (((e.Key == moneyPlayerPrefName) || (e.Key == str2)) || (e.Key == str3))
+            string depositPrefName = moneyPlayerPrefName + "_Deposit";
+            string withdrawPrefName = moneyPlayerPrefName + "_Withdraw";
+            if (((e.Key == moneyPlayerPrefName) || (e.Key == depositPrefName)) || (e.Key == withdrawPrefName))
             {
                 int credits = LocalPlayer.GetCredits(this.moneyType);
                 if (!this.useCountEffect)

@@ -53,15 +53,15 @@ namespace CYVATRA.UI
                 NGUITools.SetActive(base.gameObject, true);
                 // Slides vertically to target, or with full to half the UI root height in target's
                 // direction. Example: target -80 with height 720 gives -360.
-                Vector3 vector = Vector3.up * (!full ? this.target : (((float) UIBase.Root.activeHeight) * 0.5f * Mathf.Sign(this.target)));
-                float num = Vector3.Distance(vector, base.cachedTransform.localPosition);
+                Vector3 targetPosition = Vector3.up * (!full ? this.target : (UIBase.Root.activeHeight * 0.5f * Mathf.Sign(this.target)));
+                float distance = Vector3.Distance(targetPosition, base.cachedTransform.localPosition);
                 // Duration is distance over speed, so movement speed stays constant. Zero distance
                 // gives zero time, and then no tween runs and onFinished never fires.
-                float time = num / this.speed;
+                float time = distance / this.speed;
                 if (time > 0f)
                 {
                     Go.killAllTweensWithTarget(base.cachedTransform);
-                    Go.to(base.cachedTransform, time, new GoTweenConfig().localPosition(vector, false).onComplete(delegate (AbstractGoTween goTween) {
+                    Go.to(base.cachedTransform, time, new GoTweenConfig().localPosition(targetPosition, false).onComplete(delegate (AbstractGoTween goTween) {
                         if (onFinished != null)
                         {
                             onFinished(this, param);
@@ -83,8 +83,8 @@ namespace CYVATRA.UI
         {
             try
             {
-                float num = Vector3.Distance(Vector3.zero, base.cachedTransform.localPosition);
-                float time = num / this.speed;
+                float distance = Vector3.Distance(Vector3.zero, base.cachedTransform.localPosition);
+                float time = distance / this.speed;
                 if (time > 0f)
                 {
                     NGUITools.SetActive(base.gameObject, true);
@@ -141,7 +141,7 @@ namespace CYVATRA.UI
             }
             Go.killAllTweensWithTarget(base.cachedTransform);
             // Unlike FadeIn, full here uses Screen.height rather than the UI root height.
-            base.cachedTransform.localPosition = (Vector3.up * (!full ? this.target : (((float) Screen.height) * 0.5f * Mathf.Sign(this.target))));
+            base.cachedTransform.localPosition = (Vector3.up * (!full ? this.target : (Screen.height * 0.5f * Mathf.Sign(this.target))));
         }
 
         /// <summary>
