@@ -182,12 +182,12 @@ namespace CYVATRA.UI
         {
             get
             {
-                bool flag = true;
+                bool allVisible = true;
                 for (int i = 0; i < Instance.bars.Count; i++)
                 {
-                    flag &= Instance.bars[i].IsVisible;
+                    allVisible &= Instance.bars[i].IsVisible;
                 }
-                return flag;
+                return allVisible;
             }
         }
     }
