@@ -44,7 +44,7 @@ namespace CYVATRA.Multiplayer
         MultiplayerUtilities.CurrentPlayerSide = GhostManager.CurrentGhostData.Side == Show.Side.Left ? Show.Side.Right : Show.Side.Left;
       }
       else
-        GhostManager.CurrentGhostPlayerData = (PlayerData) null;
+        GhostManager.CurrentGhostPlayerData = null;
     }
 
     public static GhostData CreateDummyGhost(Show.Side side)

@@ -25,8 +25,8 @@ namespace CYVATRA.Multiplayer
       base.OnDestroy();
       if (this.recordRoutine == null)
         return;
-      this.recordRoutine.KillCoroutine((Coroutine.ArgCallback) null);
-      this.recordRoutine = (Coroutine) null;
+      this.recordRoutine.KillCoroutine(null);
+      this.recordRoutine = null;
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ namespace CYVATRA.Multiplayer
       this.recordedPath = new List<TimePoint>();
       this.recording = true;
       this.time = 0.0f;
-      this.recordRoutine = Coroutine.Create(this.RecordPath(intervall), true, (ShowRuntime) null);
+      this.recordRoutine = Coroutine.Create(this.RecordPath(intervall), true, null);
     }
 
     /// <summary>
@@ -51,8 +51,8 @@ namespace CYVATRA.Multiplayer
       ghostTricksetRecording.TimePoints = this.recordedPath;
       if (this.recordRoutine != null)
       {
-        this.recordRoutine.KillCoroutine((Coroutine.ArgCallback) null);
-        this.recordRoutine = (Coroutine) null;
+        this.recordRoutine.KillCoroutine(null);
+        this.recordRoutine = null;
       }
       return ghostTricksetRecording;
     }

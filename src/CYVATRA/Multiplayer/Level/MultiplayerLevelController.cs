@@ -30,14 +30,14 @@ namespace CYVATRA.Multiplayer.Level
     private bool timeUp;
 
     public MultiplayerLevelController(MultiplayerLevelData level)
-      : base((PlayableLevelData) level)
+      : base(level)
     {
       // The shuffle is made once per controller, so the random order stays fixed for the whole
       // match.
       this.shuffledTricksets.Clear();
-      if (!((UnityEngine.Object) level != (UnityEngine.Object) null))
+      if (level == null)
         return;
-      this.shuffledTricksets.AddRange((IEnumerable<AbstractTrickset>) this.Level.Tricksets);
+      this.shuffledTricksets.AddRange(this.Level.Tricksets);
       this.shuffledTricksets.Shuffle<AbstractTrickset>();
     }
 
@@ -85,7 +85,7 @@ namespace CYVATRA.Multiplayer.Level
     /// </summary>
     public override void CancelLevel()
     {
-      GhostManager.UpdateGhostData((GhostData) null);
+      GhostManager.UpdateGhostData(null);
       base.CancelLevel();
     }
 
@@ -124,8 +124,8 @@ namespace CYVATRA.Multiplayer.Level
     {
       if (this.countDownTimer == null)
         return;
-      this.countDownTimer.KillCoroutine((Coroutine.ArgCallback) null);
-      this.countDownTimer = (Coroutine) null;
+      this.countDownTimer.KillCoroutine(null);
+      this.countDownTimer = null;
     }
 
     /// <summary>
@@ -135,25 +135,25 @@ namespace CYVATRA.Multiplayer.Level
     public void StartTricksetTimer(int time)
     {
       this.CancelTricksetTimer();
-      this.tricksetTimer = this.CountDown(time, this.OnTricksetTimerIntervall, this.OnTricksetTimerStart, (Action) (() =>
+      this.tricksetTimer = this.CountDown(time, this.OnTricksetTimerIntervall, this.OnTricksetTimerStart, () =>
       {
         if (this.OnTricksetTimerFinished != null)
           this.OnTricksetTimerFinished();
         this.timeUp = true;
-      }));
+      });
     }
 
     public void CancelTricksetTimer()
     {
       if (this.tricksetTimer == null)
         return;
-      this.tricksetTimer.KillCoroutine((Coroutine.ArgCallback) null);
-      this.tricksetTimer = (Coroutine) null;
+      this.tricksetTimer.KillCoroutine(null);
+      this.tricksetTimer = null;
     }
 
     private Coroutine CountDown(int target, Action<int> onInterval = null, Action<int> onStart = null, Action onComplete = null)
     {
-      return Coroutine.Create(this.CountDownInternal(target, onInterval, onStart, onComplete), true, (ShowRuntime) null);
+      return Coroutine.Create(this.CountDownInternal(target, onInterval, onStart, onComplete), true, null);
     }
 
     /// <summary>
@@ -200,13 +200,13 @@ namespace CYVATRA.Multiplayer.Level
       }
       else if (this.Level.Tricksets.Count > this.CurrentTricksetIndex)
         return this.Level.Tricksets[this.CurrentTricksetIndex] as MultiplayerTrickset;
-      return (AbstractTrickset) null;
+      return null;
     }
 
     protected override IEnumerator PrepareNextTrickset(Action<bool> onComplete)
     {
       MultiplayerTrickset trickset = this.GetNextTrickset() as MultiplayerTrickset;
-      if ((bool) ((UnityEngine.Object) trickset))
+      if (trickset)
       {
         Vector3 playerTarget = MultiplayerUtilities.CurrentPlayerSide != Show.Side.Left ? trickset.RightPlayerPosition : trickset.LeftPlayerPosition;
         Vector3 ghostTarget = MultiplayerUtilities.CurrentPlayerSide != Show.Side.Right ? trickset.RightPlayerPosition : trickset.LeftPlayerPosition;
@@ -218,8 +218,8 @@ namespace CYVATRA.Multiplayer.Level
         // set; otherwise only before the first.
         if (Settings.PrepareTricksets || this.CurrentTricksetIndex == 0)
         {
-          Coroutine movePlayerRoutine = Coroutine.Create(this.MovePlayerToSpawn((IPlayerAgent) dolphin, playerTarget), true, (ShowRuntime) null);
-          Coroutine moveGhostRoutine = Coroutine.Create(this.MovePlayerToSpawn((IPlayerAgent) MonoBehaviourSingleton<Ghost>.Instance, ghostTarget), true, (ShowRuntime) null);
+          Coroutine movePlayerRoutine = Coroutine.Create(this.MovePlayerToSpawn(dolphin, playerTarget), true, null);
+          Coroutine moveGhostRoutine = Coroutine.Create(this.MovePlayerToSpawn(MonoBehaviourSingleton<Ghost>.Instance, ghostTarget), true, null);
           while (movePlayerRoutine.IsRunning || moveGhostRoutine.IsRunning)
             yield return (object) null;
           yield return (object) new WaitForSeconds(Settings.DelayTricksetStart);
@@ -229,7 +229,7 @@ namespace CYVATRA.Multiplayer.Level
       // finished; onComplete gets false when no trickset is left.
       this.timeUp = false;
       if (onComplete != null)
-        onComplete((UnityEngine.Object) trickset != (UnityEngine.Object) null);
+        onComplete(trickset != null);
     }
   }
 }
