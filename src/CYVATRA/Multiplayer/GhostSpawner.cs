@@ -42,7 +42,7 @@ namespace CYVATRA.Multiplayer
 
     private void OnDisable()
     {
-      if (!((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null) || !((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null))
+      if (this.CostumeInstance == null || this.particleScaler == null)
         return;
       this.particleScaler.ResetParticleSystems();
     }
@@ -53,15 +53,15 @@ namespace CYVATRA.Multiplayer
     /// </summary>
     public void SetCostume(int costumeId, EquipRecord equipRecord)
     {
-      if ((UnityEngine.Object) this.CurrentCostume == (UnityEngine.Object) null || this.CurrentCostume.CostumeId != costumeId)
+      if (this.CurrentCostume == null || this.CurrentCostume.CostumeId != costumeId)
       {
         // The old model's particles and trail are cleared before it goes back to the pool, so none
         // stay attached to it.
-        if ((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null)
+        if (this.CostumeInstance != null)
         {
-          if ((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+          if (this.particleScaler != null)
             this.particleScaler.ResetParticleSystems();
-          if ((UnityEngine.Object) this.buoyancy != (UnityEngine.Object) null)
+          if (this.buoyancy != null)
             this.buoyancy.RemoveTrail();
           GameObjectPool.ReturnToPool(this.CostumeInstance.cachedGameObject);
         }
@@ -77,22 +77,22 @@ namespace CYVATRA.Multiplayer
         // The costume's capsule is copied onto this object's collider and then destroyed, leaving
         // one collider that matches the costume.
         CapsuleCollider costumeCollider = this.CostumeInstance.GetComponent<Collider>() as CapsuleCollider;
-        if ((UnityEngine.Object) costumeCollider != (UnityEngine.Object) null)
+        if (costumeCollider != null)
         {
           this.cachedCollider.center = costumeCollider.center;
           this.cachedCollider.height = costumeCollider.height;
           this.cachedCollider.radius = costumeCollider.radius;
           this.cachedCollider.direction = costumeCollider.direction;
-          UnityEngine.Object.Destroy((UnityEngine.Object) costumeCollider);
+          UnityEngine.Object.Destroy(costumeCollider);
         }
         // The costume gets this object's layer, children included, so it is handled like the
         // ghost.
         this.CostumeInstance.cachedGameObject.SetLayer(this.cachedGameObject.layer, true);
         Ghost componentInChildren = this.GetComponentInChildren<Ghost>();
-        if ((UnityEngine.Object) componentInChildren != (UnityEngine.Object) null)
+        if (componentInChildren != null)
           componentInChildren.Costume = this.CostumeInstance;
       }
-      if ((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null && (UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+      if (this.CostumeInstance != null && this.particleScaler != null)
         this.particleScaler.InitializeParticleSystems(this.CostumeInstance.ExtraParticles);
       this.ApplyTrail();
       this.SetAnimationTarget();
@@ -102,16 +102,16 @@ namespace CYVATRA.Multiplayer
     {
       CostumeEquip component = this.CostumeInstance.GetComponent<CostumeEquip>();
       // Takes the first trail item equipped, if any.
-      EquipableItem defaultTrail = component.GetEquippedItems(EquipCategory.Trail).FindFirstOrDefault<EquipableItem>((Predicate<EquipableItem>) (e => true));
+      EquipableItem defaultTrail = component.GetEquippedItems(EquipCategory.Trail).FindFirstOrDefault<EquipableItem>(e => true);
       // An equipped trail always emits in air; the costume's default trail uses the costume's own
       // EmitInAir setting.
-      bool emitInAir = (UnityEngine.Object) defaultTrail != (UnityEngine.Object) null;
-      if ((UnityEngine.Object) defaultTrail == (UnityEngine.Object) null)
+      bool emitInAir = defaultTrail != null;
+      if (defaultTrail == null)
       {
         defaultTrail = this.CurrentCostume.DefaultTrail;
         emitInAir = this.CurrentCostume.EmitInAir;
       }
-      if (!((UnityEngine.Object) this.buoyancy != (UnityEngine.Object) null))
+      if (this.buoyancy == null)
         return;
       this.buoyancy.ApplyTrail(defaultTrail.Prefab, component.GetContainerForSlotType(defaultTrail.ItemSlot), emitInAir);
     }
@@ -119,9 +119,9 @@ namespace CYVATRA.Multiplayer
     private void SetAnimationTarget()
     {
       // Looked up again in case this runs before Awake has cached the component.
-      if ((UnityEngine.Object) this.dolphinBend == (UnityEngine.Object) null)
+      if (this.dolphinBend == null)
         this.dolphinBend = this.GetComponent<DolphinBend>();
-      if (!((UnityEngine.Object) this.dolphinBend != (UnityEngine.Object) null))
+      if (this.dolphinBend == null)
         return;
       this.dolphinBend.SetCostume(this.CostumeInstance, this.swim);
     }
@@ -131,7 +131,7 @@ namespace CYVATRA.Multiplayer
     /// </summary>
     private void OnReturnedToPool()
     {
-      if (!((UnityEngine.Object) this.CostumeInstance != (UnityEngine.Object) null))
+      if (this.CostumeInstance == null)
         return;
       if ((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
         this.particleScaler.ResetParticleSystems();
