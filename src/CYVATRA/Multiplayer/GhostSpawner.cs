@@ -88,9 +88,9 @@ namespace CYVATRA.Multiplayer
         // The costume gets this object's layer, children included, so it is handled like the
         // ghost.
         this.CostumeInstance.cachedGameObject.SetLayer(this.cachedGameObject.layer, true);
-        Ghost componentInChildren = this.GetComponentInChildren<Ghost>();
-        if (componentInChildren != null)
-          componentInChildren.Costume = this.CostumeInstance;
+        Ghost ghost = this.GetComponentInChildren<Ghost>();
+        if (ghost != null)
+          ghost.Costume = this.CostumeInstance;
       }
       if (this.CostumeInstance != null && this.particleScaler != null)
         this.particleScaler.InitializeParticleSystems(this.CostumeInstance.ExtraParticles);
@@ -100,9 +100,9 @@ namespace CYVATRA.Multiplayer
 
     private void ApplyTrail()
     {
-      CostumeEquip component = this.CostumeInstance.GetComponent<CostumeEquip>();
+      CostumeEquip costumeEquip = this.CostumeInstance.GetComponent<CostumeEquip>();
       // Takes the first trail item equipped, if any.
-      EquipableItem defaultTrail = component.GetEquippedItems(EquipCategory.Trail).FindFirstOrDefault<EquipableItem>(e => true);
+      EquipableItem defaultTrail = costumeEquip.GetEquippedItems(EquipCategory.Trail).FindFirstOrDefault<EquipableItem>(e => true);
       // An equipped trail always emits in air; the costume's default trail uses the costume's own
       // EmitInAir setting.
       bool emitInAir = defaultTrail != null;
@@ -113,7 +113,7 @@ namespace CYVATRA.Multiplayer
       }
       if (this.buoyancy == null)
         return;
-      this.buoyancy.ApplyTrail(defaultTrail.Prefab, component.GetContainerForSlotType(defaultTrail.ItemSlot), emitInAir);
+      this.buoyancy.ApplyTrail(defaultTrail.Prefab, costumeEquip.GetContainerForSlotType(defaultTrail.ItemSlot), emitInAir);
     }
 
     private void SetAnimationTarget()
