@@ -533,8 +533,7 @@ namespace CYVATRA.Show
         public void UpdateCrowd(bool useTween, bool increase, System.Action finishedDelegate)
         {
             // Audio plays only for tweened updates.
-            bool local = useTween;
-            UpdateAudienceState(useTween, increase, local, finishedDelegate);
+            UpdateAudienceState(useTween, increase, useTween, finishedDelegate);
         }
 
         /// <summary>
