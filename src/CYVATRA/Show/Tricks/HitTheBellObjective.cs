@@ -105,8 +105,8 @@ namespace CYVATRA.Show.Tricks
 
                     if (effect != null)
                     {
-                        GameObject temp = GameObjectPool.Instantiate(effect);
-                        temp.transform.position = bell.transform.position;
+                        GameObject effectInstance = GameObjectPool.Instantiate(effect);
+                        effectInstance.transform.position = bell.transform.position;
                     }
 
                     if (bell)

@@ -105,8 +105,8 @@ namespace CYVATRA.Show.Tricks
 
                     // Create the bonus score
                     Transform parent = AbstractHUDMenu.CurrentHUD.cachedTransform;
-                    GameObject tmp = GameObjectPool.Instantiate(messagePrefab.gameObject, parent);
-                    bonusScore = tmp.GetComponent<TreasureMessage>();
+                    GameObject messageObject = GameObjectPool.Instantiate(messagePrefab.gameObject, parent);
+                    bonusScore = messageObject.GetComponent<TreasureMessage>();
                     bonusScore.SetScoreTarget(agent.Player);
                     bonusScore.Bounce();
                     // Bonus points are granted only when Points is above zero.

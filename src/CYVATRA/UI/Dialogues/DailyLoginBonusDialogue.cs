@@ -108,19 +108,19 @@ namespace CYVATRA.UI.Dialogues
                 }
 
                 descriptionLabel.text = Localizer.Get("treasure_day_txt");
-                string tmp = Localizer.Get("day_daily_bonus_txt");
-                tmp = tmp.Substitute(new Dictionary<string, string> { { "{DAY}", currentDay.ToString() } });
-                specialDayLabel.text = tmp;
+                string dayText = Localizer.Get("day_daily_bonus_txt");
+                dayText = dayText.Substitute(new Dictionary<string, string> { { "{DAY}", currentDay.ToString() } });
+                specialDayLabel.text = dayText;
 
                 for (int i = 0; i < daySlots.Count; i++)
                 {
-                    tmp = Localizer.Get("day_daily_bonus_txt");
+                    dayText = Localizer.Get("day_daily_bonus_txt");
 
                     // On a chest day the slots preview the next cycle, currentDay+1 onward. All
                     // are dimmed because none can be collected yet.
-                    tmp = tmp.Substitute(new Dictionary<string, string> { { "{DAY}", (currentDay + i + 1).ToString() } });
+                    dayText = dayText.Substitute(new Dictionary<string, string> { { "{DAY}", (currentDay + i + 1).ToString() } });
 
-                    daySlots[i].day.text = tmp;
+                    daySlots[i].day.text = dayText;
                     daySlots[i].day.alpha = 0.5f;
                     daySlots[i].coins.enabled = true;
                     daySlots[i].coins.alpha = 0.5f;
@@ -204,11 +204,11 @@ namespace CYVATRA.UI.Dialogues
                     }
                 }
 
-                string temp = Localizer.Get("day_daily_bonus_txt");
+                string dayText = Localizer.Get("day_daily_bonus_txt");
 
-                temp = temp.Substitute(new Dictionary<string, string> { { "{DAY}", (firstDay - 1 + interval).ToString() } });
+                dayText = dayText.Substitute(new Dictionary<string, string> { { "{DAY}", (firstDay - 1 + interval).ToString() } });
 
-                specialDayLabel.text = temp;
+                specialDayLabel.text = dayText;
             }
 
             if (collectButton)
