@@ -38,7 +38,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 		// Expects an Objective on the parent; without one the trainer still works but never
 		// completes or fails a goal.
 		objective = cachedTransform.parent.GetComponent<Objective>();
-		if ((bool)(UnityEngine.Object)objective)
+		if ((bool)objective)
 		{
 			// Removing before adding keeps the handler from being registered twice.
 			objective.onObjectiveFailed -= OnObjectiveFailed;
@@ -69,7 +69,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 				// trainer turns into a trigger to let it pass instead of being pushed.
 				if (contactPoint.point.y > GetComponent<Collider>().bounds.center.y)
 				{
-					if ((bool)(UnityEngine.Object)GetComponent<Collider>() && (bool)(UnityEngine.Object)GetComponent<Rigidbody>())
+					if ((bool)GetComponent<Collider>() && (bool)GetComponent<Rigidbody>())
 					{
 						GetComponent<Collider>().isTrigger = true;
 						GetComponent<Rigidbody>().isKinematic = true;
@@ -83,7 +83,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		if (other.CompareTag("Player") && (bool)(UnityEngine.Object)GetComponent<Collider>() && (bool)(UnityEngine.Object)GetComponent<Rigidbody>())
+		if (other.CompareTag("Player") && (bool)GetComponent<Collider>() && (bool)GetComponent<Rigidbody>())
 		{
 			// Solid physics comes back once the dolphin has left the trigger.
 			GetComponent<Collider>().isTrigger = false;
@@ -126,7 +126,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 				UnityEngine.Object.Destroy(GetComponent<Collider>());
 				state = State.HANGING;
 
-				if((bool)(UnityEngine.Object)objective)
+				if((bool)objective)
 				{
 					objective.SetCompleted(Dolphin.Instance);
 				}
@@ -134,7 +134,7 @@ public sealed class MaleTrainer : CachedMonoBehaviour
 				StartFollow();
 				
 				Obstacle component = GetComponent<Obstacle>();
-				if ((bool)(UnityEngine.Object)component && (bool)(UnityEngine.Object)component.indicator)
+				if ((bool)component && (bool)component.indicator)
 				{
 					component.indicator.FadeAndDestroy(2f);
 				}
