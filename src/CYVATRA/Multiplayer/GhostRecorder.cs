@@ -66,13 +66,13 @@ namespace CYVATRA.Multiplayer
         if (!CYVATRAGame.Paused)
         {
           this.recordedPath.Add(new TimePoint(this.cachedTransform.position, this.time));
-          yield return (object) new WaitForSeconds(intervall);
+          yield return new WaitForSeconds(intervall);
           // Time advances by the nominal interval, not by real elapsed time; with interval 0.1,
           // the third point is stamped 0.2.
           this.time += intervall;
         }
         else
-          yield return (object) null;
+          yield return null;
       }
     }
   }

@@ -169,14 +169,14 @@ namespace CYVATRA.Multiplayer.Level
       {
         if (!CYVATRAGame.Paused)
         {
-          yield return (object) new WaitForSeconds(1f);
+          yield return new WaitForSeconds(1f);
           --counter;
           if (onInterval != null)
             onInterval(counter);
           if (counter == 0)
             break;
         }
-        yield return (object) null;
+        yield return null;
       }
       if (onComplete != null)
         onComplete();
@@ -185,7 +185,7 @@ namespace CYVATRA.Multiplayer.Level
     [Obsolete]
     private IEnumerator MovePlayerToSpawn(IPlayerAgent player, Vector3 target)
     {
-      yield return (object) null;
+      yield return null;
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ namespace CYVATRA.Multiplayer.Level
         CYVATRA.Game.Dolphin.Dolphin dolphin = MonoBehaviourSingleton<CYVATRA.Game.Dolphin.Dolphin>.Instance;
         // Waits until both the player and the ghost are in the water.
         while (dolphin.Buoyancy.submerged <= 0.0f || MonoBehaviourSingleton<Ghost>.Instance.Buoyancy.submerged <= 0.0f)
-          yield return (object) null;
+          yield return null;
         // Moving to spawn and the start delay run before every round only when PrepareTricksets is
         // set; otherwise only before the first.
         if (Settings.PrepareTricksets || this.CurrentTricksetIndex == 0)
@@ -221,8 +221,8 @@ namespace CYVATRA.Multiplayer.Level
           Coroutine movePlayerRoutine = Coroutine.Create(this.MovePlayerToSpawn(dolphin, playerTarget), true, null);
           Coroutine moveGhostRoutine = Coroutine.Create(this.MovePlayerToSpawn(MonoBehaviourSingleton<Ghost>.Instance, ghostTarget), true, null);
           while (movePlayerRoutine.IsRunning || moveGhostRoutine.IsRunning)
-            yield return (object) null;
-          yield return (object) new WaitForSeconds(Settings.DelayTricksetStart);
+            yield return null;
+          yield return new WaitForSeconds(Settings.DelayTricksetStart);
         }
       }
       // timeUp is cleared before onComplete so the new round does not start already marked
