@@ -60,7 +60,7 @@ namespace CYVATRA.Multiplayer
       {
         GhostTricksetRecording ghostTricksetRecording = new GhostTricksetRecording();
         ghostTricksetRecording.TimePoints = new List<TimePoint>();
-        ghostTricksetRecording.TimePoints.Add(new TimePoint(new Vector3((float) (side == Show.Side.Left ? -15 : 15), 40f, 0.0f), 0.0f));
+        ghostTricksetRecording.TimePoints.Add(new TimePoint(new Vector3(side == Show.Side.Left ? -15 : 15, 40f, 0.0f), 0.0f));
         ghostTricksetRecordingList.Add(ghostTricksetRecording);
       }
       ghostData.TricksetData = ghostTricksetRecordingList;

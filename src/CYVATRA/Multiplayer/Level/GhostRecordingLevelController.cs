@@ -10,7 +10,7 @@ namespace CYVATRA.Multiplayer.Level
   public class GhostRecordingLevelController : MultiplayerLevelController
   {
     public GhostRecordingLevelController(GhostRecordingLevelData level)
-      : base((MultiplayerLevelData) level)
+      : base(level)
     {
     }
 

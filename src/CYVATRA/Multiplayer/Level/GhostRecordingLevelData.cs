@@ -15,7 +15,7 @@ namespace CYVATRA.Multiplayer.Level
   {
     public override PlayableLevelController GetController()
     {
-      return (PlayableLevelController) new GhostRecordingLevelController(this);
+      return new GhostRecordingLevelController(this);
     }
   }
 }

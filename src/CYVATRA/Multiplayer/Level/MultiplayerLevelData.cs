@@ -129,7 +129,7 @@ namespace CYVATRA.Multiplayer.Level
 
     public override PlayableLevelController GetController()
     {
-      return (PlayableLevelController) new MultiplayerLevelController(this);
+      return new MultiplayerLevelController(this);
     }
 
     public override void UnlockByPackage(bool restored)
