@@ -197,9 +197,9 @@ public class UICustomLevelComplete : UIMDSMenu
 			var dictionary = new Dictionary<string, int>();
 			dictionary ["likes"] = amount;
 
-			ILevelEditorCloudStorage cls = LevelEditorSettings.Instance.GetCloudServiceImplementation();
+			ILevelEditorCloudStorage cloudStorage = LevelEditorSettings.Instance.GetCloudServiceImplementation();
 			// Sends a relative change to the cloud, +1 for like and -1 for dislike.
-			cls.IncrementValuesById (leveldata.AlternativeId, dictionary);
+			cloudStorage.IncrementValuesById (leveldata.AlternativeId, dictionary);
 		}
 
 		PlayerPrefsManager.DeleteKey("LevelEditor.Cache.LastLevelLoaded");

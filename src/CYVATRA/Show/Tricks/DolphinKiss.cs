@@ -58,8 +58,8 @@ namespace CYVATRA.Show.Tricks
 		{
 			MovieBars.FadeIn(false);
 			
-			var rigi = Dolphin.Instance.GetComponent<Rigidbody>();
-			rigi.isKinematic = true;
+			var body = Dolphin.Instance.GetComponent<Rigidbody>();
+			body.isKinematic = true;
 			var controls = Dolphin.Instance.Controls;
 			controls.enabled = false;
 			// The dolphin is made kinematic and its controls are turned off first, so physics and
@@ -149,13 +149,13 @@ namespace CYVATRA.Show.Tricks
 			
 			// Velocities are cleared after the dolphin becomes non-kinematic again, so it does not
 			// keep any leftover motion from before the kiss.
-			var rigi = Dolphin.Instance.GetComponent<Rigidbody>();
+			var body = Dolphin.Instance.GetComponent<Rigidbody>();
 			Dolphin.Instance.Bend.KissFinished();
-			rigi.isKinematic = false;
+			body.isKinematic = false;
 			var controls = Dolphin.Instance.Controls;
 			controls.enabled = true;
-			rigi.angularVelocity = Vector3.zero;
-			rigi.velocity = Vector3.zero;
+			body.angularVelocity = Vector3.zero;
+			body.velocity = Vector3.zero;
 			
 			MovieBars.FadeOut();
 		}

@@ -95,17 +95,17 @@ namespace CYVATRA.LevelEditor.UI.Listings {
 
         public void CenterOnTrick(TrickData trick, SpringPanel.OnFinished onFinished) {
             //first get the UICenterOnChild script on this gameObject
-            UICenterOnChild cntr = this.gameObject.GetComponent<UICenterOnChild>();
+            UICenterOnChild centerOnChild = this.gameObject.GetComponent<UICenterOnChild>();
 
-            if (cntr != null) {
+            if (centerOnChild != null) {
                 // Set the callback before centring so it applies to this move.
-                cntr.onFinished = onFinished;
+                centerOnChild.onFinished = onFinished;
 
                 // find the trick item associated with this trick
                 GameObject trickItem = GetTrickItem(trick);
                 // No matching active entry means nothing is centred.
                 if (trickItem) {
-                    cntr.CenterOn(trickItem.transform);
+                    centerOnChild.CenterOn(trickItem.transform);
                 }
             }
 
