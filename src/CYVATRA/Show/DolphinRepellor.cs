@@ -10,14 +10,14 @@ namespace CYVATRA.Show
 
 		/// <summary>
 		/// A nonzero direction pushes that way, scaled by force. Otherwise the push is sideways,
-		/// chosen by which side of the zone the dolphin is on.
+		/// out of the zone on the side the dolphin is on.
 		/// </summary>
 		void OnTriggerStay(Collider other)
 		{
 			Dolphin d = other.GetComponent<Dolphin>();
 			if (d)
 			{
-				Vector3 dir = direction.sqrMagnitude > 0f ? direction * force : ((cachedTransform.position - d.cachedTransform.position).x > 0f ? Vector3.right : Vector3.left) * force;
+				Vector3 dir = direction.sqrMagnitude > 0f ? direction * force : ((cachedTransform.position - d.cachedTransform.position).x > 0f ? Vector3.left : Vector3.right) * force;
 				d.GetComponent<Rigidbody>().AddForce(dir, ForceMode.Acceleration);
 			}
 		}
