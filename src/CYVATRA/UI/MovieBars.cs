@@ -93,8 +93,8 @@ namespace CYVATRA.UI
         }
 
         /// <summary>
-        /// Mirrors OnFinishedFadeIn for fade out; bars that start no tween never report back, so
-        /// their callback can wait forever.
+        /// Mirrors OnFinishedFadeIn for fade out; bars that are not shown start no tween and are
+        /// not waited for.
         /// </summary>
         private void OnFinishedFadeOut(MovieBar bar, object param)
         {
