@@ -46,18 +46,18 @@ namespace CYVATRA.Multiplayer
 		{
 			GameObjectPool.Instantiate(this.effect, this.cachedTransform.parent, new Vector3?(from));
 			this.cachedTransform.position = from;
-			Vector3 vector = to - from;
-			Vector3 vector2 = from + vector * this.centerOffsetRange.RandomRange();
+			Vector3 direction = to - from;
+			Vector3 centerPoint = from + direction * this.centerOffsetRange.RandomRange();
 			// Unit vector perpendicular to the flight line in the XY plane; the random amplitude
 			// pushes the control point sideways along it to bow the path.
-			Vector3 vector3 = new Vector3(-vector.y, vector.x, 0f).normalized;
+			Vector3 axis = new Vector3(-direction.y, direction.x, 0f).normalized;
 			// The ends are doubled so the spline passes through the start and end points instead
 			// of only heading toward them.
 			GoSpline goSpline = new GoSpline(new Vector3[]
 			{
 				from,
 				from,
-				vector2 + vector3 * this.amplitude.RandomRange(),
+				centerPoint + axis * this.amplitude.RandomRange(),
 				to,
 				to
 			});

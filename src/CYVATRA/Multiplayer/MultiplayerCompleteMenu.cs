@@ -203,9 +203,9 @@ namespace CYVATRA.Multiplayer
 				completed++;
 				// Each arriving coin moves the label forward proportionally; with 10 coins and a
 				// reward of 50, the third coin shows 15 and the last shows the full 50.
-				float num = (float)completed / (float)coinAmount;
-				int num2 = Mathf.RoundToInt(Mathf.Lerp(0f, (float)reward, num));
-				player.CoinsLabel.text = num2.IntToStringCulture(null);
+				float progress = (float)completed / coinAmount;
+				int current = Mathf.RoundToInt(Mathf.Lerp(0f, reward, progress));
+				player.CoinsLabel.text = current.IntToStringCulture(null);
 				player.PlayUpdateEffect();
 			}, delegate
 			{

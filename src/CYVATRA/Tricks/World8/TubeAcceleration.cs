@@ -367,25 +367,25 @@ namespace CYVATRA.Tricks.World8
             }
 
             // True only when no tube holds the dolphin, restoring its normal physics and controls.
-            bool flag = dolphinControlCounter == 0 ? true : false;
+            bool addValue = dolphinControlCounter == 0 ? true : false;
 
             // Turn the dolphin's collider into a trigger while in a tube
             if (disableDolphinCollider)
             {
-                Dolphin.Instance.GetComponent<Collider>().isTrigger = !flag;
+                Dolphin.Instance.GetComponent<Collider>().isTrigger = !addValue;
             }
 
             // Make the dolphin's rigidbody kinematic while in a tube
             if (this.makeDolphinKinematic)
             {
-                Dolphin.Instance.GetComponent<Rigidbody>().isKinematic = !flag;
+                Dolphin.Instance.GetComponent<Rigidbody>().isKinematic = !addValue;
             }
 
             // Disable dolphin's buoyancy object
-            Dolphin.Instance.Buoyancy.enabled = flag;
+            Dolphin.Instance.Buoyancy.enabled = addValue;
 
             // Disable dolphin's rotation
-            Dolphin.Instance.Controls.UpdateRotation = flag;
+            Dolphin.Instance.Controls.UpdateRotation = addValue;
 
             // reset dolphin submerged state
             Dolphin.Instance.GetComponent<Buoyancy>().submerged = 0;
