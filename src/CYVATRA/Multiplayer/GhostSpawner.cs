@@ -133,11 +133,11 @@ namespace CYVATRA.Multiplayer
     {
       if (this.CostumeInstance == null)
         return;
-      if ((UnityEngine.Object) this.particleScaler != (UnityEngine.Object) null)
+      if (this.particleScaler != null)
         this.particleScaler.ResetParticleSystems();
       GameObjectPool.ReturnToPool(this.CostumeInstance.cachedGameObject);
-      this.CostumeInstance = (DolphinCostume) null;
-      this.CurrentCostume = (CostumeItem) null;
+      this.CostumeInstance = null;
+      this.CurrentCostume = null;
     }
   }
 }
