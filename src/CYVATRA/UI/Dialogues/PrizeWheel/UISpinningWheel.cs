@@ -307,7 +307,7 @@ namespace CYVATRA.UI.Dialogues.PrizeWheel
 
                 // Velocity is measured from the last drag frame only, so a release decides the
                 // flick speed, wrapped to -180..180 (Atan2 jumps by 360 left of the centre).
-                angularVelocity = ((newAngle - lastAngle + 540f) % 360f - 180f) / Time.deltaTime;
+                angularVelocity = Mathf.DeltaAngle(lastAngle, newAngle) / Time.deltaTime;
                 lastAngle = newAngle;
             }
         }
