@@ -34,12 +34,12 @@ public class AdsManager : Singleton<AdsManager>
 		{
 			if (GameSettings.EnableRemoveAds)
 			{
-				if (OnDisableAdsChanged != null)
-					OnDisableAdsChanged();
-
 				// The merge keeps true if either side is true, so once ads are disabled locally or
 				// in the cloud, setting false does not turn them back on.
 				CYVATRA.CloudSave.SetBool(adsDisabledKey, value, (target, cloud) => target || cloud);
+
+				if (OnDisableAdsChanged != null)
+					OnDisableAdsChanged();
 			}
 		}
 		get 

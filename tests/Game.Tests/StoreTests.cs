@@ -75,16 +75,22 @@ namespace Game.Tests
                 bool succeeded = false;
                 EventSystem.EventDelegate<PurchaseSucceededEvent> listener = e => succeeded = e.Item.Sku == "coins_large" && !e.Restored;
                 EventSystem.Instance.AddListener(listener);
+                bool? disabledWhenTold = null;
+                Action adsChanged = () => disabledWhenTold = disabledWhenTold ?? AdsManager.AllAdsDisabled;
+                AdsManager.OnDisableAdsChanged += adsChanged;
 
                 GoogleIABManager.SimulatePurchaseForTest(new GooglePurchase {
                     productId = "coins_large", orderId = "test-order", purchaseState = GooglePurchase.GooglePurchaseState.Purchased,
                     purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
                 EngineLoop.Run(3);
                 EventSystem.Instance.RemoveListener(listener);
+                AdsManager.OnDisableAdsChanged -= adsChanged;
 
                 Assert.True(succeeded);
                 Assert.Equal(6000, LocalPlayer.GetCredits());
                 Assert.True(AdsManager.AllAdsDisabled);
+                // The first listener call already reads the new value.
+                Assert.True(disabledWhenTold);
             });
         }
 

@@ -44,16 +44,16 @@ namespace CYVATRA.Ads
             {
                 if (GameSettings.EnableRemoveAds)
                 {
-                    // Listeners are notified before the value is written, so a handler that reads
-                    // AllAdsDisabled still sees the old value.
+                    // The merge ORs the new value with the cloud copy, so once true in the cloud,
+                    // setting false does not turn it back off.
+                    CloudSave.SetBool(adsDisabledKey, value, (target, cloud) => target || cloud);
+
+                    // Listeners are notified after the value is written, so a handler that reads
+                    // AllAdsDisabled sees the new value.
                     if (OnDisableAdsChanged != null)
                     {
                         OnDisableAdsChanged.Invoke();
                     }
-
-                    // The merge ORs the new value with the cloud copy, so once true in the cloud,
-                    // setting false does not turn it back off.
-                    CloudSave.SetBool(adsDisabledKey, value, (target, cloud) => target || cloud);
                 }
             }
         }
