@@ -78,8 +78,9 @@ namespace CYVATRA.UI.Menu {
         }
 
 		protected override void HandleGamePaused(GamePauseEvent e) {
-			// Tweens are switched back on whenever the game pauses.
-			Dolphin.Instance.ToggleAllTweens(true);
+			// Tweens stopped by the pause button are switched back on when the game resumes.
+			if(!e.Paused)
+				Dolphin.Instance.ToggleAllTweens(true);
 		}
 
         protected override void HandleNavigationButton() {
