@@ -33,10 +33,6 @@ namespace CYVATRA.Show.Tricks
             while (!IsActive)
                 yield return 0;
 
-            // Set before finding pins, so LateUpdate may run with an empty list and complete at
-            // once if the platform is still tweening.
-            this.isActive = true;
-
             // Add all Bowling Pins attached to this platform
             ObstacleEffectTweenScale tween = this.GetComponent<ObstacleEffectTweenScale>();
 
@@ -129,6 +125,10 @@ namespace CYVATRA.Show.Tricks
                     this.AddPin(foundPin);
                 }
             }
+
+            // Set once the pins are found, so LateUpdate does not complete on the empty list
+            // while the platform is still tweening.
+            this.isActive = true;
         }
     }
 }
