@@ -30,8 +30,9 @@ namespace CYVATRA.Show.Tricks
         protected override void Awake()
         {
             base.Awake();
-            waterStream.gameObject.SetActive(false);
+            // Read while the stream is still active: an inactive renderer reports empty bounds.
             var waterStreamSize = waterStream.GetComponentInChildren<Renderer>(true).bounds.size;
+            waterStream.gameObject.SetActive(false);
             // Longest bounds axis of the stream mesh; hit distance and max length are divided by
             // it to get a scale.
             defaultLength = Mathf.Max(Mathf.Max(waterStreamSize.x, waterStreamSize.y), waterStreamSize.z);
