@@ -56,7 +56,7 @@ namespace CYVATRA.UI
                 Vector3 targetPosition = Vector3.up * (!full ? this.target : (UIBase.Root.activeHeight * 0.5f * Mathf.Sign(this.target)));
                 float distance = Vector3.Distance(targetPosition, base.cachedTransform.localPosition);
                 // Duration is distance over speed, so movement speed stays constant. Zero distance
-                // gives zero time, and then no tween runs and onFinished never fires.
+                // gives zero time: no tween runs, and onFinished fires on the next frame.
                 float time = distance / this.speed;
                 if (time > 0f)
                 {
@@ -68,11 +68,21 @@ namespace CYVATRA.UI
                         }
                     }));
                 }
+                else if (onFinished != null)
+                {
+                    base.StartCoroutine(this.FinishNextFrame(onFinished, param));
+                }
             }
             catch (DivideByZeroException exception)
             {
                 MonoBehaviour.print(exception.Message);
             }
+        }
+
+        private System.Collections.IEnumerator FinishNextFrame(Action<MovieBar, object> onFinished, object param)
+        {
+            yield return null;
+            onFinished(this, param);
         }
 
         /// <summary>
