@@ -138,7 +138,7 @@ public class AdsManager : Singleton<AdsManager>
 				if (withDailyLimit)
 					PostVideoOperations();
 			}
-		});
+		}, onError);
 
 		Debug.Log("Spil event params: " + eventParams);
 	}

@@ -177,7 +177,7 @@ namespace CYVATRA.Ads
                 }
 
                 IsShowingAd = false;
-            });
+            }, message);
 
             UnityEngine.Debug.Log("Spil event params: " + eventParams);
         }

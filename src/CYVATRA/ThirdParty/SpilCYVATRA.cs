@@ -13,6 +13,7 @@ namespace CYVATRA.ThirdParty
     public sealed class SpilCYVATRA : AutoCreatedMonoBehaviourSingleton<SpilCYVATRA>
     {
         private Action<bool> onVideoFinished;
+        private Action onVideoError;
 
         public bool IsRewardedVideoAvailable { get; private set; }
 
@@ -27,10 +28,12 @@ namespace CYVATRA.ThirdParty
 
         /// <summary>
         /// The callback hears true when the video was watched to its end (closed, not dismissed).
+        /// onError is called instead when the SDK answers that no video can play.
         /// </summary>
-        public void ShowRewardedVideo(Action<bool> onComplete)
+        public void ShowRewardedVideo(Action<bool> onComplete, Action onError = null)
         {
             onVideoFinished = onComplete;
+            onVideoError = onError;
             IsRewardedVideoAvailable = false;
             Spil.Instance.PlayVideo();
         }
@@ -68,6 +71,12 @@ namespace CYVATRA.ThirdParty
             if (type == enumAdType.RewardVideo)
             {
                 IsRewardedVideoAvailable = false;
+                Action onError = onVideoError;
+                onVideoError = null;
+                if (onError != null)
+                {
+                    onError();
+                }
             }
         }
 
@@ -82,6 +91,7 @@ namespace CYVATRA.ThirdParty
             }
             Action<bool> callback = onVideoFinished;
             onVideoFinished = null;
+            onVideoError = null;
             Spil.Instance.RequestRewardVideo();
             if (callback != null)
             {
